@@ -1,0 +1,20 @@
+using static EllaLio.Core.Model.DataStructs;
+using DataStructsFunctions = EllaLio.Core.Model.DataStructsFunctions;
+
+namespace EllaLio.Core.Data.Analyzer;
+
+/// <summary>
+/// Holds the analysis and report selection lists as raw byte arrays.
+/// </summary>
+[Serializable()]
+public abstract class Configuration6 : VComBindable, ISerializable
+{
+    public abstract byte[] AnalysisList { get; set; }
+    public abstract byte[] ReportList { get; set; }
+
+    public abstract byte[] ToRawByte();
+    public abstract Configuration6 Copy();
+
+    /// <inheritdoc />
+    public void GetObjectData(SerializationInfo info, StreamingContext ctxt) => info.AddValue("Raw", this.ToRawByte());
+}

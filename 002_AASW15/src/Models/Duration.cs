@@ -1,0 +1,42 @@
+using EllaLio.Core.Data.Analyzer;
+
+namespace AASW15.Models
+{
+    /// <summary>
+    /// A time amount together with its unit; conversions to other units go through DurationConv.
+    /// </summary>
+    public class Duration
+    {
+        public Duration()
+        {
+        }
+
+        public Int32 DurationAdimensional { get; set; }
+        public UNIT_TIME_ENUM MU { get; set; }
+
+        public int DurationSeconds => DurationConv(UNIT_TIME_ENUM.UNIT_TIME_SECONDS);
+        public int DurationMinutes => DurationConv(UNIT_TIME_ENUM.UNIT_TIME_MINUTES);
+        public int DurationHours => DurationConv(UNIT_TIME_ENUM.UNIT_TIME_HOURS);
+
+        /// <summary>
+        /// Result is always between 1 and 65535; zero or negative values become 1, so callers may
+        /// divide by it.
+        /// </summary>
+        public UInt16 DurationConv(UNIT_TIME_ENUM mu)
+        {
+            int c = DataStructsFunctions.UnitConv_Time(DurationAdimensional, MU, mu);
+            if (c > UInt16.MaxValue) // PUÒ rappresentare massimo 18 ore ca secondi, meno ca minuti e ore
+                c = UInt16.MaxValue;
+            if (c <= 0)
+                c = 1;
+            return (UInt16)c;
+        }
+
+        public override string ToString()
+        {
+            return DurationAdimensional.ToString() + MU.ToString().Replace("UNIT_TIME_", "") + "(" + DurationSeconds.ToString() + "s, "
+                                                        + DurationMinutes.ToString() + "m, "
+                                                        + DurationHours.ToString() + "h)";
+        }
+    }
+}

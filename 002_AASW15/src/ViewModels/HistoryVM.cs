@@ -1,0 +1,64 @@
+using EllaLio.Core.Data;
+using EllaLio.Core.Data.Analyzer.Configurations;
+using AASW15.ControlLibrary.ViewComponents;
+using AASW15.Models;
+
+using ApiService.Data;
+using ApiService.Data.J1Api;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.Storage;
+
+using SQLite;
+using MITEVEX.Utility.Core;
+
+using static AASW15.Models.TabCustomer;
+
+using static AASW15.Models.TabIntervento;
+
+
+namespace AASW15.ViewModels
+{
+    /// <summary>
+    /// Sort orders for the analysis archive, arranged as ascending and descending pairs per field;
+    /// DateAsc is 0 and is the default value.
+    /// </summary>
+    public enum e_AnalysisArchiveOrder
+    {
+        DateAsc = 0,
+        DateDes,
+        NameAsc,
+        NameDes,
+        SurnameAsc,
+        SurnameDes,
+        NotesAsc,
+        NotesDes,
+        AddressAsc,
+        AddressDes,
+        BurnerAsc,
+        BurnerDes,
+    }
+
+
+   
+
+    /// <summary>
+    /// How to handle imported records that match existing data; Ignore is 0 and is the default
+    /// value.
+    /// </summary>
+    public enum e_ImportStrategy
+    {
+        Ignore=0,
+        Duplicate,
+        Overwrite,
+        Merge,
+        /// <summary>
+        /// Count of strategies, not a strategy; keep it last so it stays equal to the number of
+        /// values before it.
+        /// </summary>
+        MAX_IMPORT_STRATEGY    
+    }
+}

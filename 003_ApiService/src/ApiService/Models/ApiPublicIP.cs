@@ -1,0 +1,8 @@
+#nullable disable
+namespace ApiService.Models
+{
+    public sealed class ApiPublicIP
+    {
+        public string ip { get; set; }
+    }
+}
