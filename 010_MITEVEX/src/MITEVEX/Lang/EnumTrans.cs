@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 namespace MITEVEX.Lang
 {
  // T: enum, keep it clean
