@@ -1,8 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Bson;
 using Newtonsoft.Json.Serialization;
-using MITEVEX.Utility.Core.Models.ProductAA;
-using MITEVEX.Utility.Core.Models.ProductK;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -106,7 +106,7 @@ namespace MITEVEX.Utility.Core
         /// Writes plain text lines and shifts numbered backups once the active file reaches the
         /// size limit.
         /// </summary>
-        private sealed class RollingFileSink : ILogEventSink
+        internal sealed class RollingFileSink : ILogEventSink
         {
             private readonly string _appPath;
             private readonly string _comPath;            

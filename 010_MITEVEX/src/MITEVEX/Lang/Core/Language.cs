@@ -26,7 +26,18 @@ namespace MITEVEX.Lang.Core
         Čeština = 18,
         Hrvatski = 19,
         Slovenskému = 20,
-        Magyar = 21
+        Magyar = 21,
+        el_GR = 22,
+
+        // Names of the same languages used by other callers
+        Portoguese = Brasileiro,
+        German = Deutsch,
+        EN = English,
+        en_US = English,
+        Spanish = Español,
+        French = Français,
+        Italian = Italiano,
+        Russian = Русский,
     }
 
     public class Language
@@ -172,6 +183,10 @@ namespace MITEVEX.Lang.Core
 
                 case e_Languages.Magyar:
                     Init("lang_HUN", e_Languages.Magyar, "Magyar", "HUN.png", "hu-HU");
+                    break;
+
+                case e_Languages.el_GR:
+                    Init("lang_GRE", e_Languages.el_GR, "Ελληνικά", "GRE.png", "el-GR");
                     break;
 
                 default:
