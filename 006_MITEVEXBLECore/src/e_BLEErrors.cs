@@ -17,6 +17,9 @@ public enum e_BLEErrors : byte
 		/// <summary>
 		/// Used when an expected characteristic is absent from the device.
 		/// </summary>
-		MissingCharacteristic = 0x07
+		MissingCharacteristic = 0x07,
+
+		ScanError			= Scan,
+		ConnectionError		= Connect
 }
 }

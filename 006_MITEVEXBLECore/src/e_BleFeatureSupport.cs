@@ -9,6 +9,7 @@ namespace MITEVEX.BLE.Core
     public enum e_BleFeatureSupport : ushort
     {
         None = 0b_0000_0000_0000_0000,
-        Print = 0b_0000_0000_0000_0001
+        Print = 0b_0000_0000_0000_0001,
+        ZL007 = Print
     }
 }

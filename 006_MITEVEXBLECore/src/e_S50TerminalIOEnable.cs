@@ -8,6 +8,10 @@ namespace MITEVEX.BLE.Core
 		Disabled = 0x00,
 		Enabled_DTX = 0x01,
 		Received_MTX = 0x02,
-		Received_CTX = 0x04
+		Received_CTX = 0x04,
+
+		DTX = Enabled_DTX,
+		MTX = Received_MTX,
+		CTX = Received_CTX
 	}
 }
