@@ -696,6 +696,46 @@ namespace MITEVEX.BLE.W10
         }
 
         /// <summary>
+        /// Reads the modbus address byte of a gas module from its address characteristic. Returns 0
+        /// after logging on any failure, including no device or no gas service.
+        /// </summary>
+        public async Task<byte> ModbusAddressRead(int timeout = 500)
+        {
+            try
+            {
+                if (_Device?.IOService == null)
+                    throw new Exception("Can't read modbus address. No device!");
+
+                var services = await _Device.IOService.Device
+                    .GetGattServicesForUuidAsync(new Guid(ModuleUtility.GasModuleServicesGet()[0]), BluetoothCacheMode.Uncached)
+                    .AsTask().WaitAsync(TimeSpan.FromMilliseconds(timeout));
+                if (services.Status != GattCommunicationStatus.Success || !(services.Services?.Count > 0))
+                    throw new Exception("Can't get gas service. Status=" + services.Status);
+
+                var chResult = await services.Services[0]
+                    .GetCharacteristicsForUuidAsync(new Guid(ModuleUtility.GasChTxModbusAddressUUID()), BluetoothCacheMode.Uncached)
+                    .AsTask().WaitAsync(TimeSpan.FromMilliseconds(timeout));
+                if (chResult.Status != GattCommunicationStatus.Success || !(chResult.Characteristics?.Count > 0))
+                    throw new Exception("Can't get modbus address characteristic. Status=" + chResult.Status);
+
+                var read = await chResult.Characteristics[0].ReadValueAsync(BluetoothCacheMode.Uncached)
+                    .AsTask().WaitAsync(TimeSpan.FromMilliseconds(timeout));
+                var value = read.Value?.ToArray();
+                if (read.Status != GattCommunicationStatus.Success || !(value?.Length > 0))
+                    throw new Exception("Can't read modbus address. Status=" + read.Status);
+
+                BW10_DS("Modbus address", value);
+                return value[0];
+            }
+            catch (Exception e)
+            {
+                BW10_E("ModbusAddressRead", e);
+            }
+
+            return 0;
+        }
+
+        /// <summary>
         /// The caller name is filled in by the compiler, and the current Status is prefixed to
         /// every log line.
         /// </summary>

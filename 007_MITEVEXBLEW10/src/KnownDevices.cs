@@ -12,7 +12,7 @@ namespace MITEVEX.BLE.W10
             bool addedInternal = false;
             // SafeLocker's result, not added, says whether the lock was taken within 500 ms. On
             // timeout, added stays false.
-            var result = Utility.SafeLocker(_devices, 500, () => // take lock, wait maximum 0.5 sec
+            var result = MITEVEX.Utility.Core.Utility.SafeLocker(_devices, 500, () => // take lock, wait maximum 0.5 sec
             {
                 // Entries are unique by Id. A duplicate Id, or a null Id matching another null Id,
                 // leaves the list unchanged.
@@ -28,7 +28,7 @@ namespace MITEVEX.BLE.W10
 
         internal static bool ForEach(Action<DeviceCache> action)
         {
-            return Utility.SafeLocker(_devices, 500, () =>
+            return MITEVEX.Utility.Core.Utility.SafeLocker(_devices, 500, () =>
             {
                 foreach (var d in _devices)
                 {
@@ -42,7 +42,7 @@ namespace MITEVEX.BLE.W10
         internal static bool TryGet(string deviceName, out DeviceCache device)   // "out" means "reference"
         {
             DeviceCache deviceInternal = null;
-            var success = Utility.SafeLocker(_devices, 500, () =>
+            var success = MITEVEX.Utility.Core.Utility.SafeLocker(_devices, 500, () =>
             {
                 // Names need not be unique, so this returns the first match in insertion order.
                 deviceInternal = _devices.FirstOrDefault((d) => d.Name == deviceName);
@@ -54,7 +54,7 @@ namespace MITEVEX.BLE.W10
         internal static bool TryGetById(string id, out DeviceCache device)   // "out" means "reference"
         {
             DeviceCache deviceInternal = null;
-            var success = Utility.SafeLocker(_devices, 500, () =>
+            var success = MITEVEX.Utility.Core.Utility.SafeLocker(_devices, 500, () =>
             {
                 deviceInternal = _devices.FirstOrDefault((d) => d.Id == id);
             });

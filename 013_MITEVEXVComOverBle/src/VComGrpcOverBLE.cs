@@ -16,6 +16,6 @@ namespace MITEVEX.VComOverBle
         /// Only the layer differs, and it selects the LayerUtility timeouts used by IsAlive and
         /// IsPingable.
         /// </summary>
-        public override e_VComLayer Layer => e_VComLayer.GRPC;
+        public override e_VComLayer Layer => e_VComLayer.GRPC_OVER_BLE;
     }
 }

@@ -112,7 +112,7 @@ namespace MITEVEX.VComOverBle
         /// </summary>
         public e_VComStatus Status => (e_VComStatus)(byte)(_BleManager?.Status ?? 0);
 
-        public e_VComErrors Errors => _BleManager?.Errors ?? 0;
+        public e_VComErrors Errors => (e_VComErrors)(byte)(_BleManager?.Errors ?? 0);
 
         public Action<e_VComStatus> StatusChanged
         {
@@ -266,7 +266,7 @@ namespace MITEVEX.VComOverBle
 
 
 
-        public bool PrintBleSupported => (_BleManager.Features & FeatureFlags.Print) == FeatureFlags.Print;
+        public bool PrintBleSupported => (_BleManager.Features & e_BleFeatureSupport.Print) == e_BleFeatureSupport.Print;
 
         /// <summary>
         /// Cancella il buffer di ricezione
@@ -368,7 +368,7 @@ namespace MITEVEX.VComOverBle
 
         protected bool SafeLock(object locker, int timeoutMs, Action action)
         {
-            return Utility.SafeLocker(locker, timeoutMs, action);
+            return MITEVEX.Utility.Core.Utility.SafeLocker(locker, timeoutMs, action);
         }
 
 

@@ -45,7 +45,7 @@ namespace MITEVEX.VComOverBle
         /// <summary>
         /// Selects the timeouts used by IsAlive and IsPingable.
         /// </summary>
-        public override e_VComLayer Layer => e_VComLayer.HTTP;
+        public override e_VComLayer Layer => e_VComLayer.TIO;
 
         public override int ConnectStart(string deviceName, int scanTimeoutMs, int connectTimeoutMs, int serialPortRWTimeoutMs = 0)
         {
