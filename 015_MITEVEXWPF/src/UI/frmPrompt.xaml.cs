@@ -22,7 +22,7 @@ namespace MITEVEX.WPF.UI
         /// Builds and shows an error dialog with only the OK button. The caller argument is not
         /// used here.
         /// </summary>
-        public static void DisplayError(string caller, Exception ex, string message, Boolean blocking)
+        public static void DisplayError(string caller, Exception ex, string message, Boolean blocking = true)
         {
             frmPrompt frm = new frmPrompt();
             frm.Title = LanguageManager.Instance[702];
