@@ -156,7 +156,8 @@ namespace System.Windows.Forms.DataVisualization.Charting
         }
     }
 
-    public class Cursor
+    /// <summary>The cursor and range selection of an axis (named apart from the WPF Cursor that callers also import).</summary>
+    public class ChartCursor
     {
         public bool IsUserEnabled { get; set; }
         public bool IsUserSelectionEnabled { get; set; }
@@ -198,8 +199,8 @@ namespace System.Windows.Forms.DataVisualization.Charting
         public Axis AxisX2 { get; }
         public Axis AxisY { get; }
         public Axis AxisY2 { get; }
-        public Cursor CursorX { get; } = new Cursor();
-        public Cursor CursorY { get; } = new Cursor();
+        public ChartCursor CursorX { get; } = new ChartCursor();
+        public ChartCursor CursorY { get; } = new ChartCursor();
     }
 
     public class DataPoint
