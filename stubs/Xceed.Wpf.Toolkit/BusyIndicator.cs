@@ -20,7 +20,11 @@ namespace Xceed.Wpf.Toolkit
             set { SetValue(IsBusyProperty, value); }
         }
 
-        public BusyIndicator()
+        /// <summary>
+        /// The plain look is the template's default value, so a style or a derived control's
+        /// template replaces it.
+        /// </summary>
+        static BusyIndicator()
         {
             // Content first, then an overlay with an indeterminate bar shown only while busy.
             var grid = new FrameworkElementFactory(typeof(Grid));
@@ -28,7 +32,9 @@ namespace Xceed.Wpf.Toolkit
             grid.AppendChild(content);
 
             var overlay = new FrameworkElementFactory(typeof(Border));
-            overlay.SetValue(Border.BackgroundProperty, new SolidColorBrush(Color.FromArgb(0x80, 0xFF, 0xFF, 0xFF)));
+            var veil = new SolidColorBrush(Color.FromArgb(0x80, 0xFF, 0xFF, 0xFF));
+            veil.Freeze();
+            overlay.SetValue(Border.BackgroundProperty, veil);
             overlay.SetBinding(UIElement.VisibilityProperty, new Binding(nameof(IsBusy))
             {
                 RelativeSource = RelativeSource.TemplatedParent,
@@ -41,7 +47,7 @@ namespace Xceed.Wpf.Toolkit
             overlay.AppendChild(bar);
             grid.AppendChild(overlay);
 
-            Template = new ControlTemplate(typeof(BusyIndicator)) { VisualTree = grid };
+            TemplateProperty.OverrideMetadata(typeof(BusyIndicator), new FrameworkPropertyMetadata(new ControlTemplate(typeof(BusyIndicator)) { VisualTree = grid }));
         }
     }
 }
