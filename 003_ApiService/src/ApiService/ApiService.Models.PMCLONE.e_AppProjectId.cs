@@ -25,6 +25,14 @@ namespace ApiService
         /// This value means IOT ASSOCIATED to the ANALYSIS PROJECT - "apha"
         /// </summary>
         GALRELIA_SMART_ANALYSIS = 2,
+        /// <summary>
+        /// The default project of a Manager used before Init.
+        /// </summary>
+        Normevo = 3,
+        /// <summary>
+        /// The desktop device-support program (analyzer PC software).
+        /// </summary>
+        DEVICE_SUPPORT = 4,
     }
 }
 

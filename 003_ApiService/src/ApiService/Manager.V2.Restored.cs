@@ -34,7 +34,7 @@ namespace ApiService
         /// Each call builds a new RequestProvider with the given handler and timeout. A null
         /// timeout is passed through to the provider unchanged.
         /// </summary>
-        public static void Init(e_AppProjectId appProjectId, INativeHttpMessageHandler? h, TimeSpan? timeout = null)
+        public static void Init(e_AppProjectId appProjectId, INativeHttpMessageHandler? h = null, TimeSpan? timeout = null)
         {
             _Instance = new Manager(appProjectId, h, timeout);
         }

@@ -4,7 +4,7 @@ using Newtonsoft.Json;
 using MITEVEX.Utility.Core;
 using System;
 using System.Collections.Generic;
-using ApiService.Models.DataStructs;
+using static ApiService.Models.DataStructs;
 
 namespace ApiService.Extensions
 {

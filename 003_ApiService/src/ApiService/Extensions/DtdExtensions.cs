@@ -1,4 +1,4 @@
-using ApiService.Models.DataStructs;
+using static ApiService.Models.DataStructs;
 
 namespace ApiService.Extensions
 {

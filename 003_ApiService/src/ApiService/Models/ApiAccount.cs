@@ -27,7 +27,7 @@ namespace ApiService.Models
         public string? settings { get; set; }
         public string key { get; set; }
 
-        public string keygen(string audience)
+        public string keygen(string audience = null)
         {
             return ApiUtility.GenerateAccountKey(email, password, name, audience);
         }

@@ -1,7 +1,7 @@
 #nullable disable
 using ApiService.Extensions;
 using ApiService.Utility;
-using DataStructs;
+using static ApiService.Models.DataStructs;
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;

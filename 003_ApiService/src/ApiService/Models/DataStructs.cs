@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using MITEVEX.Lang;
 using ApiService.Utility;
@@ -295,7 +297,7 @@ public sealed class DataStructs
         /// are clear by default.
         /// </summary>
         public e_TemperatureUnit TemperatureUnit => ((Functioning & 0x80) == 0x80) ? e_TemperatureUnit.Fahrenheit : e_TemperatureUnit.Celsius;
-        public e_TimeFormat TimeFormat => ((Functioning & 0x0100) == 0x0100) ? e_TimeFormat.T24H : e_TimeFormat.T12H;
+        public e_TimeFormat TimeFormat => ((Functioning & 0x0100) == 0x0100) ? e_TimeFormat.Hour24 : e_TimeFormat.Hour12;
 
         /// <summary>
         /// The low three bits of ViewParams, 0..7.
@@ -539,7 +541,7 @@ public sealed class DataStructs
         /// <summary>
         /// Parameters bit 0x80 set means 24-hour time.
         /// </summary>
-        public e_TimeFormat TimeFormat => ((Parameters & 0x80) != 0x80) ? e_TimeFormat.T12H : e_TimeFormat.T24H;
+        public e_TimeFormat TimeFormat => ((Parameters & 0x80) != 0x80) ? e_TimeFormat.Hour12 : e_TimeFormat.Hour24;
 
         /// <summary>
         /// Parameters is the last field in the layout, at bytes 92-93 with a one-byte e_DevId, even
@@ -837,7 +839,7 @@ public sealed class DataStructs
 
         public e_TemperatureUnit TemperatureUnit => ((ThermostatParams & 0x8) == 0x8) ? e_TemperatureUnit.Fahrenheit : e_TemperatureUnit.Celsius;
         
-        public e_TimeFormat TimeFormat => ((ThermostatParams & 0x10) == 0x10) ? e_TimeFormat.T24H : e_TimeFormat.T12H;
+        public e_TimeFormat TimeFormat => ((ThermostatParams & 0x10) == 0x10) ? e_TimeFormat.Hour24 : e_TimeFormat.Hour12;
 
         public e_ThermostatManualMode ManualModePreference => ((ThermostatParams & 0x20) == 0x20) ? e_ThermostatManualMode.ManualPermanent : e_ThermostatManualMode.ManualTemporary;
         #endregion
@@ -1155,7 +1157,12 @@ public sealed class DataStructs
         [IdAssociation(e_ApiId.GFW_Par_AnalogOutHeat)]
         public ushort AnalogOutHeat;     /* 131 valore uscita analogica Caldo in 1/1024 di uno quando uno o due gemelli sono disponibili e non sono analogici */
 
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+        // The fan output follows the heat output, as its API id (6027) follows 6026; it takes the
+        // first two bytes of the reserved area, so every other field keeps its offset.
+        [IdAssociation(e_ApiId.GFW_Par_AnalogOutFan)]
+        public ushort AnalogOutFan;
+
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 6)]
         public byte[] Reserved4;
 
 
@@ -1519,7 +1526,7 @@ public sealed class DataStructs
         /// <summary>
         /// Only 1 gives 24-hour time; 0 and any other value give 12-hour.
         /// </summary>
-        public e_TimeFormat TimeFormat => Time12_24h == 1 ? e_TimeFormat.T24H : e_TimeFormat.T12H;
+        public e_TimeFormat TimeFormat => Time12_24h == 1 ? e_TimeFormat.Hour24 : e_TimeFormat.Hour12;
 
         /// <summary>
         /// True only for HCMaster HeatingWinter, the same value that forces winter mode below.

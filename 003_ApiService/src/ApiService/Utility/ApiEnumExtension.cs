@@ -1,5 +1,7 @@
+using System;
+using System.Collections.Generic;
 using ApiService.Models;
-using ApiService.Models.DataStructs;
+using static ApiService.Models.DataStructs;
 using MITEVEX.Lang.Core;
 
 namespace ApiService.Utility

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ApiService.Models;
 
 namespace ApiService.Utility

@@ -89,7 +89,14 @@ namespace ApiService.Utility
     Marketing = 1 << 1,
     ThermoTermsAndConditions = 1 << 2,     // 4
     Thermo4568911 = 1 << 3,  // 8
-    PM4TermsAndConditions = 1 << 4    // 16
+    PM4TermsAndConditions = 1 << 4,    // 16
+
+    // The analyzer app's consents: general personal data is the privacy flag, commercial use the
+    // marketing one; the other two are flags of their own.
+    PrivacyPersonalGeneral = Privacy,
+    Commercial = Marketing,
+    PrivacyPersonalCultural = 1 << 5,  // 32
+    PrivacyPersonalThird = 1 << 6      // 64
   }
 
 

@@ -1,5 +1,6 @@
+using System;
 using ApiService.Models;
-using ApiService.Models.DataStructs;
+using static ApiService.Models.DataStructs;
 using MITEVEX.Lang.Core;
 
 namespace ApiService.Utility

@@ -134,6 +134,12 @@ namespace ApiService.Utility
         [EnumMember(Value = "5004")] GFW_Meas_OutputState = 5004,
         [EnumMember(Value = "5005")] GFW_Meas_Version = 5005,
         /// <summary>
+        /// Names another version's callers give the output state measure (its bits are the
+        /// outputs: cooling, heating...).
+        /// </summary>
+        GFW_Meas_Update_1 = GFW_Meas_OutputState,
+        GFW_Meas_DigOut = GFW_Meas_OutputState,
+        /// <summary>
         /// 6000 is unassigned; the GFW_Par_ range starts at 6001.
         /// </summary>
         [EnumMember(Value = "6001")] GFW_Par_Timezone = 6001,

@@ -7,6 +7,12 @@ namespace ApiService.Utility
     {
         ANALYZER = 0,
         IOT = 3,
-        PM4 = 4
+        PM4 = 4,
+
+        /// <summary>
+        /// The name the analyzer app's account page loads with: the analyzer account, as it signs in
+        /// on the ANALYZER route.
+        /// </summary>
+        NotENG = ANALYZER
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using MITEVEX.Lang.Core;
 using System.Net;
 

@@ -20,6 +20,9 @@ namespace ApiService.Utility
         /// MAX_DEVID is 11, one past the last id. It is the count of ids and carries no EnumMember
         /// value.
         /// </summary>
-        MAX_DEVID // keep last
+        MAX_DEVID, // keep last
+
+        /// <summary>The name newer callers use for GDMBX1R_BEAGLE.</summary>
+        Beagle = GDMBX1R_BEAGLE,
     };
 }
