@@ -45,6 +45,14 @@ namespace MITEVEX.Lang.Core
             get { return !split ? GetTranslation(code.ToString().PadLeft(4, '0')) : GetTranslation(code.ToString().PadLeft(4, '0')).Replace(@"\n", Environment.NewLine); }
         }
 
+        /// <summary>
+        /// Same lookup with the ID given as text (as GetTranslation(string)).
+        /// </summary>
+        public string this[string code, bool split = false]
+        {
+            get { return !split ? GetTranslation(code) : GetTranslation(code).Replace(@"\n", Environment.NewLine); }
+        }
+
         #region METHODS
         private List<Language> _Langs;
 
