@@ -7,13 +7,28 @@ namespace MITEVEX.Lang
         /// </summary>
         DayMonthYear,
         MonthDayYear,
-        Hide
+        Hide,
+
+        // Names of the same formats used by other callers
+        EUROPEAN = DayMonthYear,
+        DateFormat_EU = DayMonthYear,
+        USA = MonthDayYear,
+        DateFormat_US = MonthDayYear,
     }
 
     public enum e_TimeFormat : byte
     {
         Hour24,
         Hour12,
-        Hide
+        Hide,
+
+        // Names of the same formats used by other callers
+        H24 = Hour24,
+        T24H = Hour24,
+        TimeFormat_24 = Hour24,
+        H12 = Hour12,
+        T12H = Hour12,
+        TimeFormat_12 = Hour12,
+        TimeFormat_12h = Hour12,
     }
 }
