@@ -59,44 +59,46 @@ namespace EllaLio.Core.Communication
         #endregion
 
         #region Function codes
+        // The K2 session checks the replies of the configuration write (41), pump (53), autozero
+        // (55), clean (56) and line switch (57) by these numbers.
         public const byte VERSION_FUNCTION = 0x01;
         public const byte SYS_INFO_FUNCTION = 0x02;
         public const byte STOP_EXECUTION_FUNCTION = 0x03;
         public const byte REMOTE_LOCK_FUNCTION = 0x04;
-        public const byte PUMP_FUNCTION = 0x05;
-        public const byte READ_CONFIGURATION_FUNCTION = 0x06;
-        public const byte WRITE_CONFIGURATION_FUNCTION = 0x07;
-        public const byte FUEL_REQ_FUNCTION = 0x08;
-        public const byte WRITE_FUELS_FUNCTION = 0x09;
-        public const byte SNAP_FUNCTION = 0x0A;
-        public const byte SNAP_K1_FUNCTION = 0x0B;
-        public const byte PLOW_EXT_FUNCTION = 0x0C;
-        public const byte PLOW_INT_FUNCTION = 0x0D;
-        public const byte SENSOR_FUNCTION = 0x0E;
-        public const byte DOWNLOAD_RECORDS_FUNCTION = 0x0F;
-        public const byte GET_CALCULATION_FUNCTION = 0x10;
-        public const byte INFOSERVICE_FUNCTION = 0x11;
-        public const byte ALARMS_FUNCTION = 0x12;
-        public const byte OPERATORS_FUNCTION = 0x13;
-        public const byte BATTERY_INFO_FUNCTION = 0x14;
-        public const byte CLEAN_FUNCTION = 0x15;
-        public const byte SWITCH_LINE_FUNCTION = 0x16;
-        public const byte AUTOZERO_FUNCTION = 0x17;
-        public const byte DATA_LOGGER_FUNCTION = 0x18;
-        public const byte MAINTENANCE_READ_FUNCTION = 0x19;
-        public const byte MAINTENANCE_WRITE_FUNCTION = 0x1A;
-        public const byte SAVE_SAMPLE_FUNCTION = 0x1B;
-        public const byte SCONTRINOHEADERS_READ_FUNCTION = 0x1C;
-        public const byte SCONTRINOHEADERS_WRITE_FUNCTION = 0x1D;
-        public const byte PRINT_FUNCTION = 0x1E;
-        public const byte DATA_STATS_FUNCTION = 0x1F;
-        public const byte WRITE_RECORD_FUNCTION = 0x20;
-        public const byte WRITE_SAMPLE_FUNCTION = 0x21;
-        public const byte REBOOT_FUNCTION = 0x22;
-        public const byte PRODUCTION_FLEX_READ_FUNCTION = 0x23;
-        public const byte PRODUCTION_FLEX_WRITE_FUNCTION = 0x24;
-        public const byte DELETE_RECORDS_FUNCTION = 0x25;
-        public const byte K1_CONFIG_FUNCTION = 0x26;
+        public const byte PUMP_FUNCTION = 53;
+        public const byte READ_CONFIGURATION_FUNCTION = 40;
+        public const byte WRITE_CONFIGURATION_FUNCTION = 41;
+        public const byte FUEL_REQ_FUNCTION = 42;
+        public const byte WRITE_FUELS_FUNCTION = 43;
+        public const byte SNAP_FUNCTION = 48;
+        public const byte SNAP_K1_FUNCTION = 49;
+        public const byte PLOW_EXT_FUNCTION = 50;
+        public const byte PLOW_INT_FUNCTION = 51;
+        public const byte SENSOR_FUNCTION = 52;
+        public const byte DOWNLOAD_RECORDS_FUNCTION = 64;
+        public const byte GET_CALCULATION_FUNCTION = 65;
+        public const byte INFOSERVICE_FUNCTION = 44;
+        public const byte ALARMS_FUNCTION = 45;
+        public const byte OPERATORS_FUNCTION = 46;
+        public const byte BATTERY_INFO_FUNCTION = 86;
+        public const byte CLEAN_FUNCTION = 56;
+        public const byte SWITCH_LINE_FUNCTION = 57;
+        public const byte AUTOZERO_FUNCTION = 55;
+        public const byte DATA_LOGGER_FUNCTION = 54;
+        public const byte MAINTENANCE_READ_FUNCTION = 83;
+        public const byte MAINTENANCE_WRITE_FUNCTION = 84;
+        public const byte SAVE_SAMPLE_FUNCTION = 69;
+        public const byte SCONTRINOHEADERS_READ_FUNCTION = 81;
+        public const byte SCONTRINOHEADERS_WRITE_FUNCTION = 82;
+        public const byte PRINT_FUNCTION = 80;
+        public const byte DATA_STATS_FUNCTION = 85;
+        public const byte WRITE_RECORD_FUNCTION = 66;
+        public const byte WRITE_SAMPLE_FUNCTION = 67;
+        public const byte REBOOT_FUNCTION = 95;
+        public const byte PRODUCTION_FLEX_READ_FUNCTION = 96;
+        public const byte PRODUCTION_FLEX_WRITE_FUNCTION = 97;
+        public const byte DELETE_RECORDS_FUNCTION = 68;
+        public const byte K1_CONFIG_FUNCTION = 98;
         #endregion
 
         #region Write targets (argument 2 of WRITE_CONFIGURATION_FUNCTION / WRITE_FUELS_FUNCTION)

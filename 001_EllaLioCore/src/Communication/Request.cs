@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Text;
 using MITEVEX.Lang;
 using MITEVEX.Utility.Core;

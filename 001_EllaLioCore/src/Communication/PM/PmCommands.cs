@@ -1,7 +1,7 @@
-using EllaLio.App.Resources;
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using EllaLio.Core.Data;
-using EllaLio.Core.Functionality;
-using EllaLio.Core.Resources;
 using MITEVEX.Utility.Core;
 
 namespace EllaLio.Core.Communication.PM
