@@ -8,7 +8,12 @@ using MITEVEX.Lang;
 using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Core;
 using MITEVEX.VCom;
+using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
 using static EllaLio.Core.Communication.CommandConstants;
 using static EllaLio.Core.Communication.CommunicationEnums;
@@ -132,7 +137,7 @@ namespace EllaLio.Core {
 
                 // Returns once the attempt ends, whether or not it succeeded, so the port state is
                 // checked next.
-                await _Comm.Connect( comPort, 3000, 3000, 1000, 3, 15000 );
+                await _Comm.Connect( comPort, 3000, 3000, 1000, 3, 15000, CancellationToken.None, false, this );
 
                 if( !_Comm.IsOpen ) {
                     _Status = ExitCode.COMPortConnectionError;
@@ -224,7 +229,7 @@ namespace EllaLio.Core {
                 Stopwatch start = Stopwatch.StartNew();
                 // The timeout is used for both connect arguments, and start also bounds the export
                 // wait below.
-                int ret = await _Comm.Connect( comPort, timeoutMs, timeoutMs, 1000, 3, 10000 );
+                int ret = await _Comm.Connect( comPort, timeoutMs, timeoutMs, 1000, 3, 10000, CancellationToken.None, false, this );
                 LSM( "connection end, ret=" + ret, nameof( ExportMemory ) );
                 if( !_Comm.IsOpen ) {
                     LSM_ERR( "no connection", null, nameof( ExportMemory ) );
@@ -404,7 +409,7 @@ namespace EllaLio.Core {
                         session.StartSessionXML( StatusChanged, _MemoryIndex1based, _FilenameXml, XmlChanged, _Snap );
                     }
                     else if( systeminfo.ProductCodeS.StartsWith( K2VComVersionDataT.PRODUCT_CODE ) ||
-                            systeminfo.ProductCodeS.StartsWith( K2VComVersionDataT.PRODUCT_CODE_SNAM ) ) {
+                            systeminfo.ProductCodeS.StartsWith( K2VComVersionDataT.PRODUCT_CODE_LORVATOR ) ) {
                         AnalyzerDataProvider.AnalyzerData = new K2AnalyzerData();
                         AnalyzerDataProvider.AnalyzerData.VComVersionSystemT = systeminfo;
 

@@ -133,6 +133,8 @@ namespace EllaLio.Core.Communication
         public byte CmdId { get; }
 
         public Request() : this((byte[])null, "", CommunicationEnums.e_DeviceFamily.Analyzer) { }
+        public Request(byte[] command, string addon = "", CommunicationEnums.e_DeviceFamily family = CommunicationEnums.e_DeviceFamily.Analyzer)
+            : this(command == null ? null : new List<byte[]>() { command }, addon, family) { }
         public byte[] Command
         {
             get
@@ -255,12 +257,12 @@ namespace EllaLio.Core.Communication
 
         private void I(string log, [System.Runtime.CompilerServices.CallerMemberName] string caller = "I")
         {
-            Logger.IS($"Request.{caller}{this}: {log} | {FramesOriginalForLog}");
+            Logger.IS($"Request.{caller}{this}: {log} | {FramesOriginalForLog}", null);
         }
 
         private void D(string log, [System.Runtime.CompilerServices.CallerMemberName] string caller = "I")
         {
-            Logger.DS($"Request.{caller}{this}: {log} | {FramesOriginalForLog}");
+            Logger.DS($"Request.{caller}{this}: {log} | {FramesOriginalForLog}", null);
         }
 
         /// <summary>

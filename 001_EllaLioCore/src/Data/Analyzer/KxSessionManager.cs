@@ -1,7 +1,5 @@
 using EllaLio.Core.Communication;
-using EllaLio.Core.Communication.KxCommands;
 using EllaLio.Core.Data.Models;
-using EllaLio.Core.K2.Communication;
 using EllaLio.Core.K2.Data.Analyzer;
 using EllaLio.Core.Report;
 using EllaLio.Core.Utils;
@@ -12,10 +10,16 @@ using Newtonsoft.Json;
 using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Core;
 using MITEVEX.VCom;
+using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
 using static EllaLio.Core.Communication.CommunicationEnums;
-using static EllaLio.Core.Data.Analyzer.LibSessionManager;
+using static EllaLio.Core.LibSessionManager;
 
 
 namespace EllaLio.Core.Data.Analyzer

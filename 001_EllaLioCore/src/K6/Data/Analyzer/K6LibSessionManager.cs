@@ -7,7 +7,7 @@ using MITEVEX.VCom;
 using static EllaLio.Core.Communication.CommandConstants;
 using static EllaLio.Core.Communication.CommunicationEnums;
 using static EllaLio.Core.Communication.Request;
-using static EllaLio.Core.Data.Analyzer.LibSessionManager;
+using static EllaLio.Core.LibSessionManager;
 
 namespace EllaLio.Core.K6.Data.Analyzer;
 
