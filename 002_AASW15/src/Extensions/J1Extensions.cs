@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using EllaLio.Core.Data.Analyzer;
 using AASW15.Models;
 using AASW15.ViewModels;

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 namespace AASW15.Interfaces;
 
 public interface IBugReporterService

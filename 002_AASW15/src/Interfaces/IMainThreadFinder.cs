@@ -1,3 +1,5 @@
+using System;
+using System.Threading.Tasks;
 namespace AASW15.Interfaces;
 
 public interface IMainThreadFinder

@@ -8,7 +8,10 @@ public enum e_RuntimePlatform : int
 {
     Android,
     iOS,
-    Windows
+    Windows,
+    // Alias names used by the desktop program for the same platform.
+    WINDOWS = Windows,
+    WinUI = Windows
 }
 
 public interface IUtilInfo

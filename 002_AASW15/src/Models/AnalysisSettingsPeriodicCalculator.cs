@@ -1,3 +1,4 @@
+using System;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Data.Analyzer.DataStructs;
 

@@ -1,3 +1,4 @@
+using System;
 using EllaLio.Core.Data.Analyzer;
 
 namespace AASW15.Models

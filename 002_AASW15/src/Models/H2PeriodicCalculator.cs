@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using EllaLio.Core.K2.Data.Analyzer;
 using AASW15.Functions;
 using AASW15.Services;

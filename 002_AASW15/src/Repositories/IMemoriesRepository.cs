@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using AASW15.Models;
 
 namespace AASW15.Repositories;

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using AASW15.Interfaces;
 using AASW15.Models;
 using AASW15.Models.J1;

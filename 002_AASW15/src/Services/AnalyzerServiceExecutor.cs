@@ -1,3 +1,5 @@
+using System;
+using System.Threading.Tasks;
 using EllaLio.Core.Communication.CommandReadResponseData;
 using EllaLio.Core.Data.Analyzer;
 using AASW15.Interfaces;

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using EllaLio.Core.Data.Analyzer;
 using AASW15.Models;
 

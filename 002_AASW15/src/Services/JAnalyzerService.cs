@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Diagnostics;
 using EllaLio.Core.Communication;
 using EllaLio.Core.Data.Analyzer;

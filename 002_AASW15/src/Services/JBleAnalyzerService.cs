@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using Google.Protobuf;
 using Google.Protobuf.WellKnownTypes;

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using EllaLio.Core.Data.Analyzer;
 using AASW15.Functions;
 using AASW15.Interfaces;
