@@ -2,7 +2,7 @@ using EllaLio.Core;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Data.Models;
 using EllaLio.Core.Report;
-using AASW15.Functions.Prefs;
+using static AASW15.Functions.Prefs;
 using static AASW15.Functions.Prefs.APP_ARCHIVE_UPLOAD_RULE;
 using AASW15.Interfaces;
 using AASW15.Services;

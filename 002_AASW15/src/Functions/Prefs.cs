@@ -21,6 +21,13 @@ public sealed class Prefs
             OverwriteMessage = 1,
             ShowQuickGuide = 2
         }
+
+        /// <summary>
+        /// Steps stored together as bit flags in one int: the presentation read, then the tutorial
+        /// (step 2).
+        /// </summary>
+        public const int READ_PRESENTATION = 1;
+        public const int TUTORIAL = 2;
     }
 
     public class APP_GUIDED_TOUR

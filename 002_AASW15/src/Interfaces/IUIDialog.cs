@@ -58,7 +58,7 @@ public interface IUIDialog
 
     void Vibrate(TimeSpan timeSpan);
 
-    void InitApiService(IDevicePh devPh);
+    void InitApiService(IDevicePh devPh = null);
     void TopPageHasNoHistorySet(bool hasNoHistory);
     Task Main(IShellNavigationService navi, Models.Device dev);
     void GoToHomePage(ISessionService session, IShellNavigationService navi);

@@ -1,0 +1,88 @@
+using MITEVEX.Lang.Core;
+
+namespace AASW15
+{
+    /// <summary>
+    /// Labels of the measures and sensors screens (LanguageManager codes).
+    /// </summary>
+    public static class LAB
+    {
+        public const int SAVE = 47;
+        public const int SETTINGS = 3147;
+        public const int THERE_ARE_UNSAVED_CHANGES_DO_YOU_WANT_TO_SAVE = 3243;
+        public const int ERRORS = 3302;
+        public const int CLOSE = 9111;
+        public const int FUNCTIONS_AND_CALIBRATIONS = 9112;
+    }
+
+    /// <summary>
+    /// Communication failure texts (LanguageManager codes).
+    /// </summary>
+    public static class FEC
+    {
+        public const int CentralWeighingCommunicationFailure = 61;
+    }
+
+    public enum Trads
+    {
+        ERROR = 702,
+        WARNING = 2900,
+        UPDATE_FAILED = 3339,
+        ADVANCED_SETTINGS = 9113,
+        ANASRV_CONFIRM_STARTUP_CALIBRTION_CHANGE = 9114,
+        REBOOT = 9115
+    }
+
+    public enum TranslatorEnum
+    {
+        T_K2PARAMS_CONFIGURATION_TITLE = 3291,
+        T_Error = 702,
+        T_PREFERENCES_TITLE = 3147,
+        T_PREFERENCE_SAVE_SETTINGS = 3243,
+        AC_YES = 3226,
+        AC_NO = 9116,
+        AC_CONFIRM = 9117
+    }
+
+    public enum TypeTransEnum
+    {
+        STR_INFO_20 = 120,
+        STR_BUT_OK = 180,
+        CELL_FUEL = 264,
+        STR_OPERATOR = 273,
+        STR_TIT_WARNING_1 = 2900,
+        STR_ANALYZER_DATALOGGER_SEGUIMIENTO = 9118
+    }
+
+    /// <summary>
+    /// Labels of the CSV mapping fields. Instance is the program's language manager.
+    /// </summary>
+    public static class AppRes
+    {
+        public static LanguageManager Instance => LanguageManager.Instance;
+
+        public enum ID
+        {
+            THS_ThsDate = 261,
+            Import_typeGas = 168,
+            EDIT_BuildingBlockActions_NoteButtonLbl = 277,
+            CommonPanels_Name = 535,
+            EDIT_BuildingBlockActions_DiscardButtonLbl = 3142,
+            Import_Alarm = 4285,
+            Alarms_AlarmDateTimeAck = 9119,
+            CommonPanels_Desc = 9120,
+            EDIT_BuildingBlockActions_AckAndApproveLbl = 9121,
+            EDIT_BuildingBlockActions_AckButtonLbl = 9122,
+            EDIT_BuildingBlockActions_ApproveButtonLbl = 9123,
+            EDIT_BuildingBlockActions_LinkAlarmButtonLbl = 9124,
+            EDIT_BuildingBlockActions_UnlockButtonLbl = 9125,
+            EDIT_BuildingBlockActions_UnlockButtonMsg = 9126,
+            Import_Action = 9127,
+            Import_AlarmCode = 9128,
+            Import_AlarmDState = 9129,
+            Import_AlarmMetaCommentId = 9130,
+            Import_AlarmTreated = 9131,
+            Import_LaneNumber = 9132
+        }
+    }
+}
