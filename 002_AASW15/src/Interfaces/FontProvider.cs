@@ -1,6 +1,8 @@
 namespace AASW15.Interfaces;
 
-using PdfSharp.Fonts;
+using System;
+using System.Linq;
+using PdfSharpCore.Fonts;
 using System.IO;
 
 public class FontProvider : IFontResolver

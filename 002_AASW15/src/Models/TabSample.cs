@@ -5,7 +5,7 @@ using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Attributes;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using MigraDoc.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel;
 using Microsoft.Maui.Controls.Shapes;
 using MITEVEX.Lang;
 using SQLite;
