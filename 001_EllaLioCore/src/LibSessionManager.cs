@@ -84,7 +84,14 @@ namespace EllaLio.Core {
             DataStructsManufacturerMismatch,
             DataStructsDealerMismatch,
             ProtocolFailure,
-            OperationCancelled
+            OperationCancelled,
+            LibraryFailure,
+            NotSupported,
+            WrongDeviceForSession,
+            NotExpectedData,
+            WrongDataLength,
+            DeviceInMaintenance,
+            UnknownError_K1serial_143
         }
         #endregion
 

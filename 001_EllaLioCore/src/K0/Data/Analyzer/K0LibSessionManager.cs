@@ -6,12 +6,7 @@ using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Communication;
 using EllaLio.Core.Utils;
 using EllaLio.Core.K0.Report;
-using EllaLio.Core.K0.Communication;
-using EllaLio.Core.K0.MathCalc;
-using EllaLio.Core.Communication.Session;
-using EllaLio.Core.Communication.Request;
-using EllaLio.Core.Communication.Session.Error;
-using EllaLio.Core.K0.Data.Analyzer.Config;
+using static EllaLio.Core.LibSessionManager;
 
 namespace EllaLio.Core.K0.Data.Analyzer
 {
@@ -39,7 +34,7 @@ namespace EllaLio.Core.K0.Data.Analyzer
                 ProgressUpdater?.Invoke(e_ProgressType.Bootstrap, 50, LanguageManager.Instance[3115, false], LanguageManager.Instance[3115, false]);
             }
 
-            var request = Request.New(CommandConstants.VERSION, data: "", sessionPath).SetPrivilege(CommunicationEnums.e_CommandPrivilege.OPERATOR, CommunicationEnums.e_DeviceFamily.Analyzer, e_VComLayer.VCOM_LAYER_TCP);
+            var request = Request.New(CommandConstants.VERSION, addon: "", sessionPath).SetPrivilege(CommunicationEnums.e_CommandPrivilege.OPERATOR, CommunicationEnums.e_DeviceFamily.Analyzer, e_VComLayer.VCOM_LAYER_TCP);
 
             request.Action = versionResponse;
             request.ActionFail = protocolActionFailed;
@@ -123,7 +118,7 @@ namespace EllaLio.Core.K0.Data.Analyzer
         {
             if (_CancelTokenBootstrap.IsCancellationRequested) return;
             // [CM092_U121] 1 - Send CONFIG REQ ([CM092CFG]) (start download configuration)
-            var request = Request.New(CommandConstants.CONFIG_ALL_REQ, data: "", sessionPath).SetPrivilege(CommunicationEnums.e_CommandPrivilege.OPERATOR, CommunicationEnums.e_DeviceFamily.Analyzer, e_VComLayer.VCOM_LAYER_TCP);
+            var request = Request.New(CommandConstants.CONFIG_ALL_REQ, addon: "", sessionPath).SetPrivilege(CommunicationEnums.e_CommandPrivilege.OPERATOR, CommunicationEnums.e_DeviceFamily.Analyzer, e_VComLayer.VCOM_LAYER_TCP);
 
             request.Action = configurationResponse;
             request.ActionFail = protocolActionFailed;
@@ -489,7 +484,7 @@ namespace EllaLio.Core.K0.Data.Analyzer
                         byte[] rawDataOut = new byte[512];
                         Array.Copy(rawData, 0, rawDataOut, 0, 512);
 
-                        var request = Request.New(new GetCalculationOperation(AnalyzerDataProvider.AnalyzerData.MemorySlots[currAVGRequestIndex].Number, 0, rawDataOut).GetWriteCommand(), data: "", CommunicationEnums.e_AnalyzerSessionPath.Xml).SetPrivilege(CommunicationEnums.e_CommandPrivilege.OPERATOR, _Comm.Family, _Comm.Layer);
+                        var request = Request.New(new GetCalculationOperation(AnalyzerDataProvider.AnalyzerData.MemorySlots[currAVGRequestIndex].Number, 0, rawDataOut).GetWriteCommand(), addon: "", CommunicationEnums.e_AnalyzerSessionPath.Xml).SetPrivilege(CommunicationEnums.e_CommandPrivilege.OPERATOR, _Comm.Family, _Comm.Layer);
 
                         request.Action = analysisAVGlResponse;
                         request.ActionFail = protocolActionFailed;
@@ -536,7 +531,7 @@ namespace EllaLio.Core.K0.Data.Analyzer
                     byte[] rawDataOut = new byte[rawData.Length - 512];
                     Array.Copy(rawData, 512, rawDataOut, 0, rawData.Length - 512);
 
-                    var request = Request.New(new GetCalculationOperation(AnalyzerDataProvider.AnalyzerData.MemorySlots[currAVGRequestIndex].Number, 1, rawDataOut).GetWriteCommand(), data: "", CommunicationEnums.e_AnalyzerSessionPath.Xml).SetPrivilege(CommunicationEnums.e_CommandPrivilege.OPERATOR, _Comm.Family, _Comm.Layer);
+                    var request = Request.New(new GetCalculationOperation(AnalyzerDataProvider.AnalyzerData.MemorySlots[currAVGRequestIndex].Number, 1, rawDataOut).GetWriteCommand(), addon: "", CommunicationEnums.e_AnalyzerSessionPath.Xml).SetPrivilege(CommunicationEnums.e_CommandPrivilege.OPERATOR, _Comm.Family, _Comm.Layer);
 
                     request.Action = analysisAVG2Response;
                     request.ActionFail = protocolActionFailed;
@@ -627,7 +622,7 @@ namespace EllaLio.Core.K0.Data.Analyzer
         /// </summary>
         protected override void DownloadSnap(CommunicationEnums.e_AnalyzerSessionPath sessionPath)
         {
-            var request = Request.New(CommandConstants.SNAP, data: "", sessionPath).SetPrivilege(CommunicationEnums.e_CommandPrivilege.OPERATOR, CommunicationEnums.e_DeviceFamily.Analyzer, e_VComLayer.VCOM_LAYER_TCP);
+            var request = Request.New(CommandConstants.SNAP, addon: "", sessionPath).SetPrivilege(CommunicationEnums.e_CommandPrivilege.OPERATOR, CommunicationEnums.e_DeviceFamily.Analyzer, e_VComLayer.VCOM_LAYER_TCP);
             request.Action = snapResponse;
             request.ActionFail = protocolActionFailed;
 
@@ -733,7 +728,7 @@ namespace EllaLio.Core.K0.Data.Analyzer
         /// </summary>
         protected override void PlowExtRequest(CommunicationEnums.e_AnalyzerSessionPath sessionPath)
         {
-            var request = Request.New(CommandConstants.PLOW_EXT_REQ, data: "", sessionPath).SetPrivilege(CommunicationEnums.e_CommandPrivilege.OPERATOR, CommunicationEnums.e_DeviceFamily.Analyzer, e_VComLayer.VCOM_LAYER_TCP);
+            var request = Request.New(CommandConstants.PLOW_EXT_REQ, addon: "", sessionPath).SetPrivilege(CommunicationEnums.e_CommandPrivilege.OPERATOR, CommunicationEnums.e_DeviceFamily.Analyzer, e_VComLayer.VCOM_LAYER_TCP);
 
             request.Action = plowExtResponse;
             request.ActionFail = protocolActionFailed;
@@ -763,7 +758,7 @@ namespace EllaLio.Core.K0.Data.Analyzer
         /// </summary>
         private void PlowIntRequest(CommunicationEnums.e_AnalyzerSessionPath sessionPath)
         {
-            var request = Request.New(CommandConstants.PLOW_INT_REQ, data: "", sessionPath).SetPrivilege(CommunicationEnums.e_CommandPrivilege.OPERATOR, CommunicationEnums.e_DeviceFamily.Analyzer, e_VComLayer.VCOM_LAYER_TCP);
+            var request = Request.New(CommandConstants.PLOW_INT_REQ, addon: "", sessionPath).SetPrivilege(CommunicationEnums.e_CommandPrivilege.OPERATOR, CommunicationEnums.e_DeviceFamily.Analyzer, e_VComLayer.VCOM_LAYER_TCP);
 
             request.Action = plowIntResponse;
             request.ActionFail = protocolActionFailed;

@@ -5,12 +5,10 @@ using MITEVEX.VCom;
 using EllaLio.Core.Communication;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Data.Models;
-using EllaLio.Core.K1.Communication;
 using EllaLio.Core.K1.Report;
-using EllaLio.Core.K1.Utils;
 using EllaLio.Core.Utils;
 using MITEVEX.Lang.Core;
-using EllaLio.Core.K1.Data.Models;
+using static EllaLio.Core.LibSessionManager;
 
 namespace EllaLio.Core.K1.Data.Analyzer
 {

@@ -9,7 +9,7 @@ using MITEVEX.Lang.Core;
 using EllaLio.Core.Data.Models;
 using EllaLio.Core.K2.Report;
 using MITEVEX.VCom;
-using static LTableLib;
+using static EllaLio.Core.LibSessionManager;
 using System.Collections.Generic;
 
 namespace EllaLio.Core.K2.Data.Analyzer
