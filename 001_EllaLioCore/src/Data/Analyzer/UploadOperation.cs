@@ -64,15 +64,14 @@ namespace EllaLio.Core.Data.Analyzer
             write[EllaLio.Core.Communication.CommandConstants.PROTOCOL_MINOR_INDEX] = EllaLio.Core.Communication.CommandConstants.PROTOCOL_MINOR;
             //Protocol major
             write[EllaLio.Core.Communication.CommandConstants.PROTOCOL_MAJOR_INDEX] = EllaLio.Core.Communication.CommandConstants.PROTOCOL_MAJOR;
-            // The length is written as four hex digits, and each pair is parsed back as a decimal
-            // byte. For example a length of 0x0012 gives byte0 = 12, not 0x12. A pair containing A
-            // to F fails to parse, and that byte then stays 0.
+            // The length is written as four hex digits, and each pair is parsed back as a hex
+            // byte: a length of 0x0012 gives byte0 = 0x12.
             var dataLength = Data.Length.ToString("X4");
             byte byte1 = 0, byte0 = 0;
             try
             {
-                byte1 = byte.Parse(string.Concat(dataLength[0], dataLength[1]));
-                byte0 = byte.Parse(string.Concat(dataLength[2], dataLength[3]));
+                byte1 = byte.Parse(string.Concat(dataLength[0], dataLength[1]), System.Globalization.NumberStyles.HexNumber);
+                byte0 = byte.Parse(string.Concat(dataLength[2], dataLength[3]), System.Globalization.NumberStyles.HexNumber);
             }
             catch
             {
