@@ -1,3 +1,5 @@
+using System;
+using System.Threading.Tasks;
 using AASW15.Models;
 using AASW15.Services;
 using AASW15.ViewModels;
@@ -56,7 +58,7 @@ public interface IUIDialog
 
     void Vibrate(TimeSpan timeSpan);
 
-    void InitApiService(IDevicePh devPh);
+    void InitApiService(IDevicePh devPh = null);
     void TopPageHasNoHistorySet(bool hasNoHistory);
     Task Main(IShellNavigationService navi, Models.Device dev);
     void GoToHomePage(ISessionService session, IShellNavigationService navi);
