@@ -1,6 +1,4 @@
 using EllaLio.Core.Data.Analyzer;
-using EllaLio.Core.K1.Data;
-using EllaLio.Core.Runnable;
 using MITEVEX.J1Comm.Report;
 using sw.j1grpc;
 

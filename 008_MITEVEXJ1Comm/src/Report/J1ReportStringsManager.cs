@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using EllaLio.Core.Analyzer.Calculation;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Report;
 using EllaLio.Core.Utils;
@@ -85,6 +84,15 @@ namespace MITEVEX.J1Comm.Report
 			alarmed = sample.GetMeasureAlarm(rpt);
 			// The sample must be a J1Sample, otherwise the cast yields null and the call throws.
 			return (sample as J1Sample).GetMeasureValue(j1Meas, AdE);
+		}
+
+		/// <summary>
+		/// A J1 snapshot is no DataOutput of measures: the J1 service builds its record from the
+		/// snapshot's elements itself (JAnalyzerService.SampleGetFromSnap).
+		/// </summary>
+		public override MemorySlotLib ConvertSnapToMemory(DataOutput dt, DateTime sampleDate, ushort? sampleNumber, AnalyzerData aData, string notes = null)
+		{
+			throw new NotSupportedException();
 		}
 
 		#endregion
