@@ -3,7 +3,6 @@ using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Data.Models;
 using EllaLio.Core.Utils;
 using AASW15.Functions;
-using AASW15.Helpers;
 using AASW15.Models;
 using AASW15.Services;
 using MITEVEX.Lang.Core;

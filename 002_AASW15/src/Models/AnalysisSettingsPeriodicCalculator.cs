@@ -1,6 +1,6 @@
 using System;
 using EllaLio.Core.Data.Analyzer;
-using EllaLio.Core.Data.Analyzer.DataStructs;
+using static EllaLio.Core.Data.Analyzer.DataStructs;
 
 namespace AASW15.Models
 {

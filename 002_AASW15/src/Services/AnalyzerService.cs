@@ -3,7 +3,6 @@ using EllaLio.Core.Communication.CommandReadResponseData;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Data.Models;
 using EllaLio.Core.Utils;
-using AASW15.Helpers;
 using AASW15.Interfaces;
 using AASW15.Models;
 using CommunityToolkit.Mvvm.Messaging;

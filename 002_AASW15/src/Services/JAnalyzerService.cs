@@ -12,8 +12,6 @@ using AASW15.Functions;
 using AASW15.Interfaces;
 using AASW15.Models;
 using AASW15.Models.J1;
-using AASW15.Popups.KeyboardPopup;
-using AASW15.Popups.LoadingPopup;
 using MITEVEX.J1Comm.Data;
 using MITEVEX.J1Comm.Report;
 using MITEVEX.Lang.Core;
