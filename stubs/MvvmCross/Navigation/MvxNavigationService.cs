@@ -5,6 +5,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using MvvmCross.IoC;
@@ -36,7 +38,8 @@ namespace MvvmCross.Navigation
 
         /// <summary>
         /// The route's name is the view model type name; the query holds the parameters as
-        /// key=value pairs split at each "&amp;key=" (values are not URL-encoded). An unknown route
+        /// key=value pairs (values are not URL-encoded): a JSON value ends where the JSON ends, any
+        /// other value at the next "&amp;key=". An unknown route
         /// gives false.
         /// </summary>
         public async Task<bool> Navigate(string path, IMvxBundle presentationBundle = null)
@@ -107,18 +110,48 @@ namespace MvvmCross.Navigation
                 return false;
 
             var data = new Dictionary<string, string>();
-            if (!string.IsNullOrEmpty(query))
+            int position = 0;
+            while (!string.IsNullOrEmpty(query) && position < query.Length)
             {
-                var keys = Regex.Matches(query, @"(?:^|&)([A-Za-z_][A-Za-z0-9_]*)=");
-                for (int i = 0; i < keys.Count; i++)
+                var key = Regex.Match(query.Substring(position), @"^([A-Za-z_][A-Za-z0-9_]*)=");
+                if (!key.Success)
+                    break;
+                int start = position + key.Length;
+                int end = JsonValueEnd(query, start);
+                if (end < 0)
                 {
-                    int start = keys[i].Index + keys[i].Length;
-                    int end = i + 1 < keys.Count ? keys[i + 1].Index : query.Length;
-                    data[keys[i].Groups[1].Value] = query.Substring(start, end - start);
+                    var next = Regex.Match(query.Substring(start), @"&[A-Za-z_][A-Za-z0-9_]*=");
+                    end = next.Success ? start + next.Index : query.Length;
                 }
+                data[key.Groups[1].Value] = query.Substring(start, end - start);
+                position = end + 1;
             }
             parameters = new MvxBundle(data);
             return true;
+        }
+
+        /// <summary>
+        /// The end of a JSON value starting at start when one is there and is followed by "&amp;"
+        /// or the end of the query, else -1.
+        /// </summary>
+        private static int JsonValueEnd(string query, int start)
+        {
+            string rest = query.Substring(start);
+            var bytes = Encoding.UTF8.GetBytes(rest);
+            try
+            {
+                var reader = new Utf8JsonReader(bytes, new JsonReaderOptions { AllowMultipleValues = true });
+                if (!reader.Read())
+                    return -1;
+                reader.Skip();
+                int length = Encoding.UTF8.GetCharCount(bytes, 0, (int)reader.BytesConsumed);
+                if (length == rest.Length || rest[length] == '&')
+                    return start + length;
+            }
+            catch (JsonException)
+            {
+            }
+            return -1;
         }
     }
 }
