@@ -110,6 +110,14 @@ namespace AASW15.Services
         Snap,
         Print,
         FatalBlockingError,
+
+        // Names of the same stages used by callers written for another version.
+        Disconnected = PowerOff,
+        Connected = Idle,
+        PairedReset = Idle,
+        AnalyzerVersion = SerialNumber,
+        Ping = Pinging,
+        Data = Pinging,
     }
 
 
