@@ -1,4 +1,3 @@
-using SWNetwork.InterCom;
 using System.Runtime.InteropServices;
 
 namespace EllaLio.Core.EVO

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
-using SWUtility.SWSerialization;
 
 using static EllaLio.Core.K1.K1DataStructs;
 

@@ -2,6 +2,7 @@ using EllaLio.Core.Data.Analyzer;
 using MITEVEX.Lang;
 using MITEVEX.Lang.Core;
 using sw.j1grpc;
+using System.Collections.Generic;
 
 namespace EllaLio.Core.Utils {
     public class Globalization {

@@ -1,4 +1,4 @@
-using DataStructsFunctions = EllaLio.Core.Model.DataStructsFunctions;
+using DataStructsFunctions = EllaLio.Core.Data.Analyzer.DataStructsFunctions;
 
 namespace EllaLio.Core.Data.Analyzer;
 

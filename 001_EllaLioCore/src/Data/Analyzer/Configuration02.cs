@@ -1,4 +1,8 @@
-using DataStructsFunctions = EllaLio.Core.Model.DataStructsFunctions;
+using DataStructsFunctions = EllaLio.Core.Data.Analyzer.DataStructsFunctions;
+using MITEVEX.Lang;
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
 
 namespace EllaLio.Core.Data.Analyzer;
 

@@ -1,5 +1,8 @@
-using static EllaLio.Core.Model.DataStructs;
-using DataStructsFunctions = EllaLio.Core.Model.DataStructsFunctions;
+using static EllaLio.Core.Data.Analyzer.DataStructs;
+using DataStructsFunctions = EllaLio.Core.Data.Analyzer.DataStructsFunctions;
+using System;
+using System.Runtime.Serialization;
+using System.Linq;
 
 namespace EllaLio.Core.Data.Analyzer;
 

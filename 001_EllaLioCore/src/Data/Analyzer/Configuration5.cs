@@ -1,5 +1,9 @@
-using static EllaLio.Core.Model.DataStructs;
-using DataStructsFunctions = EllaLio.Core.Model.DataStructsFunctions;
+using static EllaLio.Core.Data.Analyzer.DataStructs;
+using DataStructsFunctions = EllaLio.Core.Data.Analyzer.DataStructsFunctions;
+using MITEVEX.Lang;
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
 
 namespace EllaLio.Core.Data.Analyzer;
 

@@ -1,6 +1,3 @@
-using AASW05_Lib.Core.Data;
-using EllaLio.Core.General.Extensions;
-using EllaLio.Core.Packet;
 using EllaLio.Core.Report;
 using MITEVEX.Utility.Core;
 using System;
@@ -44,8 +41,8 @@ namespace EllaLio.Core.Data.Analyzer
         /// Tests one flag bit in the statuses mask. Other bits set at the same time do not affect
         /// the result.
         /// </summary>
-        public virtual Boolean DataLoggerL1 { get { return (DataLoggerSample.statuses & EllaLio.UnityUnsafe.DL_STATUSES_ENUM.L1_STATUS) == EllaLio.UnityUnsafe.DL_STATUSES_ENUM.L1_STATUS; } }
-        public virtual Boolean DataLoggerL2 { get { return (DataLoggerSample.statuses & EllaLio.UnityUnsafe.DL_STATUSES_ENUM.L2_STATUS) == EllaLio.UnityUnsafe.DL_STATUSES_ENUM.L2_STATUS; } }
+        public virtual Boolean DataLoggerL1 { get { return (DataLoggerSample.statuses & EllaLio.Core.Data.Analyzer.DL_STATUSES_ENUM.L1_STATUS) == EllaLio.Core.Data.Analyzer.DL_STATUSES_ENUM.L1_STATUS; } }
+        public virtual Boolean DataLoggerL2 { get { return (DataLoggerSample.statuses & EllaLio.Core.Data.Analyzer.DL_STATUSES_ENUM.L2_STATUS) == EllaLio.Core.Data.Analyzer.DL_STATUSES_ENUM.L2_STATUS; } }
         /// <summary>
         /// Reduces the logger's raw state to four states. When the on flag is anything other than
         /// exactly 1, the result is Idle whatever the status holds, and any status not listed also
@@ -59,11 +56,11 @@ namespace EllaLio.Core.Data.Analyzer
                 {
                     switch (DataLoggerSample.status)
                     {
-                        case EllaLio.UnityUnsafe.DL_STATUS_ENUM.DL_RUN:
+                        case EllaLio.Core.Data.Analyzer.DL_STATUS_ENUM.DL_RUN:
                             return e_DataLoggerSimplifiedState.Running;
-                        case EllaLio.UnityUnsafe.DL_STATUS_ENUM.DL_WAIT:
+                        case EllaLio.Core.Data.Analyzer.DL_STATUS_ENUM.DL_WAIT:
                             return e_DataLoggerSimplifiedState.WaitingToPause;
-                        case EllaLio.UnityUnsafe.DL_STATUS_ENUM.DL_PAUSE:
+                        case EllaLio.Core.Data.Analyzer.DL_STATUS_ENUM.DL_PAUSE:
                             return e_DataLoggerSimplifiedState.Paused;
                         default:
                             return e_DataLoggerSimplifiedState.Idle;

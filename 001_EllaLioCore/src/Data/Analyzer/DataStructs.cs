@@ -1,4 +1,3 @@
-using EllaLio.Core.Common;
 using EllaLio.Core.Communication;
 using EllaLio.Core.Report;
 using MITEVEX.Utility.Core;

@@ -6,14 +6,13 @@ using System.Data;
 using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Core;
 using EllaLio.Core.Data.Analyzer;
-using EllaLio.Core.Data.Analyzer.tools;
 
 namespace EllaLio.Core.Data.Analyzer
 {
     public static class DataStructsFunctions
     {
 
-        public static MEAS_TYPE_ENUM GetMeasTypeNormalizedType(MEAS_TYPE_ENUM measType)
+        public static MEAS_TYPE_ENUM GetMeasTypeNormalizedType(this MEAS_TYPE_ENUM measType)
         {
             // Grouping collapses sensor variants (low, diluted, high range) into one
             // representative type. All CO2IR variants map to CO2IR_20. Unlisted types map to
@@ -489,7 +488,7 @@ namespace EllaLio.Core.Data.Analyzer
             return MUlist;
         }
 
-        public static string MeasTypeToString(MEAS_TYPE_ENUM type, bool addInfoRange, byte gasIndex1Based)
+        public static string MeasTypeToString(this MEAS_TYPE_ENUM type, bool addInfoRange, byte gasIndex1Based)
         {
             var retStr = "";
 
@@ -1154,7 +1153,7 @@ namespace EllaLio.Core.Data.Analyzer
         }
 
 
-        public static m64 UnitConvGas(m64 meas, Fuel fuel, Configuration5 cfg5)
+        public static m64 UnitConvGas(this m64 meas, Fuel fuel, Configuration5 cfg5)
         {
             if ((meas != null) && (meas.Status != MEAS_STATUS_ENUM.MEAS_ABSENT) && (fuel != null))
             {
@@ -1304,7 +1303,7 @@ namespace EllaLio.Core.Data.Analyzer
             return retUnit;
         }
 
-        public static bool UnitGasEnergy(m64 meas, Configuration5 cfg5)
+        public static bool UnitGasEnergy(this m64 meas, Configuration5 cfg5)
         {
             bool retValue = false;
 

@@ -5,6 +5,7 @@ using MITEVEX.Lang;
 using MITEVEX.Lang.Core;
 using System.Runtime.Serialization;
 using static EllaLio.Core.Communication.CommunicationUtils;
+using System;
 
 namespace EllaLio.Core.Data.Analyzer
 {

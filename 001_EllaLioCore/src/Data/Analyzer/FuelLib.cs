@@ -2,7 +2,7 @@ using EllaLio.Core.Data.Utils;
 using MITEVEX.Lang;
 using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Core;
-using static EllaLio.Core.DataStructs;
+using System.Collections.Generic;
 
 namespace EllaLio.Core.Data.Analyzer
 {

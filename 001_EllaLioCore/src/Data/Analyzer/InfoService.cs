@@ -1,7 +1,7 @@
-using EllaLio.Core.Configuration;
 using EllaLio.Core.Data.Utils;
 using MITEVEX.Utility.Core;
 using System.Runtime.Serialization;
+using System;
 
 namespace EllaLio.Core.Data.Analyzer
 {

@@ -2,7 +2,6 @@ using CsvHelper;
 using sw.j1grpc;
 using MITEVEX.Lang;
 using MITEVEX.Lang.Core;
-using MITEVEX.VCom.Bind;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,6 @@ using Google.Protobuf.Collections;
 using sw.j1grpc;
 using MITEVEX.Lang;
 using MITEVEX.Lang.Core;
-using MITEVEX.VCom.Bind;
 
 namespace EllaLio.Core.Data.Analyzer
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using EllaLio.Core.Data.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using MITEVEX.VCom.Bind;
 
 namespace EllaLio.Core.Data.Analyzer
 {
@@ -13,5 +12,6 @@ namespace EllaLio.Core.Data.Analyzer
     public abstract class OperatorsLib : VComBindable
     {
         public abstract List<Operator> List { get; }
+        public abstract OperatorsLib Copy();
     }
 }

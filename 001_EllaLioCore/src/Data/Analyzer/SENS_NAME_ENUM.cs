@@ -71,5 +71,11 @@ namespace EllaLio.Core.Data.Analyzer
 		/// </summary>
 		SENS_AACSE81R  = 49,// -> classified CO      reverse COX
 		SENS_NAME_MAX  = 50,
+		SENS_TE25_P140 = SENS_AACSE38_1,
+		SENS_TE25_S140 = SENS_AACSE38_2,
+		SENS_TE23_M140 = SENS_AACSE38_3,
+		SENS_AAS10P = SENS_AACSE76_1,
+		SENS_AAS10V = SENS_AACSE76_2,
+		SENS_AAS3000K25_M = SENS_AACSE76_3,
 	}
 }

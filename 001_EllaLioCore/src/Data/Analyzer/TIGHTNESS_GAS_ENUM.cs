@@ -4,10 +4,12 @@ namespace EllaLio.Core.Data.Analyzer
     public enum TIGHTNESS_GAS_ENUM
     {
         /// <summary>
-        /// TIGHTNESS_GAS_MAX (2) counts the gases. It is not a gas.
+        /// TIGHTNESS_GAS_MAX (4) counts the gases. It is not a gas.
         /// </summary>
         TIGHTNESS_GAS_AIR = 0,
         TIGHTNESS_GAS_COMB,
+        TIGHTNESS_GAS_CO2,
+        TIGHTNESS_GAS_N2,
         TIGHTNESS_GAS_MAX
 	}
 }

@@ -8,6 +8,8 @@ namespace EllaLio.Core.Data.Analyzer
 		/// </summary>
 		UNIT_TEMP_oC = 0,			// Celsius
 		UNIT_TEMP_oF,			// Fahrenheit
-		UNIT_TEMP_MAX
+		UNIT_TEMP_MAX,
+		UNIT_CENTIGRADE_GRADES = UNIT_TEMP_oC,
+		UNIT_FAHRENHEIT_GRADES = UNIT_TEMP_oF
 	}
 }

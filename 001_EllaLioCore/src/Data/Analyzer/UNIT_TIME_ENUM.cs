@@ -9,6 +9,9 @@ namespace EllaLio.Core.Data.Analyzer
 		UNIT_TIME_s = 0,			// secondi
 		UNIT_TIME_min,			// minuti
 		UNIT_TIME_h,				// ore
-		UNIT_TIME_MAX
+		UNIT_TIME_MAX,
+		TIME_US = UNIT_TIME_MAX + 1,	// microsecondi
+		TIME_MS,				// millisecondi
+		TIME_SEC = UNIT_TIME_s
 	};
 }

@@ -4,6 +4,7 @@ using EllaLio.Core.Data.Utils;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.Serialization;
+using System;
 
 namespace EllaLio.Core.Data.Analyzer;
 

@@ -60,18 +60,18 @@ public class Ventilation : VComBindable
         string returnString = "";
         switch (this.Result)
         {
-          case EllaLio.Core.Data.VENTILATION_STATUS_RESULT_ENUM.VENTILATION_STATUS_RESULT_OK:
+          case EllaLio.Core.Data.Analyzer.VENTILATION_STATUS_RESULT_ENUM.VENTILATION_STATUS_RESULT_OK:
                         // The numbers are string IDs from the language table. OK, ERROR and
                         // ANOMALIE each map to their own ID.
                         returnString = LanguageManager.Instance[1323, false];
             break;
-          case EllaLio.Core.Data.VENTILATION_STATUS_RESULT_ENUM.VENTILATION_STATUS_RESULT_ERROR:
+          case EllaLio.Core.Data.Analyzer.VENTILATION_STATUS_RESULT_ENUM.VENTILATION_STATUS_RESULT_ERROR:
                         returnString = LanguageManager.Instance[1320, false];
             break;
-          case EllaLio.Core.Data.VENTILATION_STATUS_RESULT_ENUM.VENTILATION_STATUS_RESULT_ANOMALIE:
+          case EllaLio.Core.Data.Analyzer.VENTILATION_STATUS_RESULT_ENUM.VENTILATION_STATUS_RESULT_ANOMALIE:
                         returnString = LanguageManager.Instance[1325, false];
             break;
-          case EllaLio.Core.Data.VENTILATION_STATUS_RESULT_ENUM.VENTILATION_STATUS_RESULT_NONE:
+          case EllaLio.Core.Data.Analyzer.VENTILATION_STATUS_RESULT_ENUM.VENTILATION_STATUS_RESULT_NONE:
           default:
             break;
         }

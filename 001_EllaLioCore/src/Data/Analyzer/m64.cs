@@ -2,7 +2,6 @@ using System;
 
 using MITEVEX.Lang;
 using MITEVEX.Lang.Core;
-using MITEVEX.VCom.Bind;
 
 namespace EllaLio.Core.Data.Analyzer
 {

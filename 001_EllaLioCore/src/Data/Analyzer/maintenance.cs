@@ -1,7 +1,6 @@
 using System;
 
 using EllaLio.Core.Data.Utils;
-using MITEVEX.VCom.Bind;
 
 namespace EllaLio.Core.Data.Analyzer
 {

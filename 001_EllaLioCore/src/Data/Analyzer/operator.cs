@@ -1,4 +1,3 @@
-using MITEVEX.VCom.Bind;
 
 namespace EllaLio.Core.Data.Analyzer
 {

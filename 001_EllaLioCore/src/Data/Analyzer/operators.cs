@@ -209,7 +209,7 @@ namespace EllaLio.Core.Data.Analyzer
             Row7 = _operators[7].Name;
         }
         
-        public Operators Copy()
+        public override Operators Copy()
         {
             return new Operators(ToRawByte());
         }

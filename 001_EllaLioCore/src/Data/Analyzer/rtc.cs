@@ -1,6 +1,5 @@
 using System;
 
-using MITEVEX.VCom.Bind;
 namespace EllaLio.Core.Data.Analyzer
 {
     /// <summary>

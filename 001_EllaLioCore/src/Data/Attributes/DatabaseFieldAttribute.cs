@@ -1,4 +1,6 @@
 using EllaLio.Core.Data.Models;
+using System;
+using System.Linq;
 
 namespace EllaLio.Core.Data.Attributes;
 

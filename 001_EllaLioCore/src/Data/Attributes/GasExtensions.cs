@@ -1,4 +1,5 @@
 using EllaLio.Core.Data.Analyzer;
+using System;
 
 namespace EllaLio.Core.Data.Attributes;
 

@@ -1,3 +1,4 @@
+using System;
 namespace EllaLio.Core.Data.Attributes;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using EllaLio.Core.Data.Analyzer;
 using MITEVEX.Lang.Core;
-using MITEVEX.Lang.Core.Data;
 using System;
 
 namespace EllaLio.Extensions

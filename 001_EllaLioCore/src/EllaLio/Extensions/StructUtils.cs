@@ -16,8 +16,8 @@ namespace EllaLio.Extensions
                     return false;
             }
 
-            var RawStructValue = input.ToRawByte();
-            var RawValue = second.ToRawByte();
+            var RawStructValue = Utility.ToRawByte(input);
+            var RawValue = Utility.ToRawByte(second);
             return Utility.ArrayCompare(RawStructValue, RawValue);
         }
 

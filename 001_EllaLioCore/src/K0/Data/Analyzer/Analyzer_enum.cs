@@ -27,7 +27,8 @@ namespace EllaLio.Core.K0.Data.Analyzer
         ALARM_NH3 = 14,   // Allarme NH3 gas no dil
         ALARM_H2 = 15,   // Allarme H2 gas no dil
 
-        ALARM_TYPE_MAX
+        ALARM_TYPE_MAX,
+        ALARM_UNDEF = ALARM_TYPE_MAX
     }
 
     /// <summary>

@@ -2,6 +2,8 @@ using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Report;
 using MITEVEX.Lang;
 using MITEVEX.Lang.Core;
+using System.Collections.Generic;
+using System;
 
 namespace EllaLio.Core.K0.Data.Analyzer;
 

@@ -360,7 +360,7 @@ public class K0Analysis : Analysis
 	{
 		// An out-of-range index gives a non-null m64 built by the default constructor, not a null
 		// marker.
-		m64 result = new m64(isNull: false);
+		m64 result = new m64(error: false);
 		if (gasIndex >= 0 && gasIndex < K0AnalyzerData.SENSORS_COUNT)
 		{
 			switch (gasIndex)

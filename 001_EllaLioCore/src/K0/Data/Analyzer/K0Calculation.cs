@@ -183,6 +183,19 @@ namespace EllaLio.Core.K0.Data.Analyzer
             return val;
         }
 
+        /// <summary>
+        /// The K0 CALCULATION block holds no mass or volume flow, so both read as absent.
+        /// </summary>
+        public override m64 GetM64GasMassFlow(int gasIndexZeroBased)
+        {
+            return new m64(m64.SetM64RAWStatus(new DataStructs.M64RAW(), MEAS_STATUS_ENUM.MEAS_ABSENT));
+        }
+
+        public override m64 GetM64GasVolumeFlow(int gasIndexZeroBased)
+        {
+            return new m64(m64.SetM64RAWStatus(new DataStructs.M64RAW(), MEAS_STATUS_ENUM.MEAS_ABSENT));
+        }
+
         public override byte[] ToRawByte()
         {
             return ToRawByte(instance);

@@ -64,7 +64,7 @@ namespace EllaLio.Core.K0.Data.Analyzer
                 {
                     // A serial number that cannot be converted, such as the 255-filled default,
                     // makes this getter return 0 instead of throwing.
-                    return TracciabilitàPatchToDecimal(HexUtils.GetString4Class(instance.sernum));
+                    return DataStructsFunctions.TracciabilitàPatchToDecimal(HexUtils.GetString4Class(instance.sernum));
                 }
                 catch (Exception)
                 {
@@ -79,7 +79,7 @@ namespace EllaLio.Core.K0.Data.Analyzer
         /// </summary>
         public override void SerNumSet(UInt32 value)
         {
-            HexUtils.SetString4Class(TracciabilitàPatchToString8(value), instance.sernum, 255);
+            HexUtils.SetString4Class(DataStructsFunctions.TracciabilitàPatchToString8(value), instance.sernum, 255);
         }
 
         public override string Model { get => HexUtils.GetString4Class(instance.model); set => HexUtils.SetString4Class(value, instance.model, 255); }

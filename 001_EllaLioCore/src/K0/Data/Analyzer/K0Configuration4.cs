@@ -209,13 +209,13 @@ namespace EllaLio.Core.K0.Data.Analyzer
             switch (instance.datalogger_mode)
             {
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_UNI10389:
-                    interval = AnalyzerData.Configuration4.DataloggerPeriodUNI10389;
+                    interval = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerPeriodUNI10389;
                     break;
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_BImSchV:
-                    interval = AnalyzerData.Configuration4.DataloggerPeriodBImSchV;
+                    interval = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerPeriodBImSchV;
                     break;
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_DATALOGGER:
-                    interval = AnalyzerData.Configuration4.DataloggerPeriodDataLogger;
+                    interval = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerPeriodDataLogger;
                     break;
             }
             return interval;
@@ -233,13 +233,13 @@ namespace EllaLio.Core.K0.Data.Analyzer
             switch (instance.datalogger_mode)
             {
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_UNI10389:
-                    unit = AnalyzerData.Configuration4.DataloggerUnitUNI10389;
+                    unit = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerUnitUNI10389;
                     break;
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_BImSchV:
-                    unit = AnalyzerData.Configuration4.DataloggerUnitBImSchV;
+                    unit = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerUnitBImSchV;
                     break;
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_DATALOGGER:
-                    unit = AnalyzerData.Configuration4.DataloggerUnitDataLogger;
+                    unit = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerUnitDataLogger;
                     break;
             }
             return unit;
@@ -255,13 +255,13 @@ namespace EllaLio.Core.K0.Data.Analyzer
             switch (instance.datalogger_mode)
             {
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_UNI10389:
-                    samples = AnalyzerData.Configuration4.DataloggerSampleUNI10389;
+                    samples = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerSampleUNI10389;
                     break;
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_BImSchV:
-                    samples = AnalyzerData.Configuration4.DataloggerSampleBImSchV;
+                    samples = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerSampleBImSchV;
                     break;
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_DATALOGGER:
-                    samples = AnalyzerData.Configuration4.DataloggerSampleDataLogger;
+                    samples = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerSampleDataLogger;
                     break;
             }
             return samples;

@@ -1,5 +1,5 @@
 using EllaLio.Core.Data.Analyzer;
-using EllaLio.Core.Data.Analyzer.DataStructs;
+using static EllaLio.Core.Data.Analyzer.DataStructs;
 using EllaLio.Core.Data.Utils;
 using System;
 
@@ -101,7 +101,7 @@ namespace EllaLio.Core.K0.Data.Analyzer
         {
             get
             {
-                return (instance.plant.rh_air >= 0 && instance.plant.rh_air <= 100) ? instance.plant.rh_air : 0;
+                return (instance.plant.rh_air >= 0 && instance.plant.rh_air <= 100) ? instance.plant.rh_air : 0u;
             }
             set
             {

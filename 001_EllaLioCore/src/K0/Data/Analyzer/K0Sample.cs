@@ -1,5 +1,5 @@
 using EllaLio.Core.Data.Analyzer;
-using EllaLio.Core.Data.Analyzer.DataStructs;
+using static EllaLio.Core.Data.Analyzer.DataStructs;
 using System;
 
 namespace EllaLio.Core.K0.Data.Analyzer

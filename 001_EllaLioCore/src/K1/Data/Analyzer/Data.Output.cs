@@ -2,7 +2,7 @@ using EllaLio.Core.Data;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Data.Utils;
 using System.Collections.Generic;
-using static K1DataStructs;
+using static EllaLio.Core.K1.K1DataStructs;
 using System;
 
 namespace EllaLio.Core.K1.Data.Analyzer

@@ -3,7 +3,7 @@ using EllaLio.Core.Data.Utils;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using static K1DataStructs;
+using static EllaLio.Core.K1.K1DataStructs;
 using MITEVEX.Lang.Core;
 
 namespace EllaLio.Core.K1.Data.Analyzer

@@ -1,7 +1,7 @@
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Data.Utils;
 using System;
-using static K1DataStructs;
+using static EllaLio.Core.K1.K1DataStructs;
 
 namespace EllaLio.Core.K1.Data.Analyzer
 {

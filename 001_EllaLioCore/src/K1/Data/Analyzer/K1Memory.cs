@@ -40,6 +40,29 @@ public class K1Memory : MemorySlotLib
     }
     public override uint Number { get; set; }
 
+    /// <summary>
+    /// The K1 memory image holds no customer or burner fields: these are kept on the PC side only.
+    /// </summary>
+    public override string Client { get; set; } = string.Empty;
+    public override string ClientAddress => string.Empty;
+    public override string Burner { get; set; } = string.Empty;
+
+    /// <summary>
+    /// A K1 memory carries no record or plant version, so only the family decides.
+    /// </summary>
+    public override bool Compatible(e_AnalyzerType family, byte recordVersion, byte plantVersion)
+    {
+        return family == e_AnalyzerType.K1;
+    }
+
+    /// <summary>
+    /// K1 analyses keep no analysis status, so none of them qualifies for the AdE report.
+    /// </summary>
+    public override bool IsAdEValid(uint sampleNumber)
+    {
+        return false;
+    }
+
     public override byte FuelIndex
     {
         get { return (byte)_Instance.conditions.combustible; }

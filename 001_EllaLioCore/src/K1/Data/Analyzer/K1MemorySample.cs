@@ -1,7 +1,7 @@
 using EllaLio.Core.Data.Analyzer;
 using sw.j1grpc;
 using System;
-using static EllaLio.Core.K1.Data.Analyzer.K1DataStructs;
+using static EllaLio.Core.K1.K1DataStructs;
 
 namespace EllaLio.Core.K1.Data.Analyzer;
 

@@ -1,6 +1,6 @@
 using EllaLio.Core.Data.Analyzer;
 using System;
-using static EllaLio.Core.K1.Data.Analyzer.K1DataStructs;
+using static EllaLio.Core.K1.K1DataStructs;
 
 namespace EllaLio.Core.K1.Data.Analyzer;
 

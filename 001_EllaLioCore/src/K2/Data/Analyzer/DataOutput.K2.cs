@@ -1,4 +1,3 @@
-using MITEVEX.Lang.Base;
 
 namespace EllaLio.Core.K2.Data.Analyzer
 {

@@ -1,5 +1,5 @@
 using EllaLio.Core.Data.Analyzer;
-using EllaLio.Core.Data.Analyzer.DataStructs;
+using static EllaLio.Core.Data.Analyzer.DataStructs;
 using EllaLio.Core.Report;
 using static MITEVEX.Lang.Core.LanguageManager;
 using System;

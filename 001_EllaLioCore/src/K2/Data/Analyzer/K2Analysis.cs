@@ -1,5 +1,5 @@
 using EllaLio.Core.Data.Analyzer;
-using EllaLio.Core.Data.Analyzer.DataStructs;
+using static EllaLio.Core.Data.Analyzer.DataStructs;
 using MITEVEX.Lang.Core;
 
 namespace EllaLio.Core.K2.Data.Analyzer

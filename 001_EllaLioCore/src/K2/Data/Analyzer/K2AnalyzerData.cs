@@ -1,7 +1,6 @@
-using EllaLio.Core.K2.Data.Analyzer.DataStructs;
-using EllaLio.Core.K2.Data.Analyzer.K2DataStructs;
+using static EllaLio.Core.K2.Data.Analyzer.K2DataStructs;
 using EllaLio.Core.Data.Analyzer;
-using EllaLio.Core.Data.Analyzer.DataStructs;
+using static EllaLio.Core.Data.Analyzer.DataStructs;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;

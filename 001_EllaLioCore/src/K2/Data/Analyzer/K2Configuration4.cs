@@ -4,11 +4,11 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Runtime.Serialization;
 using EllaLio.Core.Data.Analyzer;
-using K2DataStructs = EllaLio.Core.K2.Data.Analyzer.DataStructs;
+using K2DataStructs = EllaLio.Core.K2.Data.Analyzer.K2DataStructs;
 
 namespace EllaLio.Core.K2.Data.Analyzer
 {
-    using EllaLio.Core.Data.Analyzer.DataStructs;
+    using static EllaLio.Core.Data.Analyzer.DataStructs;
     using MITEVEX.Lang;
     using MITEVEX.Lang.Core;
 

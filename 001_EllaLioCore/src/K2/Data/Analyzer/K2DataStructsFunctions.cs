@@ -209,7 +209,7 @@ namespace EllaLio.Core.K2.Data.Analyzer
             switch (type)
             {
                 case ALARM_TYPE_ENUM.ALARM_O2:
-                    foreach (var b in DataStructs.MU_O2_CONCENTRATION_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = b.GetMUTrans() });
+                    foreach (var b in DataStructs.MU_O2_CONCENTRATION_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = ReportStringsManager.GetMUTrans(b) });
                     break;
                 case ALARM_TYPE_ENUM.ALARM_CO:
                 // CO, NO, NO2 and SO2 alarms all offer the CO unit list, unlike F24GetMUGas, which
@@ -217,40 +217,40 @@ namespace EllaLio.Core.K2.Data.Analyzer
                 case ALARM_TYPE_ENUM.ALARM_NO:
                 case ALARM_TYPE_ENUM.ALARM_NO2:
                 case ALARM_TYPE_ENUM.ALARM_SO2:
-                    foreach (var b in DataStructs.MU_CO_CONCENTRATION_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = b.GetMUTrans() });
+                    foreach (var b in DataStructs.MU_CO_CONCENTRATION_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = ReportStringsManager.GetMUTrans(b) });
                     break;
                 case ALARM_TYPE_ENUM.ALARM_CxHy:
-                    foreach (var b in DataStructs.MU_CxHy_CONCENTRATION_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = b.GetMUTrans() });
+                    foreach (var b in DataStructs.MU_CxHy_CONCENTRATION_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = ReportStringsManager.GetMUTrans(b) });
                     break;
                 case ALARM_TYPE_ENUM.ALARM_H2S:
-                    foreach (var b in DataStructs.MU_H2S_CONCENTRATION_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = b.GetMUTrans() });
+                    foreach (var b in DataStructs.MU_H2S_CONCENTRATION_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = ReportStringsManager.GetMUTrans(b) });
                     break;
                 case ALARM_TYPE_ENUM.ALARM_CO2IR:
-                    foreach (var b in DataStructs.MU_CO2IR_CONCENTRATION_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = b.GetMUTrans() });
+                    foreach (var b in DataStructs.MU_CO2IR_CONCENTRATION_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = ReportStringsManager.GetMUTrans(b) });
                     break;
                 case ALARM_TYPE_ENUM.ALARM_COIR:
-                    foreach (var b in DataStructs.MU_COIR_CONCENTRATION_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = b.GetMUTrans() });
+                    foreach (var b in DataStructs.MU_COIR_CONCENTRATION_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = ReportStringsManager.GetMUTrans(b) });
                     break;
                 case ALARM_TYPE_ENUM.ALARM_NH3:
-                    foreach (var b in DataStructs.MU_NH3_CONCENTRATION_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = b.GetMUTrans() });
+                    foreach (var b in DataStructs.MU_NH3_CONCENTRATION_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = ReportStringsManager.GetMUTrans(b) });
                     break;
                 case ALARM_TYPE_ENUM.ALARM_H2:
-                    foreach (var b in DataStructs.MU_H2_CONCENTRATION_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = b.GetMUTrans() });
+                    foreach (var b in DataStructs.MU_H2_CONCENTRATION_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = ReportStringsManager.GetMUTrans(b) });
                     break;
                 case ALARM_TYPE_ENUM.ALARM_HCIR:
-                    foreach (var b in DataStructs.MU_HCIR_CONCENTRATION_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = b.GetMUTrans() });
+                    foreach (var b in DataStructs.MU_HCIR_CONCENTRATION_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = ReportStringsManager.GetMUTrans(b) });
                     break;
                 // Both pressure alarm types share one unit list.
                 case ALARM_TYPE_ENUM.ALARM_PdiffInt:
                 case ALARM_TYPE_ENUM.ALARM_PlowExt:
-                    foreach (var b in DataStructs.MU_PRESSURE_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = b.GetMUTrans() });
+                    foreach (var b in DataStructs.MU_PRESSURE_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = ReportStringsManager.GetMUTrans(b) });
                     break;
                 case ALARM_TYPE_ENUM.ALARM_T1:
                 case ALARM_TYPE_ENUM.ALARM_T2:
-                    foreach (var b in DataStructs.MU_TEMPERATURE_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = b.GetMUTrans() });
+                    foreach (var b in DataStructs.MU_TEMPERATURE_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = ReportStringsManager.GetMUTrans(b) });
                     break;
                 case ALARM_TYPE_ENUM.ALARM_FLOW_RATE:
-                    foreach (var b in DataStructs.MU_FLOW_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = b.GetMUTrans() });
+                    foreach (var b in DataStructs.MU_FLOW_U) mus.Add(new EnumTrans<byte>() { Enum = (byte)b, Trans = ReportStringsManager.GetMUTrans(b) });
                     break;
             }
             return mus;

@@ -28,6 +28,12 @@ public enum ALARM_TYPE_ENUM
     ALARM_NUM_6_7_8_9,
     ALARM_NUM_6_7_8_9_INV,
     ALARM_TYPE_MAX,
+    /// <summary>
+    /// The on/off alarm kinds (no threshold, no unit): autozero error and the smoke-number alarms.
+    /// </summary>
+    ALARM_TYPE_ONOFF_ERROR = ALARM_AZ_RUN,
+    ALARM_TYPE_ONOFF_SMOKE = ALARM_NUM_6_7_8_9,
+    ALARM_TYPE_ONOFF_COMBUSTION = ALARM_NUM_6_7_8_9_INV,
 };
 
 

@@ -78,6 +78,8 @@ public enum ANALYSIS_LIST_ENUM : byte
     ANALYSIS_LIST_FlowRate,          //Flow rate
     ANALYSIS_LIST_PI,            //Pitot Press h20
     ANALYSIS_LIST_P,             //Press mbar
+    ANALYSIS_LIST_ProcInf = ANALYSIS_LIST_PI,
+    ANALYSIS_LIST_Pamb = ANALYSIS_LIST_P,
 
     ANALYSIS_LIST_NOx_ppm,      //Parametro gia ppm - NOx
     ANALYSIS_LIST_NOxRefO2_ppm, //NOxRefO2
@@ -378,7 +380,16 @@ public enum GAS_LINE_ENUM : byte
     /// </summary>
     GAS_LINE_AUTO         = 0x03,	/* ONLY TO ASK REPORT THE AUTO LINE FIX */
     GAS_LINE_DATALOGGER   = 0x04, /*seleziona line 1 e 2 in ciclo */
-    GAS_LINE_MAX
+    GAS_LINE_MAX,
+    MODE_NONE = GAS_LINE_OFF,
+    MODE_PROBE_1 = GAS_LINE_L1,
+    MODE_PROBE_2 = GAS_LINE_L2,
+    MODE_PROBE_3 = GAS_LINE_AUTO,
+    MODE_PROBE_4 = GAS_LINE_DATALOGGER,
+    LINE_1 = GAS_LINE_L1,
+    LINE_2 = GAS_LINE_L2,
+    LINE_ALL = GAS_LINE_AUTO,
+    LINE_1_2 = GAS_LINE_DATALOGGER
 };
 
 public enum LIMIT_SEL_ENUM : byte

@@ -180,7 +180,7 @@ namespace EllaLio.Core.K2.Data.Analyzer
     {
       // The copy is rebuilt from the serialized bytes, so it shares no struct state with this
       // record; samples are deep-copied one by one.
-      Data.Analyzer.Record copy = new K2Record(ToRawByte());
+      EllaLio.Core.Data.Analyzer.Record copy = new K2Record(ToRawByte());
       foreach (var sample in Samples)
         copy.Samples.Add(sample.Copy());
       return copy;
@@ -211,7 +211,7 @@ namespace EllaLio.Core.K2.Data.Analyzer
       return false;
     }
 
-    public override bool EqualsDB(Data.Analyzer.Record compare)
+    public override bool EqualsDB(EllaLio.Core.Data.Analyzer.Record compare)
     {
       if (compare == null && this == null)
         return true;

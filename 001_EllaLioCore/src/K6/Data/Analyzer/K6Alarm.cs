@@ -1,3 +1,4 @@
+using EllaLio.Core.Data.Analyzer;
 using MITEVEX.Lang;
 using MITEVEX.Lang.Core;
 using System;

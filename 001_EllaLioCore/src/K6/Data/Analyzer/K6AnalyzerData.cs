@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.K0.Data.Analyzer;
-using MITEVEX.VCom.Core.Interface;
-using MITEVEX.VCom.Core;
 
 namespace EllaLio.Core.K6.Data.Analyzer
 {

@@ -1,6 +1,5 @@
 using System;
 using EllaLio.Core.Data.Analyzer;
-using MITEVEX.VCom.Core;
 
 namespace EllaLio.Core.K6.Data.Analyzer
 {
@@ -265,6 +264,20 @@ namespace EllaLio.Core.K6.Data.Analyzer
                 }
             }
             return res;
+        }
+
+        /// <summary>
+        /// The K6 CALCULATION block holds no mass or volume flow (the sample carries MASS_FLOW_K6),
+        /// so both read as absent.
+        /// </summary>
+        public override m64 GetM64GasMassFlow(int gasIndex)
+        {
+            return new m64(m64.SetM64RAWStatus(new DataStructs.M64RAW(), MEAS_STATUS_ENUM.MEAS_ABSENT));
+        }
+
+        public override m64 GetM64GasVolumeFlow(int gasIndex)
+        {
+            return new m64(m64.SetM64RAWStatus(new DataStructs.M64RAW(), MEAS_STATUS_ENUM.MEAS_ABSENT));
         }
 
         public override byte[] ToRawByte()

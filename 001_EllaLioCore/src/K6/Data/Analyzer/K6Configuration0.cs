@@ -4,6 +4,7 @@ using System.Runtime.Serialization;
 using static EllaLio.Core.Data.Analyzer.DataStructs;
 using static EllaLio.Core.Data.Analyzer.DataStructsFunctions;
 using static EllaLio.Core.K6.Data.Analyzer.K6DataStructs;
+using System;
 
 namespace EllaLio.Core.K6.Data.Analyzer
 {
@@ -142,7 +143,7 @@ namespace EllaLio.Core.K6.Data.Analyzer
                 // real zero and a blank or garbled field.
                 try
                 {
-                    return TracciabilitàPatchToDecimal(this.instance.sernum.GetString4Class());
+                    return DataStructsFunctions.TracciabilitàPatchToDecimal(this.instance.sernum.GetString4Class());
                 }
                 catch
                 {
@@ -157,7 +158,7 @@ namespace EllaLio.Core.K6.Data.Analyzer
         /// </summary>
         public override void SerNumSet(uint value)
         {
-            TracciabilitàPatchToString8(value).SetString4Class(this.instance.sernum, 0xFF);
+            DataStructsFunctions.TracciabilitàPatchToString8(value).SetString4Class(this.instance.sernum, 0xFF);
         }
 
         #endregion

@@ -2,7 +2,7 @@ using System;
 using EllaLio.Core.Data.Analyzer;
 using System.Runtime.Serialization;
 using System.Linq;
-using K6DataStructs;
+using static EllaLio.Core.K6.Data.Analyzer.K6DataStructs;
 
 namespace EllaLio.Core.K6.Data.Analyzer
 {

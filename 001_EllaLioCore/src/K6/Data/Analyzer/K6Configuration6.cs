@@ -7,7 +7,6 @@ using EllaLio.Core.Data.Analyzer;
 using Lang = MITEVEX.Lang.Core;
 using Lang2 = MITEVEX.Lang;
 using EllaLio.Core.K6.Report;
-using EllaLio.Core.K6.Report.K6ReportSections;
 
 namespace EllaLio.Core.K6.Data.Analyzer
 {

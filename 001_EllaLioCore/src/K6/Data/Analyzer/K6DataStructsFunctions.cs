@@ -65,7 +65,7 @@ namespace EllaLio.Core.K6.Data.Analyzer
                         {
                             // CO2IR_20 and CO2IR_50 share one settings field. GetNormalizedIndex
                             // converts the stored value before it is used as a list index.
-                            idxU = Configuration5.GetNormalizedIndex(30, (int)cfg5.UnitCO2IR); // jen pokud si zapamatuji, že jsou vedle sebe i v konfiguraci 
+                            idxU = Configuration5.GetNormalizedIndex(30, (byte)cfg5.UnitCO2IR); // jen pokud si zapamatuji, že jsou vedle sebe i v konfiguraci 
                         }
                         muList = DataStructs.MU_CO2IR_CONCENTRATION;
                         break;
@@ -99,7 +99,7 @@ namespace EllaLio.Core.K6.Data.Analyzer
                         {
                             // CxHy and CH4IR_PEL share MU_CxHy_CONCENTRATION and the UnitCxHy
                             // field, converted by GetNormalizedIndex.
-                            idxU = Configuration5.GetNormalizedIndex(29, (int)cfg5.UnitCxHy);
+                            idxU = Configuration5.GetNormalizedIndex(29, (byte)cfg5.UnitCxHy);
                         }
                         muList = DataStructs.MU_CxHy_CONCENTRATION;
                         break;
@@ -141,7 +141,7 @@ namespace EllaLio.Core.K6.Data.Analyzer
                         {
                             // Also needs a K6Configuration5. If the cast fails, the dashes are
                             // returned, as for COIR.
-                            idxU = Configuration5.GetNormalizedIndex(37, (int)((K6Configuration5)cfg5).UnitCH4IR);
+                            idxU = Configuration5.GetNormalizedIndex(37, (byte)((K6Configuration5)cfg5).UnitCH4IR);
                         }
                         muList = DataStructs.MU_HCIR_CONCENTRATION;
                         break;

@@ -23,6 +23,7 @@ public enum ALARM_TYPE_ENUM
     ALARM_NH3,
     ALARM_H2,
     ALARM_TYPE_MAX,
+    ALARM_LAST = ALARM_TYPE_MAX,
 };
 public enum SENS_GAS_ENUM
 {

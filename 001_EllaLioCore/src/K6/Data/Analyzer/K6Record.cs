@@ -123,7 +123,7 @@ namespace EllaLio.Core.K6.Data.Analyzer
             {
                 // Values above 100 read back as 0, while the setter still stores them, so writing
                 // 150 and reading it back returns 0.
-                return instance.plant.rh_air >= 0 && instance.plant.rh_air <= 100 ? instance.plant.rh_air : 0;
+                return instance.plant.rh_air >= 0 && instance.plant.rh_air <= 100 ? instance.plant.rh_air : 0u;
             }
             set
             {

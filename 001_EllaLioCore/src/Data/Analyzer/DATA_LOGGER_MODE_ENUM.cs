@@ -1,0 +1,16 @@
+namespace EllaLio.Core.Data.Analyzer
+{
+	/// <summary> Modalità analisi / data logger. </summary>
+	public enum DATA_LOGGER_MODE_ENUM : byte
+	{
+		DATA_LOGGER_MANUAL = 0,
+		DATA_LOGGER_DATALOGGER,
+		DATA_LOGGER_UNI10389,
+		DATA_LOGGER_BImSchV,
+		DATA_LOGGER_PERIODIC,
+		DATA_LOGGER_ATESTATION,
+		DATA_LOGGER_MODE_MAX,
+		MANUAL = DATA_LOGGER_MANUAL,
+		PERIODIC = DATA_LOGGER_PERIODIC
+	};
+}
