@@ -752,6 +752,41 @@ public class K0DataStructs : DataStructs
 
     }
 
+    //                                     DATAOUTPUT
+    // =========================================================
+    // SIZE     NAME                                    lang
+    // ---------------------------------------------------------
+    //  1   type
+    //  1   version
+    //  2   free
+    //      plant
+    //      analysis
+    //      combustible
+    //      calculation
+    //      analysis_avg_range
+    //      datalogger_sample
+    // ---------------------------------------------------------
+
+    /// <summary>
+    /// The K6 DATA_OUTPUT block without the mass flow part, which K0 has not.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct DATA_OUTPUT
+    {
+        public Byte type;                               // 1
+        public Byte version;                            // 1
+
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
+        public Byte[] free;
+
+        public PLANT plant;
+        public K0DataStructs.ANALYSIS analysis;
+        public COMBUSTIBLE combustible;
+        public K0DataStructs.CALCULATION calculation;
+        public ANALYSIS_AVG_RANGE analysis_avg_range;
+        public DATA_LOGGER_SAMPLE datalogger_sample;
+    }
+
     //                                      RECORD
     // =========================================================
     // SIZE     NAME                                    lang            
