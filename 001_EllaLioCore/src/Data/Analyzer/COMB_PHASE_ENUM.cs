@@ -10,6 +10,10 @@ namespace EllaLio.Core.Data.Analyzer
 		BOIS = SOLID,
 		FIOUL = LIQUID,
 		GAZ = GAS,
+		/// <summary>
+		/// No phase (no fuel): out of the SOLID..GAS range, so readers skip it like any value from MAX_PHASE up.
+		/// </summary>
+		ANY = MAX_PHASE,
 		ERROR = 0xFF
 	};
 }

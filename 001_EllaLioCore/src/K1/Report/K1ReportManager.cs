@@ -95,7 +95,7 @@ namespace EllaLio.Core.K1.Report
                 reportData.HeaderMatrix[i++, j + 1] = notesForRecord;
 
                 // Fuel Phase
-                reportData.HeaderMatrix[i++, j + 1] = fuel != null ? ((byte)fuel.Phase).ToString() : ((byte)PHASE.ANY).ToString();
+                reportData.HeaderMatrix[i++, j + 1] = fuel != null ? ((byte)fuel.Phase).ToString() : ((byte)COMB_PHASE_ENUM.ANY).ToString();
 
                 // HEADER CELL CHECK
                 for (int h = 0; h < ReportData.HEADER_ROWS_TOTAL; h++)

@@ -46,7 +46,7 @@ public class K1ReportStringsManager : ReportStringsManager
             case AnalysisIndex.CNC_CO_GAS_refO2:
                 // The reference-oxygen level is printed with InvariantCulture and one decimal, so
                 // a refO2 of 3 gives a label like "CO (3.0%)" whatever the user's culture.
-                rslt = LanguageManager.Instance[602] + " (" + k1cfg.analysisUser.refO2[(int)CONCENTRATION_INDEX.I_CO].ToString("0.0", CultureInfo.InvariantCulture) + "%)";
+                rslt = LanguageManager.Instance[602] + " (" + k1cfg.analysisUser.refO2[(int)MeasUnitConfig.CO].ToString("0.0", CultureInfo.InvariantCulture) + "%)";
                 break;
             case AnalysisIndex.CNC_NO_GAS:
                 rslt = LanguageManager.Instance[603];
@@ -54,7 +54,7 @@ public class K1ReportStringsManager : ReportStringsManager
             case AnalysisIndex.CNC_NO_GAS_refO2:
                 // NO, NOx and NOx refO2 labels all read the reference level from the I_NO slot, so
                 // the two labels always show the same percentage.
-                rslt = LanguageManager.Instance[603] + " (" + k1cfg.analysisUser.refO2[(int)CONCENTRATION_INDEX.I_NO].ToString("0.0", CultureInfo.InvariantCulture) + "%)";
+                rslt = LanguageManager.Instance[603] + " (" + k1cfg.analysisUser.refO2[(int)MeasUnitConfig.NO].ToString("0.0", CultureInfo.InvariantCulture) + "%)";
                 break;
             case AnalysisIndex.CNC_CO2_T:
                 rslt = LanguageManager.Instance[1102];
@@ -171,7 +171,7 @@ public class K1ReportStringsManager : ReportStringsManager
                 rslt = LanguageManager.Instance[1120];
                 break;
             case AnalysisIndex.CNC_NOx_GAS_refO2:
-                rslt = LanguageManager.Instance[1120] + " (" + k1cfg.analysisUser.refO2[(int)CONCENTRATION_INDEX.I_NO].ToString("0.0", CultureInfo.InvariantCulture) + "%)";
+                rslt = LanguageManager.Instance[1120] + " (" + k1cfg.analysisUser.refO2[(int)MeasUnitConfig.NO].ToString("0.0", CultureInfo.InvariantCulture) + "%)";
                 break;
             case AnalysisIndex.POISON_INDEX:
                 rslt = LanguageManager.Instance[1134];
@@ -208,19 +208,19 @@ public class K1ReportStringsManager : ReportStringsManager
             case AnalysisIndex.T_DT:
                 // Flue, air and differential temperature share the single TEMPERATURE unit
                 // setting.
-                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)UnitsForMemory.TEMPERATURE]);
+                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)MeasUnitConfig.T]);
             case AnalysisIndex.CNC_O2_GAS:
-                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)UnitsForMemory.O2]);
+                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)MeasUnitConfig.O2]);
             case AnalysisIndex.CNC_CO_GAS:
             case AnalysisIndex.CNC_CO_GAS_refO2:
             case AnalysisIndex.CNC_CO_GAS_ref0:
-                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)UnitsForMemory.CO]);
+                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)MeasUnitConfig.CO]);
             case AnalysisIndex.CNC_NO_GAS:
             case AnalysisIndex.CNC_NO_GAS_refO2:
             case AnalysisIndex.CNC_NO_GAS_ref0:
-                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)UnitsForMemory.NO]);
+                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)MeasUnitConfig.NO]);
             case AnalysisIndex.CNC_CO2_T:
-                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)UnitsForMemory.CO2]);
+                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)MeasUnitConfig.CO2T]);
             case AnalysisIndex.LAMBDA:
                 // Lambda is a ratio and is reported without a unit.
                 return "";
@@ -239,8 +239,8 @@ public class K1ReportStringsManager : ReportStringsManager
             case AnalysisIndex.CNC_NOx_GAS_refO2:
             case AnalysisIndex.CNC_NOx_GAS_ref0:
                 // NOx values share the NO unit setting; no separate NOx unit exists in
-                // UnitsForMemory.
-                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)UnitsForMemory.NO]);
+                // MeasUnitConfig.
+                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)MeasUnitConfig.NO]);
             case AnalysisIndex.POISON_INDEX:
                 return LanguageManager.Instance[235];
             default:
@@ -391,17 +391,17 @@ public class K1ReportStringsManager : ReportStringsManager
         {
             case AuxiliaryIndex.T_MEAS_FLUE:
             case AuxiliaryIndex.T_MEAS_AIR:
-                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)UnitsForMemory.TEMPERATURE]);
+                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)MeasUnitConfig.T]);
             case AuxiliaryIndex.P_MEAS_PRESSURE:
-                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)UnitsForMemory.PRESSURE_REL]);
+                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)MeasUnitConfig.P]);
             case AuxiliaryIndex.CNC_CO_MAX:
-                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)UnitsForMemory.CO]);
+                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)MeasUnitConfig.CO]);
             case AuxiliaryIndex.P_MEAS_DRAFT:
-                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)UnitsForMemory.DRAFT]);
+                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)MeasUnitConfig.Pdraft]);
             case AuxiliaryIndex.P_MEAS_DRAFT_RIF:
-                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)UnitsForMemory.DRAFT]);
+                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)MeasUnitConfig.Pdraft]);
             case AuxiliaryIndex.T_MEAS_DRAFT:
-                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)UnitsForMemory.TEMPERATURE]);
+                return K1DataStructsFunctions.MU(k1cfg.analysisUser.unit[(int)MeasUnitConfig.T]);
             default:
                 // T_MEAS_DT also falls through to an empty unit here.
                 return "";
