@@ -4,10 +4,11 @@ namespace EllaLio.Core.Data.Analyzer
     public enum TIGHTNESS_PLANT_ENUM : byte
     {
         /// <summary>
-        /// Stored as a byte. TIGHTNESS_PLANT_MAX (2) is the plant count.
+        /// Stored as a byte. TIGHTNESS_PLANT_MAX (3) is the plant count.
         /// </summary>
         TIGHTNESS_PLANT_INT = 0,
         TIGHTNESS_PLANT_EXT,
+        TIGHTNESS_PLANT_ATM,
         TIGHTNESS_PLANT_MAX
     }
 }

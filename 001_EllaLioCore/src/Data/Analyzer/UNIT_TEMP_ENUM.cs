@@ -10,6 +10,7 @@ namespace EllaLio.Core.Data.Analyzer
 		UNIT_TEMP_oF,			// Fahrenheit
 		UNIT_TEMP_MAX,
 		UNIT_CENTIGRADE_GRADES = UNIT_TEMP_oC,
-		UNIT_FAHRENHEIT_GRADES = UNIT_TEMP_oF
+		UNIT_FAHRENHEIT_GRADES = UNIT_TEMP_oF,
+		T_F = UNIT_TEMP_oF
 	}
 }

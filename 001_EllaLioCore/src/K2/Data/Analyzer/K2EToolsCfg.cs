@@ -163,6 +163,8 @@ public enum ANALYSIS_LIST_ENUM : byte
     /// </summary>
     ANALYSIS_LIST_DUMMY = 0xFF,
 
+    CO2 = ANALYSIS_LIST_GasCO2,
+    CoAuto = ANALYSIS_LIST_COAUTO,
 };
 
 
@@ -389,7 +391,16 @@ public enum GAS_LINE_ENUM : byte
     LINE_1 = GAS_LINE_L1,
     LINE_2 = GAS_LINE_L2,
     LINE_ALL = GAS_LINE_AUTO,
-    LINE_1_2 = GAS_LINE_DATALOGGER
+    LINE_1_2 = GAS_LINE_DATALOGGER,
+    L1 = GAS_LINE_L1,
+    L2 = GAS_LINE_L2,
+    L3 = GAS_LINE_DATALOGGER,
+    Line1 = GAS_LINE_L1,
+    Line2 = GAS_LINE_L2,
+    Both = GAS_LINE_DATALOGGER,
+    GAS_LINE_T = GAS_LINE_DATALOGGER,
+    ESBU2 = GAS_LINE_AUTO,
+    Switch = GAS_LINE_AUTO
 };
 
 public enum LIMIT_SEL_ENUM : byte
