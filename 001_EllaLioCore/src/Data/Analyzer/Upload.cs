@@ -37,5 +37,12 @@ namespace EllaLio.Core.Data.Analyzer
 
 		COMPLETED,			// Stato dopo l'upload operazione completata
 		SAMPLE_ADD,			// Stato scrittura campione su device
+
+		// Names other versions of the callers use.
+		Alarms1 = ALARMS1,
+		Alarms2 = ALARMS2,
+		USER_OPERATORS1 = OPERATORS1,
+		USER_OPERATORS2 = OPERATORS2,
+		USER_FUEL = USER_FUELS,
 	}
 }
