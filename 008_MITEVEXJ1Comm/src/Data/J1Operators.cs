@@ -19,5 +19,13 @@ namespace MITEVEX.J1Comm.Data
         }
 
         public override List<EllaLio.Core.Data.Analyzer.Operator> List => _operators;
+
+        public override OperatorsLib Copy()
+        {
+            J1Operators copy = new J1Operators();
+            foreach (EllaLio.Core.Data.Analyzer.Operator o in _operators)
+                copy.Add(o.Id, o.Name, o.Avatar, o.Order);
+            return copy;
+        }
     }
 }
