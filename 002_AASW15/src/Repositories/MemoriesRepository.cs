@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using AASW15.Interfaces;
 using AASW15.Models;
 using AASW15.Models.J1;
+using AASW15_VM.Resources;
 using Google.Protobuf;
 using sw.j1grpc;
 using SQLite;
