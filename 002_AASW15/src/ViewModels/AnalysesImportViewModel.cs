@@ -1,3 +1,5 @@
+using System.Threading;
+using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Runtime.CompilerServices;
@@ -5,20 +7,15 @@ using System.Windows.Input;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Data.Utils;
 using EllaLio.Core.Utils;
-using EllaLio.Core.Utils.J1;
-using AASW14.Models;
 using AASW15.Extensions;
 using AASW15.Functions;
 using AASW15.Interfaces;
 using AASW15.Models;
 using AASW15.Services;
-using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Mvvm.Messaging;
-using J1Comm.J1Utils;
 using Microsoft.Extensions.Logging;
 using Microsoft.Maui.Storage;
 using MITEVEX.J1Comm.Data;
-using MITEVEX.J1Comm.Functions;
 using MITEVEX.Lang.Core;
 using Logger = MITEVEX.Utility.Core.Logger;
 

@@ -12,11 +12,10 @@ using EllaLio.Core.Report;
 using EllaLio.Core.Utils;
 using AASW15.Extensions;
 using AASW15.Functions;
-using AASW15.Functions.Prefs;
+using static AASW15.Functions.Prefs;
 using AASW15.Interfaces;
 using AASW15.Models;
 using AASW15.Report;
-using AASW15.Resources.Strings;
 using AASW15.Services;
 using AASW15.ViewModels.J1;
 using CommunityToolkit.Mvvm.Input;
@@ -27,9 +26,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices;
 using MITEVEX.Lang.Core;
-using MITEVEX.Lang.Extensions;
 using static AASW15.Functions.AppCenterUtils;
-using static AASW15.Functions.Prefs.UIPrefs;
 using static AASW15.Functions.Prefs.APP_ARCHIVE_UPLOAD_RULE;
 
 namespace AASW15.ViewModels

@@ -1,8 +1,9 @@
+using System.Threading.Tasks;
+using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Data.Models;
-using EllaLio.Core.Visitors;
 using AASW15.Extensions;
 using AASW15.Functions;
 using AASW15.Interfaces;
@@ -15,7 +16,6 @@ using Microsoft.Maui.Storage;
 using Newtonsoft.Json;
 using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Core;
-using MITEVEX.VCom.Iface.Supervisors;
 using Command = Microsoft.Maui.Controls.Command;
 using Exception = System.Exception;
 

@@ -1,3 +1,6 @@
+using System.Threading.Tasks;
+using System.Collections.Generic;
+using System;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
@@ -8,7 +11,6 @@ using AASW15.Functions;
 using AASW15.Interfaces;
 using AASW15.Models;
 using AASW15.Services;
-using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.Logging;

@@ -1,3 +1,6 @@
+using System.Threading.Tasks;
+using System.Collections.Generic;
+using System;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
@@ -10,7 +13,6 @@ using AASW15.Models;
 using AASW15.Services;
 using AASW15.ViewModels.WPF;
 using AASW15.ViewModels.WPF.H2;
-using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.Logging;

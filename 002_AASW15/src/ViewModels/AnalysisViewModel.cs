@@ -1,9 +1,9 @@
-using EllaLio.Core.Communication.CommandConstants;
+using static EllaLio.Core.Communication.CommandConstants;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Data.Models;
 using EllaLio.Core.K2.Data.Analyzer;
 using AASW15.Functions;
-using AASW15.Functions.Prefs;
+using static AASW15.Functions.Prefs;
 using AASW15.Interfaces;
 using AASW15.Models;
 using AASW15.Models.Charts;

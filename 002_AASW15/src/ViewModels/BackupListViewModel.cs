@@ -1,3 +1,5 @@
+using System.Threading;
+using System;
 using EllaLio.Core;
 using AASW15.Functions;
 using AASW15.Interfaces;

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System;
 using AASW15.Functions;
 using AASW15.Interfaces;
 using AASW15.Services;

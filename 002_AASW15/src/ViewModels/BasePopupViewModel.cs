@@ -1,6 +1,5 @@
 using AASW15.Interfaces;
 using AASW15.Services;
-using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;

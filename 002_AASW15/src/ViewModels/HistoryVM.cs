@@ -1,10 +1,6 @@
 using EllaLio.Core.Data;
-using EllaLio.Core.Data.Analyzer.Configurations;
-using AASW15.ControlLibrary.ViewComponents;
 using AASW15.Models;
 
-using ApiService.Data;
-using ApiService.Data.J1Api;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Logging;

@@ -1,8 +1,9 @@
+using System.Threading.Tasks;
+using System;
 using EllaLio.Core.Data.Analyzer;
 using AASW15.Extensions;
 using AASW15.Functions;
 using AASW15.Interfaces;
-using AASW15.Resources.Languages;
 using AASW15.Services;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;

@@ -2,7 +2,6 @@ using AASW15.Functions;
 using AASW15.Models;
 using AASW15.Services;
 using AASW15.ViewModels.WPF;
-using EllaLio.Domain.Services;
 using MITEVEX.Lang.Core;
 using Google.Protobuf.WellKnownTypes;
 using Microsoft.Extensions.Logging;

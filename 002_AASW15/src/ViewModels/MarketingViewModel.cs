@@ -6,7 +6,6 @@ using MITEVEX.Utility.Core;
 using AASW15.Functions;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core;
-using EllaLio.Domain;
 using Microsoft.Extensions.Logging;
 using Microsoft.Maui.Controls;
 using System;

@@ -1,5 +1,6 @@
+using System.Threading.Tasks;
+using System;
 using System.Windows.Input;
-using EllaLio.Core.cmd;
 using AASW15.Functions;
 using AASW15.Interfaces;
 using AASW15.Localization;

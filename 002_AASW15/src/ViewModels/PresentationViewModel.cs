@@ -1,13 +1,11 @@
-using EllaLio.Model;
+using System.Windows.Input;
+using System.Threading.Tasks;
 using AASW15.Functions;
 using AASW15.Interfaces;
 using AASW15.Localization;
 using AASW15.Models;
 using AASW15.Services;
 using MITEVEX.Lang.Core;
-using EllaLio.Core.Classes;
-using EllaLio.Core.cmd;
-using EllaLio.Model._10_word;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.Logging;
 using System.Collections.ObjectModel;

@@ -1,5 +1,3 @@
-using EllaLio.Core.Classes;
-using EllaLio.Core.cmd;
 using AASW15.Interfaces;
 using AASW15.Localization;
 using AASW15.Services;

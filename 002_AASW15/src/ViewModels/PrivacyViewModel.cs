@@ -1,4 +1,4 @@
-using EllaLio.Core.cmd;
+using System.Windows.Input;
 using AASW15.Functions;
 using AASW15.Interfaces;
 using AASW15.Localization;

@@ -1,4 +1,5 @@
-using EllaLio.Core.cmd;
+using System.Threading.Tasks;
+using System;
 using EllaLio.Core.Report;
 using AASW15.Functions;
 using AASW15.Interfaces;

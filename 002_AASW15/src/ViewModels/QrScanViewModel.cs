@@ -1,6 +1,7 @@
-using EllaLio.Core.cmd;
+using System.Windows.Input;
+using System.Threading.Tasks;
+using System;
 using EllaLio.Core.Report;
-using EllaLio.Core.Report.Items.Classes;
 using AASW15.Functions;
 using AASW15.Interfaces;
 using AASW15.Localization;

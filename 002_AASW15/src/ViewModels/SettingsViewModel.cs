@@ -1,12 +1,10 @@
 using EllaLio.Core.Communication;
 using EllaLio.Core.Data.Analyzer;
-using EllaLio.Core.Data.Plant;
 using EllaLio.Core.Report;
 using AASW15.Functions;
 using AASW15.Interfaces;
 using AASW15.Models;
 using AASW15.Services;
-using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.Logging;
 using Microsoft.Maui.Controls;

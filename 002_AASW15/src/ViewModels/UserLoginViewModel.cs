@@ -14,7 +14,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using MITEVEX.Lang.Core;
-using MITEVEX.Utility.PDF;
 using System.Text.RegularExpressions;
 using ApiService;
 using ApiService.Models;

@@ -1,3 +1,6 @@
+using ApiService.Extensions;
+using System.Threading.Tasks;
+using System;
 using System.Text.RegularExpressions;
 using ApiService.Models;
 using ApiService.Utility;

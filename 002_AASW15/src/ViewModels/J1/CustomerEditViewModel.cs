@@ -1,3 +1,5 @@
+using System.Threading.Tasks;
+using System;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Utils;
 using AASW15.Extensions;
@@ -12,7 +14,6 @@ using Google.Protobuf;
 using Microsoft.Extensions.Logging;
 using sw.j1grpc;
 using MITEVEX.Lang.Core;
-using MITEVEX.Lang.Extensions;
 using MITEVEX.Utility.Core;
 using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;

@@ -1,7 +1,9 @@
+using System.Threading.Tasks;
+using System.Collections.Generic;
+using System;
 using AASW15.Extensions;
 using AASW15.Functions;
 using AASW15.Interfaces;
-using AASW15.Mapping;
 using AASW15.Models;
 using AASW15.Services;
 using CommunityToolkit.Mvvm.Messaging;

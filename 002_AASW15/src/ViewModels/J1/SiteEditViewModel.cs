@@ -1,3 +1,6 @@
+using System.Threading.Tasks;
+using System.Collections.Generic;
+using System;
 using EllaLio.Core.Report;
 using AASW15.Extensions;
 using AASW15.Functions;
@@ -5,7 +8,6 @@ using AASW15.Interfaces;
 using AASW15.Models;
 using AASW15.Report;
 using AASW15.Services;
-using AASW15.ViewModels.Core;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;

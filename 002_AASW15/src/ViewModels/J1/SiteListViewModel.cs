@@ -1,3 +1,5 @@
+using System.Threading.Tasks;
+using System;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using AASW15.Extensions;

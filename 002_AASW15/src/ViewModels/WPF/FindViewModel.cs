@@ -1,5 +1,5 @@
 using System.Windows.Input;
-using AASW15.Functions.Prefs;
+using static AASW15.Functions.Prefs;
 using AASW15.Interfaces;
 using AASW15.Services;
 using Microsoft.Extensions.Logging;

@@ -1,6 +1,5 @@
 using System.Windows.Input;
 using EllaLio.Core.Data.Analyzer;
-using AASW15.Functions.Extensions;
 using AASW15.Interfaces;
 using AASW15.Models;
 using AASW15.Services;

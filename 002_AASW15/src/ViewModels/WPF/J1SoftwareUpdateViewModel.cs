@@ -7,7 +7,6 @@ using EllaLio.Core.Data.Analyzer;
 using AASW15.Functions;
 using AASW15.Interfaces;
 using AASW15.Models;
-using AASW15.Resources.Styles;
 using AASW15.Services;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;

@@ -1,5 +1,7 @@
+using System.Threading.Tasks;
+using System.Collections.Generic;
+using System;
 using AASW15.Models;
-using AASW15.ViewModels.Content;
 using Microsoft.Extensions.Logging;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;

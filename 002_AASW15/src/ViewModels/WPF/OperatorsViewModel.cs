@@ -1,11 +1,11 @@
+using System.Threading.Tasks;
+using System;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using EllaLio.Core.Data.Analyzer;
-using EllaLio.Globals;
 using CommunityToolkit.Mvvm.Messaging;
 using AASW15.Interfaces;
-using AASW15.Messages;
 using AASW15.Models;
 using MITEVEX.Lang.Core;
 using AASW15.Services;

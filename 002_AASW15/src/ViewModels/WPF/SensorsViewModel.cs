@@ -1,14 +1,9 @@
 using EllaLio.Core.Data.Analyzer;
-using EllaLio.Core.H2.Data.Analyzer;
-using EllaLio.Core.H2.Data.Analyzer.ModbusReqResp;
-using EllaLio.Core.SafetyValuesCalculation;
-using EllaLio.Core.SafetyValuesCalculation.CalibrationTable;
 using AASW15.Functions;
 using AASW15.Interfaces;
 using AASW15.Models;
 using AASW15.Services;
 using AASW15.ViewModels.WPF.H2;
-using AASW15.Views.WPF;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;

@@ -1,5 +1,5 @@
 using EllaLio.Core.K2.Data.Analyzer;
-using AASW15.Functions.Prefs;
+using static AASW15.Functions.Prefs;
 using AASW15.Interfaces;
 using AASW15.Models;
 using AASW15.Services;

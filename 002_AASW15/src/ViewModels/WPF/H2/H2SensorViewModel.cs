@@ -1,5 +1,5 @@
 using EllaLio.Core.Data.Analyzer;
-using EllaLio.Core.Data.Analyzer.DataStructs;
+using static EllaLio.Core.Data.Analyzer.DataStructs;
 using EllaLio.Core.K2.Data.Analyzer;
 using AASW15.Functions;
 using AASW15.Interfaces;

@@ -1,12 +1,9 @@
+using System.Collections.Generic;
+using System;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Data.Models;
 using EllaLio.Core.K2.Data.Analyzer;
 using EllaLio.Core.K2.Report;
-using EVVARIO.Functions;
-using EVVARIO.Interfaces;
-using EVVARIO.Models;
-using EVVARIO.Services;
-using EVVARIO.ViewModels.WPF.LZ;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.Logging;
 using MITEVEX.Lang;
