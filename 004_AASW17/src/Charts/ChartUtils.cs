@@ -208,7 +208,7 @@ namespace AASW17.Charts
             }
         }
 
-        public static void ResetXYZoomConstraints(Chart chartOne, bool x, bool y, Cursor cursor)
+        public static void ResetXYZoomConstraints(Chart chartOne, bool x, bool y, System.Windows.Input.Cursor cursor)
         {
             chartOne.ChartAreas[0].AxisX.ScaleView.Zoomable = x;
             chartOne.ChartAreas[0].CursorX.IsUserEnabled = x;

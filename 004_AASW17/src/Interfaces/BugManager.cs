@@ -1,3 +1,5 @@
+using System;
+using System.Threading.Tasks;
 using System.Diagnostics;
 using System.Globalization;
 using System.Net.Mail;

@@ -5,7 +5,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using EllaLio.Core.Report;
 using AASW15.Interfaces;
-using PdfSharp.Fonts;
+using PdfSharpCore.Fonts;
 using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Core;
 
@@ -25,7 +25,7 @@ namespace AASW17.Interfaces
                     instance = new PDFReportCreatorW10();
                     // The PDFsharp font resolver is installed with the first instance, so
                     // documents built through Instance render with FontProvider fonts.
-                    PdfSharp.Fonts.GlobalFontSettings.FontResolver = new FontProvider();
+                    PdfSharpCore.Fonts.GlobalFontSettings.FontResolver = new FontProvider();
                 }
 
                 return instance;
@@ -137,7 +137,7 @@ namespace AASW17.Interfaces
                 File.Delete(pdf);
             }
 
-            var document = new MigraDoc.DocumentObjectModel.Document();
+            var document = new MigraDocCore.DocumentObjectModel.Document();
             // Every record gets its own section in one document, so all of them end up in a single
             // PDF.
             for (var i = 0; i < toExport.Count; i++)
@@ -145,7 +145,7 @@ namespace AASW17.Interfaces
                 CreateDocument(document, toExport[i], settings);
             }
             document.UseCmykColor = true;
-            var printer = new MigraDoc.Rendering.PdfDocumentRenderer(true)
+            var printer = new MigraDocCore.Rendering.PdfDocumentRenderer(true)
             {
                 Document = document
             };
@@ -202,10 +202,10 @@ namespace AASW17.Interfaces
                     if (File.Exists(sPdf))
                         File.Delete(sPdf);
 
-                    var document = new MigraDoc.DocumentObjectModel.Document();
+                    var document = new MigraDocCore.DocumentObjectModel.Document();
                     CreateDocument(document, reportDataToExport, settings);
                     document.UseCmykColor = true;
-                    var printer = new MigraDoc.Rendering.PdfDocumentRenderer(true)
+                    var printer = new MigraDocCore.Rendering.PdfDocumentRenderer(true)
                     {
                         Document = document
                     };
@@ -219,7 +219,7 @@ namespace AASW17.Interfaces
             }
         }
 
-        private void CreateDocument(MigraDoc.DocumentObjectModel.Document doc, ReportData rd, ReportSettings settings)
+        private void CreateDocument(MigraDocCore.DocumentObjectModel.Document doc, ReportData rd, ReportSettings settings)
         {
             if (doc != null && rd != null && rd.HeaderMatrix != null && rd.DataMatrix != null)
             {
@@ -228,11 +228,11 @@ namespace AASW17.Interfaces
                 var section = doc.AddSection();
                 // The 90pt top margin holds the header logo. It sits 65pt above the margin, 25pt
                 // from the page top, and is at most 50pt high, so it ends at 75pt.
-                section.PageSetup.TopMargin = MigraDoc.DocumentObjectModel.Unit.FromPoint(90);
-                section.PageSetup.LeftMargin = MigraDoc.DocumentObjectModel.Unit.FromPoint(40);
+                section.PageSetup.TopMargin = MigraDocCore.DocumentObjectModel.Unit.FromPoint(90);
+                section.PageSetup.LeftMargin = MigraDocCore.DocumentObjectModel.Unit.FromPoint(40);
                 // The data helpers below set this same section's right margin to 30pt, so 40pt
                 // stays only when none of them adds content.
-                section.PageSetup.RightMargin = MigraDoc.DocumentObjectModel.Unit.FromPoint(40);
+                section.PageSetup.RightMargin = MigraDocCore.DocumentObjectModel.Unit.FromPoint(40);
                 addHeader(section, settings);
                 addPageNumber(doc, section);
 
@@ -260,7 +260,7 @@ namespace AASW17.Interfaces
             }
         }
 
-        private void addHeader(MigraDoc.DocumentObjectModel.Section section, ReportSettings settings)
+        private void addHeader(MigraDocCore.DocumentObjectModel.Section section, ReportSettings settings)
         {
             // Any failure here, such as a missing banner file, ends the header at that point, and
             // the company lines below are then skipped too.
@@ -270,10 +270,10 @@ namespace AASW17.Interfaces
 
                 var imageResource = section.Headers.Primary.AddImage(settings.BannerFilePath);
                 imageResource.LockAspectRatio = true;
-                imageResource.Left = MigraDoc.DocumentObjectModel.Unit.FromPoint(-5);
-                imageResource.RelativeHorizontal = MigraDoc.DocumentObjectModel.Shapes.RelativeHorizontal.Margin;
-                imageResource.RelativeVertical = MigraDoc.DocumentObjectModel.Shapes.RelativeVertical.Margin;
-                imageResource.Top = MigraDoc.DocumentObjectModel.Unit.FromPoint(-65);
+                imageResource.Left = MigraDocCore.DocumentObjectModel.Unit.FromPoint(-5);
+                imageResource.RelativeHorizontal = MigraDocCore.DocumentObjectModel.Shapes.RelativeHorizontal.Margin;
+                imageResource.RelativeVertical = MigraDocCore.DocumentObjectModel.Shapes.RelativeVertical.Margin;
+                imageResource.Top = MigraDocCore.DocumentObjectModel.Unit.FromPoint(-65);
 
                 using (var image = System.Drawing.Image.FromFile(settings.BannerFilePath))
                 {
@@ -293,7 +293,7 @@ namespace AASW17.Interfaces
                         originalWidth = (int)(originalHeight * originalRatio);
                     }
 
-                    int a4WidthPoint = (int)MigraDoc.DocumentObjectModel.Unit.FromMillimeter(185).Point;
+                    int a4WidthPoint = (int)MigraDocCore.DocumentObjectModel.Unit.FromMillimeter(185).Point;
                     if (originalWidth > a4WidthPoint)
                     {
                         float originalRatio = (float)originalWidth / originalHeight;
@@ -313,20 +313,20 @@ namespace AASW17.Interfaces
                     label_paragraph.Format.Font.Size = 8;
                     // The 351pt indent places the company lines to the right of the logo. The
                     // negative SpaceBefore pulls the first line up.
-                    label_paragraph.Format.LeftIndent = new MigraDoc.DocumentObjectModel.Unit(351d, MigraDoc.DocumentObjectModel.UnitType.Point);
+                    label_paragraph.Format.LeftIndent = new MigraDocCore.DocumentObjectModel.Unit(351d, MigraDocCore.DocumentObjectModel.UnitType.Point);
                     label_paragraph.Format.SpaceBefore = -10;
                     var label_paragraph1 = section.Headers.Primary.AddParagraph(settings.CompanyAddress1);
                     label_paragraph1.Format.Font.Size = 8;
-                    label_paragraph1.Format.LeftIndent = new MigraDoc.DocumentObjectModel.Unit(351d, MigraDoc.DocumentObjectModel.UnitType.Point);
+                    label_paragraph1.Format.LeftIndent = new MigraDocCore.DocumentObjectModel.Unit(351d, MigraDocCore.DocumentObjectModel.UnitType.Point);
                     var label_paragraph2 = section.Headers.Primary.AddParagraph(settings.CompanyAddress2);
                     label_paragraph2.Format.Font.Size = 8;
-                    label_paragraph2.Format.LeftIndent = new MigraDoc.DocumentObjectModel.Unit(351d, MigraDoc.DocumentObjectModel.UnitType.Point);
+                    label_paragraph2.Format.LeftIndent = new MigraDocCore.DocumentObjectModel.Unit(351d, MigraDocCore.DocumentObjectModel.UnitType.Point);
                     var label_paragraph3 = section.Headers.Primary.AddParagraph(settings.CompanyAddress3);
                     label_paragraph3.Format.Font.Size = 8;
-                    label_paragraph3.Format.LeftIndent = new MigraDoc.DocumentObjectModel.Unit(351d, MigraDoc.DocumentObjectModel.UnitType.Point);
+                    label_paragraph3.Format.LeftIndent = new MigraDocCore.DocumentObjectModel.Unit(351d, MigraDocCore.DocumentObjectModel.UnitType.Point);
                     var label_paragraph4 = section.Headers.Primary.AddParagraph(settings.CompanyPhone);
                     label_paragraph4.Format.Font.Size = 8;
-                    label_paragraph4.Format.LeftIndent = new MigraDoc.DocumentObjectModel.Unit(351d, MigraDoc.DocumentObjectModel.UnitType.Point);
+                    label_paragraph4.Format.LeftIndent = new MigraDocCore.DocumentObjectModel.Unit(351d, MigraDocCore.DocumentObjectModel.UnitType.Point);
                 }
             }
             catch (Exception ex)
@@ -335,30 +335,30 @@ namespace AASW17.Interfaces
             }
         }
 
-        private void addDataHeader(MigraDoc.DocumentObjectModel.Document document, string[,] matrix, ReportSettings settings)
+        private void addDataHeader(MigraDocCore.DocumentObjectModel.Document document, string[,] matrix, ReportSettings settings)
         {
             int i, ii;
 
             if (settings.ReportAnalyzerExportAnalyzerData)
             {
                 document.LastSection.AddParagraph();
-                document.LastSection.PageSetup.RightMargin = MigraDoc.DocumentObjectModel.Unit.FromPoint(30);
+                document.LastSection.PageSetup.RightMargin = MigraDocCore.DocumentObjectModel.Unit.FromPoint(30);
 
-                document.LastSection.LastParagraph.AddFormattedText(LanguageManager.Instance.GetTranslation("0450") + ":", MigraDoc.DocumentObjectModel.TextFormat.Bold);
+                document.LastSection.LastParagraph.AddFormattedText(LanguageManager.Instance.GetTranslation("0450") + ":", MigraDocCore.DocumentObjectModel.TextFormat.Bold);
                 document.LastSection.LastParagraph.Format.SpaceAfter = 5;
 
                 var table = document.LastSection.AddTable();
                 table.Borders.Visible = true;
-                table.Borders.Color = MigraDoc.DocumentObjectModel.Colors.Gainsboro;
-                table.Borders.DistanceFromTop = MigraDoc.DocumentObjectModel.Unit.FromPoint(10);
+                table.Borders.Color = MigraDocCore.DocumentObjectModel.Colors.Gainsboro;
+                table.Borders.DistanceFromTop = MigraDocCore.DocumentObjectModel.Unit.FromPoint(10);
                 table.TopPadding = 2;
                 table.BottomPadding = 2;
                 // Six 87pt columns take 522pt, which fits in an A4 width of about 595pt less the
                 // 40pt left and 30pt right margins.
-                table.Columns.Width = MigraDoc.DocumentObjectModel.Unit.FromPoint(87);
+                table.Columns.Width = MigraDocCore.DocumentObjectModel.Unit.FromPoint(87);
 
                 for (i = 0; i < HEADER_DATA_COLUMNS; i++)
-                    table.AddColumn().Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Left;
+                    table.AddColumn().Format.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Left;
 
                 var row = table.AddRow();
 
@@ -385,12 +385,12 @@ namespace AASW17.Interfaces
                                 // Value first, then the unit from MU_COLUMN_INDEX, so "12.5" and
                                 // "bar" give "12.5 bar". Without a unit only the value is shown.
                                 string s = insertSoftHyphen(matrix[i, ReportData.MU_COLUMN_INDEX + 1] + " " + matrix[i, ReportData.MU_COLUMN_INDEX]);
-                                row.Cells[ii].AddParagraph().AddFormattedText(s, MigraDoc.DocumentObjectModel.TextFormat.Italic);
+                                row.Cells[ii].AddParagraph().AddFormattedText(s, MigraDocCore.DocumentObjectModel.TextFormat.Italic);
                             }
                             else
                             {
                                 string s = insertSoftHyphen(matrix[i, ReportData.MU_COLUMN_INDEX + 1]);
-                                row.Cells[ii].AddParagraph().AddFormattedText(s, MigraDoc.DocumentObjectModel.TextFormat.Italic);
+                                row.Cells[ii].AddParagraph().AddFormattedText(s, MigraDocCore.DocumentObjectModel.TextFormat.Italic);
                             }
                             i++;
                         }
@@ -404,28 +404,28 @@ namespace AASW17.Interfaces
             if (settings.ReportAnalyzerExportPlantData)
             {
                 document.LastSection.AddParagraph();
-                document.LastSection.LastParagraph.AddFormattedText(LanguageManager.Instance.GetTranslation("0256") + ":", MigraDoc.DocumentObjectModel.TextFormat.Bold);
+                document.LastSection.LastParagraph.AddFormattedText(LanguageManager.Instance.GetTranslation("0256") + ":", MigraDocCore.DocumentObjectModel.TextFormat.Bold);
                 // The 15pt gap only separates the plant table from an analyzer table above it.
                 if (settings.ReportAnalyzerExportAnalyzerData)
                     document.LastSection.LastParagraph.Format.SpaceBefore = 15;
                 document.LastSection.LastParagraph.Format.SpaceAfter = 5;
-                document.LastSection.PageSetup.RightMargin = MigraDoc.DocumentObjectModel.Unit.FromPoint(30);
+                document.LastSection.PageSetup.RightMargin = MigraDocCore.DocumentObjectModel.Unit.FromPoint(30);
 
                 var table = document.LastSection.AddTable();
                 table.Borders.Visible = true;
-                table.Borders.Color = MigraDoc.DocumentObjectModel.Colors.Gainsboro;
-                table.Borders.DistanceFromTop = MigraDoc.DocumentObjectModel.Unit.FromPoint(10);
+                table.Borders.Color = MigraDocCore.DocumentObjectModel.Colors.Gainsboro;
+                table.Borders.DistanceFromTop = MigraDocCore.DocumentObjectModel.Unit.FromPoint(10);
                 table.TopPadding = 2;
                 table.BottomPadding = 2;
-                table.Columns.Width = MigraDoc.DocumentObjectModel.Unit.FromPoint(87);
+                table.Columns.Width = MigraDocCore.DocumentObjectModel.Unit.FromPoint(87);
 
                 for (i = 0; i < HEADER_DATA_COLUMNS; i++)
-                    table.AddColumn().Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Left;
+                    table.AddColumn().Format.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Left;
 
                 try
                 {
                     var rows = 5;
-                    MigraDoc.DocumentObjectModel.Tables.Row row;
+                    MigraDocCore.DocumentObjectModel.Tables.Row row;
                     int firstRowOffset = ReportData.HEADER_SERIAL_NUMBER_ROW_INDEX + 1;
                     for (i = firstRowOffset; i < rows + firstRowOffset; i++)
                     {
@@ -457,12 +457,12 @@ namespace AASW17.Interfaces
                                 if (!string.IsNullOrEmpty(matrix[i + ii / 2 * rows, ReportData.MU_COLUMN_INDEX]))
                                 {
                                     string s = insertSoftHyphen(matrix[i + ii / 2 * rows, ReportData.MU_COLUMN_INDEX + 1] + " " + matrix[i + ii / 2 * rows, ReportData.MU_COLUMN_INDEX]);
-                                    row.Cells[ii].AddParagraph().AddFormattedText(s, MigraDoc.DocumentObjectModel.TextFormat.Italic);
+                                    row.Cells[ii].AddParagraph().AddFormattedText(s, MigraDocCore.DocumentObjectModel.TextFormat.Italic);
                                 }
                                 else
                                 {
                                     string s = insertSoftHyphen(matrix[i + ii / 2 * rows, ReportData.MU_COLUMN_INDEX + 1]);
-                                    row.Cells[ii].AddParagraph().AddFormattedText(s, MigraDoc.DocumentObjectModel.TextFormat.Italic);
+                                    row.Cells[ii].AddParagraph().AddFormattedText(s, MigraDocCore.DocumentObjectModel.TextFormat.Italic);
                                 }
                             }
 
@@ -474,31 +474,31 @@ namespace AASW17.Interfaces
             }
         }
 
-        private void addNotes( MigraDoc.DocumentObjectModel.Document document, string notesValue)
+        private void addNotes( MigraDocCore.DocumentObjectModel.Document document, string notesValue)
         {
             document.LastSection.AddParagraph();
             document.LastSection.LastParagraph.Format.SpaceBefore = 15;
             document.LastSection.LastParagraph.Format.SpaceAfter = 5;
-            document.LastSection.PageSetup.RightMargin = MigraDoc.DocumentObjectModel.Unit.FromPoint(30);
+            document.LastSection.PageSetup.RightMargin = MigraDocCore.DocumentObjectModel.Unit.FromPoint(30);
 
-            document.LastSection.LastParagraph.AddFormattedText(LanguageManager.Instance.GetTranslation("0277") + ":", MigraDoc.DocumentObjectModel.TextFormat.Bold);
+            document.LastSection.LastParagraph.AddFormattedText(LanguageManager.Instance.GetTranslation("0277") + ":", MigraDocCore.DocumentObjectModel.TextFormat.Bold);
             document.LastSection.LastParagraph.Format.SpaceAfter = 5;
-            document.LastSection.PageSetup.RightMargin = MigraDoc.DocumentObjectModel.Unit.FromPoint(30);
+            document.LastSection.PageSetup.RightMargin = MigraDocCore.DocumentObjectModel.Unit.FromPoint(30);
 
             var table = document.LastSection.AddTable();
             table.Borders.Visible = true;
-            table.Borders.Color = MigraDoc.DocumentObjectModel.Colors.Gainsboro;
-            table.Borders.DistanceFromTop = MigraDoc.DocumentObjectModel.Unit.FromPoint(20);
+            table.Borders.Color = MigraDocCore.DocumentObjectModel.Colors.Gainsboro;
+            table.Borders.DistanceFromTop = MigraDocCore.DocumentObjectModel.Unit.FromPoint(20);
             table.TopPadding = 2;
             table.BottomPadding = 2;
-            table.Columns.Width = MigraDoc.DocumentObjectModel.Unit.FromPoint(87);
+            table.Columns.Width = MigraDocCore.DocumentObjectModel.Unit.FromPoint(87);
 
-            table.AddColumn().Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Left;
+            table.AddColumn().Format.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Left;
             var row = table.AddRow();
-            row.Cells[0].AddParagraph().AddFormattedText(notesValue, MigraDoc.DocumentObjectModel.TextFormat.Italic);
+            row.Cells[0].AddParagraph().AddFormattedText(notesValue, MigraDocCore.DocumentObjectModel.TextFormat.Italic);
         }
 
-        private void addData(MigraDoc.DocumentObjectModel.Document document, ReportData rd, int page, ReportSettings settings)
+        private void addData(MigraDocCore.DocumentObjectModel.Document document, ReportData rd, int page, ReportSettings settings)
         {
             if (settings.ReportAnalyzerExportSamples)
             {
@@ -514,28 +514,28 @@ namespace AASW17.Interfaces
                         document.LastSection.LastParagraph.Format.SpaceBefore = 15;
                     document.LastSection.LastParagraph.Format.SpaceAfter = 5;
 
-                    document.LastSection.PageSetup.RightMargin = MigraDoc.DocumentObjectModel.Unit.FromPoint(30);
+                    document.LastSection.PageSetup.RightMargin = MigraDocCore.DocumentObjectModel.Unit.FromPoint(30);
 
-                    document.LastSection.LastParagraph.AddFormattedText(LanguageManager.Instance.GetTranslation("0250") + ":", MigraDoc.DocumentObjectModel.TextFormat.Bold);
+                    document.LastSection.LastParagraph.AddFormattedText(LanguageManager.Instance.GetTranslation("0250") + ":", MigraDocCore.DocumentObjectModel.TextFormat.Bold);
                     document.LastSection.LastParagraph.Format.SpaceAfter = 5;
-                    document.LastSection.PageSetup.RightMargin = MigraDoc.DocumentObjectModel.Unit.FromPoint(30);
+                    document.LastSection.PageSetup.RightMargin = MigraDocCore.DocumentObjectModel.Unit.FromPoint(30);
 
                     var table = document.LastSection.AddTable();
                     table.Borders.Visible = true;
-                    table.Borders.Color = MigraDoc.DocumentObjectModel.Colors.Gainsboro;
-                    table.Borders.DistanceFromTop = MigraDoc.DocumentObjectModel.Unit.FromPoint(20);
+                    table.Borders.Color = MigraDocCore.DocumentObjectModel.Colors.Gainsboro;
+                    table.Borders.DistanceFromTop = MigraDocCore.DocumentObjectModel.Unit.FromPoint(20);
                     table.TopPadding = 2;
                     table.BottomPadding = 2;
-                    table.Columns.Width = MigraDoc.DocumentObjectModel.Unit.FromPoint(87);
+                    table.Columns.Width = MigraDocCore.DocumentObjectModel.Unit.FromPoint(87);
 
                     // The six columns are label, unit and SAMPLES_PER_PAGE sample columns. A
                     // different SAMPLES_PER_PAGE needs a matching number of AddColumn calls.
-                    table.AddColumn().Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Left;
-                    table.AddColumn().Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Left;
-                    table.AddColumn().Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Left;
-                    table.AddColumn().Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Left;
-                    table.AddColumn().Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Left;
-                    table.AddColumn().Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Left;
+                    table.AddColumn().Format.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Left;
+                    table.AddColumn().Format.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Left;
+                    table.AddColumn().Format.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Left;
+                    table.AddColumn().Format.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Left;
+                    table.AddColumn().Format.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Left;
+                    table.AddColumn().Format.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Left;
 
                     try
                     {
@@ -555,7 +555,7 @@ namespace AASW17.Interfaces
                                 if (ii < ReportData.MU_COLUMN_INDEX + 1 + sampleCount)
                                 {
                                     string s = rd.DataMatrix[i, ii];
-                                    row.Cells[c++].AddParagraph().AddFormattedText(s, MigraDoc.DocumentObjectModel.TextFormat.Italic);
+                                    row.Cells[c++].AddParagraph().AddFormattedText(s, MigraDocCore.DocumentObjectModel.TextFormat.Italic);
                                 }
                                 else
                                 {
@@ -572,21 +572,21 @@ namespace AASW17.Interfaces
             }
         }
 
-        private void addPageNumber(MigraDoc.DocumentObjectModel.Document document, MigraDoc.DocumentObjectModel.Section section)
+        private void addPageNumber(MigraDocCore.DocumentObjectModel.Document document, MigraDocCore.DocumentObjectModel.Section section)
         {
             // The footer shows "page/total" through MigraDoc fields that are filled in when
             // rendering.
-            MigraDoc.DocumentObjectModel.Paragraph paragraph = section.Footers.Primary.AddTextFrame().AddParagraph();
-            paragraph.Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Left;
-            MigraDoc.DocumentObjectModel.FormattedText ft = paragraph.AddFormattedText();
+            MigraDocCore.DocumentObjectModel.Paragraph paragraph = section.Footers.Primary.AddTextFrame().AddParagraph();
+            paragraph.Format.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Left;
+            MigraDocCore.DocumentObjectModel.FormattedText ft = paragraph.AddFormattedText();
             ft.Font.Size = 9;
             ft.Font.Bold = true;
-            ft.Color = MigraDoc.DocumentObjectModel.Colors.Gainsboro;
+            ft.Color = MigraDocCore.DocumentObjectModel.Colors.Gainsboro;
             ft.AddPageField();
-            MigraDoc.DocumentObjectModel.FormattedText ft2 = paragraph.AddFormattedText("/");
+            MigraDocCore.DocumentObjectModel.FormattedText ft2 = paragraph.AddFormattedText("/");
             ft2.AddNumPagesField();
             ft2.Font.Size = 9;
-            ft2.Color = MigraDoc.DocumentObjectModel.Colors.Gainsboro;
+            ft2.Color = MigraDocCore.DocumentObjectModel.Colors.Gainsboro;
         }
 
         /// <summary>
@@ -639,7 +639,7 @@ namespace AASW17.Interfaces
             return ret;
         }
 
-        private void addPlantMeasures(MigraDoc.DocumentObjectModel.Document document, List<string[,]> plantMeasures, ReportSettings settings, string isoCodeComplete)
+        private void addPlantMeasures(MigraDocCore.DocumentObjectModel.Document document, List<string[,]> plantMeasures, ReportSettings settings, string isoCodeComplete)
         {
             if (document != null && plantMeasures != null && plantMeasures.Count > 0 && settings.ReportAnalyzerExportPlantMeasures)
             {
@@ -660,11 +660,11 @@ namespace AASW17.Interfaces
 
                 document.LastSection.LastParagraph.Format.SpaceAfter = 5;
 
-                document.LastSection.PageSetup.RightMargin = MigraDoc.DocumentObjectModel.Unit.FromPoint(30);
+                document.LastSection.PageSetup.RightMargin = MigraDocCore.DocumentObjectModel.Unit.FromPoint(30);
 
-                document.LastSection.LastParagraph.AddFormattedText(LanguageManager.Instance.GetTranslation("0258") + ":", MigraDoc.DocumentObjectModel.TextFormat.Bold);
+                document.LastSection.LastParagraph.AddFormattedText(LanguageManager.Instance.GetTranslation("0258") + ":", MigraDocCore.DocumentObjectModel.TextFormat.Bold);
                 document.LastSection.LastParagraph.Format.SpaceAfter = 5;
-                document.LastSection.PageSetup.RightMargin = MigraDoc.DocumentObjectModel.Unit.FromPoint(30);
+                document.LastSection.PageSetup.RightMargin = MigraDocCore.DocumentObjectModel.Unit.FromPoint(30);
 
                 foreach (string[,] plantData in plantMeasures)
                 {
@@ -679,7 +679,7 @@ namespace AASW17.Interfaces
                             rowOffset = 1;
 
                         document.LastSection.AddParagraph();
-                        document.LastSection.LastParagraph.AddFormattedText(plantData[0, ReportData.LABEL_COLUMN_INDEX] + ":", MigraDoc.DocumentObjectModel.TextFormat.Bold);
+                        document.LastSection.LastParagraph.AddFormattedText(plantData[0, ReportData.LABEL_COLUMN_INDEX] + ":", MigraDocCore.DocumentObjectModel.TextFormat.Bold);
                         document.LastSection.LastParagraph.Format.SpaceAfter = 5;
 
                         var table = document.LastSection.AddTable();
@@ -693,20 +693,20 @@ namespace AASW17.Interfaces
             }
         }
 
-        private void SetPlantTable(MigraDoc.DocumentObjectModel.Tables.Table table, string[,] plantData, int rowOffset, string isoCodeComplete)
+        private void SetPlantTable(MigraDocCore.DocumentObjectModel.Tables.Table table, string[,] plantData, int rowOffset, string isoCodeComplete)
         {
             if (table != null && plantData != null && rowOffset < plantData.GetLength(0))
             {
                 table.Format.SpaceAfter = 5;
                 table.Borders.Visible = true;
-                table.Borders.Color = MigraDoc.DocumentObjectModel.Colors.Gainsboro;
-                table.Borders.DistanceFromTop = MigraDoc.DocumentObjectModel.Unit.FromPoint(20);
+                table.Borders.Color = MigraDocCore.DocumentObjectModel.Colors.Gainsboro;
+                table.Borders.DistanceFromTop = MigraDocCore.DocumentObjectModel.Unit.FromPoint(20);
                 table.TopPadding = 2;
                 table.BottomPadding = 2;
-                table.Columns.Width = MigraDoc.DocumentObjectModel.Unit.FromPoint(87);
-                table.AddColumn().Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Left;
-                table.AddColumn().Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Left;
-                table.AddColumn().Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Left;
+                table.Columns.Width = MigraDocCore.DocumentObjectModel.Unit.FromPoint(87);
+                table.AddColumn().Format.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Left;
+                table.AddColumn().Format.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Left;
+                table.AddColumn().Format.Alignment = MigraDocCore.DocumentObjectModel.ParagraphAlignment.Left;
 
                 for (int i = rowOffset; i < plantData.GetLength(0); i++)
                 {

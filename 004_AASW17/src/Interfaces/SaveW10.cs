@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using AASW15.Functions;
 
 namespace AASW17.Interfaces

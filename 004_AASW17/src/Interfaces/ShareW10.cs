@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using MITEVEX.Utility.Core;
 
 using AASW15.Interfaces;

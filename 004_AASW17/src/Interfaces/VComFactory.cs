@@ -1,6 +1,5 @@
 using MITEVEX.VCom;
 using MITEVEX.BLE.W10;
-using MITEVEX.VCom.Impl;
 using MITEVEX.VComSerial;
 using MITEVEX.VComOverBle;
 

@@ -1,7 +1,6 @@
 using AASW15.Functions;
 using AASW17.Interfaces;
 using Grpc.Core;
-using Grpc.Core.Logging;
 using Grpc.Net.Client;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
