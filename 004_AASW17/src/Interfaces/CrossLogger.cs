@@ -1,3 +1,4 @@
+using System;
 using AASW15.Functions;
 using AASW15.Interfaces;
 using AASW15.Services;
