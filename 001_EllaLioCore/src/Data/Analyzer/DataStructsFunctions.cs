@@ -784,7 +784,7 @@ namespace EllaLio.Core.Data.Analyzer
             return meas;
         }
 
-        public static m64 UnitConv_CO(m64 meas, Fuel fuel, UNIT_GAS_ENUM muID, decimal engineEfficiency)
+        public static m64 UnitConv_CO(m64 meas, FuelLib fuel, UNIT_GAS_ENUM muID, decimal engineEfficiency)
         {
             if ((meas != null) && (meas.Status != MEAS_STATUS_ENUM.MEAS_ABSENT) && (fuel != null))
             {
@@ -851,7 +851,7 @@ namespace EllaLio.Core.Data.Analyzer
             return meas;
         }
 
-        private static m64 UnitConv_NO(m64 meas, Fuel fuel, UNIT_GAS_ENUM muID, decimal engineEfficiency)
+        private static m64 UnitConv_NO(m64 meas, FuelLib fuel, UNIT_GAS_ENUM muID, decimal engineEfficiency)
         {
             if ((meas != null) && (meas.Status != MEAS_STATUS_ENUM.MEAS_ABSENT) && (fuel != null))
             {
@@ -885,7 +885,7 @@ namespace EllaLio.Core.Data.Analyzer
             return meas;
         }
 
-        private static m64 UnitConv_NO2(m64 meas, Fuel fuel, UNIT_GAS_ENUM muID, decimal engineEfficiency)
+        private static m64 UnitConv_NO2(m64 meas, FuelLib fuel, UNIT_GAS_ENUM muID, decimal engineEfficiency)
         {
             if ((meas != null) && (meas.Status != MEAS_STATUS_ENUM.MEAS_ABSENT) && (fuel != null))
             {
@@ -933,7 +933,7 @@ namespace EllaLio.Core.Data.Analyzer
             return meas;
         }
 
-        private static m64 UnitConv_SO2(m64 meas, Fuel fuel, UNIT_GAS_ENUM muID, decimal engineEfficiency)
+        private static m64 UnitConv_SO2(m64 meas, FuelLib fuel, UNIT_GAS_ENUM muID, decimal engineEfficiency)
         {
             if ((meas != null) && (meas.Status != MEAS_STATUS_ENUM.MEAS_ABSENT) && (fuel != null))
             {
@@ -971,7 +971,7 @@ namespace EllaLio.Core.Data.Analyzer
             return meas;
         }
 
-        private static m64 UnitConv_CxHy(m64 meas, Fuel fuel, UNIT_GAS_ENUM muID, decimal engineEfficiency)
+        private static m64 UnitConv_CxHy(m64 meas, FuelLib fuel, UNIT_GAS_ENUM muID, decimal engineEfficiency)
         {
             if ((meas != null) && (meas.Status != MEAS_STATUS_ENUM.MEAS_ABSENT) && (fuel != null))
             {
@@ -991,7 +991,7 @@ namespace EllaLio.Core.Data.Analyzer
             return meas;
         }
 
-        private static m64 UnitConv_H2S(m64 meas, Fuel fuel, UNIT_GAS_ENUM muID, decimal engineEfficiency)
+        private static m64 UnitConv_H2S(m64 meas, FuelLib fuel, UNIT_GAS_ENUM muID, decimal engineEfficiency)
         {
             if ((meas != null) && (meas.Status != MEAS_STATUS_ENUM.MEAS_ABSENT) && (fuel != null))
             {
@@ -1025,7 +1025,7 @@ namespace EllaLio.Core.Data.Analyzer
             return meas;
         }
 
-        private static m64 UnitConv_NH3(m64 meas, Fuel fuel, UNIT_GAS_ENUM muID, decimal engineEfficiency)
+        private static m64 UnitConv_NH3(m64 meas, FuelLib fuel, UNIT_GAS_ENUM muID, decimal engineEfficiency)
         {
             if ((meas != null) && (meas.Status != MEAS_STATUS_ENUM.MEAS_ABSENT) && (fuel != null))
             {
@@ -1060,7 +1060,7 @@ namespace EllaLio.Core.Data.Analyzer
             return meas;
         }
 
-        private static m64 UnitConv_H2(m64 meas, Fuel fuel, UNIT_GAS_ENUM muID, decimal engineEfficiency)
+        private static m64 UnitConv_H2(m64 meas, FuelLib fuel, UNIT_GAS_ENUM muID, decimal engineEfficiency)
         {
             if ((meas != null) && (meas.Status != MEAS_STATUS_ENUM.MEAS_ABSENT) && (fuel != null))
             {
@@ -1095,7 +1095,7 @@ namespace EllaLio.Core.Data.Analyzer
             return meas;
         }
 
-        private static m64 UnitConv_CO2IR(m64 meas, Fuel fuel, UNIT_GAS_ENUM muID, decimal engineEfficiency)
+        private static m64 UnitConv_CO2IR(m64 meas, FuelLib fuel, UNIT_GAS_ENUM muID, decimal engineEfficiency)
         {
             if ((meas != null) && (meas.Status != MEAS_STATUS_ENUM.MEAS_ABSENT) && (fuel != null))
             {
@@ -1126,7 +1126,7 @@ namespace EllaLio.Core.Data.Analyzer
             return meas;
         }
 
-        private static m64 UnitConv_HC(m64 meas, Fuel fuel, UNIT_GAS_ENUM muID, decimal engineEfficiency)
+        private static m64 UnitConv_HC(m64 meas, FuelLib fuel, UNIT_GAS_ENUM muID, decimal engineEfficiency)
         {
             if ((meas != null) && (meas.Status != MEAS_STATUS_ENUM.MEAS_ABSENT) && (fuel != null))
             {
@@ -1153,7 +1153,7 @@ namespace EllaLio.Core.Data.Analyzer
         }
 
 
-        public static m64 UnitConvGas(this m64 meas, Fuel fuel, Configuration5 cfg5)
+        public static m64 UnitConvGas(this m64 meas, FuelLib fuel, Configuration5 cfg5)
         {
             if ((meas != null) && (meas.Status != MEAS_STATUS_ENUM.MEAS_ABSENT) && (fuel != null))
             {
