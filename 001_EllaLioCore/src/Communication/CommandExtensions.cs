@@ -44,6 +44,41 @@ namespace EllaLio.Core.Communication
             return BitConverter.ToUInt16(frame, CommandConstants.REMAINING_FRAMES_INDEX);
         }
 
+        /// <summary>Part number (frames remaining) of the frame; 0xFFFF if the frame is too short to hold it.</summary>
+        public static ushort GetPartNumber(this byte[] frame)
+        {
+            if (frame == null || frame.Length < CommandConstants.REMAINING_FRAMES_INDEX + 2)
+                return 0xFFFF;
+            return BitConverter.ToUInt16(frame, CommandConstants.REMAINING_FRAMES_INDEX);
+        }
+
+        public static void SetPartNumber(this byte[] frame, ushort partNumber)
+        {
+            frame[CommandConstants.REMAINING_FRAMES_INDEX] = (byte)(partNumber & 0xFF);
+            frame[CommandConstants.REMAINING_FRAMES_INDEX + 1] = (byte)(partNumber >> 8);
+        }
+
+        /// <summary>Writes the payload length of this part in the header.</summary>
+        public static void SetPartLength(this byte[] frame, ushort length)
+        {
+            frame[CommandConstants.PAYLOAD_LENGTH_INDEX] = (byte)(length & 0xFF);
+            frame[CommandConstants.PAYLOAD_LENGTH_INDEX + 1] = (byte)(length >> 8);
+        }
+
+        /// <summary>
+        /// The payload after a header of headerLength bytes, as long as the 16-bit length at
+        /// lengthIndex says (cut to what the frame holds).
+        /// </summary>
+        public static byte[] GetPayload(this byte[] frame, int headerLength, int lengthIndex)
+        {
+            if (frame == null || frame.Length < Math.Max(headerLength, lengthIndex + 2))
+                return new byte[0];
+            int len = Math.Min(BitConverter.ToUInt16(frame, lengthIndex), frame.Length - headerLength);
+            byte[] payload = new byte[len];
+            Array.Copy(frame, headerLength, payload, 0, len);
+            return payload;
+        }
+
         /// <summary>
         /// The acknowledgement of a received part: its header with no payload, CRC appended and
         /// COBS encoded; ackRaw gets the header alone.
