@@ -47,13 +47,13 @@ namespace AnalyzerDevice
         public static AnalyzerState K2(uint serialNumber)
         {
             AnalyzerState s = new AnalyzerState();
-            s.ConfigPages[0] = Fit(new K2Configuration0().ToRawByte(), PAGE_SIZE);
+            s.ConfigPages[0] = Fit(new K2Configuration0(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
             s.ConfigPages[1] = Fit(new Configuration1(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
-            K2Configuration2 cfg2 = new K2Configuration2();
+            K2Configuration2 cfg2 = new K2Configuration2(new byte[PAGE_SIZE]);
             cfg2.SerNumSet(serialNumber);
             s.ConfigPages[2] = Fit(cfg2.ToRawByte(), PAGE_SIZE);
             s.ConfigPages[3] = new byte[PAGE_SIZE];
-            s.ConfigPages[4] = Fit(new K2Configuration4().ToRawByte(), PAGE_SIZE);
+            s.ConfigPages[4] = Fit(new K2Configuration4(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
             s.ConfigPages[5] = Fit(new K2Configuration5(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
             s.ConfigPages[6] = Fit(new K2Configuration6(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
             s.ConfigPages[7] = Fit(new Configuration7(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
