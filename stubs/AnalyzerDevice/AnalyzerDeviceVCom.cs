@@ -141,7 +141,7 @@ namespace AnalyzerDevice
 
             switch (fn)
             {
-                case CommandConstants.VERSION_FUNCTION: return Reply(req, State.VersionData());
+                case CommandConstants.VERSION_FUNCTION: return Reply(req, State.VersionDataBlock);
                 case CommandConstants.SYS_INFO_FUNCTION: return Reply(req, State.SystemInfo());
                 case CommandConstants.STOP_EXECUTION_FUNCTION:
                 case CommandConstants.CLEAN_FUNCTION:

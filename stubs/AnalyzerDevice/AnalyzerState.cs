@@ -1,7 +1,7 @@
-// Stand-in for the analyzer (a device): the state a K2 family analyzer keeps in its memory
+// Stand-in for the analyzer (a device): the state a K2 or K6 family analyzer keeps in its memory
 // (system info, version data, configuration pages, fuels, operators, alarms, info service,
 // sensors, memories with their samples and calculations). Every block is built with the
-// project's own K2 classes and structs and kept as the raw bytes the analyzer sends.
+// project's own K2 / K6 classes and structs and kept as the raw bytes the analyzer sends.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,6 +9,7 @@ using System.Text;
 using EllaLio.Core;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.K2.Data.Analyzer;
+using EllaLio.Core.K6.Data.Analyzer;
 using MITEVEX.Utility.Core;
 
 namespace AnalyzerDevice
@@ -20,7 +21,7 @@ namespace AnalyzerDevice
         /// <summary>Sample nodes (first byte 1), each with its calculation node (first byte 2).</summary>
         public List<(byte[] Sample, byte[] Calculation)> Samples = new List<(byte[], byte[])>();
 
-        public uint Number => new K2Record(Record).Number;
+        public uint Number { get; set; }
     }
 
     public class AnalyzerState
@@ -43,58 +44,100 @@ namespace AnalyzerDevice
         public bool PumpOn { get; set; }
         public bool RemoteLocked { get; set; }
 
+        /// <summary>Version data block (140 bytes) that the family's session accepts.</summary>
+        public byte[] VersionDataBlock { get; set; }
+
+        /// <summary>Record, sample and calculation nodes of the family.</summary>
+        private Func<byte[], MemorySlotLib> _NewRecord;
+        private Func<byte[], Sample> _NewSample;
+        private Func<byte[], Calculation> _NewCalculation;
+
         /// <summary>A K2 analyzer with the given serial number, its fuel tables and no memories.</summary>
         public static AnalyzerState K2(uint serialNumber)
         {
-            AnalyzerState s = new AnalyzerState();
+            AnalyzerState s = new AnalyzerState() { ProductCode = K2VComVersionDataT.PRODUCT_CODE };
             s.ConfigPages[0] = Fit(new K2Configuration0(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
-            s.ConfigPages[1] = Fit(new Configuration1(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
             K2Configuration2 cfg2 = new K2Configuration2(new byte[PAGE_SIZE]);
             cfg2.SerNumSet(serialNumber);
             s.ConfigPages[2] = Fit(cfg2.ToRawByte(), PAGE_SIZE);
-            s.ConfigPages[3] = new byte[PAGE_SIZE];
             s.ConfigPages[4] = Fit(new K2Configuration4(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
             s.ConfigPages[5] = Fit(new K2Configuration5(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
             s.ConfigPages[6] = Fit(new K2Configuration6(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
-            s.ConfigPages[7] = Fit(new Configuration7(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
+            s.VersionDataBlock = VersionData(K2Constants.PATTERN, K2Constants.USER_CFG_VERSION, K2Constants.ALARM_VERSION, K2Constants.MAINTENANCE_VERSION,
+                K2Constants.COMB_VERSION, K2Constants.CALIB_VERSION, K2Constants.PLANT_VERSION, K2Constants.ANALYSIS_VERSION,
+                K2Constants.CALCULATION_VERSION, K2Constants.DATA_OUTPUT_VERSION, K2Constants.RECORD_VERSION, K2Constants.SAMPLE_VERSION);
+            s._NewRecord = raw => new K2Record(raw);
+            s._NewSample = raw => new K2Sample(raw);
+            s._NewCalculation = raw => new K2Calculation(raw);
+            s.Common(K2AnalyzerData.SENSORS_COUNT);
+            return s;
+        }
+
+        /// <summary>A K6 analyzer with the given serial number, its fuel tables and no memories.</summary>
+        public static AnalyzerState K6(uint serialNumber)
+        {
+            AnalyzerState s = new AnalyzerState() { ProductCode = K6VComVersionDataT.PRODUCT_CODE };
+            s.ConfigPages[0] = Fit(new K6Configuration0(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
+            K6Configuration2 cfg2 = new K6Configuration2(new byte[PAGE_SIZE]);
+            cfg2.SerNumSet(serialNumber);
+            s.ConfigPages[2] = Fit(cfg2.ToRawByte(), PAGE_SIZE);
+            s.ConfigPages[4] = Fit(new K6Configuration4(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
+            s.ConfigPages[5] = Fit(new K6Configuration5(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
+            s.ConfigPages[6] = Fit(new K6Configuration6(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
+            s.VersionDataBlock = VersionData(K6Constants.PATTERN, K6Constants.USER_CFG_VERSION, K6Constants.ALARM_VERSION, K6Constants.MAINTENANCE_VERSION,
+                K6Constants.COMB_VERSION, K6Constants.CALIB_VERSION, K6Constants.PLANT_VERSION, K6Constants.ANALYSIS_VERSION,
+                K6Constants.CALCULATION_VERSION, K6Constants.DATA_OUTPUT_VERSION, K6Constants.RECORD_VERSION, K6Constants.SAMPLE_VERSION);
+            s._NewRecord = raw => new K6Record(raw);
+            s._NewSample = raw => new K6Sample(raw);
+            s._NewCalculation = raw => new K6Calculation(raw);
+            s.Common(K6AnalyzerData.SENSORS_COUNT);
+            return s;
+        }
+
+        /// <summary>The blocks both families lay out alike.</summary>
+        private void Common(int sensors)
+        {
+            ConfigPages[1] = Fit(new Configuration1(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
+            ConfigPages[3] = new byte[PAGE_SIZE];
+            ConfigPages[7] = Fit(new Configuration7(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
             for (byte i = 0; i < FIXED_FUELS; i++)
             {
                 Fuel f = Fuel.FromEmpty(i);
                 f.Name = "Fuel " + (i + 1);
-                s.FixedFuels.Add(Fit(f.ToRawByte(), PAGE_SIZE));
+                FixedFuels.Add(Fit(f.ToRawByte(), PAGE_SIZE));
             }
             for (byte i = 0; i < USER_FUELS; i++)
-                s.UserFuels.Add(Fit(Fuel.FromEmpty((byte)(FIXED_FUELS + i)).ToRawByte(), PAGE_SIZE));
-            s.Operators = Fit(new Operators(new byte[512]).ToRawByte(), 512);
-            s.Alarms = Fit(new Alarms(new byte[512]).ToRawByte(), 512);
-            s.InfoService = Fit(new InfoService(new byte[512]).ToRawByte(), 512);
-            for (int i = 0; i < K2AnalyzerData.SENSORS_COUNT; i++)
-                s.Sensors.Add(Fit(new Sensor(new byte[204]).ToRawByte(), 204));
-            return s;
+                UserFuels.Add(Fit(Fuel.FromEmpty((byte)(FIXED_FUELS + i)).ToRawByte(), PAGE_SIZE));
+            Operators = Fit(new Operators(new byte[512]).ToRawByte(), 512);
+            Alarms = Fit(new Alarms(new byte[512]).ToRawByte(), 512);
+            InfoService = Fit(new InfoService(new byte[512]).ToRawByte(), 512);
+            for (int i = 0; i < sensors; i++)
+                Sensors.Add(Fit(new Sensor(new byte[204]).ToRawByte(), 204));
         }
 
-        /// <summary>Version data block (140 bytes) the K2 session accepts.</summary>
-        public byte[] VersionData()
+        /// <summary>Version data with the protocol, an accepted configuration and the family's structure versions.</summary>
+        private static byte[] VersionData(byte pattern, byte user, byte alarm, byte maintenance, byte combustible, byte calibration,
+            byte plant, byte analysis, byte calculation, byte dataout, byte record, byte sample)
         {
-            DataStructs.VCOM_VERSION_DATA_T v = Utility.FromRawByte<DataStructs.VCOM_VERSION_DATA_T>(new K2VComVersionDataT(new VComVersionDataT().ToRawByte()).ToRawByte());
+            DataStructs.VCOM_VERSION_DATA_T v = Utility.FromRawByte<DataStructs.VCOM_VERSION_DATA_T>(new VComVersionDataT().ToRawByte());
             v.vcom_protocol_version_major = EllaLio.Core.Communication.CommandConstants.PROTOCOL_MAJOR;
             v.vcom_protocol_version_minor = EllaLio.Core.Communication.CommandConstants.PROTOCOL_MINOR;
             DataStructs.CONFIGURATION_TYPE conf = LibConstants.ACCEPTED_CONFS[LibConstants.ACCEPTED_CONFS.Length - 1];
-            v.cfg_manuf_pattern = K2Constants.PATTERN;
+            v.cfg_manuf_pattern = pattern;
             v.cfg_type_manuf = conf;
-            v.cfg_deal_pattern = K2Constants.PATTERN;
+            v.cfg_deal_pattern = pattern;
             v.cfg_type_deal = conf;
-            v.cfg_user_version = K2Constants.USER_CFG_VERSION;
-            v.alarm_version = K2Constants.ALARM_VERSION;
-            v.maintenance_version = K2Constants.MAINTENANCE_VERSION;
-            v.combustible_version = K2Constants.COMB_VERSION;
-            v.calibration_version = K2Constants.CALIB_VERSION;
-            v.plant_version = K2Constants.PLANT_VERSION;
-            v.analysis_version = K2Constants.ANALYSIS_VERSION;
-            v.calculation_version = K2Constants.CALCULATION_VERSION;
-            v.dataout_version = K2Constants.DATA_OUTPUT_VERSION;
-            v.record_version = K2Constants.RECORD_VERSION;
-            v.sample_version = K2Constants.SAMPLE_VERSION;
+            v.cfg_user_version = user;
+            v.alarm_version = alarm;
+            v.maintenance_version = maintenance;
+            v.combustible_version = combustible;
+            v.calibration_version = calibration;
+            v.plant_version = plant;
+            v.analysis_version = analysis;
+            v.calculation_version = calculation;
+            v.dataout_version = dataout;
+            v.record_version = record;
+            v.sample_version = sample;
             return Utility.ToRawByte(v);
         }
 
@@ -113,15 +156,15 @@ namespace AnalyzerDevice
         public AnalyzerMemory AddMemory(uint number, string client, int samples)
         {
             int node = LibSessionManager.NODE_SIZE;
-            K2Record rec = new K2Record(new byte[node]);
+            MemorySlotLib rec = _NewRecord(new byte[node]);
             rec.Number = number;
             rec.Client = client;
-            AnalyzerMemory m = new AnalyzerMemory() { Record = Node(rec.ToRawByte(), 0) };
+            AnalyzerMemory m = new AnalyzerMemory() { Number = number, Record = Node(rec.ToRawByte(), 0) };
             for (int i = 1; i <= samples; i++)
             {
-                K2Sample smp = new K2Sample(new byte[node]);
+                Sample smp = _NewSample(new byte[node]);
                 smp.Number = (uint)i;
-                m.Samples.Add((Node(smp.ToRawByte(), 1), Node(new K2Calculation(new byte[node]).ToRawByte(), 2)));
+                m.Samples.Add((Node(smp.ToRawByte(), 1), Node(_NewCalculation(new byte[node]).ToRawByte(), 2)));
             }
             Memories.Add(m);
             return m;

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using EllaLio.Core.Communication;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.K6.Report;
@@ -163,11 +166,11 @@ public class K6LibSessionManager : KxSessionManager {
                     // carry-over cannot reach the next exchange.
                     Array.Resize(ref buffer, 0);
 
-                    // With a snapshot pending or outside the Xml path the current fuel is read
-                    // next; only the Xml path downloads the fuel list instead.
+                    // With a snapshot pending or outside the Fuels path the current fuel is read
+                    // next; only the Fuels path downloads the fuel list instead.
                     if (_Snap) {
                         CurrentFuelRequest(callerRequest.SessionPath); //2
-                    } else if (callerRequest.SessionPath == e_AnalyzerSessionPath.Xml) {
+                    } else if (callerRequest.SessionPath == e_AnalyzerSessionPath.Fuels) {
                         DownloadFuels(callerRequest.SessionPath);
                     } else {
                         CurrentFuelRequest(callerRequest.SessionPath); //2
