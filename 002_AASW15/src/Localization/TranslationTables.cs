@@ -63,26 +63,7 @@ namespace AASW15
 
         public enum ID
         {
-            THS_ThsDate = 261,
-            Import_typeGas = 168,
-            EDIT_BuildingBlockActions_NoteButtonLbl = 277,
-            CommonPanels_Name = 535,
-            EDIT_BuildingBlockActions_DiscardButtonLbl = 3142,
-            Import_Alarm = 4285,
-            Alarms_AlarmDateTimeAck = 9119,
-            CommonPanels_Desc = 9120,
-            EDIT_BuildingBlockActions_AckAndApproveLbl = 9121,
-            EDIT_BuildingBlockActions_AckButtonLbl = 9122,
-            EDIT_BuildingBlockActions_ApproveButtonLbl = 9123,
-            EDIT_BuildingBlockActions_LinkAlarmButtonLbl = 9124,
-            EDIT_BuildingBlockActions_UnlockButtonLbl = 9125,
-            EDIT_BuildingBlockActions_UnlockButtonMsg = 9126,
-            Import_Action = 9127,
-            Import_AlarmCode = 9128,
-            Import_AlarmDState = 9129,
-            Import_AlarmMetaCommentId = 9130,
-            Import_AlarmTreated = 9131,
-            Import_LaneNumber = 9132
+            THS_ThsDate = 261
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using EllaLio.Core.Data.Analyzer;
 using System.Globalization;
 

@@ -1,3 +1,4 @@
+using System;
 using MITEVEX.J1Comm;
 using MITEVEX.Lang.Core;
 using System.ComponentModel;
@@ -200,7 +201,7 @@ namespace AASW15.Models
 					if (eval?.Length > _MaxLengthDatabase)
 					{
 						errorMessageId = 3347;
-						errorDetails = $"{eval.Linefy(32)}' --> '{eval.Remove(_MaxLengthDatabase).Linefy()}'";
+						errorDetails = $"{Utility.Linefy(eval, 32)}' --> '{Utility.Linefy(eval.Remove(_MaxLengthDatabase))}'";
 						eval = eval.Remove(_MaxLengthDatabase);
 					}
 					return eval;
@@ -220,32 +221,13 @@ namespace AASW15.Models
 		{
 			switch (dbField)
 			{
-				case e_DatabaseMappableFields.AlarmDateTimeAck: return AppRes.Instance[(int)AppRes.ID.Alarms_AlarmDateTimeAck];
 				case e_DatabaseMappableFields.DateTime: return AppRes.Instance[(int)AppRes.ID.THS_ThsDate];
-				case e_DatabaseMappableFields.AlarmDState: return AppRes.Instance[(int)AppRes.ID.Import_AlarmDState];
-				case e_DatabaseMappableFields.AlarmMetaCommentId: return AppRes.Instance[(int)AppRes.ID.Import_AlarmMetaCommentId];
-				case e_DatabaseMappableFields.AlarmTreated: return AppRes.Instance[(int)AppRes.ID.Import_AlarmTreated];
-				case e_DatabaseMappableFields.UserName: return LangConsts.Name;
-				case e_DatabaseMappableFields.UserSurname: return LangConsts.Surname;
-				case e_DatabaseMappableFields.Name: return AppRes.Instance[(int)AppRes.ID.CommonPanels_Name];
-				case e_DatabaseMappableFields.Desc: return AppRes.Instance[(int)AppRes.ID.CommonPanels_Desc];
-				case e_DatabaseMappableFields.LaneNumber: return AppRes.Instance[(int)AppRes.ID.Import_LaneNumber];
-				case e_DatabaseMappableFields.typeGas: return AppRes.Instance[(int)AppRes.ID.Import_typeGas];
+				case e_DatabaseMappableFields.ClientNameOrCompany: return LangConsts.Name;
+				case e_DatabaseMappableFields.ClientSurnameOrContact: return LangConsts.Surname;
 				// A null dealer is passed on as null. Otherwise the dealer's value is cast to
 				// byte.
-				case e_DatabaseMappableFields.Burner: return LangConsts.Burner(dealer == null ? null : (byte)dealer.Value);
-				case e_DatabaseMappableFields.BurnerAddress: return LangConsts.BurnerAddress(dealer == null ? null : (byte)dealer.Value);
-				case e_DatabaseMappableFields.Action: return AppRes.Instance[(int)AppRes.ID.Import_Action];
-				case e_DatabaseMappableFields.Alarm: return AppRes.Instance[(int)AppRes.ID.Import_Alarm];
-				case e_DatabaseMappableFields.AlarmCode: return AppRes.Instance[(int)AppRes.ID.Import_AlarmCode];
-				case e_DatabaseMappableFields.RowId: return AppRes.Instance[(int)AppRes.ID.EDIT_BuildingBlockActions_ApproveButtonLbl];
-				case e_DatabaseMappableFields.VarId: return AppRes.Instance[(int)AppRes.ID.EDIT_BuildingBlockActions_DiscardButtonLbl];
-				case e_DatabaseMappableFields.VarDriverAddress: return AppRes.Instance[(int)AppRes.ID.EDIT_BuildingBlockActions_AckButtonLbl];
-				case e_DatabaseMappableFields.VarDriverChannel: return AppRes.Instance[(int)AppRes.ID.EDIT_BuildingBlockActions_AckAndApproveLbl];
-				case e_DatabaseMappableFields.VarDriverId: return AppRes.Instance[(int)AppRes.ID.EDIT_BuildingBlockActions_UnlockButtonLbl];
-				case e_DatabaseMappableFields.VarDriverMode: return AppRes.Instance[(int)AppRes.ID.EDIT_BuildingBlockActions_UnlockButtonMsg];
-				case e_DatabaseMappableFields.VarMM_VarCode: return AppRes.Instance[(int)AppRes.ID.EDIT_BuildingBlockActions_NoteButtonLbl];
-				case e_DatabaseMappableFields.VarMM_VarDescription: return AppRes.Instance[(int)AppRes.ID.EDIT_BuildingBlockActions_LinkAlarmButtonLbl];
+				case e_DatabaseMappableFields.BoilerModel: return LangConsts.Burner(dealer == null ? null : (byte)dealer.Value);
+				case e_DatabaseMappableFields.BoilerAddress: return LangConsts.BurnerAddress(dealer == null ? null : (byte)dealer.Value);
 				// Fields without a case fall back to their enum name.
 				default: return dbField.ToString();
 
