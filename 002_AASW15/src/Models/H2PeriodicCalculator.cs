@@ -453,7 +453,7 @@ namespace AASW15.Models
             {
                 // A failed or null result falls through to the defaults below. The raw settings
                 // string goes into the log.
-                r = settings.DeserializeObject<H2PeriodicCalculator>();
+                r = Utility.DeserializeObject<H2PeriodicCalculator>(settings);
             }
             catch (Exception ex)
             {
@@ -474,7 +474,7 @@ namespace AASW15.Models
 
         public void Save(IPrefService prefs)
         {
-            prefs.Set<Prefs.APP_H2_PERIODIC>(this.SerializeObject());
+            prefs.Set<Prefs.APP_H2_PERIODIC>(Utility.SerializeObject(this));
             IsChanged = false;
         }
 
