@@ -20,8 +20,6 @@ using AASW15.Services;
 using AASW15.ViewModels.J1;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using J1_SparePartsIntegration;
-using J1_SparePartsIntegration.GrpcClients;
 using Microsoft.Extensions.Logging;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices;

@@ -667,7 +667,7 @@ namespace AASW15.ViewModels
                                 await _shellNavigationService.NavigateToAsync($"K6/{typeof(MeasuresListViewModel).Name}");
                                 break;
                             case e_AnalyzerType.H2:
-                                await this.NavigateTo<MeasuresListViewModel>();//shows list
+                                await _shellNavigationService.NavigateToAsync($"K2/{typeof(MeasuresListViewModel).Name}");
                                 break;
                             default:
                                 throw new Exception("Model not supported: " + this._SessionService?.AnaSrv?.Family);

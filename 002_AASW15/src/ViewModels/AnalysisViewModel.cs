@@ -28,7 +28,7 @@ using System.Windows.Input;
 namespace AASW15.ViewModels
 {
 
-	public class AnalysisViewModel : BaseContentViewModel<AnalysisViewModelParameter>
+	public partial class AnalysisViewModel : BaseContentViewModel<AnalysisViewModelParameter>
 	{
 		public ObservableCollection<PrintMeasure> Measures { get; } = new ObservableCollection<PrintMeasure>();
 

@@ -24,7 +24,7 @@ using System.Windows.Input;
 
 namespace AASW15.ViewModels.WPF
 {
-    public class CSVMappingViewModel : BaseContentViewModel
+    public partial class CSVMappingViewModel : BaseContentViewModel
     {
 
 

@@ -364,8 +364,8 @@ namespace AASW15.ViewModels.WPF
             }
         }
 
-        protected abstract List<ValueTuple<byte, short>> GetAnalysesList();
-        protected abstract List<ValueTuple<byte, short>> GetReportsList();
+        protected abstract List<(byte analWord, short woPosData)> GetAnalysesList();
+        protected abstract List<(byte analWord, short woPosData)> GetReportsList();
 
 
         #region AddCommands

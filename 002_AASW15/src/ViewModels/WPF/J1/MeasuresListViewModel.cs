@@ -107,7 +107,7 @@ namespace AASW15.ViewModels.WPF.J1
         /// Each entry becomes a pair of the MeasureType value as a byte and its position. The cast
         /// fails if a loaded item is not an EnumTrans&lt;MeasureType&gt;.
         /// </summary>
-        protected override List<(byte, short)> GetAnalysesList()
+        protected override List<(byte analWord, short woPosData)> GetAnalysesList()
         {
             var ret = new List<(byte, short)>();
             foreach (J1EnumTrans meas in this.LoadedMeasures)
@@ -117,7 +117,7 @@ namespace AASW15.ViewModels.WPF.J1
             return ret;
         }
 
-        protected override List<(byte, short)> GetReportsList()
+        protected override List<(byte analWord, short woPosData)> GetReportsList()
         {
             var ret = new List<(byte, short)>();
             foreach (J1EnumTrans meas in this.LoadedMeasuresReport)

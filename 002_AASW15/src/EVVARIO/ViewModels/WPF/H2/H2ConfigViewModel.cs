@@ -1,3 +1,7 @@
+using AASW15.Functions;
+using AASW15.Interfaces;
+using AASW15.Models;
+using AASW15.Services;
 using System.Collections.Generic;
 using System;
 using EllaLio.Core.Data.Analyzer;
@@ -13,7 +17,7 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
 
-namespace EVVARIO.ViewModels.WPF.H2
+namespace AASW15.ViewModels.WPF.H2
 {
     /// <summary>
     /// Settings view model that edits a working copy of the device configuration and writes it back
