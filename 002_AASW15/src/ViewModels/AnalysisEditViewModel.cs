@@ -58,7 +58,7 @@ public partial class AnalysisEditViewModel : BaseContentViewModel<AnalysisEditIn
                              , IPrefService prefs, IUIService uiService, IUIDialog dialog, IVComService vcomService)
       : base(logP, navigation, util, messenger, prefs, uiService, dialog, vcomService, true) {
     _MemoriesService = memoriesService;
-    yl               = PrefProvider.Instance.ReportSettings(_UtilInfo);
+    _ReportSettings               = PrefProvider.Instance.ReportSettings(_UtilInfo);
     FooterVisibled   = false;
     _ShowFields      = true;
     _Samples         = new List<TabSample>();
@@ -821,8 +821,8 @@ public partial class AnalysisEditViewModel : BaseContentViewModel<AnalysisEditIn
      && customer.Samples?.Count > 0) {
       foreach (TabSample sample in customer.Samples) {
         if (Record.IsAverage(sample.Type)) {
-          // When yl is null, or its ReportExportAvgSample is false, average samples are left out.
-          if (!yl?.ReportExportAvgSample ?? true) {
+          // When _ReportSettings is null, or its ReportExportAvgSample is false, average samples are left out.
+          if (!_ReportSettings?.ReportExportAvgSample ?? true) {
             continue;
           }
         }

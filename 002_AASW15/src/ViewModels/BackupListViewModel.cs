@@ -12,7 +12,7 @@ using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 
-using static EllaLio.Core.Utils;
+using EllaLio.Core.Utils;
 
 namespace AASW15.ViewModels
 {

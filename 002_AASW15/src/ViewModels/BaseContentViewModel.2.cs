@@ -82,7 +82,7 @@ namespace AASW15.ViewModels
 
         private static bool _Locker = false;
 
-        protected ReportSettings yl;
+        protected ReportSettings _ReportSettings;
 
         protected static ISessionService? _SessionService
         {
@@ -137,9 +137,9 @@ namespace AASW15.ViewModels
                 _MultiPurposeHeaderIcon = null;
                 _MultiPurposeHeaderIconVisible = false;
                 _LoginPages = false;
-                // Any exception here or above is swallowed, so later fields may stay unset and yl
-                // may be null; PrintSupportedByAna already tolerates a null yl.
-                yl = PrefProvider.Instance.ReportSettings(_UtilInfo);
+                // Any exception here or above is swallowed, so later fields may stay unset and _ReportSettings
+                // may be null; PrintSupportedByAna already tolerates a null _ReportSettings.
+                _ReportSettings = PrefProvider.Instance.ReportSettings(_UtilInfo);
                 _Dialog.TopPageHasNoHistorySet(false);
             }
             catch (Exception ex)
@@ -473,7 +473,7 @@ namespace AASW15.ViewModels
                 {
                     if (_SessionService?.PrintSupportedByAna ?? false)
                     {
-                        return yl?.ReportExportAvgSample ?? false;
+                        return _ReportSettings?.ReportExportAvgSample ?? false;
                     }
                     return false;
                 }

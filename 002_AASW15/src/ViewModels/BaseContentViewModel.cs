@@ -10,7 +10,7 @@ using Newtonsoft.Json;
 using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Core;
 using System.Runtime.CompilerServices;
-using static EllaLio.Core.Utils;
+using EllaLio.Core.Utils;
 
 namespace AASW15.ViewModels
 {
@@ -35,7 +35,7 @@ namespace AASW15.ViewModels
             yk = query["extra"] as TParameter;
             if (yk != null)
             {
-                OnPropertyChanged(nameof(_Device));
+                OnPropertyChanged("_Device");
                 Prepare(yk);
             }
         }

@@ -371,7 +371,7 @@ public partial class MainDetailViewModel : BaseContentViewModel<Models.Device>
 		try
 		{
 			// Re-runs Prepare with the previous analyzer when the page reappears without one.
-			if (_Analyzer == null && OldAnalyzer != null) Prepare(OldAnalyzer);
+			if (_Analyzer == null && yk != null) Prepare(yk);
 			_Dialog.TopPageHasNoHistorySet(true);
 			base.OnAppearing();
 			SubscribeOnMainThread<MessagePrefsChanged>(PrefsChanged, ToString(), false);

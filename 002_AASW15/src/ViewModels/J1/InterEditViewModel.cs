@@ -76,10 +76,10 @@ namespace AASW15.ViewModels.J1
             try
             {
                 // The view can appear without Prepare being called; then the parameter is taken
-                // from JParam and every binding is refreshed.
-                if (_Parameter == null && JParam is not null)
+                // from yk and every binding is refreshed.
+                if (_Parameter == null && yk is not null)
                 {
-                    Prepare(JParam);
+                    Prepare(yk);
                     OnPropertyChanged(string.Empty);
                 }
 

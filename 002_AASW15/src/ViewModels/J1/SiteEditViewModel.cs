@@ -115,8 +115,8 @@ namespace AASW15.ViewModels.J1
                 // The page can appear without Prepare having been called, for example when it is
                 // opened after sharing. In that case the stored parameter is used so the fields
                 // and the list are not empty.
-                if (_Parameter == null && StoredParameter != null)
-                    Prepare(StoredParameter); //per pagina aperta dopo sharing
+                if (_Parameter == null && yk != null)
+                    Prepare(yk); //per pagina aperta dopo sharing
 
                 base.OnAppearing();
 
