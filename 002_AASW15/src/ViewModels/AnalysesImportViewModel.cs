@@ -1,3 +1,5 @@
+using Microsoft.Maui.Controls;
+using System.Linq;
 using System.Threading;
 using System;
 using System.Collections.ObjectModel;

@@ -652,7 +652,7 @@ namespace AASW15.ViewModels
 			{
 				ARCH_I($"We are in Realtime?");
 				base.OnAppeared();
-				ARCH_I($"The answer is: {(ModeRealtime?"yes":"no")}");
+				ARCH_I($"The answer is: {(Connected?"yes":"no")}");
 			}
 			catch (Exception ex) { ARCH_E("Generic", ex); }
 		}

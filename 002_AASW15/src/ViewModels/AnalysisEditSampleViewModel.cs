@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -156,9 +157,9 @@ namespace AASW15.ViewModels
             {
                 // Prepare may not have been called before the page appears, so the parameter is
                 // taken from Parameters instead.
-                if (_Parameter == null && Parameters != null)
+                if (_Parameter == null && yk != null)
                 {
-                    Prepare(Parameters);
+                    Prepare(yk);
                 }
 
                 base.OnAppearing();

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System;
@@ -237,7 +238,7 @@ namespace AASW15.ViewModels
                     Busy = true;
                     OnPropertyChanged("Busy");
                     _Messenger.Send(new MessageSettingsSaving(this, "Settings.Appeared.LoadingFuels"));
-                    _SessionService?.DownloadAllFuels(AnaSrvReadOptions.AConModel);
+                    _SessionService?.DownloadAllFuels(4);
                 }
                 // An empty property name tells bindings that every property may have changed. This
                 // refreshes values that were set through backing fields above.

@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls;
 using System.Threading.Tasks;
 using System;
 using System.Windows.Input;

@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls;
 using System.Windows.Input;
 using System.Threading.Tasks;
 using AASW15.Functions;

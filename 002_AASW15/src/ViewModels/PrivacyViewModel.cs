@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls;
 using System.Windows.Input;
 using AASW15.Functions;
 using AASW15.Interfaces;

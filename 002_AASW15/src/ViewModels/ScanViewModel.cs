@@ -117,7 +117,7 @@ namespace AASW15.ViewModels
             {
                 base.OnAppearing();
 
-                Prepare(Model);
+                Prepare(yk);
 
                 // Asks at most three times from this screen's appearances; _PermissionResult 0
                 // means a successful result reported zero attempts and stops further asks. It

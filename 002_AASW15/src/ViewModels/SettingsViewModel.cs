@@ -49,6 +49,13 @@ namespace AASW15.ViewModels
         List<string> _MemoryUploadRules = null;
         string _MemoryUploadRuleSelected = null;
         #endregion
+        /// <summary>
+        /// A setting edited on the page marks the page changed, so leaving it asks whether to save.
+        /// </summary>
+        void CheckChanges()
+        {
+            IsChanged = true;
+        }
         public SettingsViewModel(ILoggerFactory logP, IUtilInfo util, IMessenger messenger, IPrefService prefs, IUIService uiService, IUIDialog dialog, IShellNavigationService navigation, IBugReporterService bugReporter, IVComService vcomService)
             : base(logP, navigation, util, messenger, prefs, uiService, dialog, vcomService)
         {

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using Microsoft.Maui.Controls;
 using ApiService.Extensions;
 using System.Threading.Tasks;
 using System;

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading.Tasks;
 using System;
 using EllaLio.Core.Data.Analyzer;
@@ -137,8 +138,8 @@ namespace AASW15.ViewModels.J1
             {
                 base.OnAppearing();
                 // If we are waiting for Initialize, it cant be meanwhile being viewed
-                if (this._Parameter is null && Para is not null)
-                    Prepare(this.Para);
+                if (this._Parameter is null && yk is not null)
+                    Prepare(this.yk);
 
                 CST_I($"Appearing customer #{_CustomerTab?.Id}");
                 // Don't do this if we navigating to customer selection: avoids recentering and screen jumps

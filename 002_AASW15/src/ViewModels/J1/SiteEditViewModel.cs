@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System;
@@ -27,6 +28,7 @@ namespace AASW15.ViewModels.J1
         private readonly IAppLifecycle _App;
         private readonly IShareService _ShareService;
         private readonly ReportSettings _ReportSettings;
+        private static MITEVEX.Lang.Core.LanguageManager _LM => MITEVEX.Lang.Core.LanguageManager.Instance;
         #endregion
         #region privates partials...
         private SiteEditInfo? _Parameter = null;

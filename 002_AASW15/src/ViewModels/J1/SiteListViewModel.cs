@@ -117,8 +117,8 @@ public sealed class SiteListViewModel : BaseContentViewModel<SiteListViewModelPa
         {
             // When the page is reached without Prepare, the wildcard parameter is used instead, so
             // the list still loads.
-            if (_Parameter == null && _Wildcard != null)
-                Prepare(_Wildcard);
+            if (_Parameter == null && yk != null)
+                Prepare(yk);
 
             base.OnAppearing();
 

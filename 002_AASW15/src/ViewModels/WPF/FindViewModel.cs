@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Input;
 using static AASW15.Functions.Prefs;
 using AASW15.Interfaces;

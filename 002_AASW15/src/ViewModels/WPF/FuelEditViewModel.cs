@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Input;
 using EllaLio.Core.Data.Analyzer;
 using AASW15.Interfaces;

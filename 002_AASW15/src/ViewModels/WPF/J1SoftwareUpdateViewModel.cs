@@ -1,3 +1,4 @@
+using System.IO.Compression;
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;

@@ -223,9 +223,9 @@ namespace AASW15.ViewModels.WPF.H2
             {
                 // The navigation parameter is applied here when the page appears before Prepare
                 // was called.
-                if (_Sensor == null && Dependency != null)
+                if (_Sensor == null && yk != null)
                 {
-                    Prepare(Dependency);
+                    Prepare(yk);
                 }
 
                 base.OnAppearing();
