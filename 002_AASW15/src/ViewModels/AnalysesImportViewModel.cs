@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Microsoft.Maui.Controls;
 using System.Linq;
 using System.Threading;
@@ -169,7 +170,7 @@ public class AnalysesImportViewModel : BaseContentViewModel<AnalysesImportInfo>
                     OnPropertyChanged(nameof(Busy));
 
                     IMP_I("No memories ADP. Loading...");
-                    _SessionService.AnalysisDownloadAll();
+                    _SessionService.AnalysisDownloadAll(false);
                 }
                 catch (Exception ex)
                 {

@@ -335,7 +335,7 @@ namespace AASW15.ViewModels
 				// messages, and every other value gets the generic error.
 				switch (r)
 				{
-					case 0: AppCenterUtils.TrackEvent("SharedReportCommand", new() { { "Format", fmt.ToString() } }); break;
+					case 0: AppCenterUtils.TrackEvent("SharedReportCommand", new Dictionary<string, string>() { { "Format", fmt.ToString() } }); break;
 					case 1: PromptToast(LanguageManager.Instance[3700]); break;
 					case 2: PromptToast(LanguageManager.Instance[3701]); break;
 					default: PromptToast(LanguageManager.Instance[3177]); break;
@@ -529,11 +529,11 @@ namespace AASW15.ViewModels
 			{
 				if (memSlot?.Family == e_AnalyzerType.e_J1)
 				{
-					await NavigateTo<CustomerEditViewModel, CustomerEditInfo>(new(memSlot!.Id));
+					await NavigateTo<CustomerEditViewModel, CustomerEditInfo>(new(memSlot!.Id, null, null, true, false, false, false));
 				}
 				else
 				{
-					await NavigateTo<AnalysisEditViewModel, AnalysisEditInfo>(new(memSlot!.Id));
+					await NavigateTo<AnalysisEditViewModel, AnalysisEditInfo>(new(memSlot!.Id, true, false, false));
 				}
 			}
 		}
@@ -780,7 +780,8 @@ namespace AASW15.ViewModels
 										false,
 										_Prefs.Get<APP_SURNAME_FIRST>(true),
 										null,
-										m.RegistryOnly);
+										m.RegistryOnly,
+										System.Threading.CancellationToken.None);
 						if (!response.Success)
 						{
 							ARCH_E("Can't upload memories");
@@ -857,7 +858,7 @@ namespace AASW15.ViewModels
 
 						PromptToast(LanguageManager.Instance[242]);
 						ARCH_I("Stored new mem " + m.MemoryDownloaded?.ToString());
-						AppCenterUtils.TrackEvent("AnalysesImportCommand", new() { { "Count", "Mobile" } });
+						AppCenterUtils.TrackEvent("AnalysesImportCommand", new Dictionary<string, string>() { { "Count", "Mobile" } });
 					}
 					else
 					{
@@ -1013,14 +1014,15 @@ namespace AASW15.ViewModels
 						}
 						else
 						{
-							AppCenterUtils.TrackEvent("AnalysesUploadCommand", new() { { "Count", $"{_Selection.Count}" } });
+							AppCenterUtils.TrackEvent("AnalysesUploadCommand", new Dictionary<string, string>() { { "Count", $"{_Selection.Count}" } });
 							var response = await _SessionService.AnaSrv.MemoriesUpload(_Selection,
 																   null,
 																   position,
 																   false,
 																   _Prefs.Get<APP_SURNAME_FIRST>(true),
 																   null,
-																   registryOnly);
+																   registryOnly,
+																   System.Threading.CancellationToken.None);
 							if (!response.Success)
 							{
 								ARCH_E("Can't upload memories");

@@ -90,7 +90,7 @@ namespace AASW15.ViewModels
             IMemoriesService memoriesService
         )
             : base(logP, navigation, util, messenger, prefs,
-                uiService, dialog, vcomService, fullscreen: true)
+                uiService, dialog, vcomService, true)
         {
             _MemoriesService = memoriesService;
             HeaderText = LanguageManager.Instance[3127, false];

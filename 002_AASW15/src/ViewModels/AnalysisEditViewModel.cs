@@ -535,7 +535,7 @@ public partial class AnalysisEditViewModel : BaseContentViewModel<AnalysisEditIn
 
                                       // A false or missing session result is only logged. The
                                       // toast appears only when an exception is thrown.
-                                      if (!( _SessionService?.PrintDbStart(_CustomerTab!.Id, null, singleSampleNumber)
+                                      if (!( _SessionService?.PrintDbStart(_CustomerTab!.Id.Value, null, singleSampleNumber)
                                                             ?? false )) {
                                         EDT_E("Print error");
                                       }

@@ -654,7 +654,7 @@ namespace AASW15.ViewModels
                         AppCenterUtils.TrackEvent("ShowMeasuresCommand");
                         // Each analyzer family opens the measures list under its own route prefix.
                         // K3H20 does nothing, and unknown families throw and are logged.
-                        switch (this._SessionService?.AnaSrv?.Family)
+                        switch (_SessionService?.AnaSrv?.Family)
                         {
                             case e_AnalyzerType.K3H20:
                                 break;
@@ -671,7 +671,7 @@ namespace AASW15.ViewModels
                                 await _shellNavigationService.NavigateToAsync($"K2/{typeof(MeasuresListViewModel).Name}");
                                 break;
                             default:
-                                throw new Exception("Model not supported: " + this._SessionService?.AnaSrv?.Family);
+                                throw new Exception("Model not supported: " + _SessionService?.AnaSrv?.Family);
                         }
                     }
                     catch (Exception ex) { SETS_E("Generic", ex, nameof(ShowMeasuresListCommand)); }

@@ -74,7 +74,7 @@ namespace AASW15.ViewModels
 
 		public bool H2Periodic => PrefProvider.Instance.H2Periodic(H2AnyKind);
 		public bool H2DataLoggerPC => H2AnyKind && !H2Periodic;
-		public H2PeriodicCalculator H2PeriodicCalc => H2PeriodicCalculator.Load(base._Prefs.Get<APP_H2_PERIODIC>(remote: true));
+		public H2PeriodicCalculator H2PeriodicCalc => H2PeriodicCalculator.Load(base._Prefs.Get<APP_H2_PERIODIC>(), null);
 		public bool Charts
 		{
 			get => _Charts;
@@ -510,7 +510,7 @@ namespace AASW15.ViewModels
 					// On J1 EVO instant analyses whose firmware supports measure freeze, stopping
 					// the pump starts the blinking frozen-measures state, and starting the pump
 					// ends it.
-					await _SessionService?.PumpStop();
+					await _SessionService?.PumpStop(true);
 
 					if (Family == e_AnalyzerType.K2_J1_EVO &&   // y21 can't resume
 						!_SessionService.AnaSrv.AnalysisIsDataLogger &&
@@ -524,7 +524,7 @@ namespace AASW15.ViewModels
 				}
 				else
 				{
-					await _SessionService?.PumpStart();
+					await _SessionService?.PumpStart(true);
 
 					if (Family == e_AnalyzerType.K2_J1_EVO &&
 						!_SessionService.AnaSrv.AnalysisIsDataLogger &&     // DL need two-steps for resume

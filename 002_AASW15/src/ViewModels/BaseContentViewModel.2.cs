@@ -489,7 +489,7 @@ namespace AASW15.ViewModels
         /// Any failure of full screen back navigation is silently ignored, including when the
         /// navigation service is not an IMixedNavigationService.
         /// </summary>
-        public ICommand GoBackFullScreenCommand => new Command(async delegate
+        public ICommand GoBackFullScreenCommand => new Command(async delegate ()
         {
             try
             {
@@ -526,7 +526,7 @@ namespace AASW15.ViewModels
             }
         });
 
-        public ICommand GoBackToRootContentPageCommand => new Command(async delegate
+        public ICommand GoBackToRootContentPageCommand => new Command(async delegate ()
         {
             try
             {
@@ -540,7 +540,7 @@ namespace AASW15.ViewModels
 
         public ICommand MultiPurposeHeaderCommand { get; set; }
 
-        public virtual ICommand NavBarIconCommand => new Command(delegate
+        public virtual ICommand NavBarIconCommand => new Command(delegate ()
         {
         });
 

@@ -320,7 +320,7 @@ public partial class MainDetailViewModel : BaseContentViewModel<Models.Device>
 								// start another bootstrap.
 								_BootstrapTaskRunning = true;
 								var Result = await _SessionService.Bootstrap(_Analyzer, false, false).ConfigureAwait(false);
-								if (Result.IsSuccess && !Result.COMPATIBLE_ANASW && _UtilInfo.RuntimePlatform == e_RuntimePlatform.Windows)
+								if (Result.Item1 && !Result.Item2 && _UtilInfo.RuntimePlatform == e_RuntimePlatform.Windows)
 								{
 									if (_VComService?.VCom?.Layer != MITEVEX.VCom.e_VComLayer.LAYER_VCOM_UTILITY
 											&& _VComService?.VCom?.Layer != MITEVEX.VCom.e_VComLayer.LAYER_VCOM_OVER_BLE

@@ -57,12 +57,12 @@ namespace AASW15.ViewModels
             // Construct the menu selections 
             if (_SessionService.IsPairedPrefs(out _))
             {
-                MenuItems.Add(new MainMasterPageMenuItem(0, LanguageManager.Instance[3102], nameof(MainDetailViewModel), PairedPageCommand));
+                MenuItems.Add(new MainMasterPageMenuItem(0, LanguageManager.Instance[3102], nameof(MainDetailViewModel), PairedPageCommand, null));
                 _HomePage = nameof(MainDetailViewModel);
             }
             else
             {
-                MenuItems.Add(new MainMasterPageMenuItem(0, LanguageManager.Instance[3102], nameof(SummaryMenuViewModel), HomePageCommand));
+                MenuItems.Add(new MainMasterPageMenuItem(0, LanguageManager.Instance[3102], nameof(SummaryMenuViewModel), HomePageCommand, null));
                 _HomePage = nameof(SummaryMenuViewModel);
             }
 
@@ -70,25 +70,25 @@ namespace AASW15.ViewModels
             // later code that reads index 1 depends on this.
             if (!Constants.AUTOLOGIN(util.Windows7TLSBug))
             {
-                MenuItems.Add(new MainMasterPageMenuItem(1, LoggedIn ? LanguageManager.Instance[3149] : LanguageManager.Instance[3162], nameof(UserLoginViewModel), LoginRegisterCommand));
+                MenuItems.Add(new MainMasterPageMenuItem(1, LoggedIn ? LanguageManager.Instance[3149] : LanguageManager.Instance[3162], nameof(UserLoginViewModel), LoginRegisterCommand, null));
             }
 
-            _AnalyzerSettingsMenuItem = new MainMasterPageMenuItem(2, LanguageManager.Instance[17], nameof(SettingsViewModel), SettingsCommand);
+            _AnalyzerSettingsMenuItem = new MainMasterPageMenuItem(2, LanguageManager.Instance[17], nameof(SettingsViewModel), SettingsCommand, null);
             MenuItems.Add(_AnalyzerSettingsMenuItem);
-            _AnalyzerImportExportMenuItem = new MainMasterPageMenuItem(3, LanguageManager.Instance[354], nameof(ImportExportViewModel), ImportExportCommand);
+            _AnalyzerImportExportMenuItem = new MainMasterPageMenuItem(3, LanguageManager.Instance[354], nameof(ImportExportViewModel), ImportExportCommand, null);
             MenuItems.Add(_AnalyzerImportExportMenuItem);
             // The software update entry is added only on Windows.
             if (_UtilInfo.RuntimePlatform == e_RuntimePlatform.Windows)
             {
-                _WindowsJ1AnalyzerSwUpdate = new MainMasterPageMenuItem(4, LanguageManager.Instance[3500], nameof(J1SoftwareUpdateViewModel), SwUpdateCommand);
+                _WindowsJ1AnalyzerSwUpdate = new MainMasterPageMenuItem(4, LanguageManager.Instance[3500], nameof(J1SoftwareUpdateViewModel), SwUpdateCommand, null);
                 MenuItems.Add(_WindowsJ1AnalyzerSwUpdate);
             }
             // The archive entry is created but not added here; it is inserted later from
             // UpdateAnalyzer when the session stage allows it.
-            _ArchiveAnalyzer = new MainMasterPageMenuItem(5, LanguageManager.Instance[3314], nameof(AnalysesImportViewModel), ArchiveAnalyzerCommand);
-            _FindUs = new MainMasterPageMenuItem(6, LanguageManager.Instance[3239], "", FindUsCommand);
+            _ArchiveAnalyzer = new MainMasterPageMenuItem(5, LanguageManager.Instance[3314], nameof(AnalysesImportViewModel), ArchiveAnalyzerCommand, null);
+            _FindUs = new MainMasterPageMenuItem(6, LanguageManager.Instance[3239], "", FindUsCommand, null);
             MenuItems.Add(_FindUs);
-            _Tutorial= new MainMasterPageMenuItem(7, Constants.TUTORIAL_TEXT(), "", TutorialCommand);
+            _Tutorial= new MainMasterPageMenuItem(7, Constants.TUTORIAL_TEXT(), "", TutorialCommand, null);
             MenuItems.Add(_Tutorial);
             this.NavBarText = null;
             this.NavBarIcon = null;
@@ -616,14 +616,14 @@ namespace AASW15.ViewModels
                     if (m!=null&&m.PairedDevice!=null)
                     {
                         item = new MainMasterPageMenuItem(0, itemOld.Title, nameof(MainDetailViewModel),
-                                                            PairedPageCommand);
+                                                            PairedPageCommand, null);
                         _HomePage = nameof(MainDetailViewModel);
 
                     }
                     else
                     {
                         item = new MainMasterPageMenuItem(0, itemOld.Title, nameof(SummaryMenuViewModel), 
-                                                            HomePageCommand);
+                                                            HomePageCommand, null);
                         _HomePage = nameof(SummaryMenuViewModel);
                     }
                     

@@ -1,4 +1,4 @@
-using Microsoft.Maui.Controls;
+using Command = Microsoft.Maui.Controls.Command;
 using System.Threading.Tasks;
 using System;
 using System.Windows.Input;
@@ -114,13 +114,13 @@ public class PairViewModel : BaseContentViewModel<Device>
                             while (Bootstrapped == false && _Retries <= RETRIES)
                             {
                                 PAIRVM($"##>>BOOTSTRAP ATTEMPTS#{_Retries}/{RETRIES} for {Analyzer}");
-                                var sessionResult = await _SessionService.Bootstrap(Analyzer).ConfigureAwait(false);
-                                if (sessionResult.ExFail)
-                                    Bootstrapped = sessionResult.Bootstrapped;
+                                var sessionResult = await _SessionService.Bootstrap(Analyzer, true, false).ConfigureAwait(false);
+                                if (sessionResult.Item1)
+                                    Bootstrapped = sessionResult.Item2;
 
                                 if (Bootstrapped == false && _Retries <= RETRIES)
                                 {
-                                    if (sessionResult.ExFail == false) // We need to waaaay the app from exceptions to handle retries etc
+                                    if (sessionResult.Item1 == false) // We need to waaaay the app from exceptions to handle retries etc
                                         _Retries--; //not incremented
 
                                     // Be sure to close the Analyzer connection service

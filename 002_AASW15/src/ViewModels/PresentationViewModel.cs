@@ -46,7 +46,7 @@ public class PresentationViewModel : BaseContentViewModel
         _Last = false;
 
         HeaderText = LanguageManager.Instance[LangID.TUTORIAL_TITLE];
-        _Prefs.Set(_Prefs.Get<Prefs.APP_INIT_STEPS>(0) | Prefs.APP_INIT_STEPS.TUTORIAL); //step=2
+        _Prefs.Set<Prefs.APP_INIT_STEPS>(_Prefs.Get<Prefs.APP_INIT_STEPS>(0) | Prefs.APP_INIT_STEPS.TUTORIAL); //step=2
     }
 
     public int Position

@@ -38,9 +38,9 @@ public class PrivacyViewModel : BaseContentViewModel
 
     public string TextBefore => Utility.Delinker(LanguageManager.Instance[LangID.LOGIN_PRIVACY_AGRMNT, true], before: true);
 
-    public string TextLink => Utility.Delinker(LanguageManager.Instance[LangID.LOGIN_PRIVACY_AGRMNT, true], link: true);
+    public string TextLink => Utility.Delinker(LanguageManager.Instance[LangID.LOGIN_PRIVACY_AGRMNT, true], linkText: true);
 
-    public string TextUrl => Utility.Delinker(LanguageManager.Instance[LangID.LOGIN_PRIVACY_AGRMNT, true], url: true);
+    public string TextUrl => Utility.Delinker(LanguageManager.Instance[LangID.LOGIN_PRIVACY_AGRMNT, true], linkUrl: true);
 
     public string TextAfter => Utility.Delinker(LanguageManager.Instance[LangID.LOGIN_PRIVACY_AGRMNT, true], after: true);
 

@@ -77,13 +77,13 @@ namespace AASW15.ViewModels
                 {
                     // Bitwise OR keeps the init steps already stored and adds only
                     // READ_PRESENTATION.
-                    _Prefs.Set<APP_INIT_STEPS>(_Prefs.Get<APP_INIT_STEPS>() | APP_INIT_STEPS.READ_PRESENTATION);
+                    _Prefs.Set<APP_INIT_STEPS>(_Prefs.Get<APP_INIT_STEPS>(0) | APP_INIT_STEPS.READ_PRESENTATION);
                 }
 
                 // Routing order: the presentation comes first and is never shown on Windows; then
                 // login state; then pairing state. Windows, not logged in, goes to login.
                 if (_UtilInfo.RuntimePlatform != e_RuntimePlatform.Windows &&
-                    (_Prefs.Get<APP_INIT_STEPS>() & Prefs.APP_INIT_STEPS.READ_PRESENTATION) == 0)
+                    (_Prefs.Get<APP_INIT_STEPS>(0) & Prefs.APP_INIT_STEPS.READ_PRESENTATION) == 0)
                 {
                     // Navigation runs on a background task so OnAppearing returns at once; errors
                     // are logged inside each GoTo method.

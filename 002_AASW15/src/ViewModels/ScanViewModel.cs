@@ -150,7 +150,7 @@ namespace AASW15.ViewModels
                     {
                         // Any open session is stopped before scanning so the transport is free for
                         // discovery.
-                        _SessionService.Stop("FindVM", showErrorPopup: true);
+                        _SessionService.Stop("FindVM", false);
                         await StartScan().ConfigureAwait(false);
 
                     });

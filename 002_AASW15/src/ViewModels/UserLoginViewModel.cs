@@ -190,11 +190,11 @@ namespace AASW15.ViewModels
                 {
                     // Only the email is required for recovery; the list form matches the Login
                     // check so more fields can be added the same way.
-                    int num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], LanguageManager.Instance["Missing", false] + ":" + Environment.NewLine + " - " + string.Join(Environment.NewLine + " - ", (IEnumerable<string>)answer), LanguageManager.Instance["OK", false]));
+                    bool num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], LanguageManager.Instance["Missing", false] + ":" + Environment.NewLine + " - " + string.Join(Environment.NewLine + " - ", (IEnumerable<string>)answer), LanguageManager.Instance["OK", false]));
                 }
                 else if (!Regex.Match(UserEmail, "^([\\w\\.\\-]+)@([\\w\\-]+)((\\.(\\w){2,63})+)$").Success)
                 {
-                    int num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], LanguageManager.Instance["InvalidEmail", false], LanguageManager.Instance["OK", false]));
+                    bool num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], LanguageManager.Instance["InvalidEmail", false], LanguageManager.Instance["OK", false]));
                 }
                 else
                 {
@@ -212,12 +212,12 @@ namespace AASW15.ViewModels
                     {
                         LOGIN_E("Can't restore user password for " + UserEmail);
                         Busy = false;
-                        int num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], LanguageManager.Instance["PasswordRecovery", false], LanguageManager.Instance["OK", false]));
+                        bool num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], LanguageManager.Instance["PasswordRecovery", false], LanguageManager.Instance["OK", false]));
                     }
                     else
                     {
                         Busy = false;
-                        int num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], LanguageManager.Instance["PasswordRecoveryOk", false], LanguageManager.Instance["OK", false]));
+                        bool num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], LanguageManager.Instance["PasswordRecoveryOk", false], LanguageManager.Instance["OK", false]));
                     }
                 }
             }
@@ -233,18 +233,18 @@ namespace AASW15.ViewModels
                 // other API error, or no description at all, shows the generic API message.
                 if (apiEx.HttpErrorDescription?.Contains(ApiService.Utility.ApiConstants.EX_FIRE_EMAIL_NOT_FOUND) != true)
                 {
-                    int num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], ApiExceptionMessage(apiEx), LanguageManager.Instance["OK", false]));
+                    bool num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], ApiExceptionMessage(apiEx), LanguageManager.Instance["OK", false]));
                 }
                 else
                 {
-                    int num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], System.String.Format(LanguageManager.Instance["EmailNotFound", false], UserEmail), LanguageManager.Instance["OK", false]));
+                    bool num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], System.String.Format(LanguageManager.Instance["EmailNotFound", false], UserEmail), LanguageManager.Instance["OK", false]));
                 }
             }
             catch (Exception ex)
             {
                 LOGIN_E("generic login error", ex, "PasswordRecoveryCommand");
                 Busy = false;
-                int num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], ex.Message, LanguageManager.Instance["OK", false]));
+                bool num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], ex.Message, LanguageManager.Instance["OK", false]));
             }
         });
 
@@ -293,15 +293,15 @@ namespace AASW15.ViewModels
                 {
                     // Unlike the recovery prompt, missing fields here are listed one per line
                     // without the " - " prefix.
-                    int num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], LanguageManager.Instance["Missing", false] + System.Environment.NewLine + string.Join(System.Environment.NewLine, (IEnumerable<string>)answer), LanguageManager.Instance["OK", false]));
+                    bool num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], LanguageManager.Instance["Missing", false] + System.Environment.NewLine + string.Join(System.Environment.NewLine, (IEnumerable<string>)answer), LanguageManager.Instance["OK", false]));
                 }
                 else if (!Regex.Match(UserEmail, "^([\\w\\.\\-]+)@([\\w\\-]+)((\\.(\\w){2,63})+)$").Success)
                 {
-                    int num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], LanguageManager.Instance["InvalidEmail", false], LanguageManager.Instance["OK", false]));
+                    bool num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], LanguageManager.Instance["InvalidEmail", false], LanguageManager.Instance["OK", false]));
                 }
                 else if (UserPassword.Length < 8)
                 {
-                    int num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], LanguageManager.Instance["InvalidPassword", false], LanguageManager.Instance["OK", false]));
+                    bool num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], LanguageManager.Instance["InvalidPassword", false], LanguageManager.Instance["OK", false]));
                 }
                 else
                 {
@@ -342,14 +342,14 @@ namespace AASW15.ViewModels
                 // An API rejection clears any existing session; the generic catch below leaves the
                 // session as it was.
                 _SessionService.Logout(true);
-                int num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], ApiExceptionMessage(apiEx), LanguageManager.Instance["OK", false]));
+                bool num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], ApiExceptionMessage(apiEx), LanguageManager.Instance["OK", false]));
             }
             catch (Exception ex)
             {
 
                 LOGIN_E("API.LOGIN", ex);
                 Busy = false;
-                int num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], ex.Message, LanguageManager.Instance["OK", false]));
+                bool num = await PromptDisplayOnMainThread(new AASW15.Models.AlertMessage(LanguageManager.Instance["Alert", false], ex.Message, LanguageManager.Instance["OK", false]));
             }
             finally
             {

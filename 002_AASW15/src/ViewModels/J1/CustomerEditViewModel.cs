@@ -166,8 +166,8 @@ namespace AASW15.ViewModels.J1
                 SubscribeOnMainThread<MessageTranslation>((msg) =>
                 {
                     PromptToast(msg.MessageStr);
-                });
-                SubscribeOnMainThread<MessageProgressMemory>(ProgressMemoryChanged);
+                }, nameof(CustomerEditViewModel));
+                SubscribeOnMainThread<MessageProgressMemory>(ProgressMemoryChanged, nameof(CustomerEditViewModel));
 
                 // Registers on a channel named after this type, so only replies addressed to this
                 // view model are received. It is not unregistered in OnDisappearing, which lets

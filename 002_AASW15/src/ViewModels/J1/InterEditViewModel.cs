@@ -177,9 +177,9 @@ namespace AASW15.ViewModels.J1
             catch { /* Nothing to do */ }
         }
 
-        public string SlotCustomerNav => string.IsNullOrWhiteSpace(_Parameter?.Customer?.Name) ? LanguageManager.Instance[262].Trim(15) : $"{_Parameter?.Customer?.Name}".Trim(15);
+        public string SlotCustomerNav => Logger.Trim(string.IsNullOrWhiteSpace(_Parameter?.Customer?.Name) ? LanguageManager.Instance[262] : $"{_Parameter?.Customer?.Name}", 15);
 
-        public string SiteTagNav => string.IsNullOrWhiteSpace(_Parameter?.Sito?.Tag) ? LanguageManager.Instance[263].Trim(15) : $"{_Parameter?.Sito?.Tag}".Trim(15);
+        public string SiteTagNav => Logger.Trim(string.IsNullOrWhiteSpace(_Parameter?.Sito?.Tag) ? LanguageManager.Instance[263] : $"{_Parameter?.Sito?.Tag}", 15);
 
         public string InterDate => _Parameter?.Intervento?.DateFormatted ?? "";
 

@@ -1,3 +1,4 @@
+using MITEVEX.Utility.Core;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Collections.Generic;

@@ -49,7 +49,7 @@ public sealed class SiteListViewModel : BaseContentViewModel<SiteListViewModelPa
         _MemoriesService = memoriesService;
         Sites = new ObservableCollection<TabSito>();
 
-        HeaderText = string.Format(LanguageManager.Instance[3714, Translatable: false], LanguageManager.Instance[263, Translatable: false]);
+        HeaderText = string.Format(LanguageManager.Instance[3714, false], LanguageManager.Instance[263, false]);
 
         FooterVisibled = false;
     }
@@ -135,7 +135,7 @@ public sealed class SiteListViewModel : BaseContentViewModel<SiteListViewModelPa
     /// Falls back to a generic label when no customer name is given. Either text goes through
     /// Trim(15).
     /// </summary>
-    public string CustomerTagNav => (string.IsNullOrWhiteSpace(_Parameter?.CustomerName) ? LanguageManager.Instance[262, Translatable: false] : _Parameter?.CustomerName).Trim(15);
+    public string CustomerTagNav => Logger.Trim(string.IsNullOrWhiteSpace(_Parameter?.CustomerName) ? LanguageManager.Instance[262, false] : _Parameter?.CustomerName, 15);
     private TabSito _SiteSelected;
     public TabSito SiteSelected
     {
@@ -164,7 +164,7 @@ public sealed class SiteListViewModel : BaseContentViewModel<SiteListViewModelPa
         }
     }
     public bool SitesIsEmpty => Sites.Count == 0;
-    public string SitesIsEmptyWarning => string.Format(LanguageManager.Instance[3514, Translatable: false], LanguageManager.Instance[263, Translatable: false]) + "!";
+    public string SitesIsEmptyWarning => string.Format(LanguageManager.Instance[3514, false], LanguageManager.Instance[263, false]) + "!";
 
 
     /// <summary>

@@ -36,7 +36,7 @@ namespace AASW15.ViewModels.WPF {
         /// </summary>
         public AlarmEditViewModel(ILoggerFactory logP, IUtilInfo util, IMessenger messenger, IPrefService prefs, IUIService uiService,
             IUIDialog dialog, IShellNavigationService navigation, IVComService vcomService)
-            : base(logP, navigation, util, messenger, prefs, uiService, dialog, vcomService, hasScanButton: true) {
+            : base(logP, navigation, util, messenger, prefs, uiService, dialog, vcomService, true) {
             // Saving starts enabled; the save command turns it off while a write is in progress.
             _SaveButtonEnabled = true;
         }

@@ -31,7 +31,7 @@ namespace AASW15.ViewModels.WPF {
 
         public AlarmsViewModel(ILoggerFactory logP, IUtilInfo util, IMessenger messenger, IPrefService prefs, IUIService uiService, IUIDialog dialog,
             IShellNavigationService navigation, IVComService vcomService)
-            : base(logP, navigation, util, messenger, prefs, uiService, dialog, vcomService, hasScanButton: true) {
+            : base(logP, navigation, util, messenger, prefs, uiService, dialog, vcomService, true) {
             try {
                 HeaderText = LanguageManager.Instance[590];
 

@@ -239,7 +239,7 @@ namespace AASW15.ViewModels.WPF
             }
             catch (Exception ex)
             {
-                Logger.E(ex);
+                Logger.E(ex.Message, ex);
             }
         }
 
@@ -308,7 +308,7 @@ namespace AASW15.ViewModels.WPF
             }
             catch (Exception e)
             {
-                Logger.E(e);
+                Logger.E(e.Message, e);
                 ImportDataEnabled = false;
                 Importing = false;
                 ImportLog += $"{LanguageManager.Instance[702, false]}: {Utility.Linefy(e.Message)}{Environment.NewLine}";
@@ -756,10 +756,10 @@ namespace AASW15.ViewModels.WPF
                         // The enum order decides the order of Mappings, and of the columns from
                         // index 4 on. ExamplesReload relies on each column's "map" extended
                         // property, not on that position.
-                        foreach (e_DatabaseMappableFields value in System.Enum.GetValues(typeof(e_DatabaseMappableFields)))
-                            if ((value.ChemistMode() && FamilyChoose == (int)e_CSVArchiveMode.Chemist) || (value.J1Mode() && FamilyChoose == (int)e_CSVArchiveMode.Novo))
+                        foreach (e_DatabaseMappableFields mappable in System.Enum.GetValues(typeof(e_DatabaseMappableFields)))
+                            if ((mappable.ChemistMode() && FamilyChoose == (int)e_CSVArchiveMode.Chemist) || (mappable.J1Mode() && FamilyChoose == (int)e_CSVArchiveMode.Novo))
                             {
-                                var nmap = new CSVMap(DealerOrLocale, value, "");
+                                var nmap = new CSVMap(DealerOrLocale, mappable, "");
                                 Mappings.Add(nmap);
                                 Examples.Columns.Add(nmap.GetColumnDefinition());
                             }

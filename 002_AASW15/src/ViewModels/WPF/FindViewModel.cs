@@ -33,7 +33,7 @@ namespace AASW15.ViewModels.WPF
             try
             {
                 _SessionService.Unpair();
-                _SessionService.Stop("FindVM");
+                _SessionService.Stop("FindVM", false);
                 base.OnAppearing();
             }
             catch(Exception ex)
@@ -81,7 +81,7 @@ namespace AASW15.ViewModels.WPF
         {
             try
             {
-                _Dialog.Main(_shellNavigationService);
+                _Dialog.Main(_shellNavigationService, _SessionService.PairedDevice);
             }
             catch (Exception ex)
             {

@@ -80,7 +80,7 @@ namespace AASW15.ViewModels.WPF
 			{
 				// Refresh only for stages from Level3_Connected up to but not including
 				// Connecting; any other stage leaves the current list on screen.
-				if (m.Stage >= Models.SessionStage.Level3_Connected && m.Stage < Models.SessionStage.Connecting)
+				if (m.Stage >= e_SessionStage.Level3_Connected && m.Stage < e_SessionStage.Connecting)
 				{
 					UpdateGrid();
 				}
