@@ -154,7 +154,7 @@ namespace AASW15.ViewModels
 
           // A non-Ok result is reported as a warning carrying the numeric error code, but whatever
           // list came back is still shown below.
-          if (res != AASW15.Services.AnalyzerService.BackupArchiveErrors.Ok)
+          if (res != AASW15.Services.AnalyzerService.BackupArchiveErrors.None)
           {
             MessageErrors bckload = new(this, MessageErrors.e_ErrorStage.BackupFailed, MessageErrors.e_ErrorLevel.Warning, LanguageManager.Instance[Label.BACKUP_LIST_PROBLEM] + ": " + ((int)res).ToString());
             _Messenger.Send<MessageErrors, int>(bckload, 0);
@@ -243,7 +243,7 @@ namespace AASW15.ViewModels
           });
 
           // Failures are reported as a warning with the numeric error code instead of throwing.
-          if (res != AASW15.Services.AnalyzerService.BackupArchiveErrors.Ok)
+          if (res != AASW15.Services.AnalyzerService.BackupArchiveErrors.None)
           {
             MessageErrors bckload = new(this, MessageErrors.e_ErrorStage.BackupFailed, MessageErrors.e_ErrorLevel.Warning, LanguageManager.Instance[Label.BACKUP_NOT_LOADED] + ": " + ((int)res).ToString());
             _Messenger.Send<MessageErrors, int>(bckload, 0);

@@ -51,6 +51,8 @@ namespace AASW15.ViewModels
         Duplicate,
         Overwrite,
         Merge,
+        // Name of Ignore used by callers written for another version.
+        Skip = Ignore,
         /// <summary>
         /// Count of strategies, not a strategy; keep it last so it stays equal to the number of
         /// values before it.

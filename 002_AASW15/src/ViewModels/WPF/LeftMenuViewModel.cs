@@ -388,7 +388,7 @@ namespace AASW15.ViewModels.WPF
                     {
                         // Outside the Waiting..Connecting range the licence items are hidden;
                         // inside it the licence rule decides.
-                        if ((int)m.Stage < (int)MessageSessionStageChanged.StageEnum.Waiting || (int)m.Stage >= (int)MessageSessionStageChanged.StageEnum.Connecting)
+                        if ((int)m.Stage < (int)e_SessionStage.Waiting || (int)m.Stage >= (int)e_SessionStage.Connecting)
                         {
                             MenuItems.Remove(_DealerManuf);
                             MenuItems.Remove(_Maintenance);
@@ -406,7 +406,7 @@ namespace AASW15.ViewModels.WPF
                         MenuItems.Remove(_ArchiveAnalyzer);
                         MenuItems.Remove(_SettingsAnalyzer);
                         MenuItems.Remove(_Sensors);
-                        if ((int)m.Stage >= (int)MessageSessionStageChanged.StageEnum.Waiting && (int)m.Stage < (int)MessageSessionStageChanged.StageEnum.Connecting)
+                        if ((int)m.Stage >= (int)e_SessionStage.Waiting && (int)m.Stage < (int)e_SessionStage.Connecting)
                         {
                             // Each Insert(1, ...) pushes the previous one down, so the final order
                             // after Home is Archive, ArchiveAnalyzer, SettingsAnalyzer, Sensors.
@@ -417,7 +417,7 @@ namespace AASW15.ViewModels.WPF
                         // though Sensors can.
                         if (!H2AnyKind)
                         {
-                            if ((int)m.Stage >= (int)MessageSessionStageChanged.StageEnum.Waiting && (int)m.Stage < (int)MessageSessionStageChanged.StageEnum.Connecting)
+                            if ((int)m.Stage >= (int)e_SessionStage.Waiting && (int)m.Stage < (int)e_SessionStage.Connecting)
                             {
 
                                 MenuItems.Insert(1, _SettingsAnalyzer);
