@@ -405,7 +405,7 @@ public class AnalysesImportViewModel : BaseContentViewModel<AnalysesImportInfo>
                                         HexUtils.AddressToMemory(rec.ClientAddr1, rec.ClientAddr2, rec.ClientAddr3), rec.ClientTel, "",
 
                                         rec.Burner, HexUtils.AddressToMemory(rec.BurnerAddr1, rec.BurnerAddr2, rec.BurnerAddr3), rec.BurnerTel,
-                                        "", rec.Operator, "", "", "", null, rec, AnalyzerDataProvider.AnalyzerData, null, _SessionService?.AnaSrv?.Sensors, prefs.Get<Functions.Prefs.APP_REPORT_USE_PRINT_LIST>());
+                                        "", rec.Operator, "", "", "", null, rec, AnalyzerDataProvider.AnalyzerData, null, _SessionService?.AnaSrv?.Sensors, prefs.Get<Functions.Prefs.APP_REPORT_USE_PRINT_LIST>(false));
 
                                 IMP_I($"DB saved {name} ID:{cust.Id}");
                             }

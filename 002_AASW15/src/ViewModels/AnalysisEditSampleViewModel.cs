@@ -1,3 +1,4 @@
+using EllaLio.Core.Report;
 using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using EllaLio.Core.Report;
 using static EllaLio.Core.Communication.CommandConstants;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Data.Models;

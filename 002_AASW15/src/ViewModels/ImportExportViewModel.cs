@@ -1,3 +1,4 @@
+using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Data;
 using AASW15.Functions;
 using AASW15.Interfaces;

@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.Maui.Controls;
 using AASW15.Functions;
 using AASW15.Interfaces;
