@@ -114,7 +114,6 @@ namespace AASW15.ViewModels
 
                 base.OnAppeared();
 
-                OBS_CompileFooter();
 
                 AnalysisModes = AASW15.Functions.Constants.DataLoggerModesForApps(_UtilInfo?.RuntimePlatform == e_RuntimePlatform.Windows, _SessionService?.AnaSrv.Family ?? EllaLio.Core.Data.Analyzer.e_AnalyzerType.NORMAL);
                 SETS_I("Modes " + string.Join(", ", this.AnalysisModes), nameof(OnAppeared));

@@ -196,9 +196,9 @@ namespace AASW15.ViewModels
         }
 
         /// <summary>
-        /// The banner option applies only to Excel reports and is hidden when DataEnabled is set.
+        /// The banner option applies only to Excel reports and is hidden in QR and datalogger mode.
         /// </summary>
-        public bool ReportBannerVisible => ReportFormat?.Enum == AnalyzerReportType.Excel && !DataEnabled;
+        public bool ReportBannerVisible => ReportFormat?.Enum == AnalyzerReportType.Excel && !QrAndDataloggerMode;
         public bool CsvSeparatorVisible => ReportFormat?.Enum == AnalyzerReportType.CSV;
        
         public string ReportBannerFile
