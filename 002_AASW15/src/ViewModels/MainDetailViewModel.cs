@@ -1,3 +1,4 @@
+using EllaLio.Core.Utils;
 using Microsoft.Maui.Controls;
 using System.Threading.Tasks;
 using System;
