@@ -206,7 +206,7 @@ namespace AASW15.ViewModels.WPF
                 // the switch falls to default and shows a toast instead of navigating.
                 switch (_SessionService?.AnaSrv?.Family)
                 {
-                    case e_AnalyzerType.J1: NavigateTo(typeof(AASW15.ViewModels.WPF.J1.MeasuresListViewModel)); break;
+                    case e_AnalyzerType.J1: _shellNavigationService.NavigateToAsync($"J1/{nameof(AASW15.ViewModels.WPF.J1.MeasuresListViewModel)}"); break;
                     case e_AnalyzerType.K0: _shellNavigationService.NavigateToAsync($"K0/{nameof(AASW15.ViewModels.WPF.K0.MeasuresListViewModel)}"); break;
                     case e_AnalyzerType.K2: _shellNavigationService.NavigateToAsync($"K2/{nameof(AASW15.ViewModels.WPF.K2.MeasuresListViewModel)}"); break;
                     // K6 uses the K2 measures list type under its own route prefix.
