@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System;
@@ -58,7 +59,7 @@ public partial class AnalysisEditViewModel : BaseContentViewModel<AnalysisEditIn
                              , IPrefService prefs, IUIService uiService, IUIDialog dialog, IVComService vcomService)
       : base(logP, navigation, util, messenger, prefs, uiService, dialog, vcomService, true) {
     _MemoriesService = memoriesService;
-    yl               = PrefProvider.Instance.ReportSettings(_UtilInfo);
+    _ReportSettings               = PrefProvider.Instance.ReportSettings(_UtilInfo);
     FooterVisibled   = false;
     _ShowFields      = true;
     _Samples         = new List<TabSample>();
@@ -534,7 +535,7 @@ public partial class AnalysisEditViewModel : BaseContentViewModel<AnalysisEditIn
 
                                       // A false or missing session result is only logged. The
                                       // toast appears only when an exception is thrown.
-                                      if (!( _SessionService?.PrintDbStart(_CustomerTab!.Id, null, singleSampleNumber)
+                                      if (!( _SessionService?.PrintDbStart(_CustomerTab!.Id.Value, null, singleSampleNumber)
                                                             ?? false )) {
                                         EDT_E("Print error");
                                       }
@@ -821,8 +822,8 @@ public partial class AnalysisEditViewModel : BaseContentViewModel<AnalysisEditIn
      && customer.Samples?.Count > 0) {
       foreach (TabSample sample in customer.Samples) {
         if (Record.IsAverage(sample.Type)) {
-          // When yl is null, or its ReportExportAvgSample is false, average samples are left out.
-          if (!yl?.ReportExportAvgSample ?? true) {
+          // When _ReportSettings is null, or its ReportExportAvgSample is false, average samples are left out.
+          if (!_ReportSettings?.ReportExportAvgSample ?? true) {
             continue;
           }
         }

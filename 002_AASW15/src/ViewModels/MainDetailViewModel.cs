@@ -1,3 +1,5 @@
+using EllaLio.Core.Utils;
+using Microsoft.Maui.Controls;
 using System.Threading.Tasks;
 using System;
 using EllaLio.Core.Data.Analyzer;
@@ -319,7 +321,7 @@ public partial class MainDetailViewModel : BaseContentViewModel<Models.Device>
 								// start another bootstrap.
 								_BootstrapTaskRunning = true;
 								var Result = await _SessionService.Bootstrap(_Analyzer, false, false).ConfigureAwait(false);
-								if (Result.IsSuccess && !Result.COMPATIBLE_ANASW && _UtilInfo.RuntimePlatform == e_RuntimePlatform.Windows)
+								if (Result.Item1 && !Result.Item2 && _UtilInfo.RuntimePlatform == e_RuntimePlatform.Windows)
 								{
 									if (_VComService?.VCom?.Layer != MITEVEX.VCom.e_VComLayer.LAYER_VCOM_UTILITY
 											&& _VComService?.VCom?.Layer != MITEVEX.VCom.e_VComLayer.LAYER_VCOM_OVER_BLE
@@ -371,7 +373,7 @@ public partial class MainDetailViewModel : BaseContentViewModel<Models.Device>
 		try
 		{
 			// Re-runs Prepare with the previous analyzer when the page reappears without one.
-			if (_Analyzer == null && OldAnalyzer != null) Prepare(OldAnalyzer);
+			if (_Analyzer == null && yk != null) Prepare(yk);
 			_Dialog.TopPageHasNoHistorySet(true);
 			base.OnAppearing();
 			SubscribeOnMainThread<MessagePrefsChanged>(PrefsChanged, ToString(), false);

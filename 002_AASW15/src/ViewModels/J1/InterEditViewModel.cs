@@ -76,10 +76,10 @@ namespace AASW15.ViewModels.J1
             try
             {
                 // The view can appear without Prepare being called; then the parameter is taken
-                // from JParam and every binding is refreshed.
-                if (_Parameter == null && JParam is not null)
+                // from yk and every binding is refreshed.
+                if (_Parameter == null && yk is not null)
                 {
-                    Prepare(JParam);
+                    Prepare(yk);
                     OnPropertyChanged(string.Empty);
                 }
 
@@ -177,9 +177,9 @@ namespace AASW15.ViewModels.J1
             catch { /* Nothing to do */ }
         }
 
-        public string SlotCustomerNav => string.IsNullOrWhiteSpace(_Parameter?.Customer?.Name) ? LanguageManager.Instance[262].Trim(15) : $"{_Parameter?.Customer?.Name}".Trim(15);
+        public string SlotCustomerNav => Logger.Trim(string.IsNullOrWhiteSpace(_Parameter?.Customer?.Name) ? LanguageManager.Instance[262] : $"{_Parameter?.Customer?.Name}", 15);
 
-        public string SiteTagNav => string.IsNullOrWhiteSpace(_Parameter?.Sito?.Tag) ? LanguageManager.Instance[263].Trim(15) : $"{_Parameter?.Sito?.Tag}".Trim(15);
+        public string SiteTagNav => Logger.Trim(string.IsNullOrWhiteSpace(_Parameter?.Sito?.Tag) ? LanguageManager.Instance[263] : $"{_Parameter?.Sito?.Tag}", 15);
 
         public string InterDate => _Parameter?.Intervento?.DateFormatted ?? "";
 

@@ -206,7 +206,7 @@ namespace AASW15.ViewModels.WPF
                 // the switch falls to default and shows a toast instead of navigating.
                 switch (_SessionService?.AnaSrv?.Family)
                 {
-                    case e_AnalyzerType.J1: NavigateTo(typeof(AASW15.ViewModels.WPF.J1.MeasuresListViewModel)); break;
+                    case e_AnalyzerType.J1: _shellNavigationService.NavigateToAsync($"J1/{nameof(AASW15.ViewModels.WPF.J1.MeasuresListViewModel)}"); break;
                     case e_AnalyzerType.K0: _shellNavigationService.NavigateToAsync($"K0/{nameof(AASW15.ViewModels.WPF.K0.MeasuresListViewModel)}"); break;
                     case e_AnalyzerType.K2: _shellNavigationService.NavigateToAsync($"K2/{nameof(AASW15.ViewModels.WPF.K2.MeasuresListViewModel)}"); break;
                     // K6 uses the K2 measures list type under its own route prefix.
@@ -388,7 +388,7 @@ namespace AASW15.ViewModels.WPF
                     {
                         // Outside the Waiting..Connecting range the licence items are hidden;
                         // inside it the licence rule decides.
-                        if ((int)m.Stage < (int)MessageSessionStageChanged.StageEnum.Waiting || (int)m.Stage >= (int)MessageSessionStageChanged.StageEnum.Connecting)
+                        if ((int)m.Stage < (int)e_SessionStage.Waiting || (int)m.Stage >= (int)e_SessionStage.Connecting)
                         {
                             MenuItems.Remove(_DealerManuf);
                             MenuItems.Remove(_Maintenance);
@@ -406,7 +406,7 @@ namespace AASW15.ViewModels.WPF
                         MenuItems.Remove(_ArchiveAnalyzer);
                         MenuItems.Remove(_SettingsAnalyzer);
                         MenuItems.Remove(_Sensors);
-                        if ((int)m.Stage >= (int)MessageSessionStageChanged.StageEnum.Waiting && (int)m.Stage < (int)MessageSessionStageChanged.StageEnum.Connecting)
+                        if ((int)m.Stage >= (int)e_SessionStage.Waiting && (int)m.Stage < (int)e_SessionStage.Connecting)
                         {
                             // Each Insert(1, ...) pushes the previous one down, so the final order
                             // after Home is Archive, ArchiveAnalyzer, SettingsAnalyzer, Sensors.
@@ -417,7 +417,7 @@ namespace AASW15.ViewModels.WPF
                         // though Sensors can.
                         if (!H2AnyKind)
                         {
-                            if ((int)m.Stage >= (int)MessageSessionStageChanged.StageEnum.Waiting && (int)m.Stage < (int)MessageSessionStageChanged.StageEnum.Connecting)
+                            if ((int)m.Stage >= (int)e_SessionStage.Waiting && (int)m.Stage < (int)e_SessionStage.Connecting)
                             {
 
                                 MenuItems.Insert(1, _SettingsAnalyzer);
