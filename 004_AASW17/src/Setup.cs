@@ -51,6 +51,9 @@ namespace AASW17
 
             Logger.I("#4 App", nameof(InitializeFirstChance));
 
+            // MAUI's preferences, device info and file system need their Windows platform layer
+            // before the first preference is read (PrefService, CoreApp, the view models).
+            MauiPlatform.WindowsPlatform.Install();
 
             // Runs only while UpdateSettings is true; clearing and saving the flag keeps the
             // upgrade from repeating on later starts.

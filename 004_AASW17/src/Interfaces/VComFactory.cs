@@ -4,6 +4,8 @@ using MITEVEX.VComSerial;
 using MITEVEX.VComOverBle;
 
 using AASW15.Interfaces;
+using AASW15.Services;
+using AASW17.Services;
 
 namespace AASW17.Interfaces
 {
@@ -24,6 +26,16 @@ namespace AASW17.Interfaces
                 e_VComLayer.GRPC_OVER_BLE => new VComGrpcOverBLE(new BleManager()),
                 _ => null,
             };
+        }
+
+        /// <summary>
+        /// The analyzer service for a link the shared library can't serve by itself: the J1
+        /// analyzer reached over gRPC (VComGrpc) gets the desktop JGrpcAnalyzerService. Any other
+        /// link returns null.
+        /// </summary>
+        public AnalyzerService? BuildAnalyzerService(SessionService sessionService, IVCom vcom)
+        {
+            return vcom is VComGrpc grpc ? new JGrpcAnalyzerService(sessionService, grpc) : null;
         }
     }
 }
