@@ -3,7 +3,6 @@ using System.Reflection;
 using System.Windows;
 using AASW15.Functions;
 using AASW15.Interfaces;
-using AASW15.Properties;
 using AASW15.Services;
 using AASW17.Interfaces;
 using MvvmCross;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using AASW15.Interfaces;
-using AASW15.Properties;
 using AASW15.Repositories;
 using AASW15.Services;
 using AASW15.ViewModels;

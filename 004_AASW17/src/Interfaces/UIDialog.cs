@@ -1,3 +1,5 @@
+using System;
+using System.Threading.Tasks;
 using System.Diagnostics;
 using System.Windows.Threading;
 
@@ -9,10 +11,8 @@ using MITEVEX.WPF.UI;
 
 using AASW15.ViewModels;
 using AASW15.Interfaces;
-using AASW15.Mvvm;
 using AASW15.Models;
 using AASW15.Services;
-using AASW15.Data;
 
 using AASW17.Mvvm;
 using MvvmCross.ViewModels;

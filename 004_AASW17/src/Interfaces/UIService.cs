@@ -1,3 +1,5 @@
+using System;
+using System.Threading.Tasks;
 using AASW15.Interfaces;
 using AASW15.Services;
 using AASW15.Models;

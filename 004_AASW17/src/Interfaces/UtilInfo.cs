@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.CompilerServices;
 using System.Reflection;
 using MITEVEX.Lang.Core;
@@ -5,7 +6,6 @@ using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Core;
 
 using AASW15.Interfaces;
-using AASW15.Data;
 
 
 namespace AASW17.Interfaces
