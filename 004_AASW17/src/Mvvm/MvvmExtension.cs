@@ -22,6 +22,15 @@ namespace AASW17.Mvvm
             PopToRoot
         }
 
+        /// <summary>
+        /// The container a hint is aimed at, passed as SetPresentationHints' depth argument (only
+        /// GoBackContentPage reads the depth).
+        /// </summary>
+        public enum e_MvxContainerType
+        {
+            FlyoutMenu
+        }
+
         /*
             Set MVX presentation hints
         */

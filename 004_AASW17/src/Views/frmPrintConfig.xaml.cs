@@ -52,9 +52,9 @@ namespace AASW17.Views
         {
             // A sender matching none of the three buttons sets no mode but still closes with
             // DialogResult true.
-            if (sender == this.btnRealtime) { AnaVM?.ChoosePrintMode(AnalysisViewModel.ePrintMode.REALTIME); }
-            else if (sender == this.btnLast) { AnaVM?.ChoosePrintMode(AnalysisViewModel.ePrintMode.LAST_PERIODIC); }
-            else if (sender == this.btnAvg) { AnaVM?.ChoosePrintMode(AnalysisViewModel.ePrintMode.AVG_PERIODICS); }
+            if (sender == this.btnRealtime) { AnaVM?.ChoosePrintMode((int)AnalysisViewModel.ePrintMode.REALTIME); }
+            else if (sender == this.btnLast) { AnaVM?.ChoosePrintMode((int)AnalysisViewModel.ePrintMode.LAST_PERIODIC); }
+            else if (sender == this.btnAvg) { AnaVM?.ChoosePrintMode((int)AnalysisViewModel.ePrintMode.AVG_PERIODICS); }
 
 
             this.DialogResult = true;
