@@ -26,6 +26,9 @@ namespace AASW17.Interfaces
                     // The PDFsharp font resolver is installed with the first instance, so
                     // documents built through Instance render with FontProvider fonts.
                     PdfSharpCore.Fonts.GlobalFontSettings.FontResolver = new FontProvider();
+                    // MigraDocCore reads image files (the report banner) through this image source.
+                    if (MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes.ImageSource.ImageSourceImpl == null)
+                        MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes.ImageSource.ImageSourceImpl = new PdfSharpCore.Utils.ImageSharpImageSource<SixLabors.ImageSharp.PixelFormats.Rgba32>();
                 }
 
                 return instance;
@@ -268,7 +271,7 @@ namespace AASW17.Interfaces
             {
                 // logo resource picture
 
-                var imageResource = section.Headers.Primary.AddImage(settings.BannerFilePath);
+                var imageResource = section.Headers.Primary.AddImage(MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes.ImageSource.FromFile(settings.BannerFilePath));
                 imageResource.LockAspectRatio = true;
                 imageResource.Left = MigraDocCore.DocumentObjectModel.Unit.FromPoint(-5);
                 imageResource.RelativeHorizontal = MigraDocCore.DocumentObjectModel.Shapes.RelativeHorizontal.Margin;
