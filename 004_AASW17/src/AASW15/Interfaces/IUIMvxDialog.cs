@@ -8,7 +8,6 @@ using MvvmCross.Plugin.Messenger;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using AASW15.Services;
-using AASW15_VM;
 using AASW15.Models;
 using MvvmCross.Navigation;
 
