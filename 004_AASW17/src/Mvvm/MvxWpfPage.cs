@@ -10,6 +10,24 @@ namespace AASW17.Mvvm
     public class MvxWpfPage : Page, IMvxWpfView
     {
         private IMvxViewModel _viewModel;
+
+        /// <summary>
+        /// Like the MvvmCross views, the page tells its view model when it is shown and when it
+        /// leaves (login, register, settings, sensors and the J1 pages start their work there).
+        /// </summary>
+        public MvxWpfPage()
+        {
+            Loaded += (s, e) =>
+            {
+                _viewModel?.ViewAppearing();
+                _viewModel?.ViewAppeared();
+            };
+            Unloaded += (s, e) =>
+            {
+                _viewModel?.ViewDisappearing();
+                _viewModel?.ViewDisappeared();
+            };
+        }
         /// <summary>
         /// Setting the view model also sets the WPF DataContext, so XAML bindings see the same
         /// object.
