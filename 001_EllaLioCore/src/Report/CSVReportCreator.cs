@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using MITEVEX.Utility.Core;
+using AnalyzerReportCsvFlowType = EllaLio.Core.Report.CSV_REPORT_TYPE_FORMAT;
 
 namespace EllaLio.Core.Report
 {

@@ -305,7 +305,7 @@ namespace EllaLio.Core.Report
                             data.PrintReportData
                         };
 
-                        CSV.Tools.CSVReportCreator.Instance.ExportData(list, csvReportGetter, _ReportSettings, CSV.Tools.CSV_REPORT_TYPE_FORMAT.PC);
+                        CSVReportCreator.Instance.ExportData(list, csvReportGetter, _ReportSettings, CSV_REPORT_TYPE_FORMAT.PC);
                         #endregion
                     }
                 }

@@ -20,7 +20,7 @@ namespace EllaLio.Core.Report;
 /// Base for per-family report builders. Subclasses must assign reportStringsManager before
 /// GetReportData or ConvertSnapToMemory run, since both dereference it without a null check.
 /// </summary>
-public abstract class ReportManager : IDisposable
+public abstract partial class ReportManager : IDisposable
 {
     protected DEALER_ENUM? dealer;
     protected e_AnalyzerType family;
@@ -102,7 +102,7 @@ public abstract class ReportManager : IDisposable
     /// </summary>
     protected void initMatrixValues(string[,] headerMatrix, string[,] dataMatrix, byte[] reportList, int reportListCount,
         List<SensorLib> sensors, Configuration5 cfg5, string altitudeUnitS, bool H2, K1AnalyzerData k1Adata,
-        List<J1MeasLabel> analysesForJ1)
+        List<J1MeasLabel> analysesForJ1 = null)
     {
         if (headerMatrix == null || dataMatrix == null || reportList == null)
         {

@@ -4,7 +4,7 @@ using sw.j1grpc;
 using MITEVEX.Lang;
 using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Core;
-using MITEVEX.VCom.Core.Specific.ELDARIX.J1;
+using Analysis = EllaLio.Core.Data.Analyzer.Analysis;
 using System;
 using System.Collections.Generic;
 using static EllaLio.Core.Data.Analyzer.DataStructs;
@@ -285,7 +285,7 @@ namespace EllaLio.Core.Report
         }
 
 
-        public abstract string GetTag(byte rpt, J1MeasLabel j1Meas);
+        public abstract string GetTag(byte rpt, J1MeasLabel j1Meas = null);
 
         public abstract string GetLabel(byte reportListEnum, Data.Analyzer.Configuration5 cfg5, List<SensorLib> sensors, K1AnalyzerData k1AData = null, J1MeasLabel j1Meas = null);        
         public abstract string GetMU(byte rpt, Data.Analyzer.Configuration5 cfg5, byte? analysesMUForJ1 = null, K1AnalyzerData k1AData = null);
@@ -303,7 +303,7 @@ namespace EllaLio.Core.Report
             {
                 ret = cfg5.GetTypeGas(gasIndexZeroBased).MeasTypeToString(true, gasIndexZeroBased);
                 UNIT_GAS_ENUM mu = cfg5.GetMUGas(gasIndexZeroBased);
-                if (sensors.SensorGasMultiple(gasIndexZeroBased, cfg5))
+                if (DataStructsFunctions.SensorGasMultiple(gasIndexZeroBased, sensors, cfg5))
                 {
                     // The sensor number shown is 1-based, so gas slot 0 is printed as 1.
                     ret = ret + " " + MITEVEX.Lang.Core.LanguageManager.Instance.GetTranslation("0168") + (gasIndexZeroBased + 1);
@@ -336,7 +336,7 @@ namespace EllaLio.Core.Report
         /// the order of the calls below, so that order sets the order of the tables in the report.
         /// A null rd adds nothing.
         /// </summary>
-        public void BindAuxiliaryMeasures(MemorySlotLib memSlot, ReportData rd, Data.Analyzer.Configuration5 cfg5, ANALYSIS_AVAIL_ENUM fraAnalysisAvail, byte altitudeMu, List<J1MeasLabel> j1Meas)
+        public void BindAuxiliaryMeasures(MemorySlotLib memSlot, ReportData rd, Data.Analyzer.Configuration5 cfg5, ANALYSIS_AVAIL_ENUM fraAnalysisAvail, byte altitudeMu, List<J1MeasLabel> j1Meas = null)
         {
             if (rd == null)
                 return;

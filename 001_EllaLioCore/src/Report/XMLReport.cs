@@ -1,7 +1,7 @@
 using System.Xml;
 using MITEVEX.Lang;
 using EllaLio.Core.Data;
-using EllaLio.Core.Data.Utils.Extra;
+using System;
 using EllaLio.Core.Data.Utils;
 
 namespace EllaLio.Core.Report

@@ -2,7 +2,9 @@ using EllaLio.Core.Data;
 using MITEVEX.Utility.Core;
 using MITEVEX.Lang;
 using System.Xml;
-using EllaLio.Core.Data.Utils.Extra;
+using System;
+using System.Collections.Generic;
+using System.IO;
 using EllaLio.Core.Data.Utils;
 
 namespace EllaLio.Core.Report

@@ -1,9 +1,5 @@
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Report;
-using EllaLio.Core.Report.Interface;
-using EllaLio.Core.Report.K0;
-using EllaLio.Core.Report.K0.PrintInfo;
-using EllaLio.Core.Report.K0.Ser;
 
 namespace EllaLio.Core.K0.Report;
 

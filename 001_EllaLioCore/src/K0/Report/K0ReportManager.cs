@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EllaLio.Core.Data.Analyzer;
-using EllaLio.Core.Data.Analyzer.DataStructs;
+using static EllaLio.Core.Data.Analyzer.DataStructs;
 using EllaLio.Core.K0.Data.Analyzer;
 using MITEVEX.Lang;
 using MITEVEX.Utility.Core;
@@ -16,7 +16,7 @@ using static EllaLio.Core.K0.Data.Analyzer.REPORT_LIST_ENUM;
 
 namespace EllaLio.Core.K0.Report;
 
-public class K0ReportManager : EllaLio.Core.Report.ReportManager
+public partial class K0ReportManager : EllaLio.Core.Report.ReportManager
 {
     /// <summary>
     /// Running sums shared by every call of GetAVGAnalysis; they are static, so two averages

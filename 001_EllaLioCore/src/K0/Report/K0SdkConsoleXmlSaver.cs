@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Xml;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.K0.Data.Analyzer;

@@ -1,4 +1,3 @@
-using EllaLio.Core.Commands;
 using EllaLio.Core.Communication;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.K1.Data.Analyzer;
@@ -15,7 +14,6 @@ using EllaLio.Core.Utils;
 using System.Collections.Concurrent;
 using sw.j1grpc;
 using Google.Protobuf.Reflection;
-using MITEVEX.VCom.CoreCM;
 
 namespace EllaLio.Core.K1.Report
 {
@@ -136,7 +134,7 @@ namespace EllaLio.Core.K1.Report
                     // overwrite it.
                     for (int analysis = 0; analysis < analysesList.Length && i < reportData.DataMatrix.GetLength(0) - 1; analysis++)
                     {
-                        reportData.DataMatrix[i++, j + 1] = reportStringsManager.GetValue(analysesList[analysis], slot, null, str:null, null, out bool alarm);
+                        reportData.DataMatrix[i++, j + 1] = reportStringsManager.GetValue(analysesList[analysis], slot, null, cfg5: null, null, out bool alarm);
                         // TryAdd keeps the alarm flag of the first sample seen for each tag; later
                         // samples do not replace it.
                         reportData.AlarmsVolatile.TryAdd(reportStringsManager.GetTag(analysesList[analysis], null), alarm);

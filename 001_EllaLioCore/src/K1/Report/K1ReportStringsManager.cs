@@ -1,7 +1,6 @@
 namespace EllaLio.Core.K1.Report;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.K1.Data.Analyzer;
-using EllaLio.Core.K1.GuiElements;
 using EllaLio.Core.Report;
 using MITEVEX.Lang.Core;
 using System;
@@ -9,7 +8,7 @@ using System.Collections.Generic;
 using System.Globalization;
 
 
-public class K1ReportStringsManager : ReportStringsManager
+public partial class K1ReportStringsManager : ReportStringsManager
 {
     public K1ReportStringsManager(DEALER_ENUM? dealer)
         : base(dealer)

@@ -1,12 +1,11 @@
 using EllaLio.Core.Data;
 using EllaLio.Core.Data.Analyzer;
+using EllaLio.Core.Data.Utils;
 using EllaLio.Core.K1.Data.Analyzer;
-using EllaLio.Resources;
 using MITEVEX.Lang.Core;
 using System;
 using System.Collections.Generic;
-using MeasureTypes = EllaLio.Core.Data.DataStructs.MeasureTypes<K1DataStructs>;
-using static K1DataStructs;
+using static EllaLio.Core.K1.K1DataStructs;
 
 namespace EllaLio.Core.K1.Report
 {
@@ -164,7 +163,7 @@ namespace EllaLio.Core.K1.Report
             {
                 EERep eVal = new(ref sample.Measures[ai]);
 
-                if (eVal.Type != MeasureTypes.Sensor.MT_NONE)
+                if (eVal.Type != MeasureType.DUMMY)
                 {
                     node.Add(new System.Xml.Linq.XElement(_ReportStringsManager.GetTag(ai, null), eVal.ToString(), new System.Xml.Linq.XAttribute("label", _ReportStringsManager.GetLabel(ai, null, aData.Sensors, aData, null)), new System.Xml.Linq.XAttribute("mu", _ReportStringsManager.GetMU(ai, null, default(byte?), aData))));
                 }
@@ -189,7 +188,7 @@ namespace EllaLio.Core.K1.Report
             for (byte ai = 0; ai < 17; ai++)
             {
                 EERep eREP = new EERep(ref auxMeas[ai]);
-                if (eREP.Type != MeasureTypes.Sensor.MT_NONE)
+                if (eREP.Type != MeasureType.DUMMY)
                 {
                     string tag = _ReportStringsManager.GetAuxTag((AuxiliaryIndex)ai);
 

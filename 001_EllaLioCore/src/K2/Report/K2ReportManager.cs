@@ -4,7 +4,7 @@ namespace EllaLio.Core.K2.Report
     using EllaLio.Core.K2.Data.Analyzer;
     using System.Collections.Generic;
 
-    public class K2ReportManager : EllaLio.Core.Report.ReportManager
+    public partial class K2ReportManager : EllaLio.Core.Report.ReportManager
     {
         static private decimal[] acc_Gas;
         static private decimal acc_Tair;

@@ -25,7 +25,7 @@ namespace EllaLio.Core.K2.Report
         /// Maps an entry number to its fixed report tag. Numbers with no case, including any byte
         /// outside REPORT_LIST_ENUM, return an empty string.
         /// </summary>
-        public override string GetTag(byte measType, EllaLio.Core.Report.J1MeasLabel j1Meas)
+        public override string GetTag(byte measType, EllaLio.Core.Report.J1MeasLabel j1Meas = null)
         {
             string res = "";
             EllaLio.Core.K2.Data.Analyzer.REPORT_LIST_ENUM rEnum = (EllaLio.Core.K2.Data.Analyzer.REPORT_LIST_ENUM)measType;

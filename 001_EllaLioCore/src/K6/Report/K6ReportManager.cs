@@ -7,7 +7,7 @@ namespace EllaLio.Core.K6.Report
     using System.Collections.Generic;
     using static EllaLio.Core.Data.Analyzer.Sensor;
 
-    public class K6ReportManager : ReportManager
+    public partial class K6ReportManager : ReportManager
     {
         private static decimal[] accGas;
         private static decimal accTair;
