@@ -7,6 +7,8 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Xml.Linq;
 using EllaLio.Core.Data.Analyzer;
+using EllaLio.Core.K1;
+using EllaLio.Core.K1.Data.Analyzer;
 using EllaLio.Core.K2.Data.Analyzer;
 using EllaLio.Core.K2.Report;
 using EllaLio.Core.K6.Data.Analyzer;
@@ -14,6 +16,7 @@ using EllaLio.Core.Report;
 using MITEVEX.Lang.Core;
 using Xunit;
 using Record = EllaLio.Core.Data.Analyzer.Record;
+using Language = MITEVEX.Lang.Core.Language;
 using K0Entry = EllaLio.Core.K0.Data.Analyzer.REPORT_LIST_ENUM;
 using K2Entry = EllaLio.Core.K2.Data.Analyzer.REPORT_LIST_ENUM;
 using K6Entry = EllaLio.Core.K6.Data.Analyzer.REPORT_LIST_ENUM;
@@ -119,6 +122,24 @@ namespace AASW17.Tests
             var k0 = new EllaLio.Core.K0.Report.K0ReportStringsManager(null);
             Assert.Equal("gas2", k0.GetTag((byte)K0Entry.REPORT_LIST_Gas2));
             Assert.Equal("COExt", k0.GetTag((byte)K0Entry.REPORT_LIST_CO_EXT));
+        }
+
+        [Fact]
+        public void K1ReportReadsTheMemoryMeasures()
+        {
+            var aData = new K1AnalyzerData();
+            aData.K1UpdateConfiguration(new EEpConfiguration(new byte[Marshal.SizeOf<K1DataStructs.EEPCONFIGURATION>()]));
+            var analysis = new K1DataStructs.ANALYSIS { timeDate = K1DataStructs.TIMEDATE.FromDateTime(new DateTime(2024, 5, 17, 9, 0, 0)), measures = new K1DataStructs.EEREP[32] };
+            analysis.measures[(int)AnalysisIndex.T_FLUE] = new K1DataStructs.EEREP { value = 150.3f, decimalDigits = 1, status = (byte)EllaLio.Core.K1.Status.MEAS_OK, type = (byte)MeasureType.T_FLUE };
+            var mem = new K1Memory(new byte[1080], 2);
+            mem.Samples.Add(new K1MemorySample(analysis, 1));
+
+            ReportData rd = ReportManager.Factory(e_AnalyzerType.K1, null).GetReportData(mem, new[] { (byte)MeasureType.T_FLUE }, "K1", "SN1", new List<SensorLib>(), null,
+                null, 0, default, false, aData, null, null, null, false);
+
+            Assert.Equal(e_AnalyzerType.K1, rd.Family);
+            Assert.Equal(150.3m, Num(rd.GetValueOfDataMatrix(ReportStringsManager.TAG_T_FLUE, ReportData.VALUE_COLUMN_INDEX)));
+            Assert.True(IsText(rd.DataMatrix[3, ReportData.LABEL_COLUMN_INDEX], 1105));
         }
 
         [Fact]
