@@ -210,6 +210,29 @@ namespace AASW17.Tests
         }
 
         [Fact]
+        public void QrCodeReportExportsToCsvAndXml()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            var qrm = (QrReportManager)ReportManager.QrFactory(null);
+            ReportData rd = qrm.GetReportData("Site", "Mario", "Rossi", "Via Roma 1", "0123", "m@x.it", "Boiler", "Via Po 2", "0456",
+                "Op", "Via Op 3", "0789", "op@x.it", "{\"MOD\":\"MC590A\",\"SN\":\"2345\",\"Gas\":{\"CO\":\"12 ppm\"}}");
+            var list = new List<ReportData> { rd };
+
+            string csv = Assert.Single(CSVReportCreator.Instance.ExportDataQr(list, Path.Combine(dir, "qr.csv"), Settings(AnalyzerReportFileCreationType.ONE_FILE), CSV_REPORT_TYPE_FORMAT.Automatic));
+            string xml = Assert.Single(XMLReportCreator.Instance.ExportDataQr(list, Path.Combine(dir, "qr.xml"), Settings(AnalyzerReportFileCreationType.ONE_FILE), CSV_REPORT_TYPE_FORMAT.Automatic));
+
+            Assert.True(rd.Qr);
+            string[] lines = File.ReadAllLines(csv);
+            Assert.Contains(lines, l => l.EndsWith(";Mario;"));
+            Assert.Contains("MOD;MC590A;;", lines);
+            Assert.Contains("CO;12 ppm;;", lines);
+            XElement root = XDocument.Load(xml).Root;
+            Assert.EndsWith(": op@x.it", root.Element("info").Element("operator").Element(ReportStringsManager.TAG_OPERATOR_EMAIL).Value);
+            Assert.Equal("MC590A", root.Element("record").Element("MOD").Value);
+            Assert.Equal("Gas", root.Element("record").Element("analysis").Value);
+        }
+
+        [Fact]
         public void RealTimeCsvWritesEachNewSampleAndOpensANewFileEveryNSamples()
         {
             string path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "run.csv");
