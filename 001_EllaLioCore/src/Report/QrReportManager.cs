@@ -53,7 +53,7 @@ public class QrReportManager : ReportManager
         setHeaderRow(header, i++, ReportStringsManager.TAG_BURNER_ADDRESS_1, LangConsts.BurnerAddress((byte?)dealer), burnerAddress);
         setHeaderRow(header, i++, ReportStringsManager.TAG_BURNER_PHONE, LanguageManager.Instance[269], burnerPhone);
         // Operator
-        setHeaderRow(header, i++, ReportStringsManager.TAG_OPERATOR, LanguageManager.Instance[273], operatorName);
+        setHeaderRow(header, i++, ReportStringsManager.TAG_OPERATOR, LanguageManager.Instance[265], operatorName);
         setHeaderRow(header, i++, ReportStringsManager.TAG_OPERATOR_ADDRESS, LanguageManager.Instance[268], operatorAddress);
         setHeaderRow(header, i++, ReportStringsManager.TAG_OPERATOR_PHONE, LanguageManager.Instance[269], operatorPhone);
         setHeaderRow(header, i++, ReportStringsManager.TAG_OPERATOR_EMAIL, "Email", operatorEmail);
