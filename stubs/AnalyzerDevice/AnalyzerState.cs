@@ -1,13 +1,14 @@
-// Stand-in for the analyzer (a device): the state a K2 or K6 family analyzer keeps in its memory
+// Stand-in for the analyzer (a device): the state a K0, K2 or K6 family analyzer keeps in its memory
 // (system info, version data, configuration pages, fuels, operators, alarms, info service,
 // sensors, memories with their samples and calculations). Every block is built with the
-// project's own K2 / K6 classes and structs and kept as the raw bytes the analyzer sends.
+// project's own K0 / K2 / K6 classes and structs and kept as the raw bytes the analyzer sends.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using EllaLio.Core;
 using EllaLio.Core.Data.Analyzer;
+using EllaLio.Core.K0.Data.Analyzer;
 using EllaLio.Core.K2.Data.Analyzer;
 using EllaLio.Core.K6.Data.Analyzer;
 using MITEVEX.Utility.Core;
@@ -70,6 +71,27 @@ namespace AnalyzerDevice
             s._NewSample = raw => new K2Sample(raw);
             s._NewCalculation = raw => new K2Calculation(raw);
             s.Common(K2AnalyzerData.SENSORS_COUNT);
+            return s;
+        }
+
+        /// <summary>A K0 analyzer with the given serial number, its fuel tables and no memories.</summary>
+        public static AnalyzerState K0(uint serialNumber)
+        {
+            AnalyzerState s = new AnalyzerState() { ProductCode = K0VComVersionDataT.PRODUCT_CODE };
+            s.ConfigPages[0] = Fit(new K0Configuration0(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
+            K0Configuration2 cfg2 = new K0Configuration2(new byte[PAGE_SIZE]);
+            cfg2.SerNumSet(serialNumber);
+            s.ConfigPages[2] = Fit(cfg2.ToRawByte(), PAGE_SIZE);
+            s.ConfigPages[4] = Fit(new K0Configuration4(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
+            s.ConfigPages[5] = Fit(new K0Configuration5(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
+            s.ConfigPages[6] = Fit(new K0Configuration6(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
+            s.VersionDataBlock = VersionData(K0Constants.PATTERN, K0Constants.USER_CFG_VERSION, K0Constants.ALARM_VERSION, K0Constants.MAINTENANCE_VERSION,
+                K0Constants.COMB_VERSION, K0Constants.CALIB_VERSION, K0Constants.PLANT_VERSION, K0Constants.ANALYSIS_VERSION,
+                K0Constants.CALCULATION_VERSION, K0Constants.DATA_OUTPUT_VERSION, K0Constants.RECORD_VERSION, K0Constants.SAMPLE_VERSION);
+            s._NewRecord = raw => new K0Record(raw);
+            s._NewSample = raw => new K0Sample(raw);
+            s._NewCalculation = raw => new K0Calculation(raw);
+            s.Common(K0AnalyzerData.SENSORS_COUNT);
             return s;
         }
 

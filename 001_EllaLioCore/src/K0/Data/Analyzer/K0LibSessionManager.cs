@@ -171,7 +171,7 @@ namespace EllaLio.Core.K0.Data.Analyzer
                                 {
                                     switch (callerRequest.SessionPath)
                                     {
-                                        case CommunicationEnums.e_AnalyzerSessionPath.Xml:
+                                        case CommunicationEnums.e_AnalyzerSessionPath.Fuels:
                                             DownloadFuels(callerRequest.SessionPath);
                                             break;
                                         default:
