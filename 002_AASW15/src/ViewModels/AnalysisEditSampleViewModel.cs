@@ -1,3 +1,5 @@
+using EllaLio.Core.Report;
+using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -89,7 +91,7 @@ namespace AASW15.ViewModels
             IMemoriesService memoriesService
         )
             : base(logP, navigation, util, messenger, prefs,
-                uiService, dialog, vcomService, fullscreen: true)
+                uiService, dialog, vcomService, true)
         {
             _MemoriesService = memoriesService;
             HeaderText = LanguageManager.Instance[3127, false];
@@ -156,9 +158,9 @@ namespace AASW15.ViewModels
             {
                 // Prepare may not have been called before the page appears, so the parameter is
                 // taken from Parameters instead.
-                if (_Parameter == null && Parameters != null)
+                if (_Parameter == null && yk != null)
                 {
-                    Prepare(Parameters);
+                    Prepare(yk);
                 }
 
                 base.OnAppearing();

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System;
@@ -113,7 +114,6 @@ namespace AASW15.ViewModels
 
                 base.OnAppeared();
 
-                OBS_CompileFooter();
 
                 AnalysisModes = AASW15.Functions.Constants.DataLoggerModesForApps(_UtilInfo?.RuntimePlatform == e_RuntimePlatform.Windows, _SessionService?.AnaSrv.Family ?? EllaLio.Core.Data.Analyzer.e_AnalyzerType.NORMAL);
                 SETS_I("Modes " + string.Join(", ", this.AnalysisModes), nameof(OnAppeared));
@@ -237,7 +237,7 @@ namespace AASW15.ViewModels
                     Busy = true;
                     OnPropertyChanged("Busy");
                     _Messenger.Send(new MessageSettingsSaving(this, "Settings.Appeared.LoadingFuels"));
-                    _SessionService?.DownloadAllFuels(AnaSrvReadOptions.AConModel);
+                    _SessionService?.DownloadAllFuels(4);
                 }
                 // An empty property name tells bindings that every property may have changed. This
                 // refreshes values that were set through backing fields above.
@@ -653,7 +653,7 @@ namespace AASW15.ViewModels
                         AppCenterUtils.TrackEvent("ShowMeasuresCommand");
                         // Each analyzer family opens the measures list under its own route prefix.
                         // K3H20 does nothing, and unknown families throw and are logged.
-                        switch (this._SessionService?.AnaSrv?.Family)
+                        switch (_SessionService?.AnaSrv?.Family)
                         {
                             case e_AnalyzerType.K3H20:
                                 break;
@@ -667,10 +667,10 @@ namespace AASW15.ViewModels
                                 await _shellNavigationService.NavigateToAsync($"K6/{typeof(MeasuresListViewModel).Name}");
                                 break;
                             case e_AnalyzerType.H2:
-                                await this.NavigateTo<MeasuresListViewModel>();//shows list
+                                await _shellNavigationService.NavigateToAsync($"K2/{typeof(MeasuresListViewModel).Name}");
                                 break;
                             default:
-                                throw new Exception("Model not supported: " + this._SessionService?.AnaSrv?.Family);
+                                throw new Exception("Model not supported: " + _SessionService?.AnaSrv?.Family);
                         }
                     }
                     catch (Exception ex) { SETS_E("Generic", ex, nameof(ShowMeasuresListCommand)); }

@@ -117,7 +117,7 @@ namespace AASW15.ViewModels
             {
                 base.OnAppearing();
 
-                Prepare(Model);
+                Prepare(yk);
 
                 // Asks at most three times from this screen's appearances; _PermissionResult 0
                 // means a successful result reported zero attempts and stops further asks. It
@@ -150,7 +150,7 @@ namespace AASW15.ViewModels
                     {
                         // Any open session is stopped before scanning so the transport is free for
                         // discovery.
-                        _SessionService.Stop("FindVM", showErrorPopup: true);
+                        _SessionService.Stop("FindVM", false);
                         await StartScan().ConfigureAwait(false);
 
                     });

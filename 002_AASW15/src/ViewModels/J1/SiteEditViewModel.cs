@@ -1,3 +1,5 @@
+using MITEVEX.Utility.Core;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System;
@@ -27,6 +29,7 @@ namespace AASW15.ViewModels.J1
         private readonly IAppLifecycle _App;
         private readonly IShareService _ShareService;
         private readonly ReportSettings _ReportSettings;
+        private static MITEVEX.Lang.Core.LanguageManager _LM => MITEVEX.Lang.Core.LanguageManager.Instance;
         #endregion
         #region privates partials...
         private SiteEditInfo? _Parameter = null;
@@ -115,8 +118,8 @@ namespace AASW15.ViewModels.J1
                 // The page can appear without Prepare having been called, for example when it is
                 // opened after sharing. In that case the stored parameter is used so the fields
                 // and the list are not empty.
-                if (_Parameter == null && StoredParameter != null)
-                    Prepare(StoredParameter); //per pagina aperta dopo sharing
+                if (_Parameter == null && yk != null)
+                    Prepare(yk); //per pagina aperta dopo sharing
 
                 base.OnAppearing();
 
