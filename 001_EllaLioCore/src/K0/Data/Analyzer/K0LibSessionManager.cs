@@ -660,7 +660,7 @@ namespace EllaLio.Core.K0.Data.Analyzer
                                 case CommunicationEnums.e_AnalyzerSessionPath.Snap:
                                     // From the current snap and fuel/ansa, generate a "MemorySlotLib" and generate the full memory report
                                     MemorySlotLib m = _ReportManager.ConvertSnapToMemory(output, DateTime.Now, null, AnalyzerDataProvider.AnalyzerData);
-                                    output.PrintReportData = _ReportManager.GetReportData(m, AnalyzerDataProvider.AnalyzerData.Configuration6.AnalysisList, AnalyzerDataProvider.AnalyzerData.Model, AnalyzerDataProvider.AnalyzerData.SerialNumber.ToString(), AnalyzerDataProvider.AnalyzerData.Sensors, AnalyzerDataProvider.AnalyzerData.Configuration5, AnalyzerDataProvider.AnalyzerData.FuelCurrent, AnalyzerDataProvider.AnalyzerData.AltitudeUnit, AnalyzerDataProvider.AnalyzerData.Configuration2.Analysis);
+                                    output.PrintReportData = _ReportManager.GetReportData(m, AnalyzerDataProvider.AnalyzerData.Configuration6.AnalysisList, AnalyzerDataProvider.AnalyzerData.Model, AnalyzerDataProvider.AnalyzerData.SerialNumber.ToString(), AnalyzerDataProvider.AnalyzerData.Sensors, AnalyzerDataProvider.AnalyzerData.Configuration5, AnalyzerDataProvider.AnalyzerData.FuelCurrent, AnalyzerDataProvider.AnalyzerData.AltitudeUnit, AnalyzerDataProvider.AnalyzerData.Configuration2.Analysis, false, null, null, null, null, false);
 
                                     callerRequest.UserState = output;
                                     StatusChanged(ExitCode.Success, callerRequest, callerRequest.SessionPath);

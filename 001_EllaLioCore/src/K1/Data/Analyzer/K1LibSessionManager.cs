@@ -677,7 +677,7 @@ namespace EllaLio.Core.K1.Data.Analyzer
                                                         AnalyzerDataProvider.AnalyzerData.AltitudeUnit,
                                                         analysisAvailability,
                                                         false,
-                                                        _AData);
+                                                        _AData, null, null, null, false);
                   // The decoded output, with its report data, is returned to the caller through
                   // UserState.
                   callerRequest.UserState = output;
@@ -744,7 +744,7 @@ namespace EllaLio.Core.K1.Data.Analyzer
         _FuelsDownloadedResponse.Invoke(ExitCode.Success, null);
       }
       else
-        protocolActionFailed("Unsupported mode=" + sessionPath.ToString());
+        protocolActionFailed("Unsupported mode=" + sessionPath.ToString(), null);
     }
     #endregion
 

@@ -954,8 +954,8 @@ namespace EllaLio.Core.K2.Data.Analyzer
                                     // Each snap is turned into a memory slot to fill
                                     // PrintReportData. The result is also put on UserState, which
                                     // is how H2PeriodicNextStep receives the snap.
-                                    MemorySlotLib slot = _ReportManager.ConvertSnapToMemory(dataOut, DateTime.Now, args: AnalyzerDataProvider.AnalyzerData);
-                                    dataOut.PrintReportData = _ReportManager.GetReportData(slot, AnalyzerDataProvider.AnalyzerData.AnalysesListAll, AnalyzerDataProvider.AnalyzerData.Model, AnalyzerDataProvider.AnalyzerData.SerialNumber.ToString(), AnalyzerDataProvider.AnalyzerData.Sensors, AnalyzerDataProvider.AnalyzerData.Configuration5, AnalyzerDataProvider.AnalyzerData.FuelCurrent, AnalyzerDataProvider.AnalyzerData.AltitudeUnit, AnalyzerDataProvider.AnalyzerData.Configuration2.Analysis, AnalyzerDataProvider.AnalyzerData.H2AnyKind);
+                                    MemorySlotLib slot = _ReportManager.ConvertSnapToMemory(dataOut, DateTime.Now, null, AnalyzerDataProvider.AnalyzerData);
+                                    dataOut.PrintReportData = _ReportManager.GetReportData(slot, AnalyzerDataProvider.AnalyzerData.AnalysesListAll, AnalyzerDataProvider.AnalyzerData.Model, AnalyzerDataProvider.AnalyzerData.SerialNumber.ToString(), AnalyzerDataProvider.AnalyzerData.Sensors, AnalyzerDataProvider.AnalyzerData.Configuration5, AnalyzerDataProvider.AnalyzerData.FuelCurrent, AnalyzerDataProvider.AnalyzerData.AltitudeUnit, AnalyzerDataProvider.AnalyzerData.Configuration2.Analysis, AnalyzerDataProvider.AnalyzerData.H2AnyKind, null, null, null, null, false);
                                     callerRequest.UserState = dataOut;
                                     if (callerRequest.SessionPath == CommunicationEnums.e_AnalyzerSessionPath.H2PeriodicCleanWaiting) { H2PeriodicCleanWaiting(dataOut, callerRequest); }
                                     else if (callerRequest.SessionPath == CommunicationEnums.e_AnalyzerSessionPath.H2Periodic) { H2PeriodicNextStep(callerRequest); }

@@ -566,7 +566,7 @@ public class K6LibSessionManager : KxSessionManager {
                             // The snapshot is turned into a memory slot stamped with the local
                             // time so the report code can build printable data from it.
                             MemorySlotLib tmpMemory = _ReportManager.ConvertSnapToMemory(tmpDataOutput, DateTime.Now, null, AnalyzerDataProvider.AnalyzerData);
-                            tmpDataOutput.PrintReportData = _ReportManager.GetReportData(tmpMemory, AnalyzerDataProvider.AnalyzerData.AnalysesListAll, AnalyzerDataProvider.AnalyzerData.Model, AnalyzerDataProvider.AnalyzerData.SerialNumber.ToString(), AnalyzerDataProvider.AnalyzerData.Sensors, AnalyzerDataProvider.AnalyzerData.Configuration5, AnalyzerDataProvider.AnalyzerData.FuelCurrent, AnalyzerDataProvider.AnalyzerData.AltitudeUnit, AnalyzerDataProvider.AnalyzerData.Configuration2.Analysis, false);
+                            tmpDataOutput.PrintReportData = _ReportManager.GetReportData(tmpMemory, AnalyzerDataProvider.AnalyzerData.AnalysesListAll, AnalyzerDataProvider.AnalyzerData.Model, AnalyzerDataProvider.AnalyzerData.SerialNumber.ToString(), AnalyzerDataProvider.AnalyzerData.Sensors, AnalyzerDataProvider.AnalyzerData.Configuration5, AnalyzerDataProvider.AnalyzerData.FuelCurrent, AnalyzerDataProvider.AnalyzerData.AltitudeUnit, AnalyzerDataProvider.AnalyzerData.Configuration2.Analysis, false, null, null, null, null, false);
                             callerRequest.UserState = tmpDataOutput;
                             StatusChanged(ExitCode.Success, callerRequest, callerRequest.SessionPath);
                             break;
