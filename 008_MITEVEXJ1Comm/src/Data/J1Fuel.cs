@@ -1,6 +1,7 @@
 using EllaLio.Core.Data.Analyzer;
 using Google.Protobuf;
 using sw.j1grpc;
+using Fuel = sw.j1grpc.Fuel;
 using System;
 
 namespace MITEVEX.J1Comm.Data
