@@ -1546,7 +1546,7 @@ namespace AASW15.ViewModels
 							LanguageManager.Instance[242] + ":" + Environment.NewLine + _SessionService.CsvPath,
 							LanguageManager.Instance[180]!));
 					}
-					if (m.H2PeriodicStats.CurrentStep == K2LibSessionManager.H2Steps.WaitExactStartTime &&
+					if (m.H2PeriodicStats.CurrentStep == K2LibSessionManager.H2Steps.Idle &&
 						this._LastH2Step == K2LibSessionManager.H2Steps.Done)
 					{
 						this._LastH2Step = m.H2PeriodicStats.CurrentStep;
@@ -1604,19 +1604,19 @@ namespace AASW15.ViewModels
 		{
 			switch (currentStep)
 			{
-				case K2LibSessionManager.H2Steps.Init:
+				case K2LibSessionManager.H2Steps.autozero1:
 					return LanguageManager.Instance[1657];
-				case K2LibSessionManager.H2Steps.Debounce:
+				case K2LibSessionManager.H2Steps.autozero2:
 					return LanguageManager.Instance[1657] + "(2/3)";
-				case K2LibSessionManager.H2Steps.PowerOff:
+				case K2LibSessionManager.H2Steps.autozero3:
 					return LanguageManager.Instance[1657] + "(3/3)";
 				case K2LibSessionManager.H2Steps.Clean:
-				case K2LibSessionManager.H2Steps.WaitCleanStep:
+				case K2LibSessionManager.H2Steps.CleanL1L2:
 					return LanguageManager.Instance[3261];
-				case K2LibSessionManager.H2Steps.Start:
-				case K2LibSessionManager.H2Steps.WaitHCPumpOn:
+				case K2LibSessionManager.H2Steps.Datalogger:
+				case K2LibSessionManager.H2Steps.L2:
 					return LanguageManager.Instance[1658];
-				case K2LibSessionManager.H2Steps.Shutdown:
+				case K2LibSessionManager.H2Steps.Pause:
 					return LanguageManager.Instance[203];
 				case K2LibSessionManager.H2Steps.Done:
 					return LanguageManager.Instance[3283];

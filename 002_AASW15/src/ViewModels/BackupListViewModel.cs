@@ -260,7 +260,7 @@ namespace AASW15.ViewModels
           Busy = false;
           // A final 100 progress message is always sent, even after an error or cancel, so
           // listeners see the operation finish.
-          MessageProgressMemory pIndex = new(this, e_ProgressType.UpdateInProgress, 100);
+          MessageProgressMemory pIndex = new(this, e_ProgressType.UpdateInProgress, 100, null, null);
           _Messenger.Send<MessageProgressMemory, int>(pIndex, 0);
           BCK_I("Restore done");
         }

@@ -445,57 +445,57 @@ namespace AASW15.ViewModels.WPF
         {
             switch (databaseColumn)
             {
-                case e_DatabaseMappableFields.ChemistDate:
+                case e_DatabaseMappableFields.DateTime:
                     // The cast requires the Date column's Eval to yield a DateTime. A DBNull or a
                     // string here throws and ends the remapping.
                     s.Date = (DateTime)dataRow[c];
                     break;
-                case e_DatabaseMappableFields.ChemistAnalyserModel:
+                case e_DatabaseMappableFields.AnalyserModel:
                     s.AnalyserModel = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.ChemistAnalyserSN:
+                case e_DatabaseMappableFields.AnalyserSN:
                     s.AnalyserSN = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.ChemistOperator:
+                case e_DatabaseMappableFields.OperatorName:
                     s.Operator = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.ChemistOperatorAddress:
+                case e_DatabaseMappableFields.OperatorAddress:
                     s.OperatorAddress = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.ChemistOperatorPhone:
+                case e_DatabaseMappableFields.OperatorPhone:
                     s.OperatorPhone = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.ChemistOperatorEmail:
+                case e_DatabaseMappableFields.OperatorEmail:
                     s.OperatorEmail = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.ChemistCustomerName:
+                case e_DatabaseMappableFields.ClientNameOrCompany:
                     s.Name = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.ChemistCustomerSurname:
+                case e_DatabaseMappableFields.ClientSurnameOrContact:
                     s.Surname = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.ChemistCustomerAddress:
+                case e_DatabaseMappableFields.ClientAddress:
                     s.Address = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.ChemistCustomerNumber:
+                case e_DatabaseMappableFields.ClientPhone:
                     s.Phone = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.ChemistCustomerEmail:
+                case e_DatabaseMappableFields.ClientEmail:
                     s.Email = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.ChemistCustomerSiteName:
+                case e_DatabaseMappableFields.SiteName:
                     s.SiteName = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.ChemistBoiler:
+                case e_DatabaseMappableFields.BoilerModel:
                     s.Boiler = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.ChemistBoilerAddress:
+                case e_DatabaseMappableFields.BoilerAddress:
                     s.BoilerAddress = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.ChemistBoilerPhone:
+                case e_DatabaseMappableFields.BoilerPhone:
                     s.BoilerPhone = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.ChemistNotes:
+                case e_DatabaseMappableFields.Notes:
                     s.Notes = dataRow[c]?.ToString();
                     break;
             }
@@ -508,59 +508,59 @@ namespace AASW15.ViewModels.WPF
             customer.Family = e_AnalyzerType.J1;
             switch (databaseColumn)
             {
-                case e_DatabaseMappableFields.ChemistDate:
+                case e_DatabaseMappableFields.DateTime:
                     // The same DateTime cast applies here as in MapChemist.
                     customer.Date = (DateTime)dataRow[c];
                     break;
-                case e_DatabaseMappableFields.ChemistAnalyserModel:
+                case e_DatabaseMappableFields.AnalyserModel:
                     customer.AnalyserModel = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.ChemistAnalyserSN:
+                case e_DatabaseMappableFields.AnalyserSN:
                     customer.AnalyserSN = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.j1CustomerName:
+                case e_DatabaseMappableFields.ClientCompany:
                     customer.Name = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.j1CustomerContact:
+                case e_DatabaseMappableFields.ClientContact:
                     customer.Contact = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.ChemistCustomerAddress:
+                case e_DatabaseMappableFields.ClientAddress:
                     customer.Address = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.j1CustomerCity:
+                case e_DatabaseMappableFields.ClientCity:
                     customer.City = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.j1CustomerState:
+                case e_DatabaseMappableFields.ClientStateProvince:
                     customer.StateProvince = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.j1CustomerZip:
+                case e_DatabaseMappableFields.ClientZip:
                     customer.Zip = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.j1CustomerCountry:
+                case e_DatabaseMappableFields.ClientCountry:
                     customer.Country = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.ChemistCustomerNumber:
+                case e_DatabaseMappableFields.ClientPhone:
                     customer.Phone = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.ChemistCustomerEmail:
+                case e_DatabaseMappableFields.ClientEmail:
                     customer.Email = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.ChemistNotes:
+                case e_DatabaseMappableFields.Notes:
                     customer.Notes = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.j1SiteTag:
+                case e_DatabaseMappableFields.BoilerTag:
                     site.Tag = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.j1SiteManufacturer:
+                case e_DatabaseMappableFields.BoilerManuf:
                     site.Manufacturer = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.j1SiteModel:
+                case e_DatabaseMappableFields.BoilerModelJ1:
                     site.Model = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.j1SiteSerialNumber:
+                case e_DatabaseMappableFields.BoilerSN:
                     site.SerialNumber = dataRow[c]?.ToString();
                     break;
-                case e_DatabaseMappableFields.j1SiteNotes:
+                case e_DatabaseMappableFields.BoilerNotes:
                     site.Notes = dataRow[c]?.ToString();
                     break;
             }

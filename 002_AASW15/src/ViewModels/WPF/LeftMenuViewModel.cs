@@ -63,7 +63,7 @@ namespace AASW15.ViewModels.WPF
                 MenuItems.Add(_Archive);
 
                 // Created but not added here; SessionChangedBase inserts it only while the stage
-                // lies between Waiting and Connecting.
+                // lies in the connected stages (Pinging up to FatalBlockingError).
                 _ArchiveAnalyzer = new(
               MenuItems.Count, LanguageManager.Instance[3314],
               nameof(AnalysesImportViewModel),
@@ -386,9 +386,9 @@ namespace AASW15.ViewModels.WPF
                 {
                     if (_DealerManuf != null && _Maintenance != null)
                     {
-                        // Outside the Waiting..Connecting range the licence items are hidden;
+                        // Outside the Pinging..FatalBlockingError range the licence items are hidden;
                         // inside it the licence rule decides.
-                        if ((int)m.Stage < (int)e_SessionStage.Waiting || (int)m.Stage >= (int)e_SessionStage.Connecting)
+                        if ((int)m.Stage < (int)e_SessionStage.Pinging || (int)m.Stage >= (int)e_SessionStage.FatalBlockingError)
                         {
                             MenuItems.Remove(_DealerManuf);
                             MenuItems.Remove(_Maintenance);
@@ -406,7 +406,7 @@ namespace AASW15.ViewModels.WPF
                         MenuItems.Remove(_ArchiveAnalyzer);
                         MenuItems.Remove(_SettingsAnalyzer);
                         MenuItems.Remove(_Sensors);
-                        if ((int)m.Stage >= (int)e_SessionStage.Waiting && (int)m.Stage < (int)e_SessionStage.Connecting)
+                        if ((int)m.Stage >= (int)e_SessionStage.Pinging && (int)m.Stage < (int)e_SessionStage.FatalBlockingError)
                         {
                             // Each Insert(1, ...) pushes the previous one down, so the final order
                             // after Home is Archive, ArchiveAnalyzer, SettingsAnalyzer, Sensors.
@@ -417,7 +417,7 @@ namespace AASW15.ViewModels.WPF
                         // though Sensors can.
                         if (!H2AnyKind)
                         {
-                            if ((int)m.Stage >= (int)e_SessionStage.Waiting && (int)m.Stage < (int)e_SessionStage.Connecting)
+                            if ((int)m.Stage >= (int)e_SessionStage.Pinging && (int)m.Stage < (int)e_SessionStage.FatalBlockingError)
                             {
 
                                 MenuItems.Insert(1, _SettingsAnalyzer);

@@ -78,9 +78,9 @@ namespace AASW15.ViewModels.WPF
 
 			try
 			{
-				// Refresh only for stages from Level3_Connected up to but not including
-				// Connecting; any other stage leaves the current list on screen.
-				if (m.Stage >= e_SessionStage.Level3_Connected && m.Stage < e_SessionStage.Connecting)
+				// Refresh only for stages from Pinging up to but not including
+				// FatalBlockingError (the connected stages); any other stage leaves the current list on screen.
+				if (m.Stage >= e_SessionStage.Pinging && m.Stage < e_SessionStage.FatalBlockingError)
 				{
 					UpdateGrid();
 				}
