@@ -18,6 +18,7 @@ namespace AnalyzerDevice
 
         private readonly object _Locker = new object();
         private byte[] _Rx = new byte[0];
+        private byte[] _NodeHalf;
 
         public AnalyzerDeviceVCom(AnalyzerState state)
         {
@@ -190,6 +191,40 @@ namespace AnalyzerDevice
                 case CommandConstants.SNAP_FUNCTION: return Reply(req, State.DataOutput);
                 case CommandConstants.DOWNLOAD_RECORDS_FUNCTION: return DownloadRecords(req, arg12);
                 case CommandConstants.GET_CALCULATION_FUNCTION: return GetCalculation(req, data);
+                case CommandConstants.REBOOT_FUNCTION:
+                case CommandConstants.SAVE_SAMPLE_FUNCTION:
+                    return Reply(req, null);
+                case CommandConstants.DATA_LOGGER_FUNCTION:
+                    State.DataLogger = (CommandConstants.e_AnalysisDataloggerCmd)arg1;
+                    return Reply(req, null);
+                case CommandConstants.MAINTENANCE_READ_FUNCTION: return Reply(req, State.Maintenance);
+                case CommandConstants.MAINTENANCE_WRITE_FUNCTION:
+                    State.Maintenance = AnalyzerState.Fit(data, AnalyzerState.PAGE_SIZE);
+                    return Reply(req, null);
+                case CommandConstants.SCONTRINOHEADERS_READ_FUNCTION: return Reply(req, State.ReceiptHeaders);
+                case CommandConstants.SCONTRINOHEADERS_WRITE_FUNCTION: return WritePart(req, State.ReceiptHeaders, arg1, data);
+                case CommandConstants.DATA_STATS_FUNCTION: return Reply(req, State.StatisticsBlock);
+                case CommandConstants.PRINT_FUNCTION:
+                    return Reply(req, BitConverter.GetBytes((ushort)CommandConstants.e_PrintStatus.Started));
+                case CommandConstants.WRITE_RECORD_FUNCTION:
+                case CommandConstants.WRITE_SAMPLE_FUNCTION:
+                    return WriteNode(req, fn, arg12, req[CommandConstants.WRITE_ARG3_INDEX], data);
+                case CommandConstants.PRODUCTION_FLEX_READ_FUNCTION:
+                    {
+                        byte[] corr = Correction(arg1);
+                        int offset = Math.Min(BitConverter.ToUInt16(req, CommandConstants.WRITE_ARG2_INDEX), corr.Length);
+                        int length = Math.Min(BitConverter.ToUInt16(req, CommandConstants.WRITE_ARG4_INDEX), corr.Length - offset);
+                        return Reply(req, CommunicationUtils.SubArray(corr, offset, length));
+                    }
+                case CommandConstants.PRODUCTION_FLEX_WRITE_FUNCTION:
+                    {
+                        byte[] corr = Correction(arg1);
+                        int offset = BitConverter.ToUInt16(req, CommandConstants.WRITE_ARG2_INDEX);
+                        if (offset + data.Length > corr.Length)
+                            return Error(req);
+                        Array.Copy(data, 0, corr, offset, data.Length);
+                        return Reply(req, null);
+                    }
                 case CommandConstants.DELETE_RECORDS_FUNCTION:
                     State.Memories.RemoveAll(m => m.Number == arg12);
                     return Reply(req, null);
@@ -221,6 +256,37 @@ namespace AnalyzerDevice
                 default:
                     return Error(req);
             }
+        }
+
+        /// <summary>Flex correction of a sensor position, 129 bytes, zero until written.</summary>
+        private byte[] Correction(byte sensor1based)
+        {
+            if (!State.SensorCorrections.TryGetValue(sensor1based, out byte[] corr))
+                State.SensorCorrections[sensor1based] = corr = new byte[129];
+            return corr;
+        }
+
+        /// <summary>
+        /// A record or sample node written in two halves: page 0 is kept until page 1 completes it.
+        /// </summary>
+        private List<byte[]> WriteNode(byte[] req, byte fn, ushort record, byte page, byte[] half)
+        {
+            if (page == 0)
+            {
+                _NodeHalf = half;
+                return Reply(req, null);
+            }
+            if (_NodeHalf == null)
+                return Error(req);
+            byte[] node = new byte[_NodeHalf.Length + half.Length];
+            Array.Copy(_NodeHalf, node, _NodeHalf.Length);
+            Array.Copy(half, 0, node, _NodeHalf.Length, half.Length);
+            _NodeHalf = null;
+            if (fn == CommandConstants.WRITE_RECORD_FUNCTION)
+                State.WriteRecord(record, node);
+            else if (!State.WriteSample(record, node))
+                return Error(req);
+            return Reply(req, null);
         }
 
         private List<byte[]> WritePart(byte[] req, byte[] block, byte part1based, byte[] data)

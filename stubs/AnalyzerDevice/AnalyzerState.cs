@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using EllaLio.Core;
+using EllaLio.Core.Communication;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.K0.Data.Analyzer;
 using EllaLio.Core.K2.Data.Analyzer;
@@ -42,6 +43,12 @@ namespace AnalyzerDevice
         public byte[] PlowExt { get; set; } = new byte[8];
         public byte[] DataOutput { get; set; } = new byte[3042];
         public List<AnalyzerMemory> Memories { get; } = new List<AnalyzerMemory>();
+        public byte[] Maintenance { get; set; }
+        public byte[] ReceiptHeaders { get; set; }
+        public byte[] StatisticsBlock { get; set; }
+        /// <summary>Flex sensor corrections (129 bytes each), by 1-based sensor position.</summary>
+        public Dictionary<byte, byte[]> SensorCorrections { get; } = new Dictionary<byte, byte[]>();
+        public CommandConstants.e_AnalysisDataloggerCmd DataLogger { get; set; }
         public bool PumpOn { get; set; }
         public bool RemoteLocked { get; set; }
 
@@ -133,6 +140,9 @@ namespace AnalyzerDevice
             Operators = Fit(new Operators(new byte[512]).ToRawByte(), 512);
             Alarms = Fit(new Alarms(new byte[512]).ToRawByte(), 512);
             InfoService = Fit(new InfoService(new byte[512]).ToRawByte(), 512);
+            Maintenance = Fit(new Maintenance(new byte[PAGE_SIZE]).ToRawByte(), PAGE_SIZE);
+            ReceiptHeaders = Fit(new Headers(new byte[512]).ToRawByte(), 512);
+            StatisticsBlock = Fit(Utility.ToRawByte(new Statistics(new byte[DataStructs.STRUCT_STATS_LENGTH]).Instance), DataStructs.STRUCT_STATS_LENGTH);
             for (int i = 0; i < sensors; i++)
                 Sensors.Add(Fit(new Sensor(new byte[204]).ToRawByte(), 204));
         }
@@ -190,6 +200,26 @@ namespace AnalyzerDevice
             }
             Memories.Add(m);
             return m;
+        }
+
+        /// <summary>Stores a record node written by the program, in place of the memory with its number.</summary>
+        public void WriteRecord(ushort number, byte[] node)
+        {
+            AnalyzerMemory m = Memories.Find(x => x.Number == number);
+            if (m == null)
+                Memories.Add(new AnalyzerMemory() { Number = number, Record = Node(node, 0) });
+            else
+                m.Record = Node(node, 0);
+        }
+
+        /// <summary>Adds a sample node written by the program to a memory; false if there is no such memory.</summary>
+        public bool WriteSample(ushort number, byte[] node)
+        {
+            AnalyzerMemory m = Memories.Find(x => x.Number == number);
+            if (m == null)
+                return false;
+            m.Samples.Add((Node(node, 1), Node(_NewCalculation(new byte[LibSessionManager.NODE_SIZE]).ToRawByte(), 2)));
+            return true;
         }
 
         /// <summary>A node of NODE_SIZE bytes whose first byte tells its kind.</summary>
