@@ -25,7 +25,7 @@ namespace AASW17.Tests
         {
             byte[] frame = new byte[600];
             for (int i = 0; i < frame.Length; i++)
-                frame[i] = (byte)(i % 7 == 0 ? 0 : i);
+                frame[i] = (byte)(i < 300 ? i % 255 + 1 : i % 7 == 0 ? 0 : i);
             byte[] wire = CommunicationUtils.EncodeCOBS(frame);
 
             Assert.Equal(new byte[] { 0, 0 }, wire.Skip(wire.Length - 2));
