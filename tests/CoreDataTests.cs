@@ -4,12 +4,10 @@ using System.Runtime.InteropServices;
 using EllaLio.Core.K1;
 using MITEVEX.Utility.Core;
 using Xunit;
-#if DATA_MODEL_IN_BUILD
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Data.Utils;
 using EllaLio.Core.K2.Data.Analyzer;
 using EllaLio.Core.K6.Data.Analyzer;
-#endif
 
 namespace AASW17.Tests
 {
@@ -57,11 +55,6 @@ namespace AASW17.Tests
         }
     }
 
-#if DATA_MODEL_IN_BUILD
-    // The data model (DataStructs and what builds on it) waits for Report/ReportStringsManager.cs and
-    // Report/ReportData.cs (issue 7). When those and the issue-5 lines marked "waits for issue 7" leave
-    // the csproj, delete the two #if DATA_MODEL_IN_BUILD blocks' guards: these tests pass then (checked
-    // on h5 with the data model built).
     public class CoreDataPendingTests
     {
         private static byte[] Pattern(int length)
@@ -140,5 +133,4 @@ namespace AASW17.Tests
             Assert.Equal("Via Roma 1 Milano", HexUtils.AddressToMemory(lines[0], lines[1], lines[2]));
         }
     }
-#endif
 }
