@@ -148,8 +148,15 @@ namespace AnalyzerDevice
                 case CommandConstants.CLEAN_FUNCTION:
                 case CommandConstants.SWITCH_LINE_FUNCTION:
                 case CommandConstants.AUTOZERO_FUNCTION:
-                case CommandConstants.BATTERY_INFO_FUNCTION:
                     return Reply(req, null);
+                case CommandConstants.BATTERY_INFO_FUNCTION:
+                    {
+                        // The battery state travels in the reply header: charging flag, then level 0-5.
+                        List<byte[]> battery = Reply(req, null);
+                        battery[0][CommandConstants.WRITE_ARG4_INDEX] = (byte)(State.Charging ? 1 : 0);
+                        battery[0][CommandConstants.WRITE_ARG5_INDEX] = State.BatteryLevel;
+                        return battery;
+                    }
                 case CommandConstants.REMOTE_LOCK_FUNCTION:
                     State.RemoteLocked = true;
                     return Reply(req, null);

@@ -50,6 +50,9 @@ namespace AnalyzerDevice
         public Dictionary<byte, byte[]> SensorCorrections { get; } = new Dictionary<byte, byte[]>();
         public CommandConstants.e_AnalysisDataloggerCmd DataLogger { get; set; }
         public bool PumpOn { get; set; }
+        public bool Charging { get; set; }
+        /// <summary>Battery level, 0 to 5.</summary>
+        public byte BatteryLevel { get; set; } = 4;
         public bool RemoteLocked { get; set; }
 
         /// <summary>Version data block (140 bytes) that the family's session accepts.</summary>

@@ -13,9 +13,10 @@ namespace EllaLio.Core.Communication
     /// - 6      protocol minor
     /// - 7      protocol major
     /// - 8      privilege level
-    /// - 9..10  arguments 1 and 2 (also a 16-bit argument, little endian)
-    /// - 11..15 further arguments, zero when unused
-    /// The payload follows the header. On the wire each frame gets a CRC16 (little endian) and is
+    /// - 9..13  arguments 1 to 5 (two make a 16-bit argument, little endian), zero when unused;
+    ///          in replies bytes 12 and 13 carry status (BATTERY_INFO: charging, level)
+    /// The payload follows the header (the K1 serial number reply has it at 14, the battery reply
+    /// reads bytes 12 and 13: that fixes the header length). GET_CALCULATION has a longer header. On the wire each frame gets a CRC16 (little endian) and is
     /// COBS encoded, see CommunicationUtils.
     /// </summary>
     public static class CommandConstants
@@ -24,9 +25,9 @@ namespace EllaLio.Core.Communication
         public const byte PROTOCOL_MAJOR = 1;
         public const byte PROTOCOL_MINOR = 25;
 
-        public const int HEADER_LENGTH = 16;
+        public const int HEADER_LENGTH = 14;
         public const int WRITE_HEADER_LENGTH = HEADER_LENGTH;
-        public const int GET_CALCULATION_HEADER_LENGTH = HEADER_LENGTH;
+        public const int GET_CALCULATION_HEADER_LENGTH = 16;
 
         public const int WRITE_FUNCTION_CODE_INDEX = 1;
         public const int PAYLOAD_LENGTH_INDEX = 2;
@@ -41,14 +42,14 @@ namespace EllaLio.Core.Communication
         public const int WRITE_ARG5_INDEX = 13;
         public const int SENSOR_NUMBER_INDEX = WRITE_ARG1_INDEX;
 
-        /// <summary>Unused header bytes, zeroed.</summary>
+        /// <summary>Header bytes a write leaves unused, zeroed.</summary>
         public const int VOID_INDEX = 11;
         public static byte[] VOID_HEADER => new byte[HEADER_LENGTH - VOID_INDEX];
 
         /// <summary>Where the record data starts in a download reply.</summary>
         public const int DOWNLOAD_RECORDS_DATA_INDEX = HEADER_LENGTH;
 
-        /// <summary>GET_CALCULATION header fields (16-bit, little endian).</summary>
+        /// <summary>GET_CALCULATION header fields (16-bit, little endian); the part number runs into the longer header.</summary>
         public const int EDIT_RECORD_LENGTH_OFFSET = PAYLOAD_LENGTH_INDEX;
         public const int EDIT_RECORD_OFFSET_OFFSET = WRITE_ARG1_INDEX;
         public const int EDIT_RECORD_RECORD_OFFSET = WRITE_ARG3_INDEX;
@@ -271,8 +272,9 @@ namespace EllaLio.Core.Communication
             return Build(SCONTRINOHEADERS_WRITE_FUNCTION, CommunicationEnums.e_CommandPrivilege.OPERATOR, part, (byte)(first ? 1 : 2));
         }
 
+        /// <summary>Print: memory, sample and samples count (16-bit each) and the ticket, as payload.</summary>
         public static byte[] PRINT(ushort memory, ushort sample, ushort samplesMax, e_PrintTicket ticket) =>
-            Build(PRINT_FUNCTION, CommunicationEnums.e_CommandPrivilege.OPERATOR, null, Lo(memory), Hi(memory), Lo(sample), Hi(sample), Lo(samplesMax), Hi(samplesMax), (byte)ticket);
+            Build(PRINT_FUNCTION, CommunicationEnums.e_CommandPrivilege.OPERATOR, new byte[] { Lo(memory), Hi(memory), Lo(sample), Hi(sample), Lo(samplesMax), Hi(samplesMax), (byte)ticket });
 
         public static byte[] WRITE_RECORD(CommunicationEnums.e_CommandPrivilege privilege, ushort record, byte page, byte[] raw) =>
             Build(WRITE_RECORD_FUNCTION, privilege, HalfPage(raw, page), Lo(record), Hi(record), page);
