@@ -5,7 +5,12 @@ using System.Linq;
 using System.Threading.Tasks;
 using EllaLio.Core.Communication;
 using EllaLio.Core.Communication.J1;
+using EllaLio.Core.Data.Analyzer;
+using EllaLio.Core.Report;
 using Google.Protobuf;
+using MITEVEX.J1Comm.Data;
+using MITEVEX.J1Comm.Report;
+using MITEVEX.Lang.Core;
 using MITEVEX.VCom;
 using sw.j1grpc;
 using sw.j1grpc.Core;
@@ -13,6 +18,8 @@ using Xunit;
 
 namespace AASW17.Tests
 {
+    // LanguageManager is one for the process: tests that read or change its language belong together.
+    [Collection("LanguageManager")]
     public class J1Tests
     {
         const CommunicationEnums.e_DeviceFamily BLE = CommunicationEnums.e_DeviceFamily.J1Ble;
@@ -65,6 +72,74 @@ namespace AASW17.Tests
                 OverTheLink(ReplyFrame(request, answer[(2 * third)..], 0)),
             };
             Assert.Equal(sent, AnalysisDataElements.Parser.ParseFrom(responses.J1GetPayload()));
+        }
+
+        static ByteString Utf8(string s) => ByteString.CopyFrom(System.Text.Encoding.UTF8.GetBytes(s));
+
+        static MeasureStrct Measure(MeasureType type, double value, MeasureStatus status = MeasureStatus.Ok) =>
+            new MeasureStrct { Type = type, Value = value, Decimals = 1, Status = status };
+
+        static string Num(double v) => MITEVEX.Lang.NumUtils.Stored((decimal)v, 1, LanguageManager.Instance.Culture.Name);
+
+        [Fact]
+        public void RecordWithSamplesBecomesReportData()
+        {
+            if (LanguageManager.Instance.Current == null)
+                LanguageManager.Instance.Init("en-US", new List<Language> { new Language(e_Languages.English) }, "");
+            // a record as JAnalyzerService reads it from the analyzer's archive
+            var date = new DateTime(2026, 3, 4, 10, 20, 30);
+            var fuel = new J1Fuel(new sw.j1grpc.Fuel { FuelId = 2, Nome = "Natural gas" });
+            var record = new J1Record(1, new Cliente { Ragionesociale = Utf8("Rossi Srl"), City = Utf8("Milano") },
+                new Sito { Nomegeneratore = Utf8("Boiler 1") }, new Intervento { InterventoId = 7, Dataora = date.DateTimeToJ1(), Rhair = 50 });
+            var first = new AnalysisStrct { Measures = { Measure(MeasureType.O2, 3.44), Measure(MeasureType.ConcCo, 12, MeasureStatus.Error) } };
+            var second = new AnalysisStrct { Measures = { Measure(MeasureType.O2, 3.56), Measure(MeasureType.ConcCo, 14) } };
+            var tightness = new TightnessMeasure
+            {
+                Config = new TightnessConfig { TestTypeIndex = TightnessTypeIndex.ExistingPlant, Stabilization = 60 },
+                Duration = 120, InitPressure = 2000, FinalPressure = 1990, Result = TightnessTestResult.TightnessExistingTemporarySuccess,
+            };
+            record.Samples.Add(new J1Sample(1, 11, date, 1, AnalysisType.Standard, first.ToByteArray(), ""));
+            record.Samples.Add(new J1Sample(2, 12, date.AddMinutes(1), 1, AnalysisType.Standard, second.ToByteArray(), ""));
+            record.Samples.Add(new J1Sample(3, 13, date.AddMinutes(2), 1, AnalysisType.Tightness, tightness.ToByteArray(), ""));
+            var shown = new[]
+            {
+                new AnalysisDataElement { Id = MeasureType.ConcCo, DisplayPos = 2, Enable = true },
+                new AnalysisDataElement { Id = MeasureType.O2, DisplayPos = 1, Enable = true },
+            };
+
+            var rd = new J1ReportManager(J1Country.Italy).GetReportData(record, [], "J1", "1234", new List<SensorLib>(), null, fuel, 0,
+                ANALYSIS_AVAIL_ENUM.OK, false, null, null, null, shown, false);
+
+            int value = ReportData.MU_COLUMN_INDEX + 1;
+            Assert.Equal("7", rd.HeaderMatrix[0, value]);
+            Assert.Equal("Rossi Srl", rd.HeaderMatrix[3, value]);
+            Assert.Equal("Boiler 1", rd.HeaderMatrix[8, value]);
+            Assert.Equal("Natural gas", rd.HeaderMatrix[16, value]);
+            // one column a combustion sample, measures in the user's order, an invalid measure as placeholder
+            Assert.Equal(new[] { "1", Num(3.4), LangConsts.DEFAULT_VALUE }, new[] { rd.DataMatrix[0, value], rd.DataMatrix[3, value], rd.DataMatrix[4, value] });
+            Assert.Equal(new[] { "2", Num(3.6), Num(14) }, new[] { rd.DataMatrix[0, value + 1], rd.DataMatrix[3, value + 1], rd.DataMatrix[4, value + 1] });
+            // the tightness test as its own table, named after its norm, with the result's text
+            var table = Assert.Single(rd.PlantMeasures);
+            var rows = Enumerable.Range(0, table.GetLength(0)).Where(r => table[r, 0] != null).ToDictionary(r => table[r, 0], r => table[r, value]);
+            Assert.Equal("UNI 11137:2019", rows["type"]);
+            Assert.Equal(MITEVEX.Lang.NumUtils.Stored(-10m, 0, LanguageManager.Instance.Culture.Name), rows["pDiff"]);
+            Assert.Equal(LanguageManager.Instance.GetTranslation("1324"), rows["result"]);
+        }
+
+        [Fact]
+        public void AdERecordIsValidOnlyWithDraftAmbientCoAndCombustion()
+        {
+            J1Sample Sample(uint n, AnalysisType type, params MeasureStrct[] measures) =>
+                new J1Sample(n, n, DateTime.Now, 1, type, new AnalysisStrct { Measures = { measures } }.ToByteArray(), "");
+            var record = new J1Record(1, new Cliente(), new Sito(), new Intervento());
+            record.Samples.Add(Sample(1, AnalysisType.Combution, Measure(MeasureType.O2, 3), Measure(MeasureType.K49, 10)));
+            record.Samples.Add(Sample(2, AnalysisType.AmbientCo, Measure(MeasureType.Ampcoext, 1)));
+            record.Samples.Add(Sample(3, AnalysisType.EfflueGas, Measure(MeasureType.Draft, 4, MeasureStatus.Error)));
+
+            Assert.True(record.IsAdE);
+            Assert.False(record.IsAdEValid(0));
+            record.Samples[2] = Sample(3, AnalysisType.EfflueGas, Measure(MeasureType.Draft, 4));
+            Assert.True(record.IsAdEValid(0));
         }
 
         [Fact]
