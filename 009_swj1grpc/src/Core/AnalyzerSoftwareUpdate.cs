@@ -73,7 +73,16 @@ namespace sw.j1grpc.Core
                 }
                 FwUploadingProgress = 0;
                 Status = e_SwUpdateStatus.SW_UPLOADING;
-                bool ok = await _Update(Ip).ConfigureAwait(false);
+                bool ok;
+                try
+                {
+                    ok = await _Update(Ip).ConfigureAwait(false);
+                }
+                catch (Exception ex)
+                {
+                    _Log?.Invoke("update " + Ip + ": " + ex.Message);
+                    ok = false;
+                }
                 if (ok)
                 {
                     FwUploadingProgress = 100;
