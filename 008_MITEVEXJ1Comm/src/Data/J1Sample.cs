@@ -41,7 +41,7 @@ namespace MITEVEX.J1Comm.Data
             J1ReportStringone = j1ReportStringone;
         }
 
-        public J1Sample(uint number, uint idTabAnalysis, DateTime date, int version, AnalysisType type, List<AnalysisDataElement> anaElems, string j1ReportStringone) : this(number, idTabAnalysis, date, version, type, j1ReportStringone)
+        public J1Sample(uint number, uint idTabAnalysis, DateTime date, int version, AnalysisType type, List<AnalysisDataElement> anaElems, string j1ReportStringone = null) : this(number, idTabAnalysis, date, version, type, j1ReportStringone)
         {
             _measuresElements = anaElems;
         }
