@@ -15,6 +15,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using static EllaLio.Core.Communication.CommandConstants;
 using static EllaLio.Core.Utils.AnalyzerLibUtilityFunctions;
+using e_AnalysisDataloggerCmd = EllaLio.Core.Communication.CommandConstants.e_AnalysisDataloggerCmd;
 
 namespace AASW15.Services
 {

@@ -21,6 +21,8 @@ using Google.Protobuf;
 using sw.j1grpc;
 using static AASW15.Functions.Constants;
 using EllaLio.Core.Utils;
+using Analysis = sw.j1grpc.Analysis;
+using Fuel = sw.j1grpc.Fuel;
 
 
 namespace AASW15.Services

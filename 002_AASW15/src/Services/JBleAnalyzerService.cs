@@ -15,6 +15,9 @@ using EllaLio.Core.Communication.J1;
 using EllaLio.Core.Data.Analyzer;
 using AASW15.Interfaces;
 using AASW15.Models;
+using Analysis = sw.j1grpc.Analysis;
+using Fuel = sw.j1grpc.Fuel;
+using e_AnalysisDataloggerCmd = EllaLio.Core.Communication.CommandConstants.e_AnalysisDataloggerCmd;
 
 namespace AASW15.Services;
 
@@ -28,7 +31,7 @@ public sealed class JBleAnalyzerService(SessionService sessionService, IVCom vco
     {
         return Task.FromResult(BackupArchiveErrors.FunctionNotAvailable);
     }
-    public override Task<(BackupArchiveErrors errcode, List<BackupItem> result)> BackupArchiveList(string backupFolder, CancellationToken cancelToken)
+    public override Task<(BackupArchiveErrors errors, List<BackupItem>? list)> BackupArchiveList(string backupFolder, CancellationToken cancelToken)
     {
         return Task.FromResult((BackupArchiveErrors.FunctionNotAvailable, new List<BackupItem>()));
     }
@@ -136,7 +139,7 @@ public sealed class JBleAnalyzerService(SessionService sessionService, IVCom vco
     /// <summary>
     /// ping uds device and return computed battery icon in UTF8
     /// </summary>
-    public override async Task<(bool ok, string BatteryIcon, string txt)> AnaPing(CancellationToken cancelToken)
+    public override async Task<(bool success, string analyzer, string printer)> AnaPing(CancellationToken cancelToken)
     {
         try
         {
@@ -1275,7 +1278,7 @@ public sealed class JBleAnalyzerService(SessionService sessionService, IVCom vco
     /// <summary>
     /// Get the reminder date for the call centre scheduled maintenance
     /// </summary>
-    public override async Task<(bool pendingSend, byte year, byte month, byte day, byte notice)> MaintenanceReminderRead(CancellationToken cancelToken)
+    public override async Task<(bool success, byte enabled, byte year, byte month, byte day)> MaintenanceReminderRead(CancellationToken cancelToken)
     {
         // A cached date from an earlier successful write is returned without asking the device,
         // and notice is always 0.

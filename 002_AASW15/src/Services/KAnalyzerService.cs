@@ -21,6 +21,10 @@ using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Core;
 using MITEVEX.VCom;
 using static EllaLio.Core.LibSessionManager;
+using Analysis = sw.j1grpc.Analysis;
+using Fuel = sw.j1grpc.Fuel;
+using Device = AASW15.Models.Device;
+using e_AnalysisDataloggerCmd = EllaLio.Core.Communication.CommandConstants.e_AnalysisDataloggerCmd;
 
 namespace AASW15.Services
 {

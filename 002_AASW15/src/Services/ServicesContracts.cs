@@ -22,6 +22,7 @@ using EllaLio.Core.Data.Fuels;
 using static EllaLio.Core.Communication.CommandConstants;
 
 using sw.j1grpc.Core;
+using e_AnalysisDataloggerCmd = EllaLio.Core.Communication.CommandConstants.e_AnalysisDataloggerCmd;
 
 namespace AASW15.Services
 {

@@ -30,6 +30,7 @@ using System.Runtime.CompilerServices;
 using e_DeviceFamily = EllaLio.Core.Communication.CommunicationEnums.e_DeviceFamily;
 using e_CommandPrivilege = EllaLio.Core.Communication.CommunicationEnums.e_CommandPrivilege;
 using ExitCode = EllaLio.Core.LibSessionManager.ExitCode;
+using e_AnalysisDataloggerCmd = EllaLio.Core.Communication.CommandConstants.e_AnalysisDataloggerCmd;
 
 namespace AASW15.Services
 {
@@ -204,7 +205,7 @@ namespace AASW15.Services
                 return _SoftwareUpdate;
                 } }
 
-        public async Task<(bool success, bool bootertapped)> Bootstrap(Device analyzer, bool pairModeFast, bool forceBootstrapFromRecap) {
+        public async Task<(bool isBootstrapped, bool deviceChanged)> Bootstrap(Device analyzer, bool pairModeFast, bool forceBootstrapFromRecap) {
             try {
                 if (analyzer == null) {
                     SESS_W($"Bootstrap invalid analyzer, pairModeFast={pairModeFast}");
@@ -636,7 +637,7 @@ namespace AASW15.Services
                 return false;
             }
         }
-        public Task<(TabCustomer? TabCust, TabIntervento? J1TabInterv)> AnalysisDownload1(TabCustomer j1CustomerToAttach, TabSito j1SiteToAttach, Dictionary<uint,string> sampleNotes1Based) {
+        public Task<(TabCustomer, TabIntervento)> AnalysisDownload1(TabCustomer j1CustomerToAttach, TabSito j1SiteToAttach, Dictionary<uint,string> sampleNotes1Based) {
             try {
                 _ReportSettingsLast = PrefProvider.Instance.ReportSettings(_IUtilInfo);
                 return AnaSrv.AnalysisDownloadSingleRecord(1, sampleNotes1Based, j1CustomerToAttach, j1SiteToAttach, _CancelTokenSource.Token, _ReportSettingsLast?.ReportExportAvgSample ?? true);

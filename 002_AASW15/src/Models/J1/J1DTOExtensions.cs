@@ -8,6 +8,7 @@ using System.Text;
 using sw.j1grpc;
 using System;
 using System.Collections.Generic;
+using Analysis = sw.j1grpc.Analysis;
 
 namespace AASW15.Models.J1
 {
