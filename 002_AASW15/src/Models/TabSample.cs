@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MITEVEX.Lang.Core;
-using MITEVEX.Utility.Attributes;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using MigraDocCore.DocumentObjectModel;
@@ -15,11 +14,11 @@ using EllaLio.Core.K0.Data.Analyzer;
 using EllaLio.Core.K6.Data.Analyzer;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Data.Models;
+using EllaLio.Core.Report;
 using AASW15.Functions;
 using sw.j1grpc;
 using MITEVEX.J1Comm.Data;
 using EllaLio.Core.Utils;
-using EllaLio.Core.Toolkit;
 
 namespace AASW15.Models
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using EllaLio.Core.Data.Models;
+using EllaLio.Core.Report;
 
 
 namespace AASW15.Models.Charts
