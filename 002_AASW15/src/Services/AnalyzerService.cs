@@ -1,5 +1,4 @@
 using EllaLio.Core.Communication;
-using EllaLio.Core.Communication.CommandReadResponseData;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Data.Models;
 using EllaLio.Core.Utils;
@@ -14,7 +13,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using static EllaLio.Core.Communication.CommandConstants;
-using static EllaLio.Core.Utils.AnalyzerLibUtilityFunctions;
 using e_AnalysisDataloggerCmd = EllaLio.Core.Communication.CommandConstants.e_AnalysisDataloggerCmd;
 
 namespace AASW15.Services

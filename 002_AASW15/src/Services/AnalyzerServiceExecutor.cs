@@ -1,11 +1,8 @@
 using System;
 using System.Threading.Tasks;
-using EllaLio.Core.Communication.CommandReadResponseData;
 using EllaLio.Core.Data.Analyzer;
 using AASW15.Interfaces;
 using AASW15.Models;
-using ApiService.BackOffice;
-using ApiService.BackOffice.Input;
 using MITEVEX.Utility.Core;
 using System.Diagnostics.CodeAnalysis;
 using static EllaLio.Core.Communication.CommandConstants;

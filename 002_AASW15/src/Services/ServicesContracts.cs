@@ -18,7 +18,6 @@ using EllaLio.Core.Data.Models;
 using EllaLio.Core.Data;
 using MITEVEX.VCom;
 
-using EllaLio.Core.Data.Fuels;
 using static EllaLio.Core.Communication.CommandConstants;
 
 using sw.j1grpc.Core;

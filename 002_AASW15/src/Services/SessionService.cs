@@ -10,7 +10,6 @@ using EllaLio.Core.K1.Data.Analyzer;
 using EllaLio.Core.K2.Data.Analyzer;
 using EllaLio.Core.K6.Data.Analyzer;
 using EllaLio.Core.Report;
-using EllaLio.Resources;
 using AASW15.Functions;
 using AASW15.Models;
 using AASW15.ViewModels;
