@@ -9,6 +9,7 @@ using Xunit;
 
 namespace AASW17.Tests
 {
+    [Collection("LanguageManager")]
     public class LangUtilityTests
     {
         // The languages 004 CoreApp hands to LanguageManager.Init, in its order.

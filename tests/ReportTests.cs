@@ -23,6 +23,7 @@ using K6Entry = EllaLio.Core.K6.Data.Analyzer.REPORT_LIST_ENUM;
 
 namespace AASW17.Tests
 {
+    [Collection("LanguageManager")]
     public class ReportTests
     {
         static readonly List<Language> Langs = new List<Language>
