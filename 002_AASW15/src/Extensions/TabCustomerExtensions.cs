@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using EllaLio.Core.Data.Analyzer;
 using AASW15.Models;
 

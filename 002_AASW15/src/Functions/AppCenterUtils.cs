@@ -133,7 +133,7 @@ namespace AASW15.Functions
 
                     // The prefix is never null when called from TrackError; the "_" fallback
                     // covers direct callers.
-                    string fileName = zipper.ZipLastLog(zipDb: false, limit: false, addLogDate: false, logFileNamePrefix ?? "_", Path.Combine(saver.DatabasePath, Constants.DB_FILE));
+                    string fileName = zipper.ZipLastLog(reverse: false, comFile: false, allLogs: false, logFileNamePrefix ?? "_", Path.Combine(saver.DatabasePath, Constants.DB_FILE));
                     Logger.W("Attaching '" + fileName + "'", nameof(AttachLogs));
 
                     if (!string.IsNullOrWhiteSpace(fileName))

@@ -5,7 +5,6 @@ using EllaLio.Core.Data.Models;
 using EllaLio.Core.Report;
 using AASW15.Interfaces;
 using AASW15.ViewModels;
-using AASW15.ViewModels.J1;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices;
 using MITEVEX.Lang;
@@ -91,23 +90,23 @@ namespace AASW15.Functions
         /// </summary>
         public static int MessengerChannel(string vm)
         {
-            if (vm == typeof(CustomerEditViewModel).Name || vm == typeof(CustomerListViewModel).Name)
+            if (vm == "CustomerEditViewModel" || vm == "CustomerListViewModel")
             {
                 return 101;
             }
-            else if (vm == typeof(SiteEditViewModel).Name || vm == typeof(SiteListViewModel).Name)
+            else if (vm == "SiteEditViewModel" || vm == "SiteListViewModel")
             {
                 return 102;
             }
-            else if (vm == typeof(AnalysisViewModel).Name)
+            else if (vm == "AnalysisViewModel")
             {
                 return 103;
             }
-            else if (vm == typeof(MainMasterViewModel).Name)
+            else if (vm == "MainMasterViewModel")
             {
                 return 104;
             }
-            else if (vm == typeof(MainDetailViewModel).Name)
+            else if (vm == "MainDetailViewModel")
             {
                 return 105;
             }
@@ -833,7 +832,7 @@ namespace AASW15.Functions
             }
         }
 
-        internal static string IdentifyModelIconAfterPairing(e_AnalyzerType family, bool beGreen, bool h2, bool validOnly)
+        internal static string IdentifyModelIconAfterPairing(e_AnalyzerType family, bool beGreen, bool h2, bool validOnly = false)
         {
             switch (family)
             {

@@ -1,3 +1,4 @@
+using System;
 using EllaLio.Core.Data.Analyzer;
 using System.Text.Json.Serialization;
 using AASW15.Functions;

@@ -33,6 +33,23 @@ namespace AASW15.Models
             return (UInt16)c;
         }
 
+        /// <summary>
+        /// The same time in the largest unit that holds it exactly: seconds become minutes and
+        /// minutes hours while the amount is a whole multiple of 60 (7200 s gives 2 h, 90 s stays
+        /// 90 s).
+        /// </summary>
+        public void DurationEscalation(out ushort value, out UNIT_TIME_ENUM mu)
+        {
+            int amount = DurationAdimensional;
+            mu = MU;
+            while (amount > 0 && amount % 60 == 0 && (mu == UNIT_TIME_ENUM.UNIT_TIME_SECONDS || mu == UNIT_TIME_ENUM.UNIT_TIME_MINUTES))
+            {
+                amount /= 60;
+                mu = mu == UNIT_TIME_ENUM.UNIT_TIME_SECONDS ? UNIT_TIME_ENUM.UNIT_TIME_MINUTES : UNIT_TIME_ENUM.UNIT_TIME_HOURS;
+            }
+            value = (ushort)Math.Min(amount, UInt16.MaxValue);
+        }
+
         public override string ToString()
         {
             return DurationAdimensional.ToString() + MU.ToString().Replace("UNIT_TIME_", "") + "(" + DurationSeconds.ToString() + "s, "
