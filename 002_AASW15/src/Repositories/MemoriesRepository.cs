@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using AASW15.Interfaces;
@@ -10,6 +12,7 @@ using SQLite;
 using MITEVEX.Utility.Core;
 using System.IO.Compression;
 using AASW15.Functions;
+using Family = EllaLio.Core.Data.Analyzer.e_AnalyzerType;
 
 namespace AASW15.Repositories;
 
@@ -364,7 +367,7 @@ public class MemoriesRepository : IMemoriesRepository
         }
         catch (SQLiteException sqlex)
         {
-            if (sqlex.Result == SQLite3.Result.NotADatabase)
+            if (sqlex.Result == SQLite3.Result.NonDBFile)
             {
                 try
                 {
