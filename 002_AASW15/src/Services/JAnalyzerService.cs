@@ -5,6 +5,7 @@ using System.Diagnostics;
 using EllaLio.Core.Communication;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.K1.Data.Analyzer;
+using EllaLio.Core.Data.Models;
 using EllaLio.Core.J1.V10;
 using EllaLio.Core.Report;
 using AASW15.Extensions;

@@ -144,7 +144,6 @@ namespace AASW15.Services
         #endregion Public methods
 
         #region Public properties
-        System.Diagnostics.Stopwatch Stopwatch { get; }
         e_SessionStage Stage { get; }
 
         int Progress { get; }

@@ -619,7 +619,7 @@ namespace AASW15.Services
                 return false;
             }
         }
-        public async Task<bool> AnalysisSaveAutomaticStartPauseStop(EllaLio.Core.Data.Analyzer.e_AnalysisDataloggerCmd ssp) {
+        public async Task<bool> AnalysisSaveAutomaticStartPauseStop(e_AnalysisDataloggerCmd ssp) {
             try {
                 SESS_I("AUTOMATIC:" + ssp);
                 if (!(await AnaSrv.AnaAnalysisToggle(ssp, _CancelTokenSource.Token))) {
