@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using AASW15.Interfaces;
+using AASW15.Repositories;
 using AASW15.Services;
 using Xunit;
 
@@ -36,6 +40,34 @@ namespace AASW17.Tests
             Assert.Equal("  ", prefs.Get<PrefBlank>("def"));
             Assert.Equal("def", prefs.Get<PrefBlank>("def", allowEmptyValue: false));
             Assert.Throws<NotImplementedException>(() => prefs.Set<PrefText>(1.5));
+        }
+
+        class TempSave : ISave
+        {
+            public TempSave(string dir) { DatabasePath = dir; LogDirectory = dir; }
+            public string DatabasePath { get; }
+            public string LogDirectory { get; }
+            public string ShareablePath() => DatabasePath;
+        }
+
+        [Fact]
+        public async Task MemoriesServiceSavesReadsAndDeletesInSqlite()
+        {
+            var dir = Directory.CreateTempSubdirectory().FullName;
+            var memories = new MemoriesService(new MemoriesRepository(new TempSave(dir)), new PrefService());
+
+            var first = await memories.AddNewMemoryQR("{\"FW\":\"1.08\"}", name: "Alpha");
+            var second = await memories.AddNewMemoryQR("{\"FW\":\"2.00\"}", name: "Beta");
+
+            // A second repository on the same folder reads what the first wrote.
+            var reread = new MemoriesService(new MemoriesRepository(new TempSave(dir)), new PrefService());
+            Assert.Equal(new[] { "Alpha", "Beta" }, (await reread.GetAllMemories()).OrderBy(c => c.Id).Select(c => c.Name));
+            var back = await reread.GetMemoryAndSamples(second.Id.Value);
+            Assert.Equal("{\"FW\":\"2.00\"}", Assert.Single(back.Samples).QrRaw);
+            Assert.True(back.HasQrSample);
+
+            await reread.DeleteCustomer(back);
+            Assert.Equal(first.Id, Assert.Single(await reread.GetAllMemories()).Id);
         }
     }
 }
