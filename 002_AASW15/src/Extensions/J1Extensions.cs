@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using System.Collections.Generic;
 using EllaLio.Core.Data.Analyzer;
 using AASW15.Models;

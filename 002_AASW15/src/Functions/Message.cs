@@ -165,6 +165,9 @@ namespace AASW15.Functions
             OperatorsUpdated,
             AlarmsUpdated,
             JustRefresh,
+
+            // Name used by the session service for a configuration written to the analyzer.
+            Reseted = Saved,
         }
 
         public string Caller { get; set; }
@@ -222,7 +225,7 @@ namespace AASW15.Functions
         public string? Message { get; }
         public string InternalDescription { get; }
 
-        public MessageProgressMemory(object sender, e_ProgressType type, int progress, string? message, string internalDescription) : base(sender)
+        public MessageProgressMemory(object sender, e_ProgressType type, int progress, string? message = null, string internalDescription = null) : base(sender)
         {
             Type = type;
             Progress = progress < 0 ? 0 : progress > 100 ? 100 : progress;
@@ -245,7 +248,7 @@ namespace AASW15.Functions
         /// Progress is clamped to 0..100. The id arguments are nullable so a notice can name the
         /// memory record, the intervention, the sample or none of them.
         /// </summary>
-        public MessageProgressPrinting(object sender, int progress, uint? memoryDatabaseId, uint? j1InterventoId = null, uint? sampleNUmber= null) : base(sender)
+        public MessageProgressPrinting(object sender, int progress, uint? memoryDatabaseId = null, uint? j1InterventoId = null, uint? sampleNUmber= null) : base(sender)
         {
             Progress = progress < 0 ? 0 : progress > 100 ? 100 : progress;
             MemoryDatabaseId = memoryDatabaseId;

@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using Microsoft.Maui.Controls;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;

@@ -94,6 +94,10 @@ namespace AASW15.Services
         /// flag it gives 3.
         /// </summary>
         AnalysisStartException = 1 << 1,
+
+        // Names the session service uses for the same flags.
+        SessionInconsistentState = AnalysisStartWrongStage,
+        SessionStartAnalysisError = AnalysisStartException,
     }
 
     /// <summary>
@@ -131,7 +135,7 @@ namespace AASW15.Services
         /// Returns whether the bootstrap completed and whether the analyzer differs from the one
         /// used before.
         /// </summary>
-        Task<(bool isBootstrapped, bool deviceChanged)> Bootstrap(Device analyzer, bool pairModeFast, bool forceBootstrapFromRecap);
+        Task<(bool success, bool bootertapped)> Bootstrap(Device analyzer, bool pairModeFast, bool forceBootstrapFromRecap);
 
         bool Stop(string caller, bool unpaired);
 
@@ -172,7 +176,7 @@ namespace AASW15.Services
         Task<bool> DeleteChemistRecordAsync(string caller, uint record = 1);
         Task<bool> AnalysisSaveManual();
         Task<bool> AnalysisSaveAutomaticStartPauseStop(e_AnalysisDataloggerCmd ssp);
-        Task<(TabCustomer, TabIntervento)> AnalysisDownload1(TabCustomer j1CustomerToAttach, TabSito j1SiteToAttach, Dictionary<uint,string> sampleNotes1Based);
+        Task<(TabCustomer? TabCust, TabIntervento? J1TabInterv)> AnalysisDownload1(TabCustomer j1CustomerToAttach, TabSito j1SiteToAttach, Dictionary<uint,string> sampleNotes1Based);
         void AnalysisDownloadAll(bool registryOnly, int? retries = null);
 
         Task<bool> AnalysisDownloadChemistBySlotId(int retries, ushort memNum);

@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -21,6 +22,8 @@ using MITEVEX.Utility.Core;
 using MITEVEX.VCom;
 using MITEVEX.VComOverBle;
 using sw.j1grpc.Core;
+using EllaLio.Resources;
+using e_SessionError = AASW15.Services.e_SSReturnCodes;
 using MITEVEX.J1Comm.Report;
 using System.Collections.Concurrent;
 using System.Collections.ObjectModel;
@@ -204,7 +207,7 @@ namespace AASW15.Services
                 return _SoftwareUpdate;
                 } }
 
-        public async Task<(bool isBootstrapped, bool deviceChanged)> Bootstrap(Device analyzer, bool pairModeFast, bool forceBootstrapFromRecap) {
+        public async Task<(bool success, bool bootertapped)> Bootstrap(Device analyzer, bool pairModeFast, bool forceBootstrapFromRecap) {
             try {
                 if (analyzer == null) {
                     SESS_W($"Bootstrap invalid analyzer, pairModeFast={pairModeFast}");
@@ -477,12 +480,12 @@ namespace AASW15.Services
                 }
                 else {
                     SESS_E("Starting analysis H2 dataloggerPC return " + exitCode.ToString());
-                    _Messenger.Send(new MessageErrors(this, MessageErrors.e_ErrorStage.SessionService, MessageErrors.e_ErrorLevel.Info, LanguageManager.Instance[ELDARIX.Light.Resources.ID.CANT_READ]));
+                    _Messenger.Send(new MessageErrors(this, MessageErrors.e_ErrorStage.SessionService, MessageErrors.e_ErrorLevel.Info, LanguageManager.Instance[ID.CANT_READ]));
                 }
             }
             catch (Exception ex) {
                 SESS_E("Generic", ex);
-                _Messenger.Send(new MessageErrors(this, MessageErrors.e_ErrorStage.SessionService, MessageErrors.e_ErrorLevel.Info, LanguageManager.Instance[ELDARIX.Light.Resources.ID.CANT_READ], ex));
+                _Messenger.Send(new MessageErrors(this, MessageErrors.e_ErrorStage.SessionService, MessageErrors.e_ErrorLevel.Info, LanguageManager.Instance[ID.CANT_READ], ex));
             }
         }
         private void H2DataloggerPCAutozeroing(ushort autozeroTimeSec, long azElapsed, ExitCode exitCode, Request? request) {
@@ -548,17 +551,17 @@ namespace AASW15.Services
                 }
                 else {
                     SESS_E("snap-AZ-waiting H2 dataloggerPC return " + exitCode.ToString());
-                    _Messenger.Send(new MessageErrors(this, MessageErrors.e_ErrorStage.SessionService, MessageErrors.e_ErrorLevel.Info, LanguageManager.Instance[ELDARIX.Light.Resources.ID.CANT_READ]));
+                    _Messenger.Send(new MessageErrors(this, MessageErrors.e_ErrorStage.SessionService, MessageErrors.e_ErrorLevel.Info, LanguageManager.Instance[ID.CANT_READ]));
                 }
             }
             catch (Exception ex) {
                 SESS_E("snap-AZ-waiting H2 generic", ex);
-                _Messenger.Send(new MessageErrors(this, MessageErrors.e_ErrorStage.SessionService, MessageErrors.e_ErrorLevel.Info, LanguageManager.Instance[ELDARIX.Light.Resources.ID.CANT_READ]));
+                _Messenger.Send(new MessageErrors(this, MessageErrors.e_ErrorStage.SessionService, MessageErrors.e_ErrorLevel.Info, LanguageManager.Instance[ID.CANT_READ]));
             }
         }
         private void AZStopResponseFail(string reason, Request request, Exception? ex, H2PeriodicStats? h2Stats) {  // the fail of AZ STOP
             SESS_E("snap-AZ-waiting H2 generic", ex);
-            _Messenger.Send(new MessageErrors(this, MessageErrors.e_ErrorStage.SessionService, MessageErrors.e_ErrorLevel.Info, LanguageManager.Instance[ELDARIX.Light.Resources.ID.CANT_READ]));
+            _Messenger.Send(new MessageErrors(this, MessageErrors.e_ErrorStage.SessionService, MessageErrors.e_ErrorLevel.Info, LanguageManager.Instance[ID.CANT_READ]));
         }
         private void AZStopResponse(byte[] data, Request request) {
             try {
@@ -636,7 +639,7 @@ namespace AASW15.Services
                 return false;
             }
         }
-        public Task<(TabCustomer, TabIntervento)> AnalysisDownload1(TabCustomer j1CustomerToAttach, TabSito j1SiteToAttach, Dictionary<uint,string> sampleNotes1Based) {
+        public Task<(TabCustomer? TabCust, TabIntervento? J1TabInterv)> AnalysisDownload1(TabCustomer j1CustomerToAttach, TabSito j1SiteToAttach, Dictionary<uint,string> sampleNotes1Based) {
             try {
                 _ReportSettingsLast = PrefProvider.Instance.ReportSettings(_IUtilInfo);
                 return AnaSrv.AnalysisDownloadSingleRecord(1, sampleNotes1Based, j1CustomerToAttach, j1SiteToAttach, _CancelTokenSource.Token, _ReportSettingsLast?.ReportExportAvgSample ?? true);
@@ -673,7 +676,7 @@ namespace AASW15.Services
                     rec = (await AnaSrv.AnalysisDownloadSingleRecord(
                         memNum, null, null, null, _CancelTokenSource.Token,
                         _ReportSettingsLast?.ReportExportAvgSample ?? true)
-                    ).TabCust;
+                    ).customer;
                     SESS_I($"Received slot={rec}");
                 }
                 if (rec == null) {
@@ -741,7 +744,7 @@ namespace AASW15.Services
                 // resets it. With 3, a failed download is attempted at most three times in all.
                 if (retries != null)
                     _FuelsRetry = retries.Value;
-                _Messenger.Send(new MessageProgress(this, EllaLio.Core.Utils.e_ProgressType.ProcessWithPercentage, 100, LanguageManager.Instance[ELDARIX.Light.Resources.ID.ENABLED], "AllFuels"));
+                _Messenger.Send(new MessageProgress(this, EllaLio.Core.Utils.e_ProgressType.ProcessWithPercentage, 100, LanguageManager.Instance[ID.ENABLED], "AllFuels"));
                 bool success = await AnaSrv.AnaDownloadFuelsAll(_CancelTokenSource.Token);
 
                 if (!success) {
@@ -1150,7 +1153,7 @@ namespace AASW15.Services
                         SESS_E($"Can't print family={ana_db_CustoMemory?.Family}");
                         var srtMsg = LanguageManager.Instance[ID.IMPOSSIBILE_STAMPARE] ;
                         if (ana_db_CustoMemory.HasQrSample)
-                            srtMsg += ": " + LanguageManager.Instance[ID.QRCODE] +" "+ LanguageManager.Instance[ELDARIX.Light.Resources.ID.NOT_SUPPORTED];
+                            srtMsg += ": " + LanguageManager.Instance[ID.QRCODE] +" "+ LanguageManager.Instance[ID.NOT_SUPPORTED];
                         _Messenger.Send(new MessageTranslation(this, srtMsg));
                         return false;
                     }
@@ -1200,13 +1203,13 @@ namespace AASW15.Services
                             //Input j1SampleIds uploaded = {2:0, 0:2}; if J2:2 means J1 Average (weight) from 2 samples
                             if (j1InterventoId != null && j1SampleIds?.Count == 1) {
                                 doPrintAnalysis = false;
-                                _Messenger.Send(new MessageTranslation(this, LanguageManager.Instance[ELDARIX.Light.Resources.ID.PRINTING_START]));
+                                _Messenger.Send(new MessageTranslation(this, LanguageManager.Instance[ID.PRINTING_START]));
                             }
                             if (doPrintAnalysis)
                                 _Messenger.Send(new MessageTranslation(this, LanguageManager.Instance[ID.STAMPA_AVGDAMEMORIA]));
                         }
                         else {
-                            _Messenger.Send(new MessageTranslation(this, LanguageManager.Instance[ELDARIX.Light.Resources.ID.PRINTING_START] + " " + sampleNumberOrNullForAverage));
+                            _Messenger.Send(new MessageTranslation(this, LanguageManager.Instance[ID.PRINTING_START] + " " + sampleNumberOrNullForAverage));
                         }
 
                         var printStatus = await AnaSrv.AnaPrintDb(ana_db_custoId, sampleNumberOrNullForAverage, _CancelTokenSource.Token).ConfigureAwait(false);
@@ -1294,9 +1297,9 @@ namespace AASW15.Services
                 request.TimeoutMs = 8000;
                 var r = await AnaSrv.LibComm.AddRequestAsync(request, _CancelTokenSource.Token);
                 var success = request.Success(AnaSrv.LibComm.Family, AnaSrv.LibComm.Layer);
-                SESS_W($"deleted({r})={success.errCode}");
+                SESS_W($"deleted({r})={success.Response}");
                 // These two device error codes are accepted as a successful delete.
-                if (success.errCode == 35 || success.errCode == 163)
+                if (success.Response == 35 || success.Response == 163)
                     r = true;
 
                 request = null;
@@ -1458,7 +1461,7 @@ namespace AASW15.Services
                 }
                 else {
                     // When no report manager exists, the start counts as failed and is logged.
-                    if (_RealtimeReportManager?.StartCSVWriting(path: path, notes) != true) {
+                    if (_RealtimeReportManager?.StartCSVWriting(csvFullPath: path, notes) != true) {
                         throw new Exception("CSV failed");
                     }
                 }
@@ -1478,7 +1481,7 @@ namespace AASW15.Services
                 }
                 else {
                     SESS_I($"H2 periodic CSV '{completePath}'. Signal also for h2 perodic to start");
-                    if (_RealtimeReportManager?.StartCSVWriting(path: completePath, notes) != true) {
+                    if (_RealtimeReportManager?.StartCSVWriting(csvFullPath: completePath, notes) != true) {
                         throw new Exception("CSV failed");
                     }
                 }
@@ -1549,7 +1552,7 @@ namespace AASW15.Services
                 case e_SessionStage.Snap:
                     return LanguageManager.Instance[ID.ANALYSERCONNECTED];
                 case e_SessionStage.FatalBlockingError:
-                    return LanguageManager.Instance[ELDARIX.Light.Resources.ID.ERROR];
+                    return LanguageManager.Instance[ID.ERROR];
                 default:
                     return stage.ToString();
             }

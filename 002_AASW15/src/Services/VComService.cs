@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using EllaLio.Core.Data.Analyzer;
 using AASW15.Functions;
@@ -30,7 +31,7 @@ namespace AASW15.Services
         if (unpair)
         {
           _Prefs.Set<Functions.Prefs.PAIRED_DEVICE_SCAN_NAME>("");
-          PrefProvider.Instance.DealerLastSet(_AnalyzerService?.Family ?? default(e_AnalyzerType));
+          PrefProvider.Instance.DealerLastSet(_AnalyzerService?.Family ?? default(e_AnalyzerType), PrefProvider.Instance.DealerLast);
         }
         AnalyzerService analyzerService = _AnalyzerService;
         // Each field is cleared after disposal so a later call skips it and the factory sees it
