@@ -9,6 +9,8 @@ using EllaLio.Core.Communication;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.K1.Data.Analyzer;
 using EllaLio.Core.Data.Models;
+using EllaLio.Extensions;
+using e_AnalyzerSessionPath = EllaLio.Core.Communication.CommunicationEnums.e_AnalyzerSessionPath;
 using EllaLio.Core.J1.V10;
 using EllaLio.Core.Report;
 using AASW15.Extensions;

@@ -25,7 +25,7 @@ namespace AASW15.Services;
 /// <summary>
 /// AnalyzerService for BLE connections.
 /// </summary>
-public sealed class JBleAnalyzerService(SessionService sessionService, IVCom vcom): JAnalyzerService(sessionService, new LibCommunicationManager(vcom, CommunicationEnums.e_DeviceFamily.J1Ble))
+public sealed class JBleAnalyzerService(SessionService sessionService, IVCom vcom): JAnalyzerService(sessionService, new LibCommunicationManager(vcom, CommunicationEnums.e_DeviceFamily.J1Ble, 0))
 {
     #region backup service overrides
     public override Task<BackupArchiveErrors> BackupArchiveFull(string backupFolder, Action<int> progressDelegate, CancellationToken cancelToken)
@@ -1339,7 +1339,7 @@ public sealed class JBleAnalyzerService(SessionService sessionService, IVCom vco
         {
             // Uses the layer's scan timeout, with the caller's timeout for both connect phases, 3
             // attempts and 3000 ms.
-            return await LibComm.Connect(analyzer.ConnectionId!, LayerUtility.ScanTimeoutMS(LibComm.Layer), timeoutMs, timeoutMs, 3, 3000, cancelToken);
+            return await LibComm.Connect(analyzer.ConnectionId!, LayerUtility.ScanTimeoutMS(LibComm.Layer), timeoutMs, timeoutMs, 3, 3000, cancelToken, false);
         }
         catch (Exception ex)
         {

@@ -36,7 +36,7 @@ namespace AASW15.Services
       private AnalyzerConfiguration _configModel;
       private AnalyzerData _ad => AnalyzerDataProvider.AnalyzerData;
       public KAnalyzerService(SessionService sessionService, IVCom vcom)
-         : base(sessionService, new LibCommunicationManager(vcom, CommunicationEnums.e_DeviceFamily.H2) )
+         : base(sessionService, new LibCommunicationManager(vcom, CommunicationEnums.e_DeviceFamily.H2, 0) )
       {
       }
       #region AnalyzerService
@@ -756,7 +756,7 @@ namespace AASW15.Services
       {
          try
          {
-            return await LibComm.Connect(analyzer.ConnectionId, LayerUtility.ScanTimeoutMS(LibComm.Layer), timeoutMs, timeoutMs, 3, 3000, cancelToken);
+            return await LibComm.Connect(analyzer.ConnectionId, LayerUtility.ScanTimeoutMS(LibComm.Layer), timeoutMs, timeoutMs, 3, 3000, cancelToken, false);
          }
          catch (Exception ex)
          {
@@ -1274,7 +1274,7 @@ namespace AASW15.Services
 
       public override async Task<bool> AnaOperatorsSet(System.Collections.ObjectModel.ObservableCollection<Operator> ops, CancellationToken cancelToken)
       {
-         byte[] raw = _ad?.Operators.ToRawByte();
+         byte[] raw = _ad?.Operators.ToRawByte(_ad?.Operators);
          //2 steps
          Request req = Request.NewAsync(
             new UploadOperation(
