@@ -66,4 +66,26 @@ namespace AASW15
             THS_ThsDate = 261
         }
     }
+
+    /// <summary>
+    /// Translation IDs (LanguageManager codes) of the J1 bootstrap errors.
+    /// </summary>
+    public enum e_MessageBoxLabel
+    {
+        SemiAutoIncompatibleFw = 3244,
+        AnalyzerTurnedOff = 3230
+    }
+
+    public enum e_Request
+    {
+        EnumP2pInternalServerError_BootstrapError = 3177
+    }
+
+    /// <summary>
+    /// Result of a connection attempt (LibCommunicationManager.Connect): 0 is success.
+    /// </summary>
+    public enum e_Error
+    {
+        nlc_err_ok = 0
+    }
 }

@@ -244,7 +244,10 @@ namespace AASW15.Services
             CancelledByUser = 2,
             GeneralRestoreException = 3,
             FunctionNotAvailable = 4,
-            WrongPath
+            WrongPath,
+
+            // Name the J1 services use for no error.
+            NoError = None,
         }
 
         /// <summary>

@@ -443,7 +443,7 @@ namespace AASW15.Services
                     PrintReportData = new ReportData(LanguageManager.Instance.Culture.Name, j1rec.Datetime, j1rec.Number, e_AnalyzerType.J1_0014, j1rec.IsAdE),
                 };
 
-                dataOutput.PrintReportData = _ReportManager.GetReportData(j1rec, [], _model, _serialNumber.ToString(), Sensors, null, FuelCurrent, AltitudeMU, ANALYSIS_AVAIL_ENUM.OK, false, null, measuresList: J1MeasuresListSelected);
+                dataOutput.PrintReportData = _ReportManager.GetReportData(j1rec, [], _model, _serialNumber.ToString(), Sensors, null, FuelCurrent, AltitudeMU, ANALYSIS_AVAIL_ENUM.OK, false, null, recordNotes: null, notes1based: null, j1MeasListSelected: J1MeasuresListSelected, usingPrintList: false);
 
                 DataOutput.e_DataLoggerSimplifiedState dlState = DataOutput.e_DataLoggerSimplifiedState.NOT_RUNNING;
 
@@ -1453,7 +1453,7 @@ namespace AASW15.Services
                         if (RuntimePlatform == e_RuntimePlatform.Windows) // no ping rush for windows
                         {
                             AS_I("Windows: loading fuel");
-                            SessionSrv.DownloadAllFuels(depth: 4);
+                            SessionSrv.DownloadAllFuels(retries: 4);
                         }
                         else
                         {
