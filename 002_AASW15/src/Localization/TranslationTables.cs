@@ -73,7 +73,8 @@ namespace AASW15
     public enum e_MessageBoxLabel
     {
         SemiAutoIncompatibleFw = 3244,
-        AnalyzerTurnedOff = 3230
+        AnalyzerTurnedOff = 3230,
+        BluetoothIncompatibleFw = 3233
     }
 
     public enum e_Request

@@ -11,6 +11,7 @@ using EllaLio.Core.K1.Data.Analyzer;
 using EllaLio.Core.Data.Models;
 using EllaLio.Extensions;
 using e_AnalyzerSessionPath = EllaLio.Core.Communication.CommunicationEnums.e_AnalyzerSessionPath;
+using e_ExitCodes = EllaLio.Core.LibSessionManager.ExitCode;
 using EllaLio.Core.J1.V10;
 using EllaLio.Core.Report;
 using AASW15.Extensions;
@@ -400,8 +401,8 @@ namespace AASW15.Services
         public override async void AnalysisStart(string caller, CancellationToken cancelToken)
         {
             DataOutput? dataOutput = await AnaSnap(cancelToken);
-            var res = dataOutput is not null ? e_ExitCodes.NoError : e_ExitCodes.GenericError;
-            var req = Request.New([], "", e_AnalyzerSessionPath.None);
+            var res = dataOutput is not null ? e_ExitCodes.Success : e_ExitCodes.GenericError;
+            var req = Request.New(new byte[0], "", e_AnalyzerSessionPath.None);
             req.UserState = dataOutput;
             SessionSrv.AnalysisResponse(res, null, req);
         }
@@ -848,7 +849,7 @@ namespace AASW15.Services
                 _memorySlots.Add(j1rec);
             }
 
-            SessionSrv.AnalysisMemoriesAllResponse(e_ExitCodes.NoError, null, registryOnly);
+            SessionSrv.AnalysisMemoriesAllResponse(e_ExitCodes.Success, null, registryOnly);
 
             return true;
         }
