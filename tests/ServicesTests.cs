@@ -69,5 +69,40 @@ namespace AASW17.Tests
             await reread.DeleteCustomer(back);
             Assert.Equal(first.Id, Assert.Single(await reread.GetAllMemories()).Id);
         }
-    }
+
+#if AASW15_SERVICES
+        // ReportService builds together with the view models it names (issues 10 and 11 land
+        // jointly); define AASW15_SERVICES, or drop this #if, once it is in the build.
+        class DesktopInfo : IUtilInfo
+        {
+            public string GetVersionNumber() => "1.0";
+            public string GetBuildNumber() => "1";
+            public int NavigationBarHeight => 0;
+            public e_RuntimePlatform RuntimePlatform => e_RuntimePlatform.Windows;
+            public string RuntimePlatformVersion => "10";
+            public bool Windows7TLSBug => false;
+        }
+
+        [Fact]
+        public async Task ReportServiceWritesCsvAndXmlOfAStoredAnalysis()
+        {
+            MITEVEX.Lang.Core.LanguageManager.Instance.Init("en-US", new System.Collections.Generic.List<MITEVEX.Lang.Core.Language> { new MITEVEX.Lang.Core.Language(MITEVEX.Lang.Core.e_Languages.English) }, "");
+            Microsoft.Maui.Controls.DependencyService.RegisterSingleton<IPrefService>(new PrefService());
+            var dir = Directory.CreateTempSubdirectory().FullName;
+            var memories = new MemoriesService(new MemoriesRepository(new TempSave(dir)), new PrefService());
+            var stored = await memories.AddNewMemoryQR("{\"FW\":\"1.08\",\"CO\":\"12\"}", name: "Alpha");
+            var analysis = await memories.GetMemoryAndSamples(stored.Id.Value);
+            var settings = AASW15.Functions.PrefProvider.Instance.ReportSettings(new DesktopInfo());
+
+            var reports = new ReportService();
+            string csv = reports.GenerateReport(new() { analysis }, Path.Combine(dir, "report.csv"), EllaLio.Core.Report.AnalyzerReportType.CSV, settings, out string csvMime);
+            string xml = reports.GenerateReport(new() { analysis }, Path.Combine(dir, "report.xml"), EllaLio.Core.Report.AnalyzerReportType.XML, settings, out string xmlMime);
+
+            Assert.Equal("text/csv", csvMime);
+            Assert.Contains("1.08", File.ReadAllText(csv));
+            Assert.Equal("application/xml", xmlMime);
+            Assert.Contains("Alpha", File.ReadAllText(xml));
+        }
+#endif
+}
 }
