@@ -280,7 +280,7 @@ public class AnalysesImportViewModel : BaseContentViewModel<AnalysesImportInfo>
                                     // one after ToOrderedItems is merged into.
                                     var sameCustomers = appAllCustomers.Where(c => c.J1IdCliente == customer.J1IdCliente).ToList();
 
-                                    appCustomer = sameCustomers.ToOrderedItems().FirstOrDefault();
+                                    appCustomer = sameCustomers.ToOrderedItems(null, e_AnalysisArchiveOrder.DateAsc).FirstOrDefault();
 
                                     // If the user confirms, the downloaded data is merged into the
                                     // existing app customer. If the user declines, import stays

@@ -1,3 +1,4 @@
+using e_AnalysisDataloggerCmd = EllaLio.Core.Communication.CommandConstants.e_AnalysisDataloggerCmd;
 using EllaLio.Core.Report;
 using static EllaLio.Core.Communication.CommandConstants;
 using EllaLio.Core.Data.Analyzer;

@@ -290,7 +290,7 @@ namespace AASW15.ViewModels
                             await _shellNavigationService.NavigateToAsync(nameof(ScanViewModel),
                         new ShellNavigationQueryParameters
                         {
-                            { "extra", new ScanParameter(Constants.VCOM_WIFI_LAYER, null)
+                            { "extra", new ScanParameter(e_VComLayer.Grpc, null)
                         }
                     });
                         }
