@@ -9,5 +9,7 @@ namespace EllaLio.Core.Data.Analyzer
 		DEALER_ENUM Dealer { get; }
 		PRODUCT_FAMILY_ENUM FamilyRoot { get; }
 		e_VersionDataValidation Validation { get; }
+		byte RecordVersion { get; }
+		byte PlantVersion { get; }
 	}
 }

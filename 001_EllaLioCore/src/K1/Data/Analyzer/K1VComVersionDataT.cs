@@ -95,6 +95,9 @@ public class K1VComVersionDataT : VComBindable, ISerializable, IVersionData
     {
         get { return _Instance.cfgAnalysis; }
     }
+    // A K1 record's layout follows its analysis version; its version data has no plant version.
+    public byte RecordVersion { get { return AnalysisVersion; } }
+    public byte PlantVersion { get { return 0; } }
 
     public byte[] ToRawByte()
     {

@@ -892,6 +892,8 @@ namespace EllaLio.Core.K2.Data.Analyzer
             Clean,
             Pause,
             Done,
+            // Name other callers use for the first line's sampling step.
+            L2_1 = Datalogger,
         }
 
         /// <summary>
