@@ -70,9 +70,6 @@ namespace AASW17.Tests
             Assert.Equal(first.Id, Assert.Single(await reread.GetAllMemories()).Id);
         }
 
-#if AASW15_SERVICES
-        // ReportService builds together with the view models it names (issues 10 and 11 land
-        // jointly); define AASW15_SERVICES, or drop this #if, once it is in the build.
         class DesktopInfo : IUtilInfo
         {
             public string GetVersionNumber() => "1.0";
@@ -103,6 +100,5 @@ namespace AASW17.Tests
             Assert.Equal("application/xml", xmlMime);
             Assert.Contains("Alpha", File.ReadAllText(xml));
         }
-#endif
 }
 }

@@ -5,6 +5,7 @@ using EllaLio.Core.Data.Models;
 using EllaLio.Core.Report;
 using AASW15.Interfaces;
 using AASW15.ViewModels;
+using AASW15.ViewModels.J1;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Devices;
 using MITEVEX.Lang;
@@ -90,23 +91,23 @@ namespace AASW15.Functions
         /// </summary>
         public static int MessengerChannel(string vm)
         {
-            if (vm == "CustomerEditViewModel" || vm == "CustomerListViewModel")
+            if (vm == typeof(CustomerEditViewModel).Name || vm == typeof(CustomerListViewModel).Name)
             {
                 return 101;
             }
-            else if (vm == "SiteEditViewModel" || vm == "SiteListViewModel")
+            else if (vm == typeof(SiteEditViewModel).Name || vm == typeof(SiteListViewModel).Name)
             {
                 return 102;
             }
-            else if (vm == "AnalysisViewModel")
+            else if (vm == typeof(AnalysisViewModel).Name)
             {
                 return 103;
             }
-            else if (vm == "MainMasterViewModel")
+            else if (vm == typeof(MainMasterViewModel).Name)
             {
                 return 104;
             }
-            else if (vm == "MainDetailViewModel")
+            else if (vm == typeof(MainDetailViewModel).Name)
             {
                 return 105;
             }
