@@ -6,10 +6,12 @@ using AASW15.Models;
 using AASW15.Repositories;
 using AASW15.Services;
 using AASW15.ViewModels.J1;
+using AASW15.ViewModels.WPF.H2;
 using AASW17.Interfaces;
 using CommunityToolkit.Mvvm.Messaging;
 using EllaLio.Core.Data.Analyzer;
 using Microsoft.Extensions.Logging;
+using Microsoft.Maui.Controls;
 using MvvmCross.IoC;
 using MvvmCross.ViewModels;
 using Xunit;
@@ -33,12 +35,22 @@ namespace AASW17.Tests
         static MvxIoCProvider ViewModelIoC(IMemoriesService memories)
         {
             var ioc = new MvxIoCProvider();
+            IPrefService prefs = new PrefService();
+            IUtilInfo util = new UtilInfo();
+            IMessenger messenger = new WeakReferenceMessenger();
+            IVComService vcom = new VComService();
+            // Setup registers each service in DependencyService and in the MvvmCross container.
+            DependencyService.RegisterSingleton(util);
+            DependencyService.RegisterSingleton(prefs);
+            DependencyService.RegisterSingleton(messenger);
+            DependencyService.RegisterSingleton(memories);
+            DependencyService.RegisterSingleton(vcom);
             ioc.RegisterSingleton<ILoggerFactory>(new LoggerFactory());
-            ioc.RegisterSingleton<IMessenger>(new WeakReferenceMessenger());
-            ioc.RegisterSingleton<IPrefService>(new PrefService());
-            ioc.RegisterSingleton<IUtilInfo>(new UtilInfo());
-            ioc.RegisterSingleton<IVComService>(new VComService());
-            ioc.RegisterSingleton<IMemoriesService>(memories);
+            ioc.RegisterSingleton(messenger);
+            ioc.RegisterSingleton(prefs);
+            ioc.RegisterSingleton(util);
+            ioc.RegisterSingleton(vcom);
+            ioc.RegisterSingleton(memories);
             ioc.RegisterSingleton(typeof(IShellNavigationService), (object)null);
             ioc.RegisterSingleton(typeof(IUIService), (object)null);
             ioc.RegisterSingleton(typeof(IUIDialog), (object)null);
@@ -61,6 +73,23 @@ namespace AASW17.Tests
             Assert.Equal("Rossi", Assert.Single(vm.Customers).Name);
             Assert.False(vm.CustomersIsEmpty);
             Assert.False(vm.Busy);
+        }
+
+        [Fact]
+        public void H2PeriodicSettingsSavedOnOneScreenOpenOnTheNext()
+        {
+            JobsHarness.Start();
+            var dir = Directory.CreateTempSubdirectory().FullName;
+            var loader = new MvxViewModelLoader(ViewModelIoC(new MemoriesService(new MemoriesRepository(new TempSave(dir)), new PrefService())));
+            var request = new MvxViewModelRequest(typeof(H2PeriodicConfigViewModel), null, null);
+
+            var first = (H2PeriodicConfigViewModel)loader.LoadViewModel(request, null);
+            ushort pause = (ushort)(first.PauseMinutes == 17 ? 23 : 17);
+            first.PauseMinutes = pause;
+            first.SaveCommand.Execute(null);
+
+            var second = (H2PeriodicConfigViewModel)loader.LoadViewModel(request, null);
+            Assert.Equal(pause, second.PauseMinutes);
         }
     }
 }
