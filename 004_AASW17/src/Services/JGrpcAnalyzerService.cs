@@ -11,6 +11,9 @@ using SW.Log.W10;
 using MITEVEX.Utility.Core;
 using MITEVEX.VCom;
 using sw.j1grpc;
+using Analysis = sw.j1grpc.Analysis;
+using Fuel = sw.j1grpc.Fuel;
+using e_AnalysisDataloggerCmd = EllaLio.Core.Communication.CommandConstants.e_AnalysisDataloggerCmd;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -181,7 +184,7 @@ namespace AASW17.Services
 		}
 
 
-		public override Task<(bool result, string iconPath, string message)> AnaPing(CancellationToken cancelToken)
+		public override Task<(bool, string, string)> AnaPing(CancellationToken cancelToken)
 		{
 			return AnalyzerServiceExecutor<(bool result, string iconPath, string message)>.ANATEMPLATE(async () =>
 				// THE WORK
@@ -469,7 +472,7 @@ namespace AASW17.Services
 		/// asks the device otherwise. result is false and notice is 0 on both paths. The byte casts
 		/// keep only the low 8 bits of each field.
 		/// </summary>
-		public override Task<(bool result, byte year, byte month, byte day, byte notice)> MaintenanceReminderRead(CancellationToken cancelToken)
+		public override Task<(bool, byte, byte, byte, byte)> MaintenanceReminderRead(CancellationToken cancelToken)
 		{
 			return AnalyzerServiceExecutor<(bool result, byte year, byte month, byte day, byte notice)>.ANATEMPLATE(async () =>
 				// THE WORK
