@@ -29,7 +29,11 @@ namespace MvvmCross.Navigation
             _IoC = ioc;
             _Loader = loader;
             foreach (var type in viewModelAssemblies.SelectMany(a => a.CreatableTypes()).Where(t => typeof(IMvxViewModel).IsAssignableFrom(t)))
+            {
                 _Routes[type.Name] = type;
+                // Types of the same name in sibling namespaces are told apart by their last segment: mvx://K2/MeasuresListViewModel.
+                _Routes[type.Namespace.Split('.').Last() + "/" + type.Name] = type;
+            }
         }
 
         public event EventHandler<IMvxNavigateEventArgs> DidNavigate;
