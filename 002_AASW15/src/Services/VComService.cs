@@ -72,19 +72,22 @@ namespace AASW15.Services
           _VCom = vcomFactory.BuildVCom(layer);
           if (_VCom == null)
             throw new Exception("vcom is null for layer " + layer.ToString());
-          // Bluetooth and IP share one service type; BLE has its own, and any other layer fails
-          // with 1.
+          // Bluetooth and IP share one service type; BLE has its own; any other layer goes to the
+          // program's factory, and fails with 1 when it has none.
           switch (layer)
           {
             case MITEVEX.VCom.e_VComLayer.ANALYZERSW_K_BT:
             case MITEVEX.VCom.e_VComLayer.ANALYZERSW_K_IP:
+            case MITEVEX.VCom.e_VComLayer.BleSPP:
               _AnalyzerService = new KAnalyzerService(sessionService, _VCom);
               break;
             case MITEVEX.VCom.e_VComLayer.ANALYZERSW_J_BLE:
               _AnalyzerService = new JBleAnalyzerService(sessionService, _VCom);
               break;
             default:
-              throw new Exception(layer.ToString() + " not valid");
+              // A link the library can't serve by itself (the J1 over gRPC) gets the program's own service.
+              _AnalyzerService = vcomFactory.BuildAnalyzerService(sessionService, _VCom) ?? throw new Exception(layer.ToString() + " not valid");
+              break;
           }
         }
         return 0;
