@@ -602,7 +602,7 @@ namespace AASW15.ViewModels
                 _Prefs.Set<Prefs.APP_REPORT_H2_SKIP_AZ>((bool)_ReportSettings.H2AutoZeroSkip!);
                 _Prefs.Set<Prefs.APP_REPORT_USE_PRINT_LIST>((bool)_ReportSettings.UsePrintMeasureList!);
                 // The live print mode is saved as the integer value of its enum.
-                _Prefs.Set<Prefs.APP_LIVE_PRINT_MODE>((int)SelectedPrintMode.Enum!);
+                _Prefs.Set<Prefs.APP_LIVE_PRINT_MODE>((int)(SelectedPrintMode?.Enum ?? (e_PrintTicket)255));
 
                 PrefProvider.Instance.BackupEnabled = _BackupEnabled;
                 PrefProvider.Instance.BackupDays = _BackupDays;
