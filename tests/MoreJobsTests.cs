@@ -114,6 +114,71 @@ namespace AASW17.Tests
             Assert.False(Load<MaintenanceViewModel>().RemainderEnableVisible);
         }
 
+        // 19. J1 firmware update ------------------------------------------------------------------
+
+        /// <summary>The J1 on the USB network (a device): found on this machine, takes the update.</summary>
+        class J1Link : IVComFactory
+        {
+            public readonly TaskCompletionSource<byte[]> Updated = new TaskCompletionSource<byte[]>(TaskCreationOptions.RunContinuationsAsynchronously);
+            public MITEVEX.VCom.IVCom BuildVCom(MITEVEX.VCom.e_VComLayer layer) => null;
+            public AnalyzerService BuildAnalyzerService(SessionService sessionService, MITEVEX.VCom.IVCom vcom) => null;
+            public string GetJ1AnalyzerIPFirstOrDefault() => "127.0.0.1";
+            public Task<bool> J1AnalyzerIsConnectedViaGrpc(string ipJ1) => Task.FromResult(true);
+            public Task<bool> J1AnalyzerSoftwareUpdate(string ipJ1)
+            {
+                var file = DependencyService.Get<ISessionService>().SoftwareUpdate.FwFile;
+                using (var f = File.OpenRead(file))
+                    Updated.TrySetResult(new[] { (byte)f.ReadByte(), (byte)(f.Length / 1000000), (byte)Path.GetExtension(file).Length });
+                return Task.FromResult(true);
+            }
+        }
+
+        static string Package(string entry)
+        {
+            string zip = Path.Combine(Directory.CreateTempSubdirectory().FullName, "j1fw.zip");
+            using (var archive = System.IO.Compression.ZipFile.Open(zip, System.IO.Compression.ZipArchiveMode.Create))
+            using (var s = archive.CreateEntry(entry, System.IO.Compression.CompressionLevel.NoCompression).Open())
+            {
+                s.WriteByte(0x5A);
+                s.Write(new byte[51000000 - 1]);
+            }
+            return zip;
+        }
+
+        /// <summary>
+        /// The analyzer found, a package without firmware image is refused with a prompt; the
+        /// package holding the .swu image reaches the update call.
+        /// </summary>
+        [Fact]
+        public async Task Job19_J1FirmwarePackageReachesUpdateWrongKindRefused()
+        {
+            var link = new J1Link();
+            DependencyService.RegisterSingleton<IVComFactory>(link);
+            var vm = Load<J1SoftwareUpdateViewModel>();
+            vm.ViewAppearing();
+            for (int i = 0; i < 100 && !vm.FwFileEnabled; i++)
+                await Task.Delay(50);
+            Assert.True(vm.FwFileEnabled);
+
+            string wrong = Package("readme.txt"), package = Package("j1.swu");
+            try
+            {
+                vm.LoadFwFile(wrong, true);
+                await vm.StartFwUpdateCommand.ExecuteAsync(null);
+                Assert.Single(((Dialog)(object)_Dialog).Prompts);
+                Assert.False(vm.FwUploadEnabled);
+
+                vm.LoadFwFile(package, true);
+                await vm.StartFwUpdateCommand.ExecuteAsync(null);
+                Assert.Equal(new byte[] { 0x5A, 51, 4 }, await link.Updated.Task.WaitAsync(TimeSpan.FromSeconds(30)));
+            }
+            finally
+            {
+                File.Delete(wrong);
+                File.Delete(package);
+            }
+        }
+
         // 20. App settings -------------------------------------------------------------------------
 
         /// <summary>

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using MITEVEX.VCom;
 
 namespace AASW15.Interfaces
@@ -13,5 +14,13 @@ namespace AASW15.Interfaces
         /// The analyzer service for a link the shared services don't serve (null when none).
         /// </summary>
         Services.AnalyzerService BuildAnalyzerService(Services.SessionService sessionService, IVCom vcom);
+
+        /// <summary>
+        /// The J1 analyzer on the USB network (gRPC): its address, whether it answers there, and the
+        /// software update run on it (the program's gRPC link).
+        /// </summary>
+        string GetJ1AnalyzerIPFirstOrDefault();
+        Task<bool> J1AnalyzerIsConnectedViaGrpc(string ipJ1);
+        Task<bool> J1AnalyzerSoftwareUpdate(string ipJ1);
     }
 }

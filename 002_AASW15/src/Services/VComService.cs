@@ -124,19 +124,22 @@ namespace AASW15.Services
       }
     }
 
+    // The J1 over gRPC is reached through the program's factory (none: no address, no update).
+    private IVComFactory _Factory => DependencyService.Get<IVComFactory>();
+
     public string GetJ1AnalyzerIPFirstOrDefault()
     {
-      return null;
+      return _Factory?.GetJ1AnalyzerIPFirstOrDefault();
     }
 
     public Task<bool> J1AnalyzerIsConnectedViaGrpc(string ipJ1)
     {
-      return Task.FromResult(false);
+      return _Factory?.J1AnalyzerIsConnectedViaGrpc(ipJ1) ?? Task.FromResult(false);
     }
 
     public Task<bool> J1AnalyzerSoftwareUpdate(string ipJ1)
     {
-      return Task.FromResult(false);
+      return _Factory?.J1AnalyzerSoftwareUpdate(ipJ1) ?? Task.FromResult(false);
     }
   }
 }

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using MITEVEX.VCom;
 using MITEVEX.BLE.W10;
 using MITEVEX.VComSerial;
@@ -37,5 +38,15 @@ namespace AASW17.Interfaces
         {
             return vcom is VComGrpc grpc ? new JGrpcAnalyzerService(sessionService, grpc) : null;
         }
+
+        /// <summary>
+        /// The J1 on the USB network: the first RNDIS address remapped to the analyzer's, its gRPC
+        /// ping, and the update reboot sent to it.
+        /// </summary>
+        public string? GetJ1AnalyzerIPFirstOrDefault() => VComGrpc.GetRNDISIPFirstOrDefault();
+
+        public Task<bool> J1AnalyzerIsConnectedViaGrpc(string ipJ1) => VComGrpc.GrpcPingTest(ipJ1);
+
+        public Task<bool> J1AnalyzerSoftwareUpdate(string ipJ1) => VComGrpc.RunSoftwareUpdate(ipJ1, new sw.j1grpc.RebootRequest { Update = true });
     }
 }
