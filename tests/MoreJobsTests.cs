@@ -10,6 +10,7 @@ using AASW15.Models;
 using AASW15.Repositories;
 using AASW15.Services;
 using AASW15.ViewModels;
+using AASW15.ViewModels.J1;
 using AASW15.ViewModels.WPF;
 using AASW17.Interfaces;
 using CommunityToolkit.Mvvm.Messaging;
@@ -62,6 +63,7 @@ namespace AASW17.Tests
         public MoreJobsTests()
         {
             JobsHarness.Start();
+            StartLanguages();
             _Memories = new MemoriesService(new MemoriesRepository(new TempSave(Directory.CreateTempSubdirectory().FullName)), _Prefs);
             IUtilInfo util = new UtilInfo();
             IVComService vcom = new VComService();
@@ -82,11 +84,63 @@ namespace AASW17.Tests
             _IoC.RegisterSingleton(typeof(IShellNavigationService), (object)null);
             _IoC.RegisterSingleton(typeof(IUIService), (object)null);
             _IoC.RegisterSingleton(typeof(IBugReporterService), (object)null);
+            _IoC.RegisterSingleton(typeof(IAppLifecycle), (object)null);
+            _IoC.RegisterSingleton(typeof(AASW15.Report.IShareService), (object)null);
         }
 
         T Load<T>() where T : IMvxViewModel
         {
             return (T)new MvxViewModelLoader(_IoC).LoadViewModel(new MvxViewModelRequest(typeof(T), null, null), null);
+        }
+
+        /// <summary>A screen opened as the navigation bridge opens it (its parameter as JSON under "extra"), then shown.</summary>
+        async Task<T> Load<T>(object parameter) where T : IMvxViewModel
+        {
+            var bundle = new MvxBundle(new Dictionary<string, string> { ["extra"] = Newtonsoft.Json.JsonConvert.SerializeObject(parameter) });
+            var vm = (T)new MvxViewModelLoader(_IoC).LoadViewModel(new MvxViewModelRequest(typeof(T), bundle, null), null);
+            await vm.InitializeTask.Task;
+            vm.ViewAppearing();
+            return vm;
+        }
+
+        // 9. J1 customer, site and intervention -----------------------------------------------------
+
+        /// <summary>
+        /// A new customer saved, a site added and edited, an intervention (as a J1 analysis stores
+        /// it) edited, then intervention and site deleted: each step read back from the archive.
+        /// </summary>
+        [Fact]
+        public async Task Job09_J1CustomerSiteInterventionCreateEditDelete()
+        {
+            var customerVm = await Load<CustomerEditViewModel>(new CustomerEditInfo(null, null, null, false, false, false, false));
+            customerVm.SlotCustomer = "Rossi";
+            await customerVm.SaveCommand.ExecuteAsync(true);
+            uint id = Assert.Single(await _Memories.GetAllMemories()).Id.Value;
+            await customerVm.AddSiteCommand.ExecuteAsync(null);
+            var customer = await _Memories.GetMemoryAndSamples(id);
+            Assert.Equal("Rossi", customer.Name);
+
+            var siteVm = await Load<SiteEditViewModel>(new SiteEditInfo(customer, Assert.Single(customer.Sites), null, false, false, false, false));
+            siteVm.SiteManuf = "Acme";
+            await siteVm.SaveCommand.ExecuteAsync(true);
+            await _Memories.SaveIntervento(new TabIntervento { Site = customer.Sites[0].Id.Value, Date = DateTime.Now });
+            customer = await _Memories.GetMemoryAndSamples(id);
+            var interVm = await Load<InterEditViewModel>(new InterEditInfo(customer, customer.Sites[0], customer.Sites[0].Interventi[0], false, false, false));
+            interVm.InterNotes = "CO ok";
+            await interVm.SaveCommand.ExecuteAsync(true);
+
+            customer = await _Memories.GetMemoryAndSamples(id);
+            Assert.Equal("Acme", customer.Sites[0].Manufacturer);
+            Assert.Equal("CO ok", Assert.Single(customer.Sites[0].Interventi).Notes);
+
+            siteVm = await Load<SiteEditViewModel>(new SiteEditInfo(customer, customer.Sites[0], null, false, false, false, false));
+            siteVm.DeleteInterventoCommand.Execute(siteVm.Interventi.First(i => !i.FakeForAddNew));
+            for (int i = 0; i < 100 && (await _Memories.GetMemoryAndSamples(id)).Sites[0].Interventi.Count > 0; i++)
+                await Task.Delay(50);
+            Assert.Empty((await _Memories.GetMemoryAndSamples(id)).Sites[0].Interventi);
+            customerVm = await Load<CustomerEditViewModel>(new CustomerEditInfo(id, null, null, false, false, false, false));
+            await customerVm.DeleteSiteCommand.ExecuteAsync(customerVm.Sites.First(s => !s.FakeForAddNew));
+            Assert.Empty((await _Memories.GetMemoryAndSamples(id)).Sites);
         }
 
         // 18. Dealer settings and maintenance reminder --------------------------------------------
@@ -189,7 +243,6 @@ namespace AASW17.Tests
         public void Job20_SettingsSavedLanguageBannerBackupPath()
         {
             _Prefs.Set<Prefs.APP_LIVE_PRINT_MODE>(255);  // no live print mode chosen yet
-            StartLanguages();
             var settings = Load<SettingsViewModel>();
             var target = settings.Languages.First(l => l.ISOCodeComplete != settings.Language.ISOCodeComplete && l.ID != e_Languages.English);
             string banner = Path.Combine(Path.GetTempPath(), "banner.png"), backup = Directory.CreateTempSubdirectory().FullName;

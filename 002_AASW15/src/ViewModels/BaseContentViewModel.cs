@@ -50,6 +50,9 @@ namespace AASW15.ViewModels
             if (yk == null)
             {
                 yk = JsonConvert.DeserializeObject<TParameter>(extra);
+                // As ApplyQueryAttributes: the screen has its parameter before Initialize reads it.
+                if (yk != null)
+                    Prepare(yk);
             }
         }
 
