@@ -243,23 +243,35 @@ namespace AASW17.Tests
         public void Job20_SettingsSavedLanguageBannerBackupPath()
         {
             _Prefs.Set<Prefs.APP_LIVE_PRINT_MODE>(255);  // no live print mode chosen yet
-            var settings = Load<SettingsViewModel>();
-            var target = settings.Languages.First(l => l.ISOCodeComplete != settings.Language.ISOCodeComplete && l.ID != e_Languages.English);
-            string banner = Path.Combine(Path.GetTempPath(), "banner.png"), backup = Directory.CreateTempSubdirectory().FullName;
-            settings.Language = target;
-            settings.ReportBannerFile = banner;
-            settings.BackupPath = backup;
-            settings.SaveCommand.Execute(null);
+            string language = _Prefs.Get<Prefs.APP_LANGUAGE_OVERRIDE>(""), oldBanner = _Prefs.Get<Prefs.APP_REPORT_BANNER_PATH>(""), oldBackup = PrefProvider.Instance.BackupFullPath;
+            try
+            {
+                var settings = Load<SettingsViewModel>();
+                var target = settings.Languages.First(l => l.ISOCodeComplete != settings.Language.ISOCodeComplete && l.ID != e_Languages.English);
+                string banner = Path.Combine(Path.GetTempPath(), "banner.png"), backup = Directory.CreateTempSubdirectory().FullName;
+                settings.Language = target;
+                settings.ReportBannerFile = banner;
+                settings.BackupPath = backup;
+                settings.SaveCommand.Execute(null);
 
-            Assert.False(settings.IsChanged);
-            var next = Load<SettingsViewModel>();
-            Assert.Equal(banner, next.ReportBannerFile);
-            Assert.Equal(backup, next.BackupPath);
+                Assert.False(settings.IsChanged);
+                var next = Load<SettingsViewModel>();
+                Assert.Equal(banner, next.ReportBannerFile);
+                Assert.Equal(backup, next.BackupPath);
 
-            StartLanguages();
-            Assert.Equal(target.ISOCodeComplete, Load<SettingsViewModel>().Language.ISOCodeComplete);
-            Assert.Equal(LanguageManager.Instance.GetTranslation(17, target.ID), LanguageManager.Instance[17]);
-            Assert.NotEqual(LanguageManager.Instance.GetTranslation(17, e_Languages.English), LanguageManager.Instance[17]);
+                StartLanguages();
+                Assert.Equal(target.ISOCodeComplete, Load<SettingsViewModel>().Language.ISOCodeComplete);
+                Assert.Equal(LanguageManager.Instance.GetTranslation(17, target.ID), LanguageManager.Instance[17]);
+                Assert.NotEqual(LanguageManager.Instance.GetTranslation(17, e_Languages.English), LanguageManager.Instance[17]);
+            }
+            finally
+            {
+                // The preferences outlive the test: the other jobs keep the language they had.
+                _Prefs.Set<Prefs.APP_LANGUAGE_OVERRIDE>(language);
+                _Prefs.Set<Prefs.APP_REPORT_BANNER_PATH>(oldBanner);
+                PrefProvider.Instance.BackupFullPath = oldBackup;
+                StartLanguages();
+            }
         }
 
         /// <summary>CoreApp.Initialize's languages, on the stored language.</summary>
