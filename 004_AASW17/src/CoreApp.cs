@@ -65,7 +65,7 @@ namespace AASW17
 
 
                 // Licenza
-                string sKey = DependencyService.Resolve<IPrefService>().Get<Prefs.APP_LICENSE_KEY>("", local: true);
+                string sKey = DependencyService.Resolve<IPrefService>().Get<Prefs.APP_LICENSE_KEY>("", true);
 
                 IUtilInfo utilInfo = DependencyService.Resolve<IUtilInfo>();
                 MITEVEX.ACL.ISystemInfo _VideoModel = DependencyService.Resolve<MITEVEX.ACL.ISystemInfo>();

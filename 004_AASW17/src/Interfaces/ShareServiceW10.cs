@@ -202,7 +202,7 @@ namespace AASW17.Interfaces
             SaveFileDialog saveFileDialog = new()
             {
                 Filter = ext.ToUpperInvariant() + "|*." + ext,
-                FileName = preselection.SafeFileName() + "." + ext
+                FileName = MITEVEX.Utility.Core.Utility.SafeFileName(preselection) + "." + ext
             };
             // ShowDialog returns bool?, and only an explicit true counts as a confirmed path.
             if (saveFileDialog.ShowDialog() == true)

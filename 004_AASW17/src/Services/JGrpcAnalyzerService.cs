@@ -485,7 +485,7 @@ namespace AASW17.Services
 					var reminder = await _VComGrpc.AnaClient.InfoReminderGetAsync(new Empty());
 
 					return (false, (byte)reminder.Year, (byte)reminder.Month, (byte)reminder.Day, 0);
-				}, this, bMaintenance: true);
+				}, this);
 		}		
 
 		public override Task<bool> MaintenanceReminderWrite(bool enable, byte year, byte month, byte day, byte notice, CancellationToken cancelToken)
@@ -942,7 +942,7 @@ namespace AASW17.Services
 					AS_D($"Cliente id:{c.ClienteId} nome:{c.Ragionesociale}");
 				}
 				// zipped output file
-				var fileName = $"{Family}_{SerialNumber}_{DateTime.Now:yyyyMMdd_HHmmss}_{clientes.Clienti_.Count}.zip".SafeFileName();
+				var fileName = MITEVEX.Utility.Core.Utility.SafeFileName($"{Family}_{SerialNumber}_{DateTime.Now:yyyyMMdd_HHmmss}_{clientes.Clienti_.Count}.zip");
 				fileName = Path.Combine(backupFolder, fileName);
 				AS_I($"Starting full archive backup to '{fileName}'");
 				// download sites list
