@@ -1,6 +1,5 @@
 using AASW17.Mvvm;
 using Xunit;
-#if AASW17_APPSTART
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,7 +23,6 @@ using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using MvvmCross.Views;
 using SW.Log.W10;
-#endif
 
 namespace AASW17.Tests
 {
@@ -50,10 +48,6 @@ namespace AASW17.Tests
             Assert.Null(hint.Body.Data[MvvmExtension.MVVM_GO_BACK_CONTENTPAGE_DEPTH_HINT_KEY]);
             Assert.Null(hint.Body.Data[MvvmExtension.MVVM_POP_TO_ROOT]);
         }
-
-#if AASW17_APPSTART
-        // The start chain needs 002's services and view models and 004's CoreApp, AppStart and
-        // Interfaces in the build; define AASW17_APPSTART (or drop this #if) once they are.
 
         static AppStartTests()
         {
@@ -125,11 +119,10 @@ namespace AASW17.Tests
                 IUtilInfo oUtilInfo = new UtilInfo();
                 IShare oShare = new ShareW10();
                 IUIDialog oUIDialog = new UIDialog();
-                IAppLifecycle oAppLifecycle = new AppLifecycle();
+                IAppLifecycle oAppLifecycle = new AASW17.Interfaces.AppLifecycle();
                 IMvxMessenger oMessenger = new MvxMessengerHub();
                 IMessenger oCommunityMessenger = new WeakReferenceMessenger();
                 MvxPresentationHint oPresentationHint = new MvxHamburgerTogglePresentationHint();
-                IVComFactory oVComFactory = new VComFactory();
                 IVComService oVComService = new VComService();
                 IBugReporterService oBugManager = new BugManager();
                 IMainThreadFinder oMainThreadMvxFinder = new MainThreadMvxFinder();
@@ -148,7 +141,6 @@ namespace AASW17.Tests
                 DependencyService.RegisterSingleton(oMemoriesService);
                 DependencyService.RegisterSingleton(oMainThreadMvxFinder);
                 DependencyService.RegisterSingleton(oPresentationHint);
-                DependencyService.RegisterSingleton(oVComFactory);
                 DependencyService.RegisterSingleton(oVComService);
                 DependencyService.RegisterSingleton<IReportCreator>(PDFReportCreatorW10.Instance);
                 DependencyService.RegisterSingleton(oBugManager);
@@ -166,7 +158,6 @@ namespace AASW17.Tests
                 iocProvider.RegisterSingleton(oCommunityMessenger);
                 iocProvider.RegisterSingleton(oMemoriesService);
                 iocProvider.RegisterSingleton(oPresentationHint);
-                iocProvider.RegisterSingleton(oVComFactory);
                 iocProvider.RegisterSingleton(oVComService);
                 iocProvider.RegisterSingleton<IReportCreator>(PDFReportCreatorW10.Instance);
                 iocProvider.RegisterSingleton(oBugManager);
@@ -226,6 +217,5 @@ namespace AASW17.Tests
                 Assert.Equal(typeof(UserLoginViewModel), setup.Views.Shown[setup.Views.Shown.Count - 1]);
             }
         }
-#endif
     }
 }
