@@ -33,6 +33,8 @@ namespace AnalyzerDevice
         public const int USER_FUELS = 16;
 
         public string ProductCode { get; set; } = K2VComVersionDataT.PRODUCT_CODE;
+        /// <summary>Firmware version in the system info (the program refuses old firmware).</summary>
+        public string Firmware { get; set; } = "2.50";
         public byte[][] ConfigPages { get; } = new byte[8][];
         public List<byte[]> FixedFuels { get; } = new List<byte[]>();
         public List<byte[]> UserFuels { get; } = new List<byte[]>();
@@ -184,6 +186,9 @@ namespace AnalyzerDevice
             byte[] text = Encoding.ASCII.GetBytes(ProductCode);
             Array.Copy(text, code, Math.Min(text.Length, code.Length - 1));
             sys.product_code = code;
+            byte[] firmware = new byte[sys.firmware.version.Length];
+            Array.Copy(Encoding.ASCII.GetBytes(Firmware), firmware, Math.Min(Firmware.Length, firmware.Length - 1));
+            sys.firmware.version = firmware;
             return Utility.ToRawByte(sys);
         }
 
