@@ -1,7 +1,35 @@
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using AASW15.Interfaces;
+using AASW15.Models;
+using AASW15.Repositories;
+using AASW15.Services;
+using AASW15.ViewModels;
+using AASW17.Interfaces;
+using AASW17.Mvvm;
 using AccountServer;
+using AnalyzerDevice;
 using ApiService.Utility;
+using CommunityToolkit.Mvvm.Messaging;
+using EllaLio.Core.Report;
+using Microsoft.Maui.Controls;
+using MITEVEX.ACL;
+using MITEVEX.Utility.Core;
+using MITEVEX.VCom;
+using MvvmCross;
+using MvvmCross.Base;
+using MvvmCross.Core;
+using MvvmCross.IoC;
+using MvvmCross.Plugin.Messenger;
+using MvvmCross.ViewModels;
+using MvvmCross.Views;
+using SW.Log.W10;
 using Xunit;
 
 // The jobs run on the program's shared state (DependencyService, Mvx.IoCProvider, the analyzer data,
@@ -11,24 +39,78 @@ using Xunit;
 namespace AASW17.Tests
 {
     /// <summary>
-    /// The program as 004 Setup.InitializeFirstChance and CoreApp join it, with 004's own non-WPF
-    /// classes; the sign-in stand-in runs in-process on 127.0.0.1 and the API root points at it.
+    /// The program as 004 App, Setup, CoreApp and AppStart join it, with 004's own non-WPF classes:
+    /// Setup.InitializeFirstChance's registrations, CoreApp.Initialize, AppStart to RootViewModel. In
+    /// place of what needs WPF: the presenter (the shown view models, appearing as a view shows
+    /// them) and UIDialog's prompts (answered from a queue). The analyzer stand-in is handed out by
+    /// the IVComFactory; the sign-in stand-in runs on 127.0.0.1 and the API root points at it.
     /// </summary>
     static class JobsHarness
     {
         static readonly object _Lock = new object();
         static AccountService _Accounts;
+        static IMvxIoCProvider _Ioc;
 
-        public static AccountService Accounts
+        public static AccountService Accounts { get { Start(); return _Accounts; } }
+#if AASW17_APPSTART
+
+        /// <summary>The view models the presenter was handed, in order.</summary>
+        public static readonly Screen Screen = new Screen();
+
+        public static readonly Dialog Dialog = new Dialog();
+
+        public const uint SERIAL_NUMBER = 12345678;
+
+        /// <summary>The analyzer on the link the program opens next.</summary>
+        public static AnalyzerDeviceVCom Analyzer { get; set; } = new AnalyzerDeviceVCom(AnalyzerState.K2(SERIAL_NUMBER));
+
+        public static T Resolve<T>() where T : class => Mvx.IoCProvider.Resolve<T>();
+
+        /// <summary>
+        /// Once per test run, as the program's start does; again when another test class set up a
+        /// program of its own.
+        /// </summary>
+        public static void Start()
         {
-            get
+            lock (_Lock)
             {
-                Start();
-                return _Accounts;
+                if (_Accounts == null)
+                {
+                    _Accounts = new AccountService();
+                    _Accounts.Start();
+                }
+                Environment.SetEnvironmentVariable(ApiConstants.API_ROOT_SETTING, _Accounts.Root);
+                if (_Ioc == null || Mvx.IoCProvider != _Ioc)
+                {
+                    var setup = new JobsSetup();
+                    setup.InitializePrimary();
+                    setup.InitializeSecondary();
+                    _Ioc = Mvx.IoCProvider;
+                    Mvx.IoCProvider.Resolve<IMvxAppStart>().StartAsync().GetAwaiter().GetResult();
+                }
             }
         }
 
-        /// <summary>Once per test run, as the program's start does.</summary>
+        /// <summary>The program started again (CoreApp reads the stored settings).</summary>
+        public static void Restart()
+        {
+            lock (_Lock)
+                _Ioc = null;
+            Start();
+        }
+
+        /// <summary>Opens a page the way the menus do (by its view model's route) and gives its view model.</summary>
+        public static async Task<T> Open<T>() where T : class, IMvxViewModel
+        {
+            int before = Screen.Shown.Length;
+            await Resolve<IShellNavigationService>().NavigateToAsync(typeof(T).Name);
+            return await Screen.Next<T>(before);
+        }
+#else
+        /// <summary>
+        /// Until 004's CoreApp, AppStart and Interfaces build (AASW17_APPSTART): the MAUI platform
+        /// layer and the API service as the program's start sets them up.
+        /// </summary>
         public static void Start()
         {
             lock (_Lock)
@@ -36,15 +118,222 @@ namespace AASW17.Tests
                 if (_Accounts == null)
                 {
                     MauiPlatform.WindowsPlatform.Install(Path.Combine(Path.GetTempPath(), "AASW17.Tests", "AppData"));
-
                     _Accounts = new AccountService();
                     _Accounts.Start();
-                    // What UIDialog.InitApiService does at the program's start.
                     ApiService.Manager.Init(ApiService.e_AppProjectId.DEVICE_SUPPORT);
                 }
+                Environment.SetEnvironmentVariable(ApiConstants.API_ROOT_SETTING, _Accounts.Root);
             }
-            // Other test classes point the API root at their own service: each job sets it back.
-            Environment.SetEnvironmentVariable(ApiConstants.API_ROOT_SETTING, _Accounts.Root);
+        }
+#endif
+    }
+#if AASW17_APPSTART
+
+    /// <summary>
+    /// Setup (its base is WPF) without the WPF parts: the same InitializeFirstChance, with App's
+    /// logger and lifecycle as App builds them.
+    /// </summary>
+    sealed class JobsSetup : MvxSetup<CoreApp>
+    {
+        readonly SeriloggerW10 _Logger;
+
+        public JobsSetup()
+        {
+            MauiPlatform.WindowsPlatform.Install(Path.Combine(Path.GetTempPath(), "AASW17.Tests", "AppData"));
+            var saver = new SaveW10();
+            _Logger = new SeriloggerW10("AASW17.Tests", saver.LogDirectory, "AASW17.Tests.log", "AASW17.Tests.logcom",
+                Serilog.Events.LogEventLevel.Information, Serilog.Events.LogEventLevel.Information, Path.Combine(saver.DatabasePath, AASW15.Functions.Constants.DB_FILE), false);
+            Logger.Init(_Logger, false);
+        }
+
+        protected override Microsoft.Extensions.Logging.ILoggerProvider CreateLogProvider() => _Logger.Provider();
+
+        protected override Microsoft.Extensions.Logging.ILoggerFactory CreateLogFactory() => _Logger.Factory();
+
+        protected override void InitializeFirstChance(IMvxIoCProvider iocProvider)
+        {
+            ISave oSaver = new SaveW10();
+            PrefService oPrefService = new PrefService();
+            IMemoriesService oMemoriesService = new MemoriesService((IMemoriesRepository)new MemoriesRepository(oSaver), oPrefService);
+            ISystemInfo oSystemInfo = new SystemInfo();
+            IUtilInfo oUtilInfo = new Windows10UtilInfo();
+            IShare oShare = new ShareW10();
+            IUIDialog oUIDialog = JobsHarness.Dialog;
+            AASW15.Report.IShareService oShareW10 = new ShareServiceW10();
+            IMvxMessenger oMessenger = new MvxMessengerHub();
+            IMessenger oCommunityMessenger = new WeakReferenceMessenger();
+            MvxPresentationHint oPresentationHint = new MvxHamburgerTogglePresentationHint();
+            IVComFactory oVComFactory = new AnalyzerVComFactory();
+            IVComService oVComService = new VComService();
+            IBugReporterService oBugManager = new BugManager();
+            IMainThreadFinder oMainThreadMvxFinder = new MainThreadMvxFinder();
+            IReportService oReportService = new ReportService();
+            IAppLifecycle oAppLifecycle = new AASW17.Interfaces.AppLifecycle();
+            ISerilogCreator oLogger = _Logger;
+
+            DependencyService.RegisterSingleton(oSystemInfo);
+            DependencyService.RegisterSingleton(oUtilInfo);
+            DependencyService.RegisterSingleton(oSaver);
+            DependencyService.RegisterSingleton(oShare);
+            DependencyService.RegisterSingleton(oAppLifecycle);
+            DependencyService.RegisterSingleton(oUIDialog);
+            DependencyService.RegisterSingleton(oShareW10);
+            DependencyService.RegisterSingleton(oLogger);
+            DependencyService.RegisterSingleton<IPrefService>(oPrefService);
+            DependencyService.RegisterSingleton(oMessenger);
+            DependencyService.RegisterSingleton(oCommunityMessenger);
+            DependencyService.RegisterSingleton(oMemoriesService);
+            DependencyService.RegisterSingleton(oMainThreadMvxFinder);
+            DependencyService.RegisterSingleton(oPresentationHint);
+            DependencyService.RegisterSingleton(oVComFactory);
+            DependencyService.RegisterSingleton(oVComService);
+            DependencyService.RegisterSingleton<IReportCreator>(PDFReportCreatorW10.Instance);
+            DependencyService.RegisterSingleton(oBugManager);
+            DependencyService.RegisterSingleton(oReportService);
+
+            iocProvider.RegisterSingleton(oSystemInfo);
+            iocProvider.RegisterSingleton(oUtilInfo);
+            iocProvider.RegisterSingleton(oSaver);
+            iocProvider.RegisterSingleton(oShare);
+            iocProvider.RegisterSingleton(oAppLifecycle);
+            iocProvider.RegisterSingleton(oUIDialog);
+            iocProvider.RegisterSingleton(oShareW10);
+            iocProvider.RegisterSingleton(oLogger);
+            iocProvider.RegisterSingleton<IPrefService>(oPrefService);
+            iocProvider.RegisterSingleton(oMessenger);
+            iocProvider.RegisterSingleton(oCommunityMessenger);
+            iocProvider.RegisterSingleton(oMemoriesService);
+            iocProvider.RegisterSingleton(oPresentationHint);
+            iocProvider.RegisterSingleton(oVComFactory);
+            iocProvider.RegisterSingleton(oVComService);
+            iocProvider.RegisterSingleton<IReportCreator>(PDFReportCreatorW10.Instance);
+            iocProvider.RegisterSingleton(oBugManager);
+            iocProvider.RegisterSingleton(oMainThreadMvxFinder);
+            iocProvider.RegisterSingleton(oReportService);
+
+            // A first start: nobody signed in, no analyzer paired.
+            oPrefService.Set<AASW15.Functions.Prefs.API_LOGIN_TOKEN_ACC>("");
+            oPrefService.Set<AASW15.Functions.Prefs.API_LOGIN_TOKEN_REF>("");
+            oPrefService.Set<AASW15.Functions.Prefs.PAIRED_DEVICE_SCAN_NAME>("");
+        }
+
+        protected override IMvxViewsContainer CreateViewsContainer(IMvxIoCProvider iocProvider) => new Views();
+
+        protected override IMvxViewDispatcher CreateViewDispatcher() => JobsHarness.Screen;
+
+        protected override IEnumerable<Assembly> GetViewModelAssemblies() => MvxAssemblies.WithReferences(typeof(CoreApp).Assembly);
+
+        /// <summary>The views are WPF: none is looked up.</summary>
+        protected override IDictionary<Type, Type> GetViewModelViewLookup() => new Dictionary<Type, Type>();
+
+        sealed class Views : MvxViewsContainer { }
+    }
+
+    /// <summary>
+    /// 004's UtilInfo on a Windows 10 host: the test host's OS version (Linux) would read as Windows 7
+    /// and turn on the automatic sign-in meant for Windows 7's TLS bug.
+    /// </summary>
+    sealed class Windows10UtilInfo : IUtilInfo
+    {
+        readonly UtilInfo _Program = new UtilInfo();
+
+        public string GetVersionNumber() => _Program.GetVersionNumber();
+        public string GetBuildNumber() => _Program.GetBuildNumber();
+        public int NavigationBarHeight => _Program.NavigationBarHeight;
+        public e_RuntimePlatform RuntimePlatform => _Program.RuntimePlatform;
+        public string RuntimePlatformVersion => _Program.RuntimePlatformVersion;
+        public bool Windows7TLSBug => false;
+    }
+
+    /// <summary>
+    /// The program's serial link opens the analyzer stand-in; other links are built by 004's factory.
+    /// </summary>
+    sealed class AnalyzerVComFactory : IVComFactory
+    {
+        readonly VComFactory _Program = new VComFactory();
+
+        public IVCom BuildVCom(e_VComLayer layer) => layer == e_VComLayer.SERIAL ? JobsHarness.Analyzer : _Program.BuildVCom(layer);
+
+        public AnalyzerService BuildAnalyzerService(SessionService sessionService, IVCom vcom) => _Program.BuildAnalyzerService(sessionService, vcom);
+    }
+
+    /// <summary>
+    /// The presenter: takes each view model shown and tells it it appears, as a view does when loaded.
+    /// </summary>
+    sealed class Screen : MvxMainThreadAsyncDispatcher, IMvxViewDispatcher
+    {
+        readonly List<IMvxViewModel> _Shown = new List<IMvxViewModel>();
+
+        public override bool IsOnMainThread => true;
+
+        public override bool RequestMainThreadAction(Action action, bool maskExceptions = true)
+        {
+            action();
+            return true;
+        }
+
+        public IMvxViewModel[] Shown { get { lock (_Shown) return _Shown.ToArray(); } }
+
+        public Task<bool> ShowViewModel(MvxViewModelRequest request)
+        {
+            var vm = ((MvxViewModelInstanceRequest)request).ViewModelInstance;
+            lock (_Shown) _Shown.Add(vm);
+            vm.ViewAppearing();
+            vm.ViewAppeared();
+            return Task.FromResult(true);
+        }
+
+        public Task<bool> ChangePresentation(MvxPresentationHint hint) => Task.FromResult(true);
+
+        /// <summary>Waits for the next view model of that type shown after `after` were.</summary>
+        public async Task<T> Next<T>(int after) where T : class, IMvxViewModel
+        {
+            for (int i = 0; i < 300; i++)
+            {
+                var vm = Shown.Skip(after).OfType<T>().FirstOrDefault();
+                if (vm != null)
+                    return vm;
+                await Task.Delay(50);
+            }
+            throw new TimeoutException(typeof(T).Name + " not shown");
         }
     }
+
+    /// <summary>
+    /// 004's UIDialog; its prompts and toasts (WPF windows) are recorded and answered with Answer.
+    /// </summary>
+    sealed class Dialog : IUIDialog
+    {
+        readonly UIDialog _Program = new UIDialog();
+        readonly ConcurrentQueue<string> _Prompts = new ConcurrentQueue<string>();
+
+        /// <summary>What the user presses on a prompt (true: accept).</summary>
+        public bool Answer { get; set; } = true;
+
+        /// <summary>Messages shown so far (prompts and toasts).</summary>
+        public string[] Prompts => _Prompts.ToArray();
+
+        public Task<bool> PromptDisplayOnMainThread(AlertMessage message) { _Prompts.Enqueue(message.Message); return Task.FromResult(Answer); }
+        public void PromptDisplayNonBlocking(AlertMessage message) => _Prompts.Enqueue(message.Message);
+        public void PromptToast(string message) => _Prompts.Enqueue(message);
+
+        public void SetPopup(IBasePopup pop) => _Program.SetPopup(pop);
+        public Task OpenBrowserAsync(string url) => Task.CompletedTask;
+        public Task<UIDialogPermissionResult> CheckPermissions(bool ble, bool storage, bool camera) => _Program.CheckPermissions(ble, storage, camera);
+        public bool LoginOrRegister() => _Program.LoginOrRegister();
+        public void HideMasterMenu(IShellNavigationService navigation, string toggle = null) => _Program.HideMasterMenu(navigation, toggle);
+        public Task NavigateFromMaster<TViewModel>(IShellNavigationService navigation) where TViewModel : BaseContentViewModel => _Program.NavigateFromMaster<TViewModel>(navigation);
+        public Task NavigateFromMaster<TViewModel, TParameter>(TParameter par, IShellNavigationService navigation) where TViewModel : BaseContentViewModel<TParameter> where TParameter : class => _Program.NavigateFromMaster<TViewModel, TParameter>(par, navigation);
+        public void OpenPopup<TPopup, TViewModel>(TViewModel vm, Action callback) where TPopup : BasePopupViewModel where TViewModel : BaseContentViewModel => _Program.OpenPopup<TPopup, TViewModel>(vm, callback);
+        public void PopupReturnAction() => _Program.PopupReturnAction();
+        public void ClosePopup() => _Program.ClosePopup();
+        public bool CheckNetworkConnection() => _Program.CheckNetworkConnection();
+        public int GetGooglePlayServicesStatus() => _Program.GetGooglePlayServicesStatus();
+        public void Vibrate(TimeSpan timeSpan) => _Program.Vibrate(timeSpan);
+        public void InitApiService(IDevicePh devPh = null) => _Program.InitApiService(devPh);
+        public void TopPageHasNoHistorySet(bool hasNoHistory) => _Program.TopPageHasNoHistorySet(hasNoHistory);
+        public Task Main(IShellNavigationService navi, AASW15.Models.Device dev) => _Program.Main(navi, dev);
+        public void GoToHomePage(ISessionService session, IShellNavigationService navi) => _Program.GoToHomePage(session, navi);
+    }
+#endif
 }

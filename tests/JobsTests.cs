@@ -1,9 +1,19 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
+using AASW15.Functions;
+using EllaLio.Core.Data.Analyzer;
+using AASW15.Services;
+using AASW15.ViewModels;
+using AASW15.ViewModels.WPF;
 using ApiService;
 using ApiService.Extensions;
 using ApiService.Models;
 using ApiService.Utility;
+using MITEVEX.ACL;
+using AASW15.Models;
+using MITEVEX.Lang.Core;
+using MvvmCross.ViewModels;
 using Xunit;
 
 namespace AASW17.Tests
@@ -18,7 +28,158 @@ namespace AASW17.Tests
             JobsHarness.Start();
         }
 
+#if AASW17_APPSTART
+        static async Task Until(Func<bool> done, string what)
+        {
+            for (int i = 0; i < 400 && !done(); i++)
+                await Task.Delay(50);
+            Assert.True(done(), what);
+        }
+
+        // 1. Start -------------------------------------------------------------------------------
+
+        /// <summary>
+        /// Starts the program as a user signed in with the analyzer stand-in paired (on COM7) and
+        /// waits for the home page to connect to it.
+        /// </summary>
+        static async Task<MainDetailViewModel> ConnectedHome()
+        {
+            var prefs = JobsHarness.Resolve<IPrefService>();
+            prefs.Set<Prefs.API_LOGIN_TOKEN_ACC>("id");
+            prefs.Set<Prefs.API_LOGIN_TOKEN_REF>("refresh");
+            prefs.Set<Prefs.PAIRED_DEVICE_SCAN_NAME>("COM7");
+            int before = JobsHarness.Screen.Shown.Length;
+            await JobsHarness.Resolve<IMvxAppStart>().StartAsync();
+
+            await JobsHarness.Screen.Next<RootViewModel>(before);
+            var home = await JobsHarness.Screen.Next<MainDetailViewModel>(before);
+            await Until(() => home.IsBootstrapped && AnalyzerDataProvider.AnalyzerData?.SerialNumber == JobsHarness.SERIAL_NUMBER, "analyzer connected");
+            return home;
+        }
+
+        static void SignOut() => JobsHarness.Resolve<ISessionService>().Logout(true);
+
+        /// <summary>
+        /// A user signed in with a paired analyzer starts on the analyzer's home page, which connects
+        /// to it and shows its status (3. Home).
+        /// </summary>
+        [Fact]
+        public async Task Job01_StartSignedInAndPairedGoesHomeAndConnects()
+        {
+            try
+            {
+                await ConnectedHome();
+            }
+            finally { SignOut(); }
+        }
+
+        // 18. Dealer settings and maintenance -----------------------------------------------------
+
+        /// <summary>With the analyzer connected, the menu offers neither: no licence key verifies.</summary>
+        [Fact]
+        public async Task Job18_DealerAndMaintenanceNotOfferedBelowRetailer()
+        {
+            try
+            {
+                await ConnectedHome();
+                var menu = JobsHarness.Screen.Shown.OfType<LeftMenuViewModel>().Last();
+                Assert.Contains(menu.MenuItems, i => i.Title == LanguageManager.Instance[800]);
+                Assert.DoesNotContain(menu.MenuItems, i => i.Title == LanguageManager.Instance[856] || i.Title == LanguageManager.Instance[950]);
+            }
+            finally { SignOut(); }
+        }
+
+        // 20. App settings ------------------------------------------------------------------------
+
+        /// <summary>
+        /// Settings saved: the report banner and backup path are stored, and the next start speaks
+        /// the chosen language.
+        /// </summary>
+        [Fact]
+        public async Task Job20_SettingsSaveLanguageBannerAndBackupPath()
+        {
+            string english = LanguageManager.Instance[17];
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "AASW17.Tests", "Backup");
+            var settings = await JobsHarness.Open<SettingsViewModel>();
+            settings.Language = settings.Languages.First(l => l.ISOCodeComplete.StartsWith("de"));
+            settings.ReportBannerFile = System.IO.Path.Combine(dir, "banner.png");
+            settings.BackupPath = dir;
+            settings.SelectedPrintMode = settings.LivePrintModeList.First();
+
+            settings.SaveCommand.Execute(null);
+            try
+            {
+                Assert.Equal(System.IO.Path.Combine(dir, "banner.png"), JobsHarness.Resolve<IPrefService>().Get<Prefs.APP_REPORT_BANNER_PATH>(""));
+                Assert.Equal(dir, PrefProvider.Instance.BackupFullPath);
+                JobsHarness.Restart();
+                Assert.Equal("de", LanguageManager.Instance.ISOCodeShort);
+                Assert.NotEqual(english, LanguageManager.Instance[17]);
+            }
+            finally
+            {
+                JobsHarness.Resolve<IPrefService>().Set<Prefs.APP_LANGUAGE_OVERRIDE>("en-US");
+                JobsHarness.Restart();
+            }
+        }
+
+        // 21. About -------------------------------------------------------------------------------
+
+        /// <summary>An unlock key is refused: the level stays Operator and the stored key stays.</summary>
+        [Fact]
+        public async Task Job21_AboutUnlockKeyIsRefused()
+        {
+            var about = await JobsHarness.Open<AboutViewModel>();
+            about.LicenseKey = Convert.ToBase64String(new byte[256]);
+
+            about.UnlockCommand.Execute(null);
+
+            Assert.Contains(LanguageManager.Instance[858], JobsHarness.Dialog.Prompts);
+            Assert.Equal(LanguageManager.Instance[855], about.LicenseLevelCurrent);
+            Assert.False(LicenseLevelManager.Instance.IsRetailerOrMore);
+            Assert.Equal("", JobsHarness.Resolve<IPrefService>().Get<Prefs.APP_LICENSE_KEY>(""));
+        }
+
         // 22. Account ---------------------------------------------------------------------------
+
+        /// <summary>
+        /// Sign-in from the login page: an empty e-mail is refused before any call; the registered
+        /// account signs in and the session holds its tokens.
+        /// </summary>
+        [Fact]
+        public async Task Job22_LoginRefusesEmptyEmailThenSignsIn()
+        {
+            var account = await Register();
+            var login = await JobsHarness.Open<UserLoginViewModel>();
+
+            login.UserEmail = "";
+            login.UserPassword = account.password;
+            int prompts = JobsHarness.Dialog.Prompts.Length;
+            login.LoginUserCommand.Execute(null);
+            await Until(() => JobsHarness.Dialog.Prompts.Length > prompts, "missing e-mail prompt");
+            Assert.False(JobsHarness.Resolve<ISessionService>().IsLogged);
+
+            login.UserEmail = account.email;
+            login.LoginUserCommand.Execute(null);
+            try
+            {
+                await Until(() => JobsHarness.Resolve<ISessionService>().IsLogged, "signed in");
+            }
+            finally
+            {
+                JobsHarness.Resolve<ISessionService>().Logout(true);
+            }
+        }
+
+#endif
+
+        static async Task<ApiAccount> Register()
+        {
+            var account = new ApiAccount { email = $"job.{Guid.NewGuid():N}@example.com", password = "password1", phone = "0123456789" };
+            account.name = account.email;
+            account.AcceptanceUp(e_Acceptance.PrivacyPersonalGeneral);
+            await Manager.Instance.CreateAccountAsyncV2("galrelia", account, account.keygen());
+            return account;
+        }
 
         /// <summary>
         /// Password recovery and account delete, with the calls UserLoginViewModel and
@@ -27,10 +188,7 @@ namespace AASW17.Tests
         [Fact]
         public async Task Job22_AccountRecoverPasswordThenDelete()
         {
-            var account = new ApiAccount { email = $"job22.{Guid.NewGuid():N}@example.com", password = "password1", phone = "0123456789" };
-            account.name = account.email;
-            account.AcceptanceUp(e_Acceptance.PrivacyPersonalGeneral);
-            await Manager.Instance.CreateAccountAsyncV2("galrelia", account, account.keygen());
+            var account = await Register();
 
             await Manager.Instance.RecoverPasswordAsyncV2("galrelia", new ApiAccount { email = account.email });
             Assert.Contains(account.email, JobsHarness.Accounts.Recoveries);
