@@ -40,8 +40,12 @@ namespace AASW17.Tests
         {
             public static T Of<T>() => DispatchProxy.Create<T, Yes>();
 
+            /// <summary>The last page asked for: route and parameters, as MvxBridgeNavigationService receives them.</summary>
+            public static object[] LastNavigation;
+
             protected override object Invoke(MethodInfo m, object[] args)
             {
+                if (m.Name == "NavigateToAsync") LastNavigation = args;
                 if (m.ReturnType == typeof(Task<bool>)) return Task.FromResult(true);
                 if (m.ReturnType == typeof(Task)) return Task.CompletedTask;
                 if (m.ReturnType == typeof(bool)) return true;
@@ -102,9 +106,11 @@ namespace AASW17.Tests
             _Loader = new MvxViewModelLoader(ioc);
         }
 
-        T Open<T>() where T : BaseContentViewModel
+        /// <summary>As navigation does: the parameter travels as JSON under "extra" (MvxBridgeNavigationService).</summary>
+        T Open<T>(object extra = null) where T : BaseContentViewModel
         {
-            var vm = (T)_Loader.LoadViewModel(new MvxViewModelRequest(typeof(T), null, null), null);
+            var bundle = extra == null ? null : new MvxBundle(new Dictionary<string, string> { { "extra", Newtonsoft.Json.JsonConvert.SerializeObject(extra) } });
+            var vm = (T)_Loader.LoadViewModel(new MvxViewModelRequest(typeof(T), bundle, null), null);
             vm.ViewAppearing();
             return vm;
         }
@@ -159,6 +165,28 @@ namespace AASW17.Tests
             await vm.DeleteCommand.ExecuteAsync(alpha);
             Assert.Equal("Beta", Assert.Single(vm.Analyses).Name);
             Assert.Equal("Beta", Assert.Single(await _Memories.GetAllMemories()).Name);
+        }
+
+        // 8. Edit a stored analysis and a sample -------------------------------------------------
+
+        [Fact]
+        public async Task Job08_EditAStoredAnalysisAndOneOfItsSamples()
+        {
+            var stored = await Store("Alpha");
+            var edit = Open<AnalysisEditViewModel>(new AnalysisEditInfo(stored.Id, true, false, false));
+            await edit.InitializeTask.Task;
+            await Until(() => edit.SlotName == "Alpha" && edit.Samples.Count == 1);
+            edit.SlotName = "Alpha 2";
+            await edit.SaveCommand.ExecuteAsync(true);
+            await Until(() => _Memories.GetMemoryAndSamples(stored.Id.Value).Result.Name == "Alpha 2");
+
+            await edit.EditSampleCommand.ExecuteAsync(edit.Samples[0]);
+            Assert.Equal(nameof(AnalysisEditSampleViewModel), Yes.LastNavigation[0]);
+            var sample = Open<AnalysisEditSampleViewModel>(((IDictionary<string, object>)Yes.LastNavigation[1])["extra"]);
+            await sample.InitializeTask.Task;
+            sample.Notes = "flue pipe checked";
+            await sample.SaveCommand.ExecuteAsync(true);
+            Assert.Equal("flue pipe checked", (await _Memories.GetMemoryAndSamples(stored.Id.Value)).Samples.Single().Notes);
         }
     }
 }

@@ -84,6 +84,7 @@ public partial class AnalysisEditViewModel : BaseContentViewModel<AnalysisEditIn
   public override async Task Initialize() {
     try {
       // Without a parameter from Prepare nothing is loaded, and _CustomerTab stays null.
+      if (_Parameter == null && yk != null) Prepare(yk);
       if (_Parameter == null) {
         return;
       }
