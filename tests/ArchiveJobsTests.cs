@@ -10,6 +10,9 @@ using AASW15.Report;
 using AASW15.Repositories;
 using AASW15.Services;
 using AASW15.ViewModels;
+using AASW15.ViewModels.WPF;
+using EllaLio.Core.Data.Models;
+using MITEVEX.WPF.CSV;
 using AASW17.Interfaces;
 using AASW17.Mvvm;
 using CommunityToolkit.Mvvm.Messaging;
@@ -187,6 +190,34 @@ namespace AASW17.Tests
             sample.Notes = "flue pipe checked";
             await sample.SaveCommand.ExecuteAsync(true);
             Assert.Equal("flue pipe checked", (await _Memories.GetMemoryAndSamples(stored.Id.Value)).Samples.Single().Notes);
+        }
+
+        // 10. CSV import ---------------------------------------------------------------------------
+
+        /// <summary>
+        /// What CSVMappingView does: Chemist mode, the file loaded for preview, two mappings edited,
+        /// the data checked (a full load on a worker thread), then Import.
+        /// </summary>
+        [Fact]
+        public async Task Job10_CsvImportThroughTheMappingScreenFillsTheArchive()
+        {
+            string csv = Path.Combine(_Dir, "customers.csv");
+            File.WriteAllText(csv, "Name;City\n\"Rossi\";Roma\nBianchi;Milano\n");
+            var vm = Open<CSVMappingViewModel>();
+            vm.FamilyChoose = (int)CSVMappingViewModel.e_CSVArchiveMode.Chemist;
+            vm.LoadCSV(csv, ';', '"', true, "{}");
+            new CsvExcelLoader(vm.CSVFileCompletePath, vm.CSVSeparator, vm.CSVTextQualifier, true, vm.CSVFirstRowHeader, vm.ProgressNotifier);
+            // The bullets the mapping editor offers: the file's columns by the loader's names.
+            string Field(string header) => vm.CSVTokenizerOpen + vm.CSVFieldsForBullets.Single(f => f.EndsWith(header)) + vm.CSVTokenizerClose;
+            vm.Mappings.Single(m => m.DatabaseColumn == e_DatabaseMappableFields.ClientNameOrCompany).CSVColumn = Field("Name");
+            vm.Mappings.Single(m => m.DatabaseColumn == e_DatabaseMappableFields.ClientAddress).CSVColumn = Field("City") + " centre";
+
+            new CsvExcelLoader(vm.CSVFileCompletePath, vm.CSVSeparator, vm.CSVTextQualifier, false, vm.CSVFirstRowHeader, vm.ProgressNotifier);
+            await Until(() => vm.ImportDataEnabled && !vm.Importing);
+            await vm.ImportDataCommand.ExecuteAsync(null);
+
+            var stored = (await _Memories.GetAllMemories()).OrderBy(c => c.Name).Select(c => c.Name + "/" + c.Address);
+            Assert.Equal(new[] { "Bianchi/Milano centre", "Rossi/Roma centre" }, stored);
         }
     }
 }
