@@ -33,6 +33,8 @@ namespace AnalyzerDevice
         public const int USER_FUELS = 16;
 
         public string ProductCode { get; set; } = K2VComVersionDataT.PRODUCT_CODE;
+        /// <summary>Firmware version text ("x.x.x") that the program checks for compatibility.</summary>
+        public string Firmware { get; set; } = "3.0.0";
         public byte[][] ConfigPages { get; } = new byte[8][];
         public List<byte[]> FixedFuels { get; } = new List<byte[]>();
         public List<byte[]> UserFuels { get; } = new List<byte[]>();
@@ -184,6 +186,9 @@ namespace AnalyzerDevice
             byte[] text = Encoding.ASCII.GetBytes(ProductCode);
             Array.Copy(text, code, Math.Min(text.Length, code.Length - 1));
             sys.product_code = code;
+            DataStructs.VERSION_FW fw = sys.firmware;
+            fw.version = Fit(Encoding.ASCII.GetBytes(Firmware), fw.version.Length);
+            sys.firmware = fw;
             return Utility.ToRawByte(sys);
         }
 

@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using AASW15.Functions;
+using AASW15.Interfaces;
+using AASW15.Models;
+using AASW15.Repositories;
+using AASW15.Services;
+using AASW15.ViewModels;
+using AASW17.Interfaces;
+using AnalyzerDevice;
+using CommunityToolkit.Mvvm.Messaging;
+using EllaLio.Core.Data.Analyzer;
+using Microsoft.Extensions.Logging;
+using Microsoft.Maui.Controls;
+using MITEVEX.VCom;
+using MvvmCross.IoC;
+using MvvmCross.ViewModels;
+using Newtonsoft.Json;
+using Xunit;
+using Device = AASW15.Models.Device;
+
+namespace AASW17.Tests
+{
+    /// <summary>
+    /// The analyzer jobs of issue 13 (2, 3, 6, 12-17), each through its screen's view model, on a K2
+    /// analyzer stand-in that the session pairs and bootstraps as the home screen does.
+    /// </summary>
+    public class AnalyzerJobsTests : IDisposable
+    {
+        /// <summary>The serial link's factory hands the analyzer stand-in in place of the port.</summary>
+        class StandInFactory : IVComFactory
+        {
+            public AnalyzerDeviceVCom Device;
+            public IVCom BuildVCom(e_VComLayer layer) => Device;
+        }
+
+        /// <summary>The WPF-bound dialog: no window, every prompt answered yes, no network.</summary>
+        class Dialog : IUIDialog
+        {
+            public readonly List<string> Prompts = new List<string>();
+            public void SetPopup(IBasePopup pop) { }
+            public void PromptToast(string message) { }
+            public Task<bool> PromptDisplayOnMainThread(AlertMessage message) { Prompts.Add(message.Message); return Task.FromResult(true); }
+            public void PromptDisplayNonBlocking(AlertMessage message) => Prompts.Add(message.Message);
+            public Task OpenBrowserAsync(string url) => Task.CompletedTask;
+            public Task<UIDialogPermissionResult> CheckPermissions(bool ble, bool storage, bool camera) => Task.FromResult(new UIDialogPermissionResult());
+            public bool LoginOrRegister() => false;
+            public void HideMasterMenu(IShellNavigationService navigation, string toggle = null) { }
+            public Task NavigateFromMaster<TViewModel>(IShellNavigationService navigation) where TViewModel : BaseContentViewModel => Task.CompletedTask;
+            public Task NavigateFromMaster<TViewModel, TParameter>(TParameter par, IShellNavigationService navigation) where TViewModel : BaseContentViewModel<TParameter> where TParameter : class => Task.CompletedTask;
+            public void OpenPopup<TPopup, TViewModel>(TViewModel vm, Action callback) where TPopup : BasePopupViewModel where TViewModel : BaseContentViewModel { }
+            public void PopupReturnAction() { }
+            public void ClosePopup() { }
+            public bool CheckNetworkConnection() => false;
+            public int GetGooglePlayServicesStatus() => 0;
+            public void Vibrate(TimeSpan timeSpan) { }
+            public void InitApiService(IDevicePh devPh = null) { }
+            public void TopPageHasNoHistorySet(bool hasNoHistory) { }
+            public Task Main(IShellNavigationService navi, Device dev) => Task.CompletedTask;
+            public void GoToHomePage(ISessionService session, IShellNavigationService navi) { }
+        }
+
+        /// <summary>Navigation: the routes asked for, nothing shown.</summary>
+        class Navigation : IShellNavigationService
+        {
+            public readonly List<(string Route, IDictionary<string, object> Parameters)> Routes = new List<(string, IDictionary<string, object>)>();
+            public Task NavigateToAsync(string route, IDictionary<string, object> routeParameters = null) { Routes.Add((route, routeParameters)); return Task.CompletedTask; }
+            public Task PopAsync() => Task.CompletedTask;
+            public Task PopToRootAsync() => Task.CompletedTask;
+        }
+
+        class Sharer : IShare
+        {
+            public string Shared;
+            public Task Share(string filePath, string contentType) { Shared = filePath; return Task.CompletedTask; }
+        }
+
+        class TempSave : ISave
+        {
+            public TempSave(string dir) { DatabasePath = dir; LogDirectory = dir; }
+            public string DatabasePath { get; }
+            public string LogDirectory { get; }
+            public string ShareablePath() => DatabasePath;
+        }
+
+        readonly AnalyzerDeviceVCom _Device = new AnalyzerDeviceVCom(AnalyzerState.K2(12345678));
+        readonly Dialog _Dialog = new Dialog();
+        readonly Navigation _Navigation = new Navigation();
+        readonly Sharer _Share = new Sharer();
+        readonly string _Dir = Directory.CreateTempSubdirectory().FullName;
+        readonly MvxIoCProvider _IoC = new MvxIoCProvider();
+        readonly SessionService _Session;
+        readonly IMemoriesService _Memories;
+
+        /// <summary>The services as 004 Setup registers them, and the session as CoreApp's IoC builds it.</summary>
+        public AnalyzerJobsTests()
+        {
+            JobsHarness.Start();
+            ISave saver = new TempSave(_Dir);
+            PrefService prefs = new PrefService();
+            _Memories = new MemoriesService(new MemoriesRepository(saver), prefs);
+            IUtilInfo util = new UtilInfo();
+            IMessenger messenger = new WeakReferenceMessenger();
+            IVComFactory factory = new StandInFactory() { Device = _Device };
+            IVComService vcom = new VComService();
+            DependencyService.RegisterSingleton(util);
+            DependencyService.RegisterSingleton(saver);
+            DependencyService.RegisterSingleton<IShare>(_Share);
+            DependencyService.RegisterSingleton<IUIDialog>(_Dialog);
+            DependencyService.RegisterSingleton<IPrefService>(prefs);
+            DependencyService.RegisterSingleton(messenger);
+            DependencyService.RegisterSingleton(_Memories);
+            DependencyService.RegisterSingleton(factory);
+            DependencyService.RegisterSingleton(vcom);
+            _IoC.RegisterSingleton<ILoggerFactory>(new LoggerFactory());
+            _IoC.RegisterSingleton(util);
+            _IoC.RegisterSingleton(saver);
+            _IoC.RegisterSingleton<IShare>(_Share);
+            _IoC.RegisterSingleton<IUIDialog>(_Dialog);
+            _IoC.RegisterSingleton<IPrefService>(prefs);
+            _IoC.RegisterSingleton(messenger);
+            _IoC.RegisterSingleton(_Memories);
+            _IoC.RegisterSingleton(factory);
+            _IoC.RegisterSingleton(vcom);
+            _IoC.RegisterSingleton<IShellNavigationService>(_Navigation);
+            _IoC.RegisterSingleton(typeof(IUIService), (object)null);
+            _Session = _IoC.IoCConstruct<SessionService>();
+            _IoC.RegisterSingleton<ISessionService>(_Session);
+            DependencyService.RegisterSingleton<ISessionService>(_Session);
+        }
+
+        public void Dispose()
+        {
+            _Session.Stop(nameof(AnalyzerJobsTests), true);
+        }
+
+        T Load<T>(IDictionary<string, string> parameters = null) where T : class, IMvxViewModel
+        {
+            var vm = (T)new MvxViewModelLoader(_IoC).LoadViewModel(new MvxViewModelRequest(typeof(T), new MvxBundle(parameters), null), null);
+            vm.ViewAppearing();
+            return vm;
+        }
+
+        static async Task Until(Func<bool> done)
+        {
+            for (int i = 0; i < 300 && !done(); i++)
+                await Task.Delay(100);
+            Assert.True(done());
+        }
+
+        /// <summary>
+        /// Signed in with the analyzer paired: home (MainDetail, opened with the paired device)
+        /// bootstraps it; done when the session pings it.
+        /// </summary>
+        async Task<MainDetailViewModel> Home()
+        {
+            IPrefService prefs = _IoC.Resolve<IPrefService>();
+            prefs.Set<Prefs.API_LOGIN_TOKEN_ACC>("id-token");
+            prefs.Set<Prefs.API_LOGIN_TOKEN_REF>("refresh-token");
+            prefs.Set<Prefs.PAIRED_DEVICE_SCAN_NAME>("COM7");
+            var home = Load<MainDetailViewModel>(new Dictionary<string, string>() { { "extra", JsonConvert.SerializeObject(Device.CreateFromScanInfo("COM7")) } });
+            await Until(() => _Session.Stage == e_SessionStage.Pinging);
+            return home;
+        }
+
+        // 3. Home ----------------------------------------------------------------------------------
+
+        [Fact]
+        public async Task Job03_HomeShowsThePairedAnalyzer()
+        {
+            await Home();
+            Assert.Equal(12345678u, _Session.PairedDevice.Serial);
+            Assert.True(_Device.State.RemoteLocked);
+        }
+    }
+}
