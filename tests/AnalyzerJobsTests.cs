@@ -15,6 +15,7 @@ using CommunityToolkit.Mvvm.Messaging;
 using EllaLio.Core.Data.Analyzer;
 using Microsoft.Extensions.Logging;
 using Microsoft.Maui.Controls;
+using MITEVEX.Lang.Core;
 using MITEVEX.VCom;
 using MvvmCross.IoC;
 using MvvmCross.ViewModels;
@@ -99,6 +100,8 @@ namespace AASW17.Tests
         public AnalyzerJobsTests()
         {
             JobsHarness.Start();
+            // CoreApp.Initialize's languages.
+            LanguageManager.Instance.Init("en-US", new List<Language> { new Language(e_Languages.English), new Language(e_Languages.Italian) }, "");
             ISave saver = new TempSave(_Dir);
             PrefService prefs = new PrefService();
             _Memories = new MemoriesService(new MemoriesRepository(saver), prefs);
@@ -164,6 +167,28 @@ namespace AASW17.Tests
             var home = Load<MainDetailViewModel>(new Dictionary<string, string>() { { "extra", JsonConvert.SerializeObject(Device.CreateFromScanInfo("COM7")) } });
             await Until(() => _Session.Stage == e_SessionStage.Pinging);
             return home;
+        }
+
+        // 6. Download all analyses ------------------------------------------------------------
+
+        [Fact]
+        public async Task Job06_DownloadAllAnalysesIntoTheArchive()
+        {
+            _Device.State.AddMemory(1, "Rossi", 2);
+            _Device.State.AddMemory(2, "Bianchi", 1);
+            await Home();
+
+            var import = Load<AnalysesImportViewModel>();
+            await Until(() => import.Recs.Count == 2);
+            foreach (var rec in import.Recs)
+                import.MemoriesSelected.Add(rec);
+            import.ImportCommand.Execute(null);
+
+            await Until(() => _Memories.GetAllMemories().Result.Count == 2 || _Dialog.Prompts.Count > 0);
+            Assert.Empty(_Dialog.Prompts);
+            var archive = await _Memories.GetAllMemories();
+            Assert.Equal(new[] { "Bianchi", "Rossi" }, archive.Select(c => c.Name).OrderBy(n => n));
+            Assert.Equal(2, (await _Memories.GetMemoryAndSamples(archive.Single(c => c.Name == "Rossi").Id.Value)).Samples.Count);
         }
 
         // 3. Home ----------------------------------------------------------------------------------

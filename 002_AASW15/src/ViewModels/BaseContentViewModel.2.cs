@@ -843,6 +843,8 @@ namespace AASW15.ViewModels
                             {
                                 deliveryAction(m);
                             });
+                            // The services send most messages on the messenger's default channel.
+                            _Messenger.Register<TMessage>((object)this, delegate(object r, TMessage m) { deliveryAction(m); });
                         }
                         catch (InvalidOperationException)
                         {
