@@ -9,6 +9,7 @@ using AASW15.Models;
 using AASW15.Repositories;
 using AASW15.Services;
 using AASW15.ViewModels;
+using AASW15.ViewModels.WPF;
 using AASW17.Interfaces;
 using AnalyzerDevice;
 using CommunityToolkit.Mvvm.Messaging;
@@ -64,11 +65,21 @@ namespace AASW17.Tests
             public void GoToHomePage(ISessionService session, IShellNavigationService navi) { }
         }
 
-        /// <summary>Navigation: the routes asked for, nothing shown.</summary>
+        /// <summary>
+        /// Navigation as 004's MvxBridgeNavigationService and the MvvmCross loader do it: the route
+        /// names the view model, each parameter travels as JSON; the view model is built through the
+        /// IoC and appears. No view.
+        /// </summary>
         class Navigation : IShellNavigationService
         {
-            public readonly List<(string Route, IDictionary<string, object> Parameters)> Routes = new List<(string, IDictionary<string, object>)>();
-            public Task NavigateToAsync(string route, IDictionary<string, object> routeParameters = null) { Routes.Add((route, routeParameters)); return Task.CompletedTask; }
+            public MvxIoCProvider IoC;
+            public IMvxViewModel Shown;
+            public Task NavigateToAsync(string route, IDictionary<string, object> routeParameters = null)
+            {
+                Type type = typeof(BaseContentViewModel).Assembly.GetTypes().First(t => t.FullName.EndsWith("." + route.Replace('/', '.')));
+                Shown = Load(IoC, type, routeParameters?.ToDictionary(p => p.Key, p => JsonConvert.SerializeObject(p.Value)));
+                return Task.CompletedTask;
+            }
             public Task PopAsync() => Task.CompletedTask;
             public Task PopToRootAsync() => Task.CompletedTask;
         }
@@ -128,6 +139,7 @@ namespace AASW17.Tests
             _IoC.RegisterSingleton(_Memories);
             _IoC.RegisterSingleton(factory);
             _IoC.RegisterSingleton(vcom);
+            _Navigation.IoC = _IoC;
             _IoC.RegisterSingleton<IShellNavigationService>(_Navigation);
             _IoC.RegisterSingleton(typeof(IUIService), (object)null);
             _Session = _IoC.IoCConstruct<SessionService>();
@@ -140,12 +152,14 @@ namespace AASW17.Tests
             _Session.Stop(nameof(AnalyzerJobsTests), true);
         }
 
-        T Load<T>(IDictionary<string, string> parameters = null) where T : class, IMvxViewModel
+        static IMvxViewModel Load(MvxIoCProvider ioc, Type type, IDictionary<string, string> parameters)
         {
-            var vm = (T)new MvxViewModelLoader(_IoC).LoadViewModel(new MvxViewModelRequest(typeof(T), new MvxBundle(parameters), null), null);
+            var vm = new MvxViewModelLoader(ioc).LoadViewModel(new MvxViewModelRequest(type, new MvxBundle(parameters), null), null);
             vm.ViewAppearing();
             return vm;
         }
+
+        T Load<T>(IDictionary<string, string> parameters = null) where T : class, IMvxViewModel => (T)Load(_IoC, typeof(T), parameters);
 
         static async Task Until(Func<bool> done)
         {
@@ -189,6 +203,39 @@ namespace AASW17.Tests
             var archive = await _Memories.GetAllMemories();
             Assert.Equal(new[] { "Bianchi", "Rossi" }, archive.Select(c => c.Name).OrderBy(n => n));
             Assert.Equal(2, (await _Memories.GetMemoryAndSamples(archive.Single(c => c.Name == "Rossi").Id.Value)).Samples.Count);
+        }
+
+        // 12. Fuels -------------------------------------------------------------------------------
+
+        Fuel UserFuel(int index) => new Fuel(_Device.State.UserFuels[index]);
+
+        [Fact]
+        public async Task Job12_FuelsAddEditDeleteExportImport()
+        {
+            await Home();
+            var fuels = Load<FuelsViewModel>();
+            await fuels.AddFuel();
+            var edit = (FuelEditViewModel)_Navigation.Shown;
+            edit.FuelSelected.Name = "Biogas";
+            edit.SaveCommand.Execute(null);
+            await Until(() => fuels.Fuels.Last().Name == "Biogas" && UserFuel(0).Name == "Biogas");
+
+            await fuels.Edit(fuels.Fuels.Last());
+            edit = (FuelEditViewModel)_Navigation.Shown;
+            edit.FuelSelected.Name = "Biogas 2";
+            edit.SaveCommand.Execute(null);
+            await Until(() => fuels.Fuels.Last().Name == "Biogas 2" && UserFuel(0).Name == "Biogas 2");
+
+            await fuels.ExportCustomFuels();
+            await fuels.Delete(fuels.Fuels.Last());
+            Assert.True(UserFuel(0).IsEmpty);
+            Assert.DoesNotContain(fuels.Fuels, f => f.Name == "Biogas 2");
+
+            fuels.FuelsToImport = _Share.Shared;
+            await fuels.ImportCustomFuels();
+            Assert.Equal("Biogas 2", UserFuel(0).Name);
+            Assert.Equal("Biogas 2", fuels.Fuels.Last().Name);
+            Assert.Empty(_Dialog.Prompts);
         }
 
         // 3. Home ----------------------------------------------------------------------------------

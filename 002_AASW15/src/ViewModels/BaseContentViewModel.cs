@@ -45,7 +45,7 @@ namespace AASW15.ViewModels
         /// This is a fallback for when no parameter came through query attributes: the JSON string
         /// is deserialized only while yk is still null.
         /// </summary>
-        public void Init(string extra)
+        public virtual void Init(string extra)
         {
             if (yk == null)
             {

@@ -46,7 +46,7 @@ namespace AASW15.ViewModels.WPF {
         /// The JSON is read as the alarm class of the paired device's family. For an unknown family
         /// the alarm is null, and Prepare then fails when it reads the measure.
         /// </summary>
-        public void Init(string extra) {
+        public override void Init(string extra) {
             if (_SessionService.PairedDevice.Family == e_AnalyzerType.K0) {
                 _AlarmSelected = JsonConvert.DeserializeObject<K0Alarm>(extra);
             }

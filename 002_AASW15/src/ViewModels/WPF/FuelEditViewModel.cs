@@ -34,7 +34,7 @@ namespace AASW15.ViewModels.WPF
         /// The JSON is read as the fuel type matching the paired analyzer family; other families
         /// use the generic Fuel type.
         /// </summary>
-        public void Init(string extra)
+        public override void Init(string extra)
         {
             FuelLib fuel;
             if (_SessionService.PairedDevice.Family == e_AnalyzerType.K1Analyzer)
