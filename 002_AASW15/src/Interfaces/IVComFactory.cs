@@ -13,14 +13,14 @@ namespace AASW15.Interfaces
         /// <summary>
         /// The analyzer service for a link the shared services don't serve (null when none).
         /// </summary>
-        Services.AnalyzerService BuildAnalyzerService(Services.SessionService sessionService, IVCom vcom);
+        Services.AnalyzerService BuildAnalyzerService(Services.SessionService sessionService, IVCom vcom) => null;
 
         /// <summary>
         /// The J1 analyzer on the USB network (gRPC): its address, whether it answers there, and the
-        /// software update run on it (the program's gRPC link).
+        /// software update run on it (the program's gRPC link); a factory without that link finds none.
         /// </summary>
-        string GetJ1AnalyzerIPFirstOrDefault();
-        Task<bool> J1AnalyzerIsConnectedViaGrpc(string ipJ1);
-        Task<bool> J1AnalyzerSoftwareUpdate(string ipJ1);
+        string GetJ1AnalyzerIPFirstOrDefault() => null;
+        Task<bool> J1AnalyzerIsConnectedViaGrpc(string ipJ1) => Task.FromResult(false);
+        Task<bool> J1AnalyzerSoftwareUpdate(string ipJ1) => Task.FromResult(false);
     }
 }
