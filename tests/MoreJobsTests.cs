@@ -103,6 +103,78 @@ namespace AASW17.Tests
             return vm;
         }
 
+        // 4. Live analysis ---------------------------------------------------------------------------
+
+        /// <summary>The serial link opens the K2 analyzer stand-in.</summary>
+        class KLink : IVComFactory
+        {
+            public readonly AnalyzerDevice.AnalyzerDeviceVCom Device = new AnalyzerDevice.AnalyzerDeviceVCom(AnalyzerDevice.AnalyzerState.K2(4321));
+            public MITEVEX.VCom.IVCom BuildVCom(MITEVEX.VCom.e_VComLayer layer) => Device;
+        }
+
+        static async Task Until(Func<bool> done)
+        {
+            for (int i = 0; i < 300 && !done(); i++)
+                await Task.Delay(100);
+            Assert.True(done());
+        }
+
+        /// <summary>
+        /// Paired K2 analyzer, the analysis screen opened with the PC data logger on: started, the
+        /// samples go into the real-time CSV (the PC data logger's save), paused, the file holds the
+        /// rows and grows no more; the print reaches the analyzer.
+        /// </summary>
+        [Fact]
+        public async Task Job04_LiveAnalysisCsvRowsPausePrint()
+        {
+            var link = new KLink();
+            DependencyService.RegisterSingleton<IVComFactory>(link);
+            var session = new SessionService(_Messenger, _Memories, _Prefs, DependencyService.Get<IUtilInfo>(), _Dialog, DependencyService.Get<IVComService>(), link);
+            DependencyService.RegisterSingleton<ISessionService>(session);
+            _Prefs.Set<Prefs.APP_DATALOGGER_PC>(true);
+            // A signed-in user (the session pings only then).
+            string idToken = _Prefs.Get<Prefs.API_LOGIN_TOKEN_ACC>(""), refreshToken = _Prefs.Get<Prefs.API_LOGIN_TOKEN_REF>("");
+            _Prefs.Set<Prefs.API_LOGIN_TOKEN_ACC>("id-token");
+            _Prefs.Set<Prefs.API_LOGIN_TOKEN_REF>("refresh-token");
+            try
+            {
+                Assert.True((await session.Bootstrap(AASW15.Models.Device.CreateFromScanInfo("COM7"), false, false)).bootertapped);
+                await Until(() => session.Stage == e_SessionStage.Pinging);
+
+                int snaps = 0;
+                _Messenger.Register<MessageSnapResponse>(this, (r, m) => snaps++);
+                var vm = await Load<AnalysisViewModel>(new AnalysisViewModelParameter(null, null));
+                await Until(() => snaps > 1);
+                string dir = Directory.CreateTempSubdirectory().FullName;
+                var settings = new CSVClientSettings { CompletePath = Path.Combine(dir, "live.csv"), Notes = "job4" };
+                await vm.StartPauseAnalysisCommand.ExecuteAsync(settings);
+                Assert.True(session.CsvRealTime);
+                // The rows go to the first part of the split file (live_1.csv), one a sample.
+                Func<string[]> rows = () => Directory.GetFiles(dir, "live*.csv").SelectMany(f => File.ReadAllLines(f)).ToArray();
+                await Until(() => rows().Length > 3);
+                await vm.StartPauseAnalysisCommand.ExecuteAsync(settings);
+                Assert.False(session.CsvRealTime);
+                int paused = rows().Length;
+                await Task.Delay(1500);
+                Assert.Equal(paused, rows().Length);
+                Assert.Contains("job4", rows()[1]);
+
+                // Print: the ticket goes to the analyzer's printer (41 once the analyzer answered).
+                var printing = new List<int>();
+                _Messenger.Register<MessageProgressPrinting>(this, (r, m) => { lock (printing) printing.Add(m.Progress); });
+                vm.PrintCommand.Execute(null);
+                await Until(() => { lock (printing) return printing.LastOrDefault() == 100; });
+                Assert.Contains(41, printing);
+            }
+            finally
+            {
+                session.Stop("job 4", true);
+                _Prefs.Set<Prefs.APP_DATALOGGER_PC>(false);
+                _Prefs.Set<Prefs.API_LOGIN_TOKEN_ACC>(idToken);
+                _Prefs.Set<Prefs.API_LOGIN_TOKEN_REF>(refreshToken);
+            }
+        }
+
         // 9. J1 customer, site and intervention -----------------------------------------------------
 
         /// <summary>
