@@ -1,4 +1,5 @@
 using EllaLio.Core.Data.Models;
+using EllaLio.Core.Report;
 using AASW15.Models;
 using AASW15.Models.Charts;
 using AASW17.Charts;
@@ -10,7 +11,6 @@ using MvvmCross.ViewModels;
 using MITEVEX.Lang;
 using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Core;
-using MITEVEX.WPF.Core;
 using MITEVEX.WPF.UI;
 using System;
 using System.Collections.Generic;

@@ -1,9 +1,7 @@
 using AASW15.Models;
 using AASW15.ViewModels.WPF;
-using AASW17.Collections;
 using AASW17.Mvvm;
 using AASW17.Properties;
-using AASW17.ViewModels;
 using EllaLio.Core.Data.Models;
 using MvvmCross.Platforms.Wpf.Views;
 using MvvmCross.ViewModels;

@@ -1,5 +1,4 @@
 using AASW15.ViewModels.WPF;
-using AASW17.Charts.ViewModels;
 using AASW17.Mvvm;
 using MvvmCross.Platforms.Wpf.Views;
 using MvvmCross.ViewModels;
