@@ -121,7 +121,7 @@ namespace AASW17
                 // Stopped only if a session is held; KeepAlive may have cleared it.
                 if (_SessionService != null)
                 {
-                    _SessionService.Stop("App.OnExit");
+                    _SessionService.Stop("App.OnExit", false);
                 }
 
             }
