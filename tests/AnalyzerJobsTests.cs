@@ -37,6 +37,10 @@ namespace AASW17.Tests
         {
             public AnalyzerDeviceVCom Device;
             public IVCom BuildVCom(e_VComLayer layer) => Device;
+            public AnalyzerService BuildAnalyzerService(SessionService sessionService, IVCom vcom) => null;
+            public string GetJ1AnalyzerIPFirstOrDefault() => null;
+            public Task<bool> J1AnalyzerIsConnectedViaGrpc(string ipJ1) => Task.FromResult(false);
+            public Task<bool> J1AnalyzerSoftwareUpdate(string ipJ1) => Task.FromResult(false);
         }
 
         /// <summary>The WPF-bound dialog: no window, every prompt answered yes, no network.</summary>
