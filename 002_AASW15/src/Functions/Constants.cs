@@ -21,6 +21,10 @@ namespace AASW15.Functions
 {
     public static class Constants
     {
+        // The regions of the desktop RootView that views are shown in (MvxRegion).
+        public const string RegionContent = "PageContent";
+        public const string RegionFullScreenContent = "FullScreenContent";
+
         public static readonly ushort MEMORY_SLOT_BUFFER = 1;
 
         public static readonly string DB_FILE = "memoriesEnc.db3";

@@ -246,8 +246,13 @@ namespace AASW15.Services
             FunctionNotAvailable = 4,
             WrongPath,
 
-            // Name the J1 services use for no error.
+            // Names the J1 services use.
             NoError = None,
+            Ok = None,
+            Cancelled = CancelledByUser,
+            UnexpectedFailure = GeneralException,
+            Unexpected = GeneralException,
+            WrongFolder = WrongPath,
         }
 
         /// <summary>

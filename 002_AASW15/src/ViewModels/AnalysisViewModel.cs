@@ -463,6 +463,9 @@ namespace AASW15.ViewModels
 			}
 		});
 
+		/// <summary>The print choices of the print popup, in the numbers ChoosePrintMode takes.</summary>
+		public enum ePrintMode { REALTIME = 0, LAST_PERIODIC = 1, AVG_PERIODICS = 2 }
+
 		[RelayCommand]
 		public void ChoosePrintMode(int mode)
 		{

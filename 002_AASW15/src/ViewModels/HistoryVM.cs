@@ -36,6 +36,15 @@ namespace AASW15.ViewModels
         AddressDes,
         BurnerAsc,
         BurnerDes,
+
+        // Names the archive view uses.
+        DateDesc = DateDes,
+        NameDesc = NameDes,
+        SurnameDesc = SurnameDes,
+        AddressDesc = AddressDes,
+        NotesDesc = NotesDes,
+        BoilerAsc = BurnerAsc,
+        BoilerDesc = BurnerDes,
     }
 
 

@@ -59,7 +59,7 @@ namespace AASW17.Views
 
                 foreach (var fieldName in this.CsvVM.CSVFieldsForBullets)
                 {
-                    bullets.Add(new CSVMap(this.CsvVM.DealerOrLocale, e_DatabaseMappableFields.COMMERCIAL_NAME, fieldName)); // Any DatabaseMappableFields, not relevant
+                    bullets.Add(new CSVMap(this.CsvVM.DealerOrLocale, e_DatabaseMappableFields.DateTime, fieldName)); // Any DatabaseMappableFields, not relevant
                 }
                 var _dlg = new frmChartSeriesAdder(bullets, true);
 

@@ -4,7 +4,6 @@ using AASW15.ViewModels.J1;
 using AASW17.Mvvm;
 using System.Windows.Input;
 
-using AASW15.UI;
 using System.Windows.Controls;
 using MITEVEX.Utility.Core;
 
