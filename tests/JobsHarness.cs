@@ -91,13 +91,19 @@ namespace AASW17.Tests
             }
         }
 
-        /// <summary>The program started again (CoreApp reads the stored settings).</summary>
+        /// <summary>
+        /// CoreApp's initialisation again, as the next start runs it on the stored settings; the
+        /// app start (one per program) stays.
+        /// </summary>
         public static void Restart()
         {
-            lock (_Lock)
-                _Ioc = null;
-            Start();
+            var start = Resolve<IMvxAppStart>();
+            new CoreApp().Initialize();
+            Mvx.IoCProvider.RegisterSingleton(start);
         }
+
+        /// <summary>The session the view models share.</summary>
+        public static ISessionService Session => DependencyService.Get<ISessionService>();
 
         /// <summary>Opens a page the way the menus do (by its view model's route) and gives its view model.</summary>
         public static async Task<T> Open<T>() where T : class, IMvxViewModel

@@ -57,7 +57,7 @@ namespace AASW17.Tests
             return home;
         }
 
-        static void SignOut() => JobsHarness.Resolve<ISessionService>().Logout(true);
+        static void SignOut() => JobsHarness.Session.Logout(true);
 
         /// <summary>
         /// A user signed in with a paired analyzer starts on the analyzer's home page, which connects
@@ -69,6 +69,30 @@ namespace AASW17.Tests
             try
             {
                 await ConnectedHome();
+            }
+            finally { SignOut(); }
+        }
+
+        // 6. Download from the analyzer ----------------------------------------------------------
+
+        /// <summary>The analyzer's memories are downloaded and imported into the PC archive.</summary>
+        [Fact]
+        public async Task Job06_DownloadAnalyzerMemoriesIntoTheArchive()
+        {
+            string client = "C" + (DateTime.UtcNow.Ticks % 100000000);
+            JobsHarness.Analyzer.State.AddMemory((uint)JobsHarness.Analyzer.State.Memories.Count + 1, client, 2);
+            try
+            {
+                await ConnectedHome();
+                var import = await JobsHarness.Open<AnalysesImportViewModel>();
+                await Until(() => import.Recs.Any(r => r.Client == client), "memories downloaded");
+                foreach (var r in import.Recs.ToList())
+                    import.MemoriesSelected.Add(r);
+
+                import.ImportCommand.Execute(null);
+
+                var archive = JobsHarness.Resolve<IMemoriesService>();
+                await Until(() => archive.GetAllMemories().Result.Any(c => c.Name == client), "archived");
             }
             finally { SignOut(); }
         }
@@ -156,17 +180,17 @@ namespace AASW17.Tests
             int prompts = JobsHarness.Dialog.Prompts.Length;
             login.LoginUserCommand.Execute(null);
             await Until(() => JobsHarness.Dialog.Prompts.Length > prompts, "missing e-mail prompt");
-            Assert.False(JobsHarness.Resolve<ISessionService>().IsLogged);
+            Assert.False(JobsHarness.Session.IsLogged);
 
             login.UserEmail = account.email;
             login.LoginUserCommand.Execute(null);
             try
             {
-                await Until(() => JobsHarness.Resolve<ISessionService>().IsLogged, "signed in");
+                await Until(() => JobsHarness.Session.IsLogged, "signed in");
             }
             finally
             {
-                JobsHarness.Resolve<ISessionService>().Logout(true);
+                JobsHarness.Session.Logout(true);
             }
         }
 

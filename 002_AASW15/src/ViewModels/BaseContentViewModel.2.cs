@@ -843,6 +843,8 @@ namespace AASW15.ViewModels
                             {
                                 deliveryAction(m);
                             });
+                            // The session service sends on the default channel.
+                            _Messenger.Register<object, TMessage>((object)this, (r, m) => deliveryAction(m));
                         }
                         catch (InvalidOperationException)
                         {
