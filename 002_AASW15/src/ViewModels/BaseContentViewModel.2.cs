@@ -843,8 +843,8 @@ namespace AASW15.ViewModels
                             {
                                 deliveryAction(m);
                             });
-                            // The session service sends on the default channel.
-                            _Messenger.Register<object, TMessage>((object)this, (r, m) => deliveryAction(m));
+                            // The services send most messages on the messenger's default channel.
+                            _Messenger.Register<TMessage>((object)this, delegate(object r, TMessage m) { deliveryAction(m); });
                         }
                         catch (InvalidOperationException)
                         {
