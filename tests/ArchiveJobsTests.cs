@@ -13,6 +13,9 @@ using AASW15.ViewModels;
 using AASW15.ViewModels.WPF;
 using EllaLio.Core.Data.Models;
 using MITEVEX.WPF.CSV;
+using MITEVEX.Utility.Core;
+using Serilog.Events;
+using SW.Log.W10;
 using AASW17.Interfaces;
 using AASW17.Mvvm;
 using CommunityToolkit.Mvvm.Messaging;
@@ -78,13 +81,14 @@ namespace AASW17.Tests
         readonly IMemoriesService _Memories;
         readonly FolderShare _Share = new FolderShare();
         readonly MvxViewModelLoader _Loader;
+        readonly MvxIoCProvider _IoC = new MvxIoCProvider();
 
         /// <summary>What Setup.InitializeFirstChance registers, in DependencyService and in the container.</summary>
         public ArchiveJobsTests()
         {
             JobsHarness.Start();
             MITEVEX.Lang.Core.LanguageManager.Instance.Init("en-US", new List<MITEVEX.Lang.Core.Language> { new MITEVEX.Lang.Core.Language(MITEVEX.Lang.Core.e_Languages.English) }, "");
-            var ioc = new MvxIoCProvider();
+            var ioc = _IoC;
             ISave saver = new SaveSelected(_Dir);
             IPrefService prefs = new PrefService();
             _Memories = new MemoriesService(new MemoriesRepository(saver), prefs);
@@ -218,6 +222,33 @@ namespace AASW17.Tests
 
             var stored = (await _Memories.GetAllMemories()).OrderBy(c => c.Name).Select(c => c.Name + "/" + c.Address);
             Assert.Equal(new[] { "Bianchi/Milano centre", "Rossi/Roma centre" }, stored);
+        }
+
+        // 11. Database export, then import into an empty archive ----------------------------------
+
+        [Fact]
+        public async Task Job11_DatabaseExportedThenImportedIntoAnEmptyArchive()
+        {
+            // What App.RegisterSetup does first: the logger, whose folder receives the export.
+            string logs = Directory.CreateTempSubdirectory().FullName;
+            Logger.Init(new SeriloggerW10("AASW17", logs, "app.log", "app.logcom", LogEventLevel.Information, LogEventLevel.Information, Path.Combine(_Dir, AASW15.Functions.Constants.DB_FILE), false), false);
+            await Store("Alpha");
+            _IoC.RegisterSingleton<IBugReporterService>(new BugManager());
+            var export = Open<ImportExportViewModel>();
+            export.ExportDatabaseCommand.Execute(null);
+            await Until(() => Directory.GetFiles(logs, "analyzer_*.zip").Length == 1 && !export.Busy);
+
+            // The program on an empty archive.
+            IMemoriesService empty = new MemoriesService(new MemoriesRepository(new SaveSelected(Directory.CreateTempSubdirectory().FullName)), new PrefService());
+            DependencyService.RegisterSingleton(empty);
+            _IoC.RegisterSingleton(empty);
+            var import = Open<ImportExportViewModel>();
+            import.ImportPathWin = Directory.GetFiles(logs, "analyzer_*.zip").Single();
+            import.ImportDatabaseCommand.Execute(import.RestoreStrategy);
+            await Until(() => !import.Busy && empty.GetAllMemories().Result.Count == 1);
+            var restored = await empty.GetMemoryAndSamples(empty.GetAllMemories().Result.Single().Id.Value);
+            Assert.Equal("Alpha", restored.Name);
+            Assert.Single(restored.Samples);
         }
     }
 }
