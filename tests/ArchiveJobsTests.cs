@@ -1,42 +1,43 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading.Tasks;
+using System;
 using AASW15.Interfaces;
 using AASW15.Models;
 using AASW15.Report;
 using AASW15.Repositories;
 using AASW15.Services;
-using AASW15.ViewModels;
 using AASW15.ViewModels.WPF;
-using EllaLio.Core.Data.Models;
-using MITEVEX.WPF.CSV;
-using MITEVEX.Utility.Core;
-using Serilog.Events;
-using SW.Log.W10;
+using AASW15.ViewModels;
 using AASW17.Interfaces;
 using AASW17.Mvvm;
 using CommunityToolkit.Mvvm.Messaging;
 using EllaLio.Core.Data.Analyzer;
+using EllaLio.Core.Data.Models;
 using EllaLio.Core.K2.Data.Analyzer;
 using EllaLio.Core.Report;
-using System.Runtime.InteropServices;
-using Record = EllaLio.Core.Data.Analyzer.Record;
+using MITEVEX.Utility.Core;
+using MITEVEX.WPF.CSV;
 using Microsoft.Extensions.Logging;
 using Microsoft.Maui.Controls;
-using MvvmCross;
 using MvvmCross.Base;
 using MvvmCross.IoC;
 using MvvmCross.ViewModels;
+using MvvmCross;
+using SW.Log.W10;
+using Serilog.Events;
 using Xunit;
+using Record = EllaLio.Core.Data.Analyzer.Record;
 
 namespace AASW17.Tests
 {
     /// <summary>
-    /// Issue 13 jobs 5, 7, 8, 10, 11: the archive screens, built by the loader as navigation does,
-    /// on the services 004 Setup.InitializeFirstChance registers.
+    /// Issue 13 jobs 5, 8, 10, 11: the archive screens, built by the loader as navigation does, on
+    /// the services 004 Setup.InitializeFirstChance registers. The archive is a temporary folder
+    /// (002 SaveSelected) where SaveW10 would use the user's app data.
     /// </summary>
     [Collection("LanguageManager")]
     public class ArchiveJobsTests
