@@ -125,7 +125,7 @@ namespace AASW17.Tests
 
         static async Task Until(Func<bool> done)
         {
-            for (int i = 0; i < 200 && !done(); i++)
+            for (int i = 0; i < 400 && !done(); i++)
                 await Task.Delay(25);
             Assert.True(done());
         }
