@@ -37,6 +37,7 @@ namespace AASW17.Tests
         {
             public AnalyzerDeviceVCom Device;
             public IVCom BuildVCom(e_VComLayer layer) => Device;
+            public AnalyzerService BuildAnalyzerService(SessionService sessionService, IVCom vcom) => null;
         }
 
         /// <summary>The WPF-bound dialog: no window, every prompt answered yes, no network.</summary>
@@ -235,6 +236,30 @@ namespace AASW17.Tests
             await fuels.ImportCustomFuels();
             Assert.Equal("Biogas 2", UserFuel(0).Name);
             Assert.Equal("Biogas 2", fuels.Fuels.Last().Name);
+            Assert.Empty(_Dialog.Prompts);
+        }
+
+        // 13. Alarms ------------------------------------------------------------------------------
+
+        [Fact]
+        public async Task Job13_AlarmAddedThenDeletedOnTheAnalyzer()
+        {
+            await Home();
+            var alarms = Load<AlarmsViewModel>();
+            alarms.AddAlarmCommand.Execute(null);
+            var edit = (AlarmEditViewModel)_Navigation.Shown;
+            edit.Mode = edit.Modes.Last().Enum;
+            edit.ThresholdForHumans = 150;
+            edit.SaveCommand.Execute(null);
+            await Until(() => alarms.Alarms.Count == 1);
+            var stored = new Alarms(_Device.State.Alarms).Number.Single(a => a.type != 0);
+            Assert.Equal(edit.Measure, stored.type);
+            Assert.Equal(edit.Mode, stored.mode);
+            Assert.NotEqual(0, stored.thres);
+
+            await alarms.Delete(alarms.Alarms[0]);
+            await Until(() => alarms.Alarms.Count == 0);
+            Assert.All(new Alarms(_Device.State.Alarms).Number, a => Assert.Equal(0, a.type));
             Assert.Empty(_Dialog.Prompts);
         }
 
