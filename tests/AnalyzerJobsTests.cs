@@ -263,6 +263,25 @@ namespace AASW17.Tests
             Assert.Empty(_Dialog.Prompts);
         }
 
+        // 14. Operators ---------------------------------------------------------------------------
+
+        [Fact]
+        public async Task Job14_OperatorsNamedAndDeletedOnTheAnalyzer()
+        {
+            await Home();
+            var operators = Load<OperatorsViewModel>();
+            operators.Operators[0].Name = "Verdi";
+            operators.Operators[1].Name = "Neri";
+            operators.SaveCommand.Execute(null);
+            await Until(() => new Operators(_Device.State.Operators).Row1 == "Neri");
+            Assert.Equal("Verdi", new Operators(_Device.State.Operators).Row0);
+
+            await operators.Delete(operators.Operators[0]);
+            operators.SaveCommand.Execute(null);
+            await Until(() => new Operators(_Device.State.Operators).Row0 == "Neri");
+            Assert.Empty(_Dialog.Prompts);
+        }
+
         // 3. Home ----------------------------------------------------------------------------------
 
         [Fact]

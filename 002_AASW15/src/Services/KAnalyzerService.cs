@@ -1274,7 +1274,11 @@ namespace AASW15.Services
 
       public override async Task<bool> AnaOperatorsSet(System.Collections.ObjectModel.ObservableCollection<Operator> ops, CancellationToken cancelToken)
       {
-         byte[] raw = _ad?.Operators.ToRawByte(_ad?.Operators);
+         // The rows take the names of the screen's list, in its order; rows past its end are emptied.
+         List<string> names = ops.Select(o => o.Name).ToList();
+         for (int i = 0; i < _ad.Operators.List.Count; i++)
+            _ad.Operators.List[i].Name = i < names.Count ? names[i] : "";
+         byte[] raw = ((EllaLio.Core.Data.Analyzer.Operators)_ad.Operators).ToRawByte();
          //2 steps
          Request req = Request.NewAsync(
             new UploadOperation(
