@@ -14,6 +14,8 @@ using AASW17.Interfaces;
 using AnalyzerDevice;
 using CommunityToolkit.Mvvm.Messaging;
 using EllaLio.Core.Data.Analyzer;
+using EllaLio.Core.K2.Data.Analyzer;
+using EllaLio.Core.K6.Data.Analyzer;
 using Microsoft.Extensions.Logging;
 using Microsoft.Maui.Controls;
 using MITEVEX.Lang.Core;
@@ -99,7 +101,8 @@ namespace AASW17.Tests
             public string ShareablePath() => DatabasePath;
         }
 
-        readonly AnalyzerDeviceVCom _Device = new AnalyzerDeviceVCom(AnalyzerState.K2(12345678));
+        AnalyzerDeviceVCom _Device = new AnalyzerDeviceVCom(AnalyzerState.K2(12345678));
+        readonly StandInFactory _Factory = new StandInFactory();
         readonly Dialog _Dialog = new Dialog();
         readonly Navigation _Navigation = new Navigation();
         readonly Sharer _Share = new Sharer();
@@ -119,7 +122,8 @@ namespace AASW17.Tests
             _Memories = new MemoriesService(new MemoriesRepository(saver), prefs);
             IUtilInfo util = new UtilInfo();
             IMessenger messenger = new WeakReferenceMessenger();
-            IVComFactory factory = new StandInFactory() { Device = _Device };
+            _Factory.Device = _Device;
+            IVComFactory factory = _Factory;
             IVComService vcom = new VComService();
             DependencyService.RegisterSingleton(util);
             DependencyService.RegisterSingleton(saver);
@@ -279,6 +283,33 @@ namespace AASW17.Tests
             await operators.Delete(operators.Operators[0]);
             operators.SaveCommand.Execute(null);
             await Until(() => new Operators(_Device.State.Operators).Row0 == "Neri");
+            Assert.Empty(_Dialog.Prompts);
+        }
+
+        // 15. Measure lists and ticket header ---------------------------------------------------
+
+        [Theory]
+        [InlineData("K2")]
+        [InlineData("K6")]
+        public async Task Job15_MeasureAndTicketHeaderListsWrittenToTheAnalyzer(string family)
+        {
+            if (family == "K6")
+                _Factory.Device = _Device = new AnalyzerDeviceVCom(AnalyzerState.K6(87654321));
+            await Home();
+            await _Navigation.NavigateToAsync(family + "/MeasuresListViewModel");
+            var lists = (AASW15.ViewModels.WPF.MeasuresListViewModel)_Navigation.Shown;
+            await lists.InitializeTask.Task;
+            lists.AvailableMeasureSelected = lists.AvailableMeasures[1];
+            lists.AddMeasureCommand.Execute(null);
+            lists.AvailableMeasureReportSelected = lists.AvailableMeasuresReport[2];
+            lists.AddMeasureReportCommand.Execute(null);
+            lists.Scontrino1 = "Rossi srl";
+            await lists.Save();
+
+            Assert.Equal("Rossi srl", new Headers(_Device.State.ReceiptHeaders).Row0);
+            var stored = family == "K2" ? (Configuration6)new K2Configuration6(_Device.State.ConfigPages[6]) : new K6Configuration6(_Device.State.ConfigPages[6]);
+            Assert.Equal(Convert.ToByte(((dynamic)lists.AvailableMeasures[1]).Enum), stored.AnalysisList.Last(b => b != 0xFF));
+            Assert.Equal(Convert.ToByte(((dynamic)lists.AvailableMeasuresReport[2]).Enum), stored.ReportList.Last(b => b != 0xFF));
             Assert.Empty(_Dialog.Prompts);
         }
 
