@@ -316,11 +316,21 @@ namespace AASW17.Tests
         // 3. Home ----------------------------------------------------------------------------------
 
         [Fact]
-        public async Task Job03_HomeShowsThePairedAnalyzer()
+        public async Task Job03_HomeShowsThePairedAnalyzerAndItsSettingsAreWritten()
         {
-            await Home();
+            var home = await Home();
+            Assert.True(home.IsBootstrapped);
             Assert.Equal(12345678u, _Session.PairedDevice.Serial);
             Assert.True(_Device.State.RemoteLocked);
+
+            var settings = home.SettingsVM;
+            settings.ViewAppearing();
+            settings.ViewAppeared();
+            await Until(() => settings.Operators.Count > 2 && !settings.Busy);
+            settings.OperatorSelected = 2;
+            await settings.SaveSettings("test");
+            Assert.Equal(2, new K2Configuration4(_Device.State.ConfigPages[4]).Operator);
+            Assert.Empty(_Dialog.Prompts);
         }
     }
 }
