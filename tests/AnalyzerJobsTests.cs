@@ -188,6 +188,26 @@ namespace AASW17.Tests
             return home;
         }
 
+        // 2. Find, scan, pair ------------------------------------------------------------------------
+
+        [Fact]
+        public async Task Job02_FindScanAndPairAK2Analyzer()
+        {
+            Load<FindViewModel>().FindCommand.Execute("USB");
+            var scan = (ScanViewModel)_Navigation.Shown;
+            await Until(() => scan.Devices.Count == 1 && !scan.Devices[0].AnalyzerEmptyPlaceHolder);
+            scan.SelectedDeviceChanged(scan, scan.Devices[0]);
+            await Until(() => _Navigation.Shown is PairViewModel);
+            var pair = (PairViewModel)_Navigation.Shown;
+            pair.ViewAppeared();
+            await Until(() => pair.Bootstrapped);
+            Assert.Equal(12345678u, pair.Analyzer.Serial);
+
+            pair.PairCommand.Execute(null);
+            Assert.True(_Session.IsPairedPrefs(out string scanName));
+            Assert.Equal(pair.Analyzer.ConnectionId, scanName);
+        }
+
         // 6. Download all analyses ------------------------------------------------------------
 
         [Fact]
