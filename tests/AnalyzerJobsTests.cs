@@ -333,6 +333,20 @@ namespace AASW17.Tests
             Assert.Empty(_Dialog.Prompts);
         }
 
+        // 17. H2 configuration (its periodic settings stay in the program's preferences: ViewModelTests)
+
+        [Fact]
+        public async Task Job17_H2ConfigurationWrittenToTheAnalyzer()
+        {
+            await Home();
+            var h2 = Load<AASW15.ViewModels.WPF.H2.H2ConfigViewModel>();
+            h2.ModbusAddress = 17;
+            h2.SaveCommand.Execute(null);
+            await Until(() => new K2Configuration4(_Device.State.ConfigPages[4]).ModbusAddress == 17);
+            Assert.Equal(17, ((K2Configuration4)AnalyzerDataProvider.AnalyzerData.Configuration4).ModbusAddress);
+            Assert.Empty(_Dialog.Prompts);
+        }
+
         // 3. Home ----------------------------------------------------------------------------------
 
         [Fact]
