@@ -14,6 +14,8 @@ using AASW17.Interfaces;
 using AnalyzerDevice;
 using CommunityToolkit.Mvvm.Messaging;
 using EllaLio.Core.Data.Analyzer;
+using EllaLio.Core.K2.Data.Analyzer;
+using EllaLio.Core.K6.Data.Analyzer;
 using Microsoft.Extensions.Logging;
 using Microsoft.Maui.Controls;
 using MITEVEX.Lang.Core;
@@ -38,9 +40,6 @@ namespace AASW17.Tests
             public AnalyzerDeviceVCom Device;
             public IVCom BuildVCom(e_VComLayer layer) => Device;
             public AnalyzerService BuildAnalyzerService(SessionService sessionService, IVCom vcom) => null;
-            public string GetJ1AnalyzerIPFirstOrDefault() => null;
-            public Task<bool> J1AnalyzerIsConnectedViaGrpc(string ipJ1) => Task.FromResult(false);
-            public Task<bool> J1AnalyzerSoftwareUpdate(string ipJ1) => Task.FromResult(false);
         }
 
         /// <summary>The WPF-bound dialog: no window, every prompt answered yes, no network.</summary>
@@ -102,7 +101,8 @@ namespace AASW17.Tests
             public string ShareablePath() => DatabasePath;
         }
 
-        readonly AnalyzerDeviceVCom _Device = new AnalyzerDeviceVCom(AnalyzerState.K2(12345678));
+        AnalyzerDeviceVCom _Device = new AnalyzerDeviceVCom(AnalyzerState.K2(12345678));
+        readonly StandInFactory _Factory = new StandInFactory();
         readonly Dialog _Dialog = new Dialog();
         readonly Navigation _Navigation = new Navigation();
         readonly Sharer _Share = new Sharer();
@@ -122,7 +122,8 @@ namespace AASW17.Tests
             _Memories = new MemoriesService(new MemoriesRepository(saver), prefs);
             IUtilInfo util = new UtilInfo();
             IMessenger messenger = new WeakReferenceMessenger();
-            IVComFactory factory = new StandInFactory() { Device = _Device };
+            _Factory.Device = _Device;
+            IVComFactory factory = _Factory;
             IVComService vcom = new VComService();
             DependencyService.RegisterSingleton(util);
             DependencyService.RegisterSingleton(saver);
@@ -187,6 +188,26 @@ namespace AASW17.Tests
             return home;
         }
 
+        // 2. Find, scan, pair ------------------------------------------------------------------------
+
+        [Fact]
+        public async Task Job02_FindScanAndPairAK2Analyzer()
+        {
+            Load<FindViewModel>().FindCommand.Execute("USB");
+            var scan = (ScanViewModel)_Navigation.Shown;
+            await Until(() => scan.Devices.Count == 1 && !scan.Devices[0].AnalyzerEmptyPlaceHolder);
+            scan.SelectedDeviceChanged(scan, scan.Devices[0]);
+            await Until(() => _Navigation.Shown is PairViewModel);
+            var pair = (PairViewModel)_Navigation.Shown;
+            pair.ViewAppeared();
+            await Until(() => pair.Bootstrapped);
+            Assert.Equal(12345678u, pair.Analyzer.Serial);
+
+            pair.PairCommand.Execute(null);
+            Assert.True(_Session.IsPairedPrefs(out string scanName));
+            Assert.Equal(pair.Analyzer.ConnectionId, scanName);
+        }
+
         // 6. Download all analyses ------------------------------------------------------------
 
         [Fact]
@@ -242,14 +263,108 @@ namespace AASW17.Tests
             Assert.Empty(_Dialog.Prompts);
         }
 
+        // 13. Alarms ------------------------------------------------------------------------------
+
+        [Fact]
+        public async Task Job13_AlarmAddedThenDeletedOnTheAnalyzer()
+        {
+            await Home();
+            var alarms = Load<AlarmsViewModel>();
+            alarms.AddAlarmCommand.Execute(null);
+            var edit = (AlarmEditViewModel)_Navigation.Shown;
+            edit.Mode = edit.Modes.Last().Enum;
+            edit.ThresholdForHumans = 150;
+            edit.SaveCommand.Execute(null);
+            await Until(() => alarms.Alarms.Count == 1);
+            var stored = new Alarms(_Device.State.Alarms).Number.Single(a => a.type != 0);
+            Assert.Equal(edit.Measure, stored.type);
+            Assert.Equal(edit.Mode, stored.mode);
+            Assert.NotEqual(0, stored.thres);
+
+            await alarms.Delete(alarms.Alarms[0]);
+            await Until(() => alarms.Alarms.Count == 0);
+            Assert.All(new Alarms(_Device.State.Alarms).Number, a => Assert.Equal(0, a.type));
+            Assert.Empty(_Dialog.Prompts);
+        }
+
+        // 14. Operators ---------------------------------------------------------------------------
+
+        [Fact]
+        public async Task Job14_OperatorsNamedAndDeletedOnTheAnalyzer()
+        {
+            await Home();
+            var operators = Load<OperatorsViewModel>();
+            operators.Operators[0].Name = "Verdi";
+            operators.Operators[1].Name = "Neri";
+            operators.SaveCommand.Execute(null);
+            await Until(() => new Operators(_Device.State.Operators).Row1 == "Neri");
+            Assert.Equal("Verdi", new Operators(_Device.State.Operators).Row0);
+
+            await operators.Delete(operators.Operators[0]);
+            operators.SaveCommand.Execute(null);
+            await Until(() => new Operators(_Device.State.Operators).Row0 == "Neri");
+            Assert.Empty(_Dialog.Prompts);
+        }
+
+        // 15. Measure lists and ticket header ---------------------------------------------------
+
+        [Theory]
+        [InlineData("K2")]
+        [InlineData("K6")]
+        public async Task Job15_MeasureAndTicketHeaderListsWrittenToTheAnalyzer(string family)
+        {
+            if (family == "K6")
+                _Factory.Device = _Device = new AnalyzerDeviceVCom(AnalyzerState.K6(87654321));
+            await Home();
+            await _Navigation.NavigateToAsync(family + "/MeasuresListViewModel");
+            var lists = (AASW15.ViewModels.WPF.MeasuresListViewModel)_Navigation.Shown;
+            await lists.InitializeTask.Task;
+            lists.AvailableMeasureSelected = lists.AvailableMeasures[1];
+            lists.AddMeasureCommand.Execute(null);
+            lists.AvailableMeasureReportSelected = lists.AvailableMeasuresReport[2];
+            lists.AddMeasureReportCommand.Execute(null);
+            lists.Scontrino1 = "Rossi srl";
+            await lists.Save();
+
+            Assert.Equal("Rossi srl", new Headers(_Device.State.ReceiptHeaders).Row0);
+            var stored = family == "K2" ? (Configuration6)new K2Configuration6(_Device.State.ConfigPages[6]) : new K6Configuration6(_Device.State.ConfigPages[6]);
+            Assert.Equal(Convert.ToByte(((dynamic)lists.AvailableMeasures[1]).Enum), stored.AnalysisList.Last(b => b != 0xFF));
+            Assert.Equal(Convert.ToByte(((dynamic)lists.AvailableMeasuresReport[2]).Enum), stored.ReportList.Last(b => b != 0xFF));
+            Assert.Empty(_Dialog.Prompts);
+        }
+
+        // 17. H2 configuration (its periodic settings stay in the program's preferences: ViewModelTests)
+
+        [Fact]
+        public async Task Job17_H2ConfigurationWrittenToTheAnalyzer()
+        {
+            await Home();
+            var h2 = Load<AASW15.ViewModels.WPF.H2.H2ConfigViewModel>();
+            h2.ModbusAddress = 17;
+            h2.SaveCommand.Execute(null);
+            await Until(() => new K2Configuration4(_Device.State.ConfigPages[4]).ModbusAddress == 17);
+            Assert.Equal(17, ((K2Configuration4)AnalyzerDataProvider.AnalyzerData.Configuration4).ModbusAddress);
+            Assert.Empty(_Dialog.Prompts);
+        }
+
         // 3. Home ----------------------------------------------------------------------------------
 
         [Fact]
-        public async Task Job03_HomeShowsThePairedAnalyzer()
+        public async Task Job03_HomeShowsThePairedAnalyzerAndItsSettingsAreWritten()
         {
-            await Home();
+            var home = await Home();
+            Assert.True(home.IsBootstrapped);
             Assert.Equal(12345678u, _Session.PairedDevice.Serial);
             Assert.True(_Device.State.RemoteLocked);
+
+            var settings = home.SettingsVM;
+            settings.ViewAppearing();
+            settings.ViewAppeared();
+            await Until(() => settings.Operators.Count > 2 && !settings.Busy);
+            settings.OperatorSelected = 2;
+            await settings.SaveSettings("test");
+            Assert.Equal(2, new K2Configuration4(_Device.State.ConfigPages[4]).Operator);
+            Assert.Empty(_Dialog.Prompts);
         }
     }
 }
