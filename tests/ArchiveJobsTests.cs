@@ -150,7 +150,7 @@ namespace AASW17.Tests
         // 5. PC archive ----------------------------------------------------------------------------
 
         [Fact]
-        public async Task Job05_ArchiveOrdersDeletesAndSharesOneAnalysisAsCsvAndXml()
+        public async Task Job05_ArchiveOrdersDeletesAndSharesOneAnalysisAsPdfCsvAndXml()
         {
             await Store("Alpha");
             await Store("Beta");
@@ -163,10 +163,12 @@ namespace AASW17.Tests
             Assert.Equal(new[] { "Beta", "Alpha" }, vm.Analyses.Select(a => a.Name));
 
             var alpha = vm.Analyses.Single(a => a.Name == "Alpha");
-            // PDF: PDFReportCreatorW10's fonts (AASW15_VM.Assets.OpenSans-*.ttf) are not in the first commit.
             vm.ShareCommandCSV.Execute(alpha);
             vm.ShareCommandXML.Execute(alpha);
             await Until(() => Directory.GetFiles(_Share.Dir).Length == 2 && !vm.Busy);
+            vm.ShareCommandPDF.Execute(alpha);
+            await Until(() => Directory.GetFiles(_Share.Dir).Length == 3 && !vm.Busy);
+            Assert.StartsWith("%PDF", File.ReadAllText(Directory.GetFiles(_Share.Dir, "*.pdf").Single()));
             Assert.Contains("Customer;;Alpha;", File.ReadAllText(Directory.GetFiles(_Share.Dir, "*.csv").Single()));
             Assert.Contains("Alpha", File.ReadAllText(Directory.GetFiles(_Share.Dir, "*.xml").Single()));
 
