@@ -52,7 +52,6 @@ namespace AASW17.Tests
         static IMvxIoCProvider _Ioc;
 
         public static AccountService Accounts { get { Start(); return _Accounts; } }
-#if AASW17_APPSTART
 
         /// <summary>The view models the presenter was handed, in order.</summary>
         public static readonly Screen Screen = new Screen();
@@ -67,39 +66,27 @@ namespace AASW17.Tests
         public static T Resolve<T>() where T : class => Mvx.IoCProvider.Resolve<T>();
 
         /// <summary>
-        /// Once per test run, as the program's start does; again when another test class set up a
-        /// program of its own.
+        /// The program started as App, Setup, CoreApp and AppStart start it; again when another test
+        /// class put doubles of its own in the program's containers.
         /// </summary>
-        public static void Start()
+        public static void StartProgram()
         {
+            Start();
             lock (_Lock)
             {
-                if (_Accounts == null)
-                {
-                    _Accounts = new AccountService();
-                    _Accounts.Start();
-                }
-                Environment.SetEnvironmentVariable(ApiConstants.API_ROOT_SETTING, _Accounts.Root);
-                if (_Ioc == null || Mvx.IoCProvider != _Ioc)
-                {
-                    var setup = new JobsSetup();
-                    setup.InitializePrimary();
-                    setup.InitializeSecondary();
-                    _Ioc = Mvx.IoCProvider;
-                    Mvx.IoCProvider.Resolve<IMvxAppStart>().StartAsync().GetAwaiter().GetResult();
-                }
+                if (_Ioc != null && Mvx.IoCProvider == _Ioc && DependencyService.Get<IUIDialog>() == Dialog)
+                    return;
+                var setup = new JobsSetup();
+                setup.InitializePrimary();
+                setup.InitializeSecondary();
+                _Ioc = Mvx.IoCProvider;
+                var start = Mvx.IoCProvider.Resolve<IMvxAppStart>();
+                // The session the view models build on first use (BaseContentViewModel), built here
+                // because DependencyService keeps one another test class registered.
+                DependencyService.RegisterSingleton<ISessionService>(new SessionService(DependencyService.Get<IMessenger>(), DependencyService.Get<IMemoriesService>(),
+                    DependencyService.Get<IPrefService>(), DependencyService.Get<IUtilInfo>(), DependencyService.Get<IUIDialog>(), DependencyService.Get<IVComService>(), DependencyService.Get<IVComFactory>()));
+                start.StartAsync().GetAwaiter().GetResult();
             }
-        }
-
-        /// <summary>
-        /// CoreApp's initialisation again, as the next start runs it on the stored settings; the
-        /// app start (one per program) stays.
-        /// </summary>
-        public static void Restart()
-        {
-            var start = Resolve<IMvxAppStart>();
-            new CoreApp().Initialize();
-            Mvx.IoCProvider.RegisterSingleton(start);
         }
 
         /// <summary>The session the view models share.</summary>
@@ -112,10 +99,10 @@ namespace AASW17.Tests
             await Resolve<IShellNavigationService>().NavigateToAsync(typeof(T).Name);
             return await Screen.Next<T>(before);
         }
-#else
+
         /// <summary>
-        /// Until 004's CoreApp, AppStart and Interfaces build (AASW17_APPSTART): the MAUI platform
-        /// layer and the API service as the program's start sets them up.
+        /// The MAUI platform layer, the sign-in stand-in and the API service as the program's start
+        /// sets them up (once), with the API root pointed at the stand-in.
         /// </summary>
         public static void Start()
         {
@@ -131,9 +118,7 @@ namespace AASW17.Tests
                 Environment.SetEnvironmentVariable(ApiConstants.API_ROOT_SETTING, _Accounts.Root);
             }
         }
-#endif
     }
-#if AASW17_APPSTART
 
     /// <summary>
     /// Setup (its base is WPF) without the WPF parts: the same InitializeFirstChance, with App's
@@ -252,15 +237,19 @@ namespace AASW17.Tests
     }
 
     /// <summary>
-    /// The program's serial link opens the analyzer stand-in; other links are built by 004's factory.
+    /// The program's IVComFactory for the analyzer stand-in on the serial link (VComFactory, which builds
+    /// the other links, is out of the build with JGrpcAnalyzerService); VComService builds its K service.
     /// </summary>
     sealed class AnalyzerVComFactory : IVComFactory
     {
-        readonly VComFactory _Program = new VComFactory();
+        public IVCom BuildVCom(e_VComLayer layer) => layer == e_VComLayer.SERIAL ? JobsHarness.Analyzer : null;
 
-        public IVCom BuildVCom(e_VComLayer layer) => layer == e_VComLayer.SERIAL ? JobsHarness.Analyzer : _Program.BuildVCom(layer);
+        public AnalyzerService BuildAnalyzerService(SessionService sessionService, IVCom vcom) => null;
 
-        public AnalyzerService BuildAnalyzerService(SessionService sessionService, IVCom vcom) => _Program.BuildAnalyzerService(sessionService, vcom);
+        // No J1 on the test machine's USB network.
+        public string GetJ1AnalyzerIPFirstOrDefault() => null;
+        public Task<bool> J1AnalyzerIsConnectedViaGrpc(string ipJ1) => Task.FromResult(false);
+        public Task<bool> J1AnalyzerSoftwareUpdate(string ipJ1) => Task.FromResult(false);
     }
 
     /// <summary>
@@ -290,6 +279,22 @@ namespace AASW17.Tests
         }
 
         public Task<bool> ChangePresentation(MvxPresentationHint hint) => Task.FromResult(true);
+
+        /// <summary>The pages shown so far go away (their views unload), as when the window closes.</summary>
+        public void CloseAll()
+        {
+            IMvxViewModel[] shown;
+            lock (_Shown)
+            {
+                shown = _Shown.ToArray();
+                _Shown.Clear();
+            }
+            foreach (var vm in shown)
+            {
+                vm.ViewDisappearing();
+                vm.ViewDisappeared();
+            }
+        }
 
         /// <summary>Waits for the next view model of that type shown after `after` were.</summary>
         public async Task<T> Next<T>(int after) where T : class, IMvxViewModel
@@ -341,5 +346,4 @@ namespace AASW17.Tests
         public Task Main(IShellNavigationService navi, AASW15.Models.Device dev) => _Program.Main(navi, dev);
         public void GoToHomePage(ISessionService session, IShellNavigationService navi) => _Program.GoToHomePage(session, navi);
     }
-#endif
 }

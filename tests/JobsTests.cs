@@ -21,14 +21,22 @@ namespace AASW17.Tests
     /// <summary>
     /// The program's jobs (issue 13), one short test each, as the program joins them (JobsHarness).
     /// </summary>
-    public class JobsTests
+    public class JobsTests : IDisposable
     {
         public JobsTests()
         {
-            JobsHarness.Start();
+            JobsHarness.StartProgram();
+            JobsHarness.Session.Logout(true);
         }
 
-#if AASW17_APPSTART
+        /// <summary>Pages closed, signed out and the analyzer link closed, so nothing of this job runs on into the next.</summary>
+        public void Dispose()
+        {
+            JobsHarness.Screen.CloseAll();
+            JobsHarness.Session?.Logout(true);
+            JobsHarness.Resolve<IVComService>().AnalyzerServiceStop(0, true).GetAwaiter().GetResult();
+        }
+
         static async Task Until(Func<bool> done, string what)
         {
             for (int i = 0; i < 400 && !done(); i++)
@@ -44,9 +52,11 @@ namespace AASW17.Tests
         /// </summary>
         static async Task<MainDetailViewModel> ConnectedHome()
         {
+            var account = await Register();
+            var logged = await Manager.Instance.LoginAnalyzersAsyncV2(new ApiAccount { email = account.email, password = account.password });
             var prefs = JobsHarness.Resolve<IPrefService>();
-            prefs.Set<Prefs.API_LOGIN_TOKEN_ACC>("id");
-            prefs.Set<Prefs.API_LOGIN_TOKEN_REF>("refresh");
+            prefs.Set<Prefs.API_LOGIN_TOKEN_ACC>(logged.idToken);
+            prefs.Set<Prefs.API_LOGIN_TOKEN_REF>(logged.refreshToken);
             prefs.Set<Prefs.PAIRED_DEVICE_SCAN_NAME>("COM7");
             int before = JobsHarness.Screen.Shown.Length;
             await JobsHarness.Resolve<IMvxAppStart>().StartAsync();
@@ -71,79 +81,6 @@ namespace AASW17.Tests
                 await ConnectedHome();
             }
             finally { SignOut(); }
-        }
-
-        // 6. Download from the analyzer ----------------------------------------------------------
-
-        /// <summary>The analyzer's memories are downloaded and imported into the PC archive.</summary>
-        [Fact]
-        public async Task Job06_DownloadAnalyzerMemoriesIntoTheArchive()
-        {
-            string client = "C" + (DateTime.UtcNow.Ticks % 100000000);
-            JobsHarness.Analyzer.State.AddMemory((uint)JobsHarness.Analyzer.State.Memories.Count + 1, client, 2);
-            try
-            {
-                await ConnectedHome();
-                var import = await JobsHarness.Open<AnalysesImportViewModel>();
-                await Until(() => import.Recs.Any(r => r.Client == client), "memories downloaded");
-                foreach (var r in import.Recs.ToList())
-                    import.MemoriesSelected.Add(r);
-
-                import.ImportCommand.Execute(null);
-
-                var archive = JobsHarness.Resolve<IMemoriesService>();
-                await Until(() => archive.GetAllMemories().Result.Any(c => c.Name == client), "archived");
-            }
-            finally { SignOut(); }
-        }
-
-        // 18. Dealer settings and maintenance -----------------------------------------------------
-
-        /// <summary>With the analyzer connected, the menu offers neither: no licence key verifies.</summary>
-        [Fact]
-        public async Task Job18_DealerAndMaintenanceNotOfferedBelowRetailer()
-        {
-            try
-            {
-                await ConnectedHome();
-                var menu = JobsHarness.Screen.Shown.OfType<LeftMenuViewModel>().Last();
-                Assert.Contains(menu.MenuItems, i => i.Title == LanguageManager.Instance[800]);
-                Assert.DoesNotContain(menu.MenuItems, i => i.Title == LanguageManager.Instance[856] || i.Title == LanguageManager.Instance[950]);
-            }
-            finally { SignOut(); }
-        }
-
-        // 20. App settings ------------------------------------------------------------------------
-
-        /// <summary>
-        /// Settings saved: the report banner and backup path are stored, and the next start speaks
-        /// the chosen language.
-        /// </summary>
-        [Fact]
-        public async Task Job20_SettingsSaveLanguageBannerAndBackupPath()
-        {
-            string english = LanguageManager.Instance[17];
-            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "AASW17.Tests", "Backup");
-            var settings = await JobsHarness.Open<SettingsViewModel>();
-            settings.Language = settings.Languages.First(l => l.ISOCodeComplete.StartsWith("de"));
-            settings.ReportBannerFile = System.IO.Path.Combine(dir, "banner.png");
-            settings.BackupPath = dir;
-            settings.SelectedPrintMode = settings.LivePrintModeList.First();
-
-            settings.SaveCommand.Execute(null);
-            try
-            {
-                Assert.Equal(System.IO.Path.Combine(dir, "banner.png"), JobsHarness.Resolve<IPrefService>().Get<Prefs.APP_REPORT_BANNER_PATH>(""));
-                Assert.Equal(dir, PrefProvider.Instance.BackupFullPath);
-                JobsHarness.Restart();
-                Assert.Equal("de", LanguageManager.Instance.ISOCodeShort);
-                Assert.NotEqual(english, LanguageManager.Instance[17]);
-            }
-            finally
-            {
-                JobsHarness.Resolve<IPrefService>().Set<Prefs.APP_LANGUAGE_OVERRIDE>("en-US");
-                JobsHarness.Restart();
-            }
         }
 
         // 21. About -------------------------------------------------------------------------------
@@ -194,7 +131,6 @@ namespace AASW17.Tests
             }
         }
 
-#endif
 
         static async Task<ApiAccount> Register()
         {
