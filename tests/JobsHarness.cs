@@ -60,6 +60,9 @@ namespace AASW17.Tests
 
         public const uint SERIAL_NUMBER = 12345678;
 
+        /// <summary>The preferences' folder, one a test run, so runs side by side don't share it.</summary>
+        public static readonly string AppData = Path.Combine(Path.GetTempPath(), "AASW17.Tests", Environment.ProcessId.ToString(), "AppData");
+
         /// <summary>The analyzer on the link the program opens next.</summary>
         public static AnalyzerDeviceVCom Analyzer { get; set; } = new AnalyzerDeviceVCom(AnalyzerState.K2(SERIAL_NUMBER));
 
@@ -110,7 +113,7 @@ namespace AASW17.Tests
             {
                 if (_Accounts == null)
                 {
-                    MauiPlatform.WindowsPlatform.Install(Path.Combine(Path.GetTempPath(), "AASW17.Tests", "AppData"));
+                    MauiPlatform.WindowsPlatform.Install(JobsHarness.AppData);
                     _Accounts = new AccountService();
                     _Accounts.Start();
                     ApiService.Manager.Init(ApiService.e_AppProjectId.DEVICE_SUPPORT);
@@ -130,7 +133,7 @@ namespace AASW17.Tests
 
         public JobsSetup()
         {
-            MauiPlatform.WindowsPlatform.Install(Path.Combine(Path.GetTempPath(), "AASW17.Tests", "AppData"));
+            MauiPlatform.WindowsPlatform.Install(JobsHarness.AppData);
             var saver = new SaveW10();
             _Logger = new SeriloggerW10("AASW17.Tests", saver.LogDirectory, "AASW17.Tests.log", "AASW17.Tests.logcom",
                 Serilog.Events.LogEventLevel.Information, Serilog.Events.LogEventLevel.Information, Path.Combine(saver.DatabasePath, AASW15.Functions.Constants.DB_FILE), false);

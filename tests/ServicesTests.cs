@@ -14,7 +14,7 @@ namespace AASW17.Tests
         static ServicesTests()
         {
             // The program's start installs MAUI's platform layer once; the tests do the same.
-            MauiPlatform.WindowsPlatform.Install(Path.Combine(Path.GetTempPath(), "AASW17.Tests", "AppData"));
+            MauiPlatform.WindowsPlatform.Install(JobsHarness.AppData);
         }
 
         class PrefText { }
