@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using AASW15.Functions;
 using AASW15.Interfaces;
@@ -331,6 +332,25 @@ namespace AASW17.Tests
             Assert.Equal(Convert.ToByte(((dynamic)lists.AvailableMeasures[1]).Enum), stored.AnalysisList.Last(b => b != 0xFF));
             Assert.Equal(Convert.ToByte(((dynamic)lists.AvailableMeasuresReport[2]).Enum), stored.ReportList.Last(b => b != 0xFF));
             Assert.Empty(_Dialog.Prompts);
+        }
+
+        // 16. Sensors -----------------------------------------------------------------------------
+
+        [Fact]
+        public async Task Job16_SensorSwitchedOffWrittenToTheAnalyzerThenRebooted()
+        {
+            var cfg0 = new K2Configuration0(_Device.State.ConfigPages[0]) { GasPosition = 0b1011 };
+            _Device.State.ConfigPages[0] = AnalyzerState.Fit(cfg0.ToRawByte(), AnalyzerState.PAGE_SIZE);
+            await Home();
+            // The key the analyzer shares with the program for dealer writes.
+            _Device.CrcAddon = (string)typeof(SessionService).GetMethod("GetAddonD", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_Session, null);
+            var sensors = Load<SensorsViewModel>();
+            Assert.Equal(new[] { 1, 2, 4 }, sensors.Sensors.Select(s => (int)s.PositionVolatile1Based));
+            sensors.Sensors[1].Enabled = false;
+            await sensors.SaveCommand.ExecuteAsync(true);
+            Assert.Equal(0b1001, new K2Configuration2(_Device.State.ConfigPages[2]).GasPosition);
+            // Rebooted: the session unpaired the analyzer.
+            Assert.False(_Session.IsPairedPrefs(out _));
         }
 
         // 17. H2 configuration (its periodic settings stay in the program's preferences: ViewModelTests)
