@@ -39,8 +39,7 @@ namespace AASW17.Tests
         [Fact]
         public async Task StartRoutesAUserNotSignedInToLogin()
         {
-            JobsHarness.StartProgram();
-            JobsHarness.Session.Logout(true);
+            JobsHarness.NewRun();
             try
             {
                 var start = Mvx.IoCProvider.Resolve<IMvxAppStart>();
@@ -55,7 +54,7 @@ namespace AASW17.Tests
             }
             finally
             {
-                JobsHarness.Screen.CloseAll();
+                JobsHarness.End();
             }
         }
     }

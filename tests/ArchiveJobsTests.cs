@@ -1,134 +1,37 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System;
 using AASW15.Interfaces;
 using AASW15.Models;
-using AASW15.Report;
-using AASW15.Repositories;
 using AASW15.Services;
 using AASW15.ViewModels.WPF;
 using AASW15.ViewModels;
-using AASW17.Interfaces;
-using AASW17.Mvvm;
-using CommunityToolkit.Mvvm.Messaging;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Data.Models;
 using EllaLio.Core.K2.Data.Analyzer;
-using EllaLio.Core.Report;
 using MITEVEX.Utility.Core;
 using MITEVEX.WPF.CSV;
-using Microsoft.Extensions.Logging;
-using Microsoft.Maui.Controls;
-using MvvmCross.Base;
-using MvvmCross.IoC;
-using MvvmCross.ViewModels;
-using MvvmCross;
 using SW.Log.W10;
 using Serilog.Events;
 using Xunit;
 using Record = EllaLio.Core.Data.Analyzer.Record;
 
+using static AASW17.Tests.JobsHarness;
+
 namespace AASW17.Tests
 {
     /// <summary>
-    /// Issue 13 jobs 5, 8, 10, 11: the archive screens, built by the loader as navigation does, on
-    /// the services 004 Setup.InitializeFirstChance registers. The archive is a temporary folder
-    /// (002 SaveSelected) where SaveW10 would use the user's app data.
+    /// Issue 13 jobs 5, 8, 10, 11: the archive screens opened as the menus open them, each test on
+    /// an empty archive of its own (JobsHarness.NewRun).
     /// </summary>
-    [Collection("LanguageManager")]
-    public class ArchiveJobsTests
+    public class ArchiveJobsTests : IDisposable
     {
-        /// <summary>The WPF-bound members (dialogs, pages, navigation): every question answered yes.</summary>
-        public class Yes : DispatchProxy
-        {
-            public static T Of<T>() => DispatchProxy.Create<T, Yes>();
+        readonly IMemoriesService _Memories = JobsHarness.NewRun();
+        static string _Shared => JobsHarness.Sharer.Dir;
 
-            /// <summary>The last page asked for: route and parameters, as MvxBridgeNavigationService receives them.</summary>
-            public static object[] LastNavigation;
-
-            protected override object Invoke(MethodInfo m, object[] args)
-            {
-                if (m.Name == "NavigateToAsync") LastNavigation = args;
-                if (m.ReturnType == typeof(Task<bool>)) return Task.FromResult(true);
-                if (m.ReturnType == typeof(Task)) return Task.CompletedTask;
-                if (m.ReturnType == typeof(bool)) return true;
-                return m.ReturnType.IsValueType && m.ReturnType != typeof(void) ? Activator.CreateInstance(m.ReturnType) : null;
-            }
-        }
-
-        /// <summary>The UI thread of the WPF setup: here the caller's thread.</summary>
-        class InlineDispatcher : MvxMainThreadAsyncDispatcher
-        {
-            public override bool IsOnMainThread => true;
-            public override bool RequestMainThreadAction(Action action, bool maskExceptions = true) { action(); return true; }
-        }
-
-        /// <summary>ShareServiceW10 without its save-file dialog: the report goes into a folder the test names.</summary>
-        class FolderShare : IShareService
-        {
-            public readonly string Dir = Directory.CreateTempSubdirectory().FullName;
-            public Task<int> ShareReportAsync(List<TabCustomer> memories, AnalyzerReportType fmt, ReportSettings settings)
-            {
-                string path = Path.Combine(Dir, memories[0].ToFileName() + "." + fmt.ToString().ToLowerInvariant());
-                return Task.FromResult(string.IsNullOrEmpty(DependencyService.Get<IReportService>().GenerateReport(memories, path, fmt, settings, out _)) ? 3 : 0);
-            }
-        }
-
-        readonly string _Dir = Directory.CreateTempSubdirectory().FullName;
-        readonly IMemoriesService _Memories;
-        readonly FolderShare _Share = new FolderShare();
-        readonly MvxViewModelLoader _Loader;
-        readonly MvxIoCProvider _IoC = new MvxIoCProvider();
-
-        /// <summary>What Setup.InitializeFirstChance registers, in DependencyService and in the container.</summary>
-        public ArchiveJobsTests()
-        {
-            JobsHarness.Start();
-            MITEVEX.Lang.Core.LanguageManager.Instance.Init("en-US", new List<MITEVEX.Lang.Core.Language> { new MITEVEX.Lang.Core.Language(MITEVEX.Lang.Core.e_Languages.English) }, "");
-            var ioc = _IoC;
-            ISave saver = new SaveSelected(_Dir);
-            IPrefService prefs = new PrefService();
-            _Memories = new MemoriesService(new MemoriesRepository(saver), prefs);
-            var services = new (Type, object)[]
-            {
-                (typeof(IUtilInfo), new UtilInfo()), (typeof(ISave), saver), (typeof(IUIDialog), Yes.Of<IUIDialog>()),
-                (typeof(IShareService), _Share), (typeof(IPrefService), prefs), (typeof(IMessenger), new WeakReferenceMessenger()),
-                (typeof(IMemoriesService), _Memories), (typeof(IMainThreadFinder), new MainThreadMvxFinder()),
-                (typeof(IVComService), new VComService()), (typeof(IReportCreator), PDFReportCreatorW10.Instance),
-                (typeof(IReportService), new ReportService()), (typeof(IAppLifecycle), Yes.Of<IAppLifecycle>()),
-            };
-            foreach (var (type, service) in services)
-            {
-                typeof(DependencyService).GetMethods().First(m => m.Name == "RegisterSingleton" && m.IsGenericMethod).MakeGenericMethod(type).Invoke(null, new[] { service });
-                ioc.RegisterSingleton(type, service);
-            }
-            ioc.RegisterSingleton<ILoggerFactory>(new LoggerFactory());
-            ioc.RegisterSingleton(typeof(IShellNavigationService), Yes.Of<IShellNavigationService>());
-            ioc.RegisterSingleton(typeof(IUIService), Yes.Of<IUIService>());
-            ioc.RegisterSingleton<IMvxMainThreadAsyncDispatcher>(new InlineDispatcher());
-            Mvx.IoCProvider = ioc;
-            _Loader = new MvxViewModelLoader(ioc);
-        }
-
-        /// <summary>As navigation does: the parameter travels as JSON under "extra" (MvxBridgeNavigationService).</summary>
-        T Open<T>(object extra = null) where T : BaseContentViewModel
-        {
-            var bundle = extra == null ? null : new MvxBundle(new Dictionary<string, string> { { "extra", Newtonsoft.Json.JsonConvert.SerializeObject(extra) } });
-            var vm = (T)_Loader.LoadViewModel(new MvxViewModelRequest(typeof(T), bundle, null), null);
-            vm.ViewAppearing();
-            return vm;
-        }
-
-        static async Task Until(Func<bool> done)
-        {
-            for (int i = 0; i < 400 && !done(); i++)
-                await Task.Delay(25);
-            Assert.True(done());
-        }
+        public void Dispose() => End();
 
         /// <summary>A K2 analysis with one sample, stored as a live analysis saves it.</summary>
         async Task<TabCustomer> Store(string name)
@@ -154,7 +57,7 @@ namespace AASW17.Tests
         {
             await Store("Alpha");
             await Store("Beta");
-            var vm = Open<AnalysisArchiveViewModel>();
+            var vm = await Open<AnalysisArchiveViewModel>();
             await Until(() => vm.Analyses.Count == 2 && !vm.Busy);
 
             vm.OrderCommand.Execute(((int)e_AnalysisArchiveOrder.NameAsc).ToString());
@@ -165,12 +68,12 @@ namespace AASW17.Tests
             var alpha = vm.Analyses.Single(a => a.Name == "Alpha");
             vm.ShareCommandCSV.Execute(alpha);
             vm.ShareCommandXML.Execute(alpha);
-            await Until(() => Directory.GetFiles(_Share.Dir).Length == 2 && !vm.Busy);
+            await Until(() => Directory.GetFiles(_Shared).Length == 2 && !vm.Busy);
             vm.ShareCommandPDF.Execute(alpha);
-            await Until(() => Directory.GetFiles(_Share.Dir).Length == 3 && !vm.Busy);
-            Assert.StartsWith("%PDF", File.ReadAllText(Directory.GetFiles(_Share.Dir, "*.pdf").Single()));
-            Assert.Contains("Customer;;Alpha;", File.ReadAllText(Directory.GetFiles(_Share.Dir, "*.csv").Single()));
-            Assert.Contains("Alpha", File.ReadAllText(Directory.GetFiles(_Share.Dir, "*.xml").Single()));
+            await Until(() => Directory.GetFiles(_Shared).Length == 3 && !vm.Busy);
+            Assert.StartsWith("%PDF", File.ReadAllText(Directory.GetFiles(_Shared, "*.pdf").Single()));
+            Assert.Contains("Customer;;Alpha;", File.ReadAllText(Directory.GetFiles(_Shared, "*.csv").Single()));
+            Assert.Contains("Alpha", File.ReadAllText(Directory.GetFiles(_Shared, "*.xml").Single()));
 
             await vm.DeleteCommand.ExecuteAsync(alpha);
             Assert.Equal("Beta", Assert.Single(vm.Analyses).Name);
@@ -183,16 +86,14 @@ namespace AASW17.Tests
         public async Task Job08_EditAStoredAnalysisAndOneOfItsSamples()
         {
             var stored = await Store("Alpha");
-            var edit = Open<AnalysisEditViewModel>(new AnalysisEditInfo(stored.Id, true, false, false));
-            await edit.InitializeTask.Task;
+            var edit = await Open<AnalysisEditViewModel>(new AnalysisEditInfo(stored.Id, true, false, false));
             await Until(() => edit.SlotName == "Alpha" && edit.Samples.Count == 1);
+            await Task.Delay(500);  // the page loads the analysis again once its view appeared (BaseContentViewModel.OnAppeared)
             edit.SlotName = "Alpha 2";
             await edit.SaveCommand.ExecuteAsync(true);
             await Until(() => _Memories.GetMemoryAndSamples(stored.Id.Value).Result.Name == "Alpha 2");
 
-            await edit.EditSampleCommand.ExecuteAsync(edit.Samples[0]);
-            Assert.Equal(nameof(AnalysisEditSampleViewModel), Yes.LastNavigation[0]);
-            var sample = Open<AnalysisEditSampleViewModel>(((IDictionary<string, object>)Yes.LastNavigation[1])["extra"]);
+            var sample = await Shown<AnalysisEditSampleViewModel>(() => edit.EditSampleCommand.ExecuteAsync(edit.Samples[0]));
             await sample.InitializeTask.Task;
             sample.Notes = "flue pipe checked";
             await sample.SaveCommand.ExecuteAsync(true);
@@ -208,9 +109,9 @@ namespace AASW17.Tests
         [Fact]
         public async Task Job10_CsvImportThroughTheMappingScreenFillsTheArchive()
         {
-            string csv = Path.Combine(_Dir, "customers.csv");
+            string csv = Path.Combine(Directory.CreateTempSubdirectory().FullName, "customers.csv");
             File.WriteAllText(csv, "Name;City\n\"Rossi\";Roma\nBianchi;Milano\n");
-            var vm = Open<CSVMappingViewModel>();
+            var vm = await Open<CSVMappingViewModel>();
             vm.FamilyChoose = (int)CSVMappingViewModel.e_CSVArchiveMode.Chemist;
             vm.LoadCSV(csv, ';', '"', true, "{}");
             new CsvExcelLoader(vm.CSVFileCompletePath, vm.CSVSeparator, vm.CSVTextQualifier, true, vm.CSVFirstRowHeader, vm.ProgressNotifier);
@@ -234,18 +135,15 @@ namespace AASW17.Tests
         {
             // What App.RegisterSetup does first: the logger, whose folder receives the export.
             string logs = Directory.CreateTempSubdirectory().FullName;
-            Logger.Init(new SeriloggerW10("AASW17", logs, "app.log", "app.logcom", LogEventLevel.Information, LogEventLevel.Information, Path.Combine(_Dir, AASW15.Functions.Constants.DB_FILE), false), false);
+            Logger.Init(new SeriloggerW10("AASW17", logs, "app.log", "app.logcom", LogEventLevel.Information, LogEventLevel.Information, Path.Combine(Resolve<ISave>().DatabasePath, AASW15.Functions.Constants.DB_FILE), false), false);
             await Store("Alpha");
-            _IoC.RegisterSingleton<IBugReporterService>(new BugManager());
-            var export = Open<ImportExportViewModel>();
+            var export = await Open<ImportExportViewModel>();
             export.ExportDatabaseCommand.Execute(null);
             await Until(() => Directory.GetFiles(logs, "analyzer_*.zip").Length == 1 && !export.Busy);
 
             // The program on an empty archive.
-            IMemoriesService empty = new MemoriesService(new MemoriesRepository(new SaveSelected(Directory.CreateTempSubdirectory().FullName)), new PrefService());
-            DependencyService.RegisterSingleton(empty);
-            _IoC.RegisterSingleton(empty);
-            var import = Open<ImportExportViewModel>();
+            IMemoriesService empty = NewArchive();
+            var import = await Open<ImportExportViewModel>();
             import.ImportPathWin = Directory.GetFiles(logs, "analyzer_*.zip").Single();
             import.ImportDatabaseCommand.Execute(import.RestoreStrategy);
             await Until(() => !import.Busy && empty.GetAllMemories().Result.Count == 1);

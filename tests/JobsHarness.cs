@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
+using AASW15.Functions;
 using AASW15.Interfaces;
 using AASW15.Models;
 using AASW15.Repositories;
@@ -17,9 +17,11 @@ using AccountServer;
 using AnalyzerDevice;
 using ApiService.Utility;
 using CommunityToolkit.Mvvm.Messaging;
+using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Report;
 using Microsoft.Maui.Controls;
 using MITEVEX.ACL;
+using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Core;
 using MITEVEX.VCom;
 using MvvmCross;
@@ -42,8 +44,9 @@ namespace AASW17.Tests
     /// The program as 004 App, Setup, CoreApp and AppStart join it, with 004's own non-WPF classes:
     /// Setup.InitializeFirstChance's registrations, CoreApp.Initialize, AppStart to RootViewModel. In
     /// place of what needs WPF: the presenter (the shown view models, appearing as a view shows
-    /// them) and UIDialog's prompts (answered from a queue). The analyzer stand-in is handed out by
-    /// the IVComFactory; the sign-in stand-in runs on 127.0.0.1 and the API root points at it.
+    /// them), UIDialog's prompts (answered with Answer) and the share dialogs (Sharer). The analyzer
+    /// stand-in is handed out by the IVComFactory; the sign-in stand-in runs on 127.0.0.1 and the
+    /// API root points at it. Each test class starts each test with NewRun and ends it with End.
     /// </summary>
     static class JobsHarness
     {
@@ -58,6 +61,8 @@ namespace AASW17.Tests
 
         public static readonly Dialog Dialog = new Dialog();
 
+        public static readonly Sharer Sharer = new Sharer();
+
         public const uint SERIAL_NUMBER = 12345678;
 
         /// <summary>The preferences' folder, one a test run, so runs side by side don't share it.</summary>
@@ -65,6 +70,12 @@ namespace AASW17.Tests
 
         /// <summary>The analyzer on the link the program opens next.</summary>
         public static AnalyzerDeviceVCom Analyzer { get; set; } = new AnalyzerDeviceVCom(AnalyzerState.K2(SERIAL_NUMBER));
+
+        /// <summary>
+        /// A J1 analyzer on the USB network (a device) while set: found on this machine; its update
+        /// gets the firmware file's first byte, size in MB and extension length.
+        /// </summary>
+        public static TaskCompletionSource<byte[]> J1Update { get; set; }
 
         public static T Resolve<T>() where T : class => Mvx.IoCProvider.Resolve<T>();
 
@@ -84,10 +95,7 @@ namespace AASW17.Tests
                 setup.InitializeSecondary();
                 _Ioc = Mvx.IoCProvider;
                 var start = Mvx.IoCProvider.Resolve<IMvxAppStart>();
-                // The session the view models build on first use (BaseContentViewModel), built here
-                // because DependencyService keeps one another test class registered.
-                DependencyService.RegisterSingleton<ISessionService>(new SessionService(DependencyService.Get<IMessenger>(), DependencyService.Get<IMemoriesService>(),
-                    DependencyService.Get<IPrefService>(), DependencyService.Get<IUtilInfo>(), DependencyService.Get<IUIDialog>(), DependencyService.Get<IVComService>(), DependencyService.Get<IVComFactory>()));
+                NewSession();
                 start.StartAsync().GetAwaiter().GetResult();
             }
         }
@@ -95,12 +103,102 @@ namespace AASW17.Tests
         /// <summary>The session the view models share.</summary>
         public static ISessionService Session => DependencyService.Get<ISessionService>();
 
-        /// <summary>Opens a page the way the menus do (by its view model's route) and gives its view model.</summary>
-        public static async Task<T> Open<T>() where T : class, IMvxViewModel
+        /// <summary>
+        /// The session the view models build on first use (BaseContentViewModel), built here on the
+        /// archive registered last, because DependencyService keeps the one of the test before.
+        /// </summary>
+        static void NewSession()
+        {
+            DependencyService.RegisterSingleton<ISessionService>(new SessionService(DependencyService.Get<IMessenger>(), DependencyService.Get<IMemoriesService>(),
+                DependencyService.Get<IPrefService>(), DependencyService.Get<IUtilInfo>(), DependencyService.Get<IUIDialog>(), DependencyService.Get<IVComService>(), DependencyService.Get<IVComFactory>()));
+        }
+
+        /// <summary>
+        /// A test's own run of the started program: what the test before left ended (End), an empty
+        /// archive in a folder of its own (002's SaveSelected where SaveW10 keeps the user's), a new
+        /// session on it, a K2 analyzer stand-in on the link, the languages as CoreApp starts them,
+        /// no prompt and nothing shared yet. Gives the archive.
+        /// </summary>
+        public static IMemoriesService NewRun()
+        {
+            StartProgram();
+            End();
+            Analyzer = new AnalyzerDeviceVCom(AnalyzerState.K2(SERIAL_NUMBER));
+            J1Update = null;
+            var archive = NewArchive();
+            NewSession();
+            StartLanguages();
+            Dialog.Clear();
+            Sharer.Clear();
+            return archive;
+        }
+
+        /// <summary>An empty archive in a folder of its own, where Setup registers the archive.</summary>
+        public static IMemoriesService NewArchive()
+        {
+            ISave saver = new SaveSelected(Directory.CreateTempSubdirectory().FullName);
+            IMemoriesService memories = new MemoriesService(new MemoriesRepository(saver), Resolve<IPrefService>());
+            DependencyService.RegisterSingleton(saver);
+            DependencyService.RegisterSingleton(memories);
+            Mvx.IoCProvider.RegisterSingleton(saver);
+            Mvx.IoCProvider.RegisterSingleton(memories);
+            return memories;
+        }
+
+        /// <summary>Pages closed, signed out, the analyzer unpaired, its link closed and its data gone, so nothing of a test runs on into the next.</summary>
+        public static void End()
+        {
+            Screen.CloseAll();
+            Session?.Unpair();
+            Session?.Logout(true);
+            Resolve<IVComService>().AnalyzerServiceStop(0, true).GetAwaiter().GetResult();
+            AnalyzerDataProvider.AnalyzerData = null;
+        }
+
+        /// <summary>CoreApp.Initialize's languages, on the stored language.</summary>
+        public static void StartLanguages()
+        {
+            var langs = new[] { e_Languages.Italian, e_Languages.English, e_Languages.French, e_Languages.German, e_Languages.Russian, e_Languages.Spanish, e_Languages.Portoguese };
+            LanguageManager.Instance.Init(Resolve<IPrefService>().Get<Prefs.APP_LANGUAGE_OVERRIDE>(System.Globalization.CultureInfo.CurrentCulture.Name, false), langs.Select(l => new Language(l)).ToList(), "");
+        }
+
+        /// <summary>Opens a page the way the menus do (by its view model's route, the parameter as "extra") and gives its view model once initialized.</summary>
+        public static async Task<T> Open<T>(object extra = null, string route = null) where T : class, IMvxViewModel
+        {
+            var parameters = extra == null ? null : new Dictionary<string, object> { { "extra", extra } };
+            var vm = await Shown<T>(() => Resolve<IShellNavigationService>().NavigateToAsync(route ?? typeof(T).Name, parameters));
+            await vm.InitializeTask.Task;
+            return vm;
+        }
+
+        /// <summary>The page of that view model that `act` shows.</summary>
+        public static async Task<T> Shown<T>(Func<Task> act) where T : class, IMvxViewModel
         {
             int before = Screen.Shown.Length;
-            await Resolve<IShellNavigationService>().NavigateToAsync(typeof(T).Name);
+            await act();
             return await Screen.Next<T>(before);
+        }
+
+        /// <summary>
+        /// Signed in with the analyzer paired (COM7): home (MainDetail, opened with the paired device)
+        /// bootstraps it; done when the session pings it.
+        /// </summary>
+        public static async Task<MainDetailViewModel> Home()
+        {
+            var prefs = Resolve<IPrefService>();
+            prefs.Set<Prefs.API_LOGIN_TOKEN_ACC>("id-token");
+            prefs.Set<Prefs.API_LOGIN_TOKEN_REF>("refresh-token");
+            prefs.Set<Prefs.PAIRED_DEVICE_SCAN_NAME>("COM7");
+            var home = await Open<MainDetailViewModel>(AASW15.Models.Device.CreateFromScanInfo("COM7"));
+            await Until(() => Session.Stage == e_SessionStage.Pinging, "analyzer pinged");
+            return home;
+        }
+
+        public static async Task Until(Func<bool> done, string what = null)
+        {
+            for (int i = 0; i < 600 && !done(); i++)
+                await Task.Delay(50);
+            Assert.True(done(), what);
         }
 
         /// <summary>
@@ -151,9 +249,9 @@ namespace AASW17.Tests
             IMemoriesService oMemoriesService = new MemoriesService((IMemoriesRepository)new MemoriesRepository(oSaver), oPrefService);
             ISystemInfo oSystemInfo = new SystemInfo();
             IUtilInfo oUtilInfo = new Windows10UtilInfo();
-            IShare oShare = new ShareW10();
+            IShare oShare = JobsHarness.Sharer;
             IUIDialog oUIDialog = JobsHarness.Dialog;
-            AASW15.Report.IShareService oShareW10 = new ShareServiceW10();
+            AASW15.Report.IShareService oShareW10 = JobsHarness.Sharer;
             IMvxMessenger oMessenger = new MvxMessengerHub();
             IMessenger oCommunityMessenger = new WeakReferenceMessenger();
             MvxPresentationHint oPresentationHint = new MvxHamburgerTogglePresentationHint();
@@ -205,7 +303,8 @@ namespace AASW17.Tests
             iocProvider.RegisterSingleton(oMainThreadMvxFinder);
             iocProvider.RegisterSingleton(oReportService);
 
-            // A first start: nobody signed in, no analyzer paired.
+            // A first start: nobody signed in, no analyzer paired; the user reads English.
+            oPrefService.Set<AASW15.Functions.Prefs.APP_LANGUAGE_OVERRIDE>("en-US");
             oPrefService.Set<AASW15.Functions.Prefs.API_LOGIN_TOKEN_ACC>("");
             oPrefService.Set<AASW15.Functions.Prefs.API_LOGIN_TOKEN_REF>("");
             oPrefService.Set<AASW15.Functions.Prefs.PAIRED_DEVICE_SCAN_NAME>("");
@@ -249,10 +348,35 @@ namespace AASW17.Tests
 
         public AnalyzerService BuildAnalyzerService(SessionService sessionService, IVCom vcom) => null;
 
-        // No J1 on the test machine's USB network.
-        public string GetJ1AnalyzerIPFirstOrDefault() => null;
-        public Task<bool> J1AnalyzerIsConnectedViaGrpc(string ipJ1) => Task.FromResult(false);
-        public Task<bool> J1AnalyzerSoftwareUpdate(string ipJ1) => Task.FromResult(false);
+        public string GetJ1AnalyzerIPFirstOrDefault() => JobsHarness.J1Update == null ? null : "127.0.0.1";
+        public Task<bool> J1AnalyzerIsConnectedViaGrpc(string ipJ1) => Task.FromResult(JobsHarness.J1Update != null);
+        public Task<bool> J1AnalyzerSoftwareUpdate(string ipJ1)
+        {
+            var file = DependencyService.Get<ISessionService>().SoftwareUpdate.FwFile;
+            using (var f = File.OpenRead(file))
+                JobsHarness.J1Update.TrySetResult(new[] { (byte)f.ReadByte(), (byte)(f.Length / 1000000), (byte)Path.GetExtension(file).Length });
+            return Task.FromResult(true);
+        }
+    }
+
+    /// <summary>
+    /// 004's ShareW10 (shows the file in Explorer) and ShareServiceW10 (asks where to save in a
+    /// dialog): the file shared last is kept; a report goes into Dir under the name it offers.
+    /// </summary>
+    sealed class Sharer : IShare, AASW15.Report.IShareService
+    {
+        public string Shared { get; private set; }
+        public string Dir { get; private set; }
+
+        public void Clear() { Shared = null; Dir = Directory.CreateTempSubdirectory().FullName; }
+
+        public Task Share(string filePath, string contentType) { Shared = filePath; return Task.CompletedTask; }
+
+        public Task<int> ShareReportAsync(List<TabCustomer> memories, AnalyzerReportType fmt, ReportSettings settings)
+        {
+            string path = Path.Combine(Dir, memories[0].ToFileName() + "." + fmt.ToString().ToLowerInvariant());
+            return Task.FromResult(string.IsNullOrEmpty(DependencyService.Get<IReportService>().GenerateReport(memories, path, fmt, settings, out _)) ? 3 : 0);
+        }
     }
 
     /// <summary>
@@ -319,17 +443,20 @@ namespace AASW17.Tests
     sealed class Dialog : IUIDialog
     {
         readonly UIDialog _Program = new UIDialog();
-        readonly ConcurrentQueue<string> _Prompts = new ConcurrentQueue<string>();
+        readonly ConcurrentQueue<string> _Prompts = new ConcurrentQueue<string>(), _Toasts = new ConcurrentQueue<string>();
 
         /// <summary>What the user presses on a prompt (true: accept).</summary>
         public bool Answer { get; set; } = true;
 
-        /// <summary>Messages shown so far (prompts and toasts).</summary>
+        /// <summary>Messages shown so far: prompts, toasts.</summary>
         public string[] Prompts => _Prompts.ToArray();
+        public string[] Toasts => _Toasts.ToArray();
+
+        public void Clear() { _Prompts.Clear(); _Toasts.Clear(); }
 
         public Task<bool> PromptDisplayOnMainThread(AlertMessage message) { _Prompts.Enqueue(message.Message); return Task.FromResult(Answer); }
         public void PromptDisplayNonBlocking(AlertMessage message) => _Prompts.Enqueue(message.Message);
-        public void PromptToast(string message) => _Prompts.Enqueue(message);
+        public void PromptToast(string message) => _Toasts.Enqueue(message);
 
         public void SetPopup(IBasePopup pop) => _Program.SetPopup(pop);
         public Task OpenBrowserAsync(string url) => Task.CompletedTask;

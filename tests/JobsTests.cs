@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Threading.Tasks;
 using AASW15.Functions;
 using EllaLio.Core.Data.Analyzer;
@@ -11,7 +10,6 @@ using ApiService.Extensions;
 using ApiService.Models;
 using ApiService.Utility;
 using MITEVEX.ACL;
-using AASW15.Models;
 using MITEVEX.Lang.Core;
 using MvvmCross.ViewModels;
 using Xunit;
@@ -23,26 +21,9 @@ namespace AASW17.Tests
     /// </summary>
     public class JobsTests : IDisposable
     {
-        public JobsTests()
-        {
-            JobsHarness.StartProgram();
-            JobsHarness.Session.Logout(true);
-        }
+        public JobsTests() => JobsHarness.NewRun();
 
-        /// <summary>Pages closed, signed out and the analyzer link closed, so nothing of this job runs on into the next.</summary>
-        public void Dispose()
-        {
-            JobsHarness.Screen.CloseAll();
-            JobsHarness.Session?.Logout(true);
-            JobsHarness.Resolve<IVComService>().AnalyzerServiceStop(0, true).GetAwaiter().GetResult();
-        }
-
-        static async Task Until(Func<bool> done, string what)
-        {
-            for (int i = 0; i < 400 && !done(); i++)
-                await Task.Delay(50);
-            Assert.True(done(), what);
-        }
+        public void Dispose() => JobsHarness.End();
 
         // 1. Start -------------------------------------------------------------------------------
 
@@ -63,11 +44,9 @@ namespace AASW17.Tests
 
             await JobsHarness.Screen.Next<RootViewModel>(before);
             var home = await JobsHarness.Screen.Next<MainDetailViewModel>(before);
-            await Until(() => home.IsBootstrapped && AnalyzerDataProvider.AnalyzerData?.SerialNumber == JobsHarness.SERIAL_NUMBER, "analyzer connected");
+            await JobsHarness.Until(() => home.IsBootstrapped && AnalyzerDataProvider.AnalyzerData?.SerialNumber == JobsHarness.SERIAL_NUMBER, "analyzer connected");
             return home;
         }
-
-        static void SignOut() => JobsHarness.Session.Logout(true);
 
         /// <summary>
         /// A user signed in with a paired analyzer starts on the analyzer's home page, which connects
@@ -76,11 +55,7 @@ namespace AASW17.Tests
         [Fact]
         public async Task Job01_StartSignedInAndPairedGoesHomeAndConnects()
         {
-            try
-            {
-                await ConnectedHome();
-            }
-            finally { SignOut(); }
+            await ConnectedHome();
         }
 
         // 21. About -------------------------------------------------------------------------------
@@ -94,7 +69,7 @@ namespace AASW17.Tests
 
             about.UnlockCommand.Execute(null);
 
-            Assert.Contains(LanguageManager.Instance[858], JobsHarness.Dialog.Prompts);
+            Assert.Contains(LanguageManager.Instance[858], JobsHarness.Dialog.Toasts);
             Assert.Equal(LanguageManager.Instance[855], about.LicenseLevelCurrent);
             Assert.False(LicenseLevelManager.Instance.IsRetailerOrMore);
             Assert.Equal("", JobsHarness.Resolve<IPrefService>().Get<Prefs.APP_LICENSE_KEY>(""));
@@ -116,19 +91,12 @@ namespace AASW17.Tests
             login.UserPassword = account.password;
             int prompts = JobsHarness.Dialog.Prompts.Length;
             login.LoginUserCommand.Execute(null);
-            await Until(() => JobsHarness.Dialog.Prompts.Length > prompts, "missing e-mail prompt");
+            await JobsHarness.Until(() => JobsHarness.Dialog.Prompts.Length > prompts, "missing e-mail prompt");
             Assert.False(JobsHarness.Session.IsLogged);
 
             login.UserEmail = account.email;
             login.LoginUserCommand.Execute(null);
-            try
-            {
-                await Until(() => JobsHarness.Session.IsLogged, "signed in");
-            }
-            finally
-            {
-                JobsHarness.Session.Logout(true);
-            }
+            await JobsHarness.Until(() => JobsHarness.Session.IsLogged, "signed in");
         }
 
 
