@@ -32,7 +32,8 @@ namespace MITEVEX.VCom
             {
                 return e_VComLayer.GrpcOverBle;
             }
-            else if (ns.StartsWith("192"))
+            // A J1 is reached at its network address: its USB network's "192..." or any IPv4 address.
+            else if (ns.StartsWith("192") || (ns.Split('.').Length == 4 && System.Net.IPAddress.TryParse(ns, out _)))
             {
                 return e_VComLayer.Grpc;
             }

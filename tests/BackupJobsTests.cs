@@ -1,0 +1,95 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using AASW15.Functions;
+using AASW15.Interfaces;
+using AASW15.Services;
+using AASW15.ViewModels;
+using AASW17.Interfaces;
+using CommunityToolkit.Mvvm.Messaging;
+using Google.Protobuf;
+using J1Analyzer;
+using Microsoft.Maui.Controls;
+using sw.j1grpc;
+using Xunit;
+
+namespace AASW17.Tests
+{
+    /// <summary>
+    /// Issue 13 job 7, backups list and restore: a J1 analyzer (stand-in) paired over gRPC through
+    /// 004's VComFactory, VComGrpc and JGrpcAnalyzerService, in the program JobsHarness starts.
+    /// </summary>
+    public class BackupJobsTests
+    {
+        static async Task Until(Func<bool> done, string what)
+        {
+            for (int i = 0; i < 200 && !done(); i++)
+                await Task.Delay(50);
+            Assert.True(done(), what);
+        }
+
+        static ByteString Text(string s) => ByteString.CopyFromUtf8(s);
+
+        /// <summary>
+        /// The full pairing backs the analyzer's archive up into the backup folder; the backups page
+        /// lists it (not another analyzer's backup there) and restores it into the emptied analyzer,
+        /// each record under its new parent.
+        /// </summary>
+        [Fact]
+        public async Task Job07_PairingBacksUpTheJ1AndTheBackupsPageRestoresIt()
+        {
+            JobsHarness.StartProgram();
+            var state = new J1AnalyzerState("20261213");
+            var cliente = state.Clienti.Create(new Cliente { Ragionesociale = Text("Rossi spa") });
+            var sito = state.Siti.Create(new Sito { ClienteId = cliente.ClienteId, Nomegeneratore = Text("Boiler 1") });
+            var test = state.Interventi.Create(new Intervento { SitoId = sito.SitoId, Note = Text("Yearly check") });
+            state.Analyses.Create(new Analysis { InterventoId = test.InterventoId, Numero = 1, Strct = ByteString.CopyFrom(1, 2, 3) });
+            string folder = Directory.CreateTempSubdirectory().FullName;
+            File.WriteAllBytes(Path.Combine(folder, "J1_99999999_20260101_120000_4.zip"), new byte[0]);
+
+            var programSession = DependencyService.Get<ISessionService>();
+            var (enabled, path) = (PrefProvider.Instance.BackupEnabled, PrefProvider.Instance.BackupFullPath);
+            var session = new SessionService(DependencyService.Get<IMessenger>(), DependencyService.Get<IMemoriesService>(), DependencyService.Get<IPrefService>(),
+                DependencyService.Get<IUtilInfo>(), DependencyService.Get<IUIDialog>(), new VComService(), new VComFactory());
+            await using var analyzer = new J1AnalyzerServer(state);
+            await analyzer.StartAsync();
+            try
+            {
+                PrefProvider.Instance.BackupEnabled = true;
+                PrefProvider.Instance.BackupFullPath = folder;
+                DependencyService.RegisterSingleton<ISessionService>(session);
+
+                Assert.Equal((true, true), await session.Bootstrap(AASW15.Models.Device.CreateFromScanInfo(J1AnalyzerServer.ADDRESS), false, false));
+                Assert.Equal(2, Directory.GetFiles(folder, "*.zip").Length);
+
+                var page = await JobsHarness.Open<BackupListViewModel>();
+                await Until(() => page.Backups.Count > 0, "backups listed");
+                var backup = Assert.Single(page.Backups);
+                Assert.Equal(1, backup.ElementsCount);
+
+                state.ClearArchive();
+                page.BackupSelected = backup;
+                page.RestoreItemCommand.Execute(null);
+                await Until(() => state.Analyses.All().Count > 0, "backup restored");
+
+                var c = Assert.Single(state.Clienti.All());
+                Assert.Equal("Rossi spa", c.Ragionesociale.ToStringUtf8());
+                var s = Assert.Single(state.Siti.Where(x => x.ClienteId == c.ClienteId));
+                Assert.Equal("Boiler 1", s.Nomegeneratore.ToStringUtf8());
+                var i = Assert.Single(state.Interventi.Where(x => x.SitoId == s.SitoId));
+                Assert.Equal("Yearly check", i.Note.ToStringUtf8());
+                var a = Assert.Single(state.Analyses.Where(x => x.InterventoId == i.InterventoId));
+                Assert.Equal(new byte[] { 1, 2, 3 }, a.Strct.ToByteArray());
+            }
+            finally
+            {
+                session.Stop(nameof(BackupJobsTests), true);
+                JobsHarness.Screen.CloseAll();
+                DependencyService.RegisterSingleton(programSession);
+                PrefProvider.Instance.BackupEnabled = enabled;
+                PrefProvider.Instance.BackupFullPath = path;
+            }
+        }
+    }
+}
