@@ -89,6 +89,7 @@ namespace AASW17.Tests
                 DependencyService.RegisterSingleton(programSession);
                 PrefProvider.Instance.BackupEnabled = enabled;
                 PrefProvider.Instance.BackupFullPath = path;
+                Directory.Delete(folder, true);
             }
         }
     }
