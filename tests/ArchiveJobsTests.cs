@@ -88,7 +88,6 @@ namespace AASW17.Tests
             var stored = await Store("Alpha");
             var edit = await Open<AnalysisEditViewModel>(new AnalysisEditInfo(stored.Id, true, false, false));
             await Until(() => edit.SlotName == "Alpha" && edit.Samples.Count == 1);
-            await Task.Delay(500);  // the page loads the analysis again once its view appeared (BaseContentViewModel.OnAppeared)
             edit.SlotName = "Alpha 2";
             await edit.SaveCommand.ExecuteAsync(true);
             await Until(() => _Memories.GetMemoryAndSamples(stored.Id.Value).Result.Name == "Alpha 2");

@@ -171,12 +171,17 @@ namespace AASW17.Tests
             return vm;
         }
 
-        /// <summary>The page of that view model that `act` shows.</summary>
+        /// <summary>
+        /// The page of that view model that `act` shows, once it loaded again as its view appeared
+        /// (BaseContentViewModel.OnAppeared), as a user finds it.
+        /// </summary>
         public static async Task<T> Shown<T>(Func<Task> act) where T : class, IMvxViewModel
         {
             int before = Screen.Shown.Length;
             await act();
-            return await Screen.Next<T>(before);
+            var vm = await Screen.Next<T>(before);
+            await Task.Delay(200);
+            return vm;
         }
 
         /// <summary>
@@ -396,13 +401,18 @@ namespace AASW17.Tests
 
         public IMvxViewModel[] Shown { get { lock (_Shown) return _Shown.ToArray(); } }
 
-        public Task<bool> ShowViewModel(MvxViewModelRequest request)
+        /// <summary>
+        /// The view appears once its view model is loaded: the view model loads again then
+        /// (BaseContentViewModel.OnAppeared), after the first load as on the one UI thread.
+        /// </summary>
+        public async Task<bool> ShowViewModel(MvxViewModelRequest request)
         {
             var vm = ((MvxViewModelInstanceRequest)request).ViewModelInstance;
             lock (_Shown) _Shown.Add(vm);
             vm.ViewAppearing();
+            await (vm.InitializeTask?.Task ?? Task.CompletedTask);
             vm.ViewAppeared();
-            return Task.FromResult(true);
+            return true;
         }
 
         public Task<bool> ChangePresentation(MvxPresentationHint hint) => Task.FromResult(true);

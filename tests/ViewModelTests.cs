@@ -22,7 +22,6 @@ namespace AASW17.Tests
             await memories.SaveCustomer(new TabCustomer { Family = e_AnalyzerType.J1, Name = "Rossi" });
 
             var vm = await Open<CustomerListViewModel>();
-            await Until(() => !vm.Busy);
 
             Assert.Equal("Rossi", Assert.Single(vm.Customers).Name);
             Assert.False(vm.CustomersIsEmpty);
