@@ -215,7 +215,6 @@ namespace AASW17.Tests
                 _Prefs.Set<Prefs.APP_LANGUAGE_OVERRIDE>(language);
                 _Prefs.Set<Prefs.APP_REPORT_BANNER_PATH>(oldBanner);
                 PrefProvider.Instance.BackupFullPath = oldBackup;
-                StartLanguages();
             }
         }
     }
