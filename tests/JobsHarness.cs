@@ -344,8 +344,9 @@ namespace AASW17.Tests
     }
 
     /// <summary>
-    /// The program's IVComFactory for the analyzer stand-in on the serial link (VComFactory, which builds
-    /// the other links, is out of the build with JGrpcAnalyzerService); VComService builds its K service.
+    /// The program's IVComFactory with the analyzer stand-in on the serial link (004's VComFactory builds
+    /// WPF-free links too, but a real port); VComService builds its K service. The J1 on the USB network
+    /// answers the update call when J1Update is set.
     /// </summary>
     sealed class AnalyzerVComFactory : IVComFactory
     {
