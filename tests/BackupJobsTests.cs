@@ -22,13 +22,6 @@ namespace AASW17.Tests
     /// </summary>
     public class BackupJobsTests
     {
-        static async Task Until(Func<bool> done, string what)
-        {
-            for (int i = 0; i < 200 && !done(); i++)
-                await Task.Delay(50);
-            Assert.True(done(), what);
-        }
-
         static ByteString Text(string s) => ByteString.CopyFromUtf8(s);
 
         /// <summary>
@@ -39,7 +32,7 @@ namespace AASW17.Tests
         [Fact]
         public async Task Job07_PairingBacksUpTheJ1AndTheBackupsPageRestoresIt()
         {
-            JobsHarness.StartProgram();
+            JobsHarness.NewRun();
             var state = new J1AnalyzerState("20261213");
             var cliente = state.Clienti.Create(new Cliente { Ragionesociale = Text("Rossi spa") });
             var sito = state.Siti.Create(new Sito { ClienteId = cliente.ClienteId, Nomegeneratore = Text("Boiler 1") });
@@ -48,7 +41,6 @@ namespace AASW17.Tests
             string folder = Directory.CreateTempSubdirectory().FullName;
             File.WriteAllBytes(Path.Combine(folder, "J1_99999999_20260101_120000_4.zip"), new byte[0]);
 
-            var programSession = DependencyService.Get<ISessionService>();
             var (enabled, path) = (PrefProvider.Instance.BackupEnabled, PrefProvider.Instance.BackupFullPath);
             var session = new SessionService(DependencyService.Get<IMessenger>(), DependencyService.Get<IMemoriesService>(), DependencyService.Get<IPrefService>(),
                 DependencyService.Get<IUtilInfo>(), DependencyService.Get<IUIDialog>(), new VComService(), new VComFactory());
@@ -64,14 +56,14 @@ namespace AASW17.Tests
                 Assert.Equal(2, Directory.GetFiles(folder, "*.zip").Length);
 
                 var page = await JobsHarness.Open<BackupListViewModel>();
-                await Until(() => page.Backups.Count > 0, "backups listed");
+                await JobsHarness.Until(() => page.Backups.Count > 0, "backups listed");
                 var backup = Assert.Single(page.Backups);
                 Assert.Equal(1, backup.ElementsCount);
 
                 state.ClearArchive();
                 page.BackupSelected = backup;
                 page.RestoreItemCommand.Execute(null);
-                await Until(() => state.Analyses.All().Count > 0, "backup restored");
+                await JobsHarness.Until(() => state.Analyses.All().Count > 0, "backup restored");
 
                 var c = Assert.Single(state.Clienti.All());
                 Assert.Equal("Rossi spa", c.Ragionesociale.ToStringUtf8());
@@ -85,8 +77,7 @@ namespace AASW17.Tests
             finally
             {
                 session.Stop(nameof(BackupJobsTests), true);
-                JobsHarness.Screen.CloseAll();
-                DependencyService.RegisterSingleton(programSession);
+                JobsHarness.End();
                 PrefProvider.Instance.BackupEnabled = enabled;
                 PrefProvider.Instance.BackupFullPath = path;
                 Directory.Delete(folder, true);

@@ -49,10 +49,10 @@ namespace J1Analyzer
 
         public AddressDetails InfoService { get; set; } = new AddressDetails();
 
-        public Table<Cliente> Clienti { get; } = new Table<Cliente>(c => c.ClienteId, (c, id) => c.ClienteId = id);
-        public Table<Sito> Siti { get; } = new Table<Sito>(s => s.SitoId, (s, id) => s.SitoId = id);
-        public Table<Intervento> Interventi { get; } = new Table<Intervento>(i => i.InterventoId, (i, id) => i.InterventoId = id);
-        public Table<Analysis> Analyses { get; } = new Table<Analysis>(a => a.AnalysisId, (a, id) => a.AnalysisId = id);
+        public Table<Cliente> Clienti { get; } = new Table<Cliente>((c, id) => c.ClienteId = id);
+        public Table<Sito> Siti { get; } = new Table<Sito>((s, id) => s.SitoId = id);
+        public Table<Intervento> Interventi { get; } = new Table<Intervento>((i, id) => i.InterventoId = id);
+        public Table<Analysis> Analyses { get; } = new Table<Analysis>((a, id) => a.AnalysisId = id);
 
         /// <summary>The archive emptied; the tables' ids go on counting.</summary>
         public void ClearArchive()
@@ -69,13 +69,11 @@ namespace J1Analyzer
     {
         readonly object _Lock = new object();
         readonly List<T> _Rows = new List<T>();
-        readonly Func<T, uint> _Id;
         readonly Action<T, uint> _SetId;
         uint _LastId;
 
-        public Table(Func<T, uint> id, Action<T, uint> setId)
+        public Table(Action<T, uint> setId)
         {
-            _Id = id;
             _SetId = setId;
         }
 
