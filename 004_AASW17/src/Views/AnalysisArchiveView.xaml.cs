@@ -45,6 +45,7 @@ namespace AASW17.Views
                 switch (e.Column.SortMemberPath)
                 {
                     case nameof(TabCustomer.DateFormatted):
+                    case nameof(TabCustomer.Date):
                         // SortDirection still holds the state before this click: unsorted or
                         // descending gives DateDesc, ascending gives DateAsc. The cases below
                         // follow the same rule.
