@@ -9,6 +9,7 @@ using AASW15.ViewModels;
 using AASW15.ViewModels.WPF;
 using AnalyzerDevice;
 using EllaLio.Core.Data.Analyzer;
+using EllaLio.Core.K0.Data.Analyzer;
 using EllaLio.Core.K2.Data.Analyzer;
 using EllaLio.Core.K6.Data.Analyzer;
 using MvvmCross.ViewModels;
@@ -147,12 +148,13 @@ namespace AASW17.Tests
         // 15. Measure lists and ticket header ---------------------------------------------------
 
         [Theory]
+        [InlineData("K0")]
         [InlineData("K2")]
         [InlineData("K6")]
         public async Task Job15_MeasureAndTicketHeaderListsWrittenToTheAnalyzer(string family)
         {
-            if (family == "K6")
-                JobsHarness.Analyzer = new AnalyzerDeviceVCom(AnalyzerState.K6(87654321));
+            if (family != "K2")
+                JobsHarness.Analyzer = new AnalyzerDeviceVCom(family == "K0" ? AnalyzerState.K0(87654321) : AnalyzerState.K6(87654321));
             await Home();
             var lists = await Open<AASW15.ViewModels.WPF.MeasuresListViewModel>(route: family + "/MeasuresListViewModel");
             lists.AvailableMeasureSelected = lists.AvailableMeasures[1];
@@ -163,7 +165,8 @@ namespace AASW17.Tests
             await lists.Save();
 
             Assert.Equal("Rossi srl", new Headers(_Device.State.ReceiptHeaders).Row0);
-            var stored = family == "K2" ? (Configuration6)new K2Configuration6(_Device.State.ConfigPages[6]) : new K6Configuration6(_Device.State.ConfigPages[6]);
+            byte[] page = _Device.State.ConfigPages[6];
+            var stored = family == "K0" ? new K0Configuration6(page) : family == "K2" ? (Configuration6)new K2Configuration6(page) : new K6Configuration6(page);
             Assert.Equal(Convert.ToByte(((dynamic)lists.AvailableMeasures[1]).Enum), stored.AnalysisList.Last(b => b != 0xFF));
             Assert.Equal(Convert.ToByte(((dynamic)lists.AvailableMeasuresReport[2]).Enum), stored.ReportList.Last(b => b != 0xFF));
             Assert.Empty(_Dialog.Prompts);

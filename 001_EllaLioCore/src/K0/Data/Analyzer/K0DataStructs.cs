@@ -31,11 +31,11 @@ public class K0DataStructs : DataStructs
     public const Int32 STRUCT_CONFIGURATION_5_UNIT_FREE_LENGTH = 13;
     public const Int32 STRUCT_CONFIGURATION_5_FREE_LENGTH = 139;
 
-    public const Int32 STRUCT_CONFIGURATION_6_ANALYSIS_LIST_LENGTH = 64;
+    public const Int32 STRUCT_CONFIGURATION_6_ANALYSIS_LIST_LENGTH = 32;
     public const Int32 STRUCT_CONFIGURATION_6_REPORT_LIST_LENGTH = 64;
     public const Int32 STRUCT_CONFIGURATION_6_PRINTER = 32;
     public const Int32 STRUCT_CONFIGURATION_6_BT_MAC_LENGTH = 6;
-    public const Int32 STRUCT_CONFIGURATION_6_FREE_LENGTH = 82;
+    public const Int32 STRUCT_CONFIGURATION_6_FREE_LENGTH = 114;
 
     /// <summary>
     /// Expected size of ANALYSIS: the K6 block (548 bytes, four named gases plus 12 free slots in
@@ -697,7 +697,7 @@ public class K0DataStructs : DataStructs
     //                     20       + 20                    74  64
     //  01  01.01  1  1  1  1  1  1  1  0                      8  01  analysis_zoom
     //  02  01.03                                              4  02  analysis_page
-    //  64  02.01-64.10  16  16  16                           64  03  analysis_list
+    //  32  02.01-32.10  16  16  16                           32  03  analysis_list
     //  64  05.01-64.10  16  16  16                           64  04  report_list
     //  32  08.01-32.08  10  10  10  2                        32  05  bt_printer_name
     //  28  08.11-08.18   6   6   6  2  1  1                  8  06  free_6
@@ -717,10 +717,10 @@ public class K0DataStructs : DataStructs
         public Byte analysis_page;                          //              // SPOT (03) - MIRROR (02)
 
         /// <summary>
-        /// Fixed-length 64-byte list, always marshalled at full length.
+        /// Fixed-length 32-byte list (K0 measures are limited to 32), always marshalled at full length.
         /// </summary>
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = STRUCT_CONFIGURATION_6_ANALYSIS_LIST_LENGTH)]
-        public Byte[] analysis_list;                        //              // size = 64
+        public Byte[] analysis_list;                        //              // size = 32
 
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = STRUCT_CONFIGURATION_6_REPORT_LIST_LENGTH)]
         public Byte[] report_list;                          //              // size = 64
