@@ -2,12 +2,14 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using AASW15.Functions;
 using AASW15.Interfaces;
 using AASW15.Models;
 using AASW15.Services;
 using AASW15.ViewModels;
 using AASW15.ViewModels.WPF;
 using AnalyzerDevice;
+using CommunityToolkit.Mvvm.Messaging;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.K0.Data.Analyzer;
 using EllaLio.Core.K2.Data.Analyzer;
@@ -132,6 +134,8 @@ namespace AASW17.Tests
         public async Task Job14_OperatorsNamedAndDeletedOnTheAnalyzer()
         {
             await Home();
+            int saved = 0;
+            Resolve<IMessenger>().Register<MessagePrefsChanged, int>(this, 0, (r, m) => saved += m.Status == MessagePrefsChanged.e_PrefStatus.OperatorsUpdated ? 1 : 0);
             var operators = await Open<OperatorsViewModel>();
             operators.Operators[0].Name = "Verdi";
             operators.Operators[1].Name = "Neri";
@@ -141,7 +145,14 @@ namespace AASW17.Tests
 
             await operators.Delete(operators.Operators[0]);
             operators.SaveCommand.Execute(null);
-            await Until(() => new Operators(_Device.State.Operators).Row0 == "Neri");
+            await Until(() => new Operators(_Device.State.Operators).Row0 == "Neri" && saved == 2);
+            // Leaving the screen saves it again: the analyzer keeps the screen's names, none lost, none doubled.
+            operators.ViewDisappearing();
+            await Until(() => saved == 3);
+            var names = new Operators(_Device.State.Operators).List.Select(o => o.Name).Where(n => n != "").ToList();
+            Assert.Equal(operators.Operators.Select(o => o.Name), names);
+            Assert.Equal("Neri", names[0]);
+            Assert.Equal(names.Distinct(), names);
             Assert.Empty(_Dialog.Prompts);
         }
 

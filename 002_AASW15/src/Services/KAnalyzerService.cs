@@ -1274,11 +1274,13 @@ namespace AASW15.Services
 
       public override async Task<bool> AnaOperatorsSet(System.Collections.ObjectModel.ObservableCollection<Operator> ops, CancellationToken cancelToken)
       {
-         // The rows take the names of the screen's list, in its order; rows past its end are emptied.
+         // The rows of a copy take the names of the screen's list, in its order; rows past its end are emptied.
+         // The screen's own operators keep their names; the copy becomes the session's once written.
+         EllaLio.Core.Data.Analyzer.Operators written = (EllaLio.Core.Data.Analyzer.Operators)_ad.Operators.Copy();
          List<string> names = ops.Select(o => o.Name).ToList();
-         for (int i = 0; i < _ad.Operators.List.Count; i++)
-            _ad.Operators.List[i].Name = i < names.Count ? names[i] : "";
-         byte[] raw = ((EllaLio.Core.Data.Analyzer.Operators)_ad.Operators).ToRawByte();
+         for (int i = 0; i < written.List.Count; i++)
+            written.List[i].Name = i < names.Count ? names[i] : "";
+         byte[] raw = written.ToRawByte();
          //2 steps
          Request req = Request.NewAsync(
             new UploadOperation(
@@ -1306,6 +1308,7 @@ namespace AASW15.Services
             if (res)
             {
                AS_I("Saved operators 2/2", "AnaOperatorsSet");
+               _ad.Operators = written;
                Messenger.Send(new MessagePrefsChanged(this, MessagePrefsChanged.e_PrefStatus.OperatorsUpdated, "SS.UpdateOperators"), 0);
                return true;
 
