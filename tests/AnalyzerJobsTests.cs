@@ -2,13 +2,16 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using AASW15.Functions;
 using AASW15.Interfaces;
 using AASW15.Models;
 using AASW15.Services;
 using AASW15.ViewModels;
 using AASW15.ViewModels.WPF;
 using AnalyzerDevice;
+using CommunityToolkit.Mvvm.Messaging;
 using EllaLio.Core.Data.Analyzer;
+using EllaLio.Core.K0.Data.Analyzer;
 using EllaLio.Core.K2.Data.Analyzer;
 using EllaLio.Core.K6.Data.Analyzer;
 using MvvmCross.ViewModels;
@@ -131,6 +134,8 @@ namespace AASW17.Tests
         public async Task Job14_OperatorsNamedAndDeletedOnTheAnalyzer()
         {
             await Home();
+            int saved = 0;
+            Resolve<IMessenger>().Register<MessagePrefsChanged, int>(this, 0, (r, m) => saved += m.Status == MessagePrefsChanged.e_PrefStatus.OperatorsUpdated ? 1 : 0);
             var operators = await Open<OperatorsViewModel>();
             operators.Operators[0].Name = "Verdi";
             operators.Operators[1].Name = "Neri";
@@ -140,19 +145,27 @@ namespace AASW17.Tests
 
             await operators.Delete(operators.Operators[0]);
             operators.SaveCommand.Execute(null);
-            await Until(() => new Operators(_Device.State.Operators).Row0 == "Neri");
+            await Until(() => new Operators(_Device.State.Operators).Row0 == "Neri" && saved == 2);
+            // Leaving the screen saves it again: the analyzer keeps the screen's names, none lost, none doubled.
+            operators.ViewDisappearing();
+            await Until(() => saved == 3);
+            var names = new Operators(_Device.State.Operators).List.Select(o => o.Name).Where(n => n != "").ToList();
+            Assert.Equal(operators.Operators.Select(o => o.Name), names);
+            Assert.Equal("Neri", names[0]);
+            Assert.Equal(names.Distinct(), names);
             Assert.Empty(_Dialog.Prompts);
         }
 
         // 15. Measure lists and ticket header ---------------------------------------------------
 
         [Theory]
+        [InlineData("K0")]
         [InlineData("K2")]
         [InlineData("K6")]
         public async Task Job15_MeasureAndTicketHeaderListsWrittenToTheAnalyzer(string family)
         {
-            if (family == "K6")
-                JobsHarness.Analyzer = new AnalyzerDeviceVCom(AnalyzerState.K6(87654321));
+            if (family != "K2")
+                JobsHarness.Analyzer = new AnalyzerDeviceVCom(family == "K0" ? AnalyzerState.K0(87654321) : AnalyzerState.K6(87654321));
             await Home();
             var lists = await Open<AASW15.ViewModels.WPF.MeasuresListViewModel>(route: family + "/MeasuresListViewModel");
             lists.AvailableMeasureSelected = lists.AvailableMeasures[1];
@@ -163,7 +176,8 @@ namespace AASW17.Tests
             await lists.Save();
 
             Assert.Equal("Rossi srl", new Headers(_Device.State.ReceiptHeaders).Row0);
-            var stored = family == "K2" ? (Configuration6)new K2Configuration6(_Device.State.ConfigPages[6]) : new K6Configuration6(_Device.State.ConfigPages[6]);
+            byte[] page = _Device.State.ConfigPages[6];
+            var stored = family == "K0" ? new K0Configuration6(page) : family == "K2" ? (Configuration6)new K2Configuration6(page) : new K6Configuration6(page);
             Assert.Equal(Convert.ToByte(((dynamic)lists.AvailableMeasures[1]).Enum), stored.AnalysisList.Last(b => b != 0xFF));
             Assert.Equal(Convert.ToByte(((dynamic)lists.AvailableMeasuresReport[2]).Enum), stored.ReportList.Last(b => b != 0xFF));
             Assert.Empty(_Dialog.Prompts);
