@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using ApiService.Utility;
 using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Core;
 using Serilog.Events;
@@ -41,6 +43,11 @@ namespace AASW17.Tests
                 LanguageManager.Instance.ChangeLanguage(lang.ISOCodeShort);
                 Assert.Equal(lang.ID, LanguageManager.Instance.ID);
                 Assert.Equal(LangConsts.HshCustomTranslations[3007], LanguageManager.Instance[3007]);
+                // Texts read through a variable (the Start prompt), a parameter default (the
+                // analysis start prompt) and an error number (an account error).
+                foreach (var text in new[] { LanguageManager.Instance[3213], LanguageManager.Instance[3185],
+                    new ApiException(HttpStatusCode.Unauthorized, null).Message })
+                    Assert.DoesNotContain("ID NOT FOUND", text);
             }
             LanguageManager.Instance.ChangeLanguage("en");
             Assert.Equal("Yes", LanguageManager.Instance[3226]);
