@@ -51,6 +51,8 @@ namespace AASW17.Tests
             }
             LanguageManager.Instance.ChangeLanguage("en");
             Assert.Equal("Yes", LanguageManager.Instance[3226]);
+            // Both places that show 3312 do so after an upload.
+            Assert.Equal("Upload completed", LanguageManager.Instance[3312]);
         }
 
         [Fact]
