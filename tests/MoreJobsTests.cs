@@ -12,8 +12,10 @@ using AASW15.ViewModels.WPF;
 using AASW17.Interfaces;
 using CommunityToolkit.Mvvm.Messaging;
 using EllaLio.Core.Data.Analyzer;
+using EllaLio.Core.K2.Data.Analyzer;
 using MITEVEX.ACL;
 using MITEVEX.Lang.Core;
+using MITEVEX.Utility.Core;
 using Xunit;
 
 using static AASW17.Tests.JobsHarness;
@@ -37,10 +39,11 @@ namespace AASW17.Tests
         /// <summary>
         /// Paired K2 analyzer, the analysis screen opened with the PC data logger on: started, the
         /// samples go into the real-time CSV (the PC data logger's save), paused, the file holds the
-        /// rows and grows no more; the print reaches the analyzer.
+        /// rows and grows no more; the print reaches the analyzer. With the PC data logger off, each
+        /// save keeps the analyzer's live reading in its memory, which the import reads back.
         /// </summary>
         [Fact]
-        public async Task Job04_LiveAnalysisCsvRowsPausePrint()
+        public async Task Job04_LiveAnalysisCsvRowsPausePrintSave()
         {
             Assert.True((await Home()).IsBootstrapped);
             _Prefs.Set<Prefs.APP_DATALOGGER_PC>(true);
@@ -68,6 +71,17 @@ namespace AASW17.Tests
             vm.PrintCommand.Execute(null);
             await Until(() => { lock (printing) return printing.LastOrDefault() == 100; });
             Assert.Contains(41, printing);
+
+            _Prefs.Set<Prefs.APP_DATALOGGER_PC>(false);
+            var live = Utility.FromRawByte<K2DataStructs.DATA_OUTPUT>(Analyzer.State.DataOutput);
+            live.analysis.Tflue = new DataStructs.M64RAW(1234, 0);
+            Analyzer.State.DataOutput = Utility.ToRawByte(live);
+            await vm.StartPauseAnalysisCommand.ExecuteAsync(settings);
+            await vm.StartPauseAnalysisCommand.ExecuteAsync(settings);
+            await vm.ImportAnalysisCommand.ExecuteAsync(null);
+            var saved = await _Memories.GetMemoryAndSamples(Assert.Single(await _Memories.GetAllMemories()).Id.Value);
+            Assert.Equal(new uint[] { 1, 2 }, saved.Samples.Select(x => x.Number));
+            Assert.All(saved.Samples, x => Assert.Equal(1234, x.SampleLib.Analysis.Tflue.value));
         }
 
         // 9. J1 customer, site and intervention -----------------------------------------------------

@@ -199,7 +199,9 @@ namespace AnalyzerDevice
                 case CommandConstants.DOWNLOAD_RECORDS_FUNCTION: return DownloadRecords(req, arg12);
                 case CommandConstants.GET_CALCULATION_FUNCTION: return GetCalculation(req, data);
                 case CommandConstants.REBOOT_FUNCTION:
+                    return Reply(req, null);
                 case CommandConstants.SAVE_SAMPLE_FUNCTION:
+                    State.SaveSample(arg12);
                     return Reply(req, null);
                 case CommandConstants.DATA_LOGGER_FUNCTION:
                     State.DataLogger = (CommandConstants.e_AnalysisDataloggerCmd)arg1;

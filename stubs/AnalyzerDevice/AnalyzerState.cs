@@ -1,7 +1,8 @@
 // Stand-in for the analyzer (a device): the state a K0, K2 or K6 family analyzer keeps in its memory
 // (system info, version data, configuration pages, fuels, operators, alarms, info service,
-// sensors, memories with their samples and calculations). Every block is built with the
-// project's own K0 / K2 / K6 classes and structs and kept as the raw bytes the analyzer sends.
+// sensors, memories with their samples and calculations; a sample saved during a live analysis
+// is its live reading, DataOutput, stored in a memory). Every block is built with the project's
+// own K0 / K2 / K6 classes and structs and kept as the raw bytes the analyzer sends.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -64,6 +65,8 @@ namespace AnalyzerDevice
         private Func<byte[], MemorySlotLib> _NewRecord;
         private Func<byte[], Sample> _NewSample;
         private Func<byte[], Calculation> _NewCalculation;
+        /// <summary>Record (the plant), sample (the analysis) and calculation nodes of a live reading (DataOutput).</summary>
+        private Func<byte[], (byte[] Record, byte[] Sample, byte[] Calculation)> _NodesOfReading;
 
         /// <summary>A K2 analyzer with the given serial number, its fuel tables and no memories.</summary>
         public static AnalyzerState K2(uint serialNumber)
@@ -82,6 +85,11 @@ namespace AnalyzerDevice
             s._NewRecord = raw => new K2Record(raw);
             s._NewSample = raw => new K2Sample(raw);
             s._NewCalculation = raw => new K2Calculation(raw);
+            s._NodesOfReading = NodesOfReading<K2DataStructs.DATA_OUTPUT, K2DataStructs.RECORD, K2DataStructs.SAMPLE, K2DataStructs.CALCULATION>((live, rec, smp) =>
+            {
+                (rec.plant, smp.analysis, smp.massflow) = (live.plant, live.analysis, live.mass_flow);
+                return (rec, smp, live.calculation);
+            });
             s.Common(K2AnalyzerData.SENSORS_COUNT);
             return s;
         }
@@ -103,6 +111,11 @@ namespace AnalyzerDevice
             s._NewRecord = raw => new K0Record(raw);
             s._NewSample = raw => new K0Sample(raw);
             s._NewCalculation = raw => new K0Calculation(raw);
+            s._NodesOfReading = NodesOfReading<K0DataStructs.DATA_OUTPUT, K0DataStructs.RECORD, K0DataStructs.SAMPLE, K0DataStructs.CALCULATION>((live, rec, smp) =>
+            {
+                (rec.plant, smp.analysis) = (live.plant, live.analysis);
+                return (rec, smp, live.calculation);
+            });
             s.Common(K0AnalyzerData.SENSORS_COUNT);
             return s;
         }
@@ -124,9 +137,25 @@ namespace AnalyzerDevice
             s._NewRecord = raw => new K6Record(raw);
             s._NewSample = raw => new K6Sample(raw);
             s._NewCalculation = raw => new K6Calculation(raw);
+            s._NodesOfReading = NodesOfReading<K6DataStructs.DATA_OUTPUT, K6DataStructs.RECORD, K6DataStructs.SAMPLE, K6DataStructs.CALCULATION>((live, rec, smp) =>
+            {
+                (rec.plant, smp.analysis, smp.massflow) = (live.plant, live.analysis, live.massflow);
+                return (rec, smp, live.calculation);
+            });
             s.Common(K6AnalyzerData.SENSORS_COUNT);
             return s;
         }
+
+        /// <summary>
+        /// The nodes of a live reading in the family's structs: parts puts the reading's parts into an
+        /// empty record and sample and gives them with the reading's calculation.
+        /// </summary>
+        private static Func<byte[], (byte[], byte[], byte[])> NodesOfReading<TOutput, TRecord, TSample, TCalculation>(Func<TOutput, TRecord, TSample, (TRecord, TSample, TCalculation)> parts) => raw =>
+        {
+            (TRecord rec, TSample smp, TCalculation calc) = parts(Utility.FromRawByte<TOutput>(raw),
+                Utility.FromRawByte<TRecord>(new byte[LibSessionManager.NODE_SIZE]), Utility.FromRawByte<TSample>(new byte[LibSessionManager.NODE_SIZE]));
+            return (Utility.ToRawByte(rec), Utility.ToRawByte(smp), Utility.ToRawByte(calc));
+        };
 
         /// <summary>The blocks both families lay out alike.</summary>
         private void Common(int sensors)
@@ -228,6 +257,25 @@ namespace AnalyzerDevice
                 return false;
             m.Samples.Add((Node(node, 1), Node(_NewCalculation(new byte[LibSessionManager.NODE_SIZE]).ToRawByte(), 2)));
             return true;
+        }
+
+        /// <summary>
+        /// Saves the live reading (DataOutput) as the next sample, with its calculation, of the memory
+        /// with that number; a memory not there yet starts with the reading's plant.
+        /// </summary>
+        public void SaveSample(ushort number)
+        {
+            (byte[] record, byte[] sample, byte[] calculation) = _NodesOfReading(DataOutput);
+            AnalyzerMemory m = Memories.Find(x => x.Number == number);
+            if (m == null)
+            {
+                MemorySlotLib rec = _NewRecord(record);
+                rec.Number = number;
+                Memories.Add(m = new AnalyzerMemory() { Number = number, Record = Node(rec.ToRawByte(), 0) });
+            }
+            Sample smp = _NewSample(sample);
+            smp.Number = (uint)m.Samples.Count + 1;
+            m.Samples.Add((Node(smp.ToRawByte(), 1), Node(calculation, 2)));
         }
 
         /// <summary>A node of NODE_SIZE bytes whose first byte tells its kind.</summary>
