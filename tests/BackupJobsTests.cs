@@ -17,12 +17,17 @@ using Xunit;
 namespace AASW17.Tests
 {
     /// <summary>
-    /// Issue 13 job 7, backups list and restore: a J1 analyzer (stand-in) paired over gRPC through
-    /// 004's VComFactory, VComGrpc and JGrpcAnalyzerService, in the program JobsHarness starts.
+    /// Issue 13 job 7, backups list and restore, and job 15 on a J1: a J1 analyzer (stand-in) paired
+    /// over gRPC through 004's VComFactory, VComGrpc and JGrpcAnalyzerService, in the program
+    /// JobsHarness starts.
     /// </summary>
     public class BackupJobsTests
     {
         static ByteString Text(string s) => ByteString.CopyFromUtf8(s);
+
+        /// <summary>A session on 004's links, the one the pages share once registered.</summary>
+        static SessionService J1Session() => new SessionService(DependencyService.Get<IMessenger>(), DependencyService.Get<IMemoriesService>(), DependencyService.Get<IPrefService>(),
+            DependencyService.Get<IUtilInfo>(), DependencyService.Get<IUIDialog>(), new VComService(), new VComFactory());
 
         /// <summary>
         /// The full pairing backs the analyzer's archive up into the backup folder; the backups page
@@ -42,8 +47,7 @@ namespace AASW17.Tests
             File.WriteAllBytes(Path.Combine(folder, "J1_99999999_20260101_120000_4.zip"), new byte[0]);
 
             var (enabled, path) = (PrefProvider.Instance.BackupEnabled, PrefProvider.Instance.BackupFullPath);
-            var session = new SessionService(DependencyService.Get<IMessenger>(), DependencyService.Get<IMemoriesService>(), DependencyService.Get<IPrefService>(),
-                DependencyService.Get<IUtilInfo>(), DependencyService.Get<IUIDialog>(), new VComService(), new VComFactory());
+            var session = J1Session();
             await using var analyzer = new J1AnalyzerServer(state);
             await analyzer.StartAsync();
             try
@@ -81,6 +85,42 @@ namespace AASW17.Tests
                 PrefProvider.Instance.BackupEnabled = enabled;
                 PrefProvider.Instance.BackupFullPath = path;
                 Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>
+        /// The measure lists screen of the paired J1: a measure and the report left out and the
+        /// ticket header saved are what the J1 keeps.
+        /// </summary>
+        [Fact]
+        public async Task Job15_J1MeasureAndReportListsAndTicketHeaderKeptByTheJ1()
+        {
+            JobsHarness.NewRun();
+            var state = new J1AnalyzerState("20261213");
+            var session = J1Session();
+            await using var analyzer = new J1AnalyzerServer(state);
+            await analyzer.StartAsync();
+            try
+            {
+                DependencyService.RegisterSingleton<ISessionService>(session);
+                Assert.Equal((true, true), await session.Bootstrap(AASW15.Models.Device.CreateFromScanInfo(J1AnalyzerServer.ADDRESS), false, false));
+                var lists = await JobsHarness.Open<AASW15.ViewModels.WPF.MeasuresListViewModel>(route: "J1/MeasuresListViewModel");
+                lists.LoadedMeasureSelected = lists.LoadedMeasures[1];
+                lists.DeleteCommand.Execute(null);
+                lists.LoadedMeasureReportSelected = lists.LoadedMeasuresReport[0];
+                lists.DeleteReportCommand.Execute(null);
+                lists.ScontrinoFull = "Rossi spa";
+                await lists.Save();
+
+                Assert.Equal(new[] { MeasureType.O2 }, state.Measures.List.Where(m => m.Enable).Select(m => m.Id));
+                Assert.DoesNotContain(state.Reports.List, r => r.Enable);
+                Assert.Equal("Rossi spa", state.Config.PrinterConfig.Header);
+                Assert.Empty(JobsHarness.Dialog.Prompts);
+            }
+            finally
+            {
+                session.Stop(nameof(BackupJobsTests), true);
+                JobsHarness.End();
             }
         }
     }

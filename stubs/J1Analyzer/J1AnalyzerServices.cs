@@ -1,7 +1,8 @@
 // Stand-in for the J1 analyzer's gRPC services (a device): the Analyzer, Printer and DB calls that
-// the J1 session's pairing (JAnalyzerService.Bootstrap and what the session runs after it) and the
-// backups (JGrpcAnalyzerService BackupArchiveFull / BackupArchiveRestore) make, answered from
-// J1AnalyzerState. Every other call answers Unimplemented (the generated bases' default).
+// the J1 session's pairing (JAnalyzerService.Bootstrap and what the session runs after it), the
+// backups (JGrpcAnalyzerService BackupArchiveFull / BackupArchiveRestore), the measure lists and
+// ticket header screen (J1 MeasuresListViewModel) make, answered from J1AnalyzerState. Every other
+// call answers Unimplemented (the generated bases' default).
 using System.Linq;
 using System.Threading.Tasks;
 using Google.Protobuf.WellKnownTypes;
@@ -33,6 +34,18 @@ namespace J1Analyzer
 
         public override Task<AnalysisDataElements> AnalysisMeasureListGet(Empty request, ServerCallContext context) => Task.FromResult(state.Measures.Clone());
 
+        public override Task<Empty> ExternalConfigSet(ExternalConfig request, ServerCallContext context)
+        {
+            state.Config = request.Clone();
+            return Task.FromResult(new Empty());
+        }
+
+        public override Task<AnalysisDataElements> AnalysisMeasureListSet(AnalysisDataElements request, ServerCallContext context)
+        {
+            state.Measures = request.Clone();
+            return Task.FromResult(state.Measures.Clone());
+        }
+
         /// <summary>The sensors' list, once.</summary>
         public override async Task DiagnosticSensorsGet(DiaSensorMode request, IServerStreamWriter<DiaSensorElements> responseStream, ServerCallContext context)
         {
@@ -52,6 +65,12 @@ namespace J1Analyzer
     public sealed class J1PrinterService(J1AnalyzerState state) : Printer.PrinterBase
     {
         public override Task<AnalysisDataElements> PrintMeasureListGet(Empty request, ServerCallContext context) => Task.FromResult(state.Reports.Clone());
+
+        public override Task<Empty> PrintMeasureListSet(AnalysisDataElements request, ServerCallContext context)
+        {
+            state.Reports = request.Clone();
+            return Task.FromResult(new Empty());
+        }
     }
 
     public sealed class J1DbService(J1AnalyzerState state) : DB.DBBase
@@ -70,6 +89,18 @@ namespace J1Analyzer
         {
             var list = new Operatori();
             list.Operatori_.AddRange(state.Operators.Select(o => o.Clone()));
+            return Task.FromResult(list);
+        }
+
+        /// <summary>The operator chosen becomes the selected one; gives every operator's state.</summary>
+        public override Task<OperatorElementsState> OperatorCurrentSet(OperatorElementState request, ServerCallContext context)
+        {
+            var list = new OperatorElementsState();
+            foreach (var o in state.Operators)
+            {
+                o.Selezionato = o.OperatoreId == request.OperatorId;
+                list.List.Add(new OperatorElementState { OperatorId = o.OperatoreId, OperatorName = o.Nome.ToStringUtf8(), OperatorSelected = o.Selezionato });
+            }
             return Task.FromResult(list);
         }
 
