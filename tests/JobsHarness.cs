@@ -19,6 +19,7 @@ using ApiService.Utility;
 using CommunityToolkit.Mvvm.Messaging;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.Report;
+using J1Analyzer;
 using Microsoft.Maui.Controls;
 using MITEVEX.ACL;
 using MITEVEX.Lang.Core;
@@ -71,11 +72,8 @@ namespace AASW17.Tests
         /// <summary>The analyzer on the link the program opens next.</summary>
         public static AnalyzerDeviceVCom Analyzer { get; set; } = new AnalyzerDeviceVCom(AnalyzerState.K2(SERIAL_NUMBER));
 
-        /// <summary>
-        /// A J1 analyzer on the USB network (a device) while set: found on this machine; its update
-        /// gets the firmware file's first byte, size in MB and extension length.
-        /// </summary>
-        public static TaskCompletionSource<byte[]> J1Update { get; set; }
+        /// <summary>A J1 analyzer on the USB network (a device) while set: the address lookup finds it.</summary>
+        public static J1AnalyzerServer J1 { get; set; }
 
         public static T Resolve<T>() where T : class => Mvx.IoCProvider.Resolve<T>();
 
@@ -124,7 +122,7 @@ namespace AASW17.Tests
             StartProgram();
             End();
             Analyzer = new AnalyzerDeviceVCom(AnalyzerState.K2(SERIAL_NUMBER));
-            J1Update = null;
+            J1 = null;
             var archive = NewArchive();
             NewSession();
             StartLanguages();
@@ -346,23 +344,20 @@ namespace AASW17.Tests
     /// <summary>
     /// The program's IVComFactory with the analyzer stand-in on the serial link (004's VComFactory builds
     /// WPF-free links too, but a real port); VComService builds its K service. The J1 on the USB network
-    /// answers the update call when J1Update is set.
+    /// is 004's VComFactory's (gRPC ping and update) but for its address, which the program looks up
+    /// among the RNDIS adapters through Windows' WMI: the J1 stand-in's while J1 is set.
     /// </summary>
     sealed class AnalyzerVComFactory : IVComFactory
     {
+        readonly VComFactory _Program = new VComFactory();
+
         public IVCom BuildVCom(e_VComLayer layer) => layer == e_VComLayer.SERIAL ? JobsHarness.Analyzer : null;
 
         public AnalyzerService BuildAnalyzerService(SessionService sessionService, IVCom vcom) => null;
 
-        public string GetJ1AnalyzerIPFirstOrDefault() => JobsHarness.J1Update == null ? null : "127.0.0.1";
-        public Task<bool> J1AnalyzerIsConnectedViaGrpc(string ipJ1) => Task.FromResult(JobsHarness.J1Update != null);
-        public Task<bool> J1AnalyzerSoftwareUpdate(string ipJ1)
-        {
-            var file = DependencyService.Get<ISessionService>().SoftwareUpdate.FwFile;
-            using (var f = File.OpenRead(file))
-                JobsHarness.J1Update.TrySetResult(new[] { (byte)f.ReadByte(), (byte)(f.Length / 1000000), (byte)Path.GetExtension(file).Length });
-            return Task.FromResult(true);
-        }
+        public string GetJ1AnalyzerIPFirstOrDefault() => JobsHarness.J1 == null ? null : J1AnalyzerServer.ADDRESS;
+        public Task<bool> J1AnalyzerIsConnectedViaGrpc(string ipJ1) => _Program.J1AnalyzerIsConnectedViaGrpc(ipJ1);
+        public Task<bool> J1AnalyzerSoftwareUpdate(string ipJ1) => _Program.J1AnalyzerSoftwareUpdate(ipJ1);
     }
 
     /// <summary>

@@ -13,6 +13,7 @@ using AASW17.Interfaces;
 using CommunityToolkit.Mvvm.Messaging;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.K2.Data.Analyzer;
+using J1Analyzer;
 using MITEVEX.ACL;
 using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Core;
@@ -155,21 +156,21 @@ namespace AASW17.Tests
             string zip = Path.Combine(Directory.CreateTempSubdirectory().FullName, "j1fw.zip");
             using (var archive = System.IO.Compression.ZipFile.Open(zip, System.IO.Compression.ZipArchiveMode.Create))
             using (var s = archive.CreateEntry(entry, System.IO.Compression.CompressionLevel.NoCompression).Open())
-            {
-                s.WriteByte(0x5A);
-                s.Write(new byte[51000000 - 1]);
-            }
+                s.Write(new byte[51000000]);
             return zip;
         }
 
         /// <summary>
-        /// The analyzer found, a package without firmware image is refused with a prompt; the
-        /// package holding the .swu image reaches the update call.
+        /// The J1 stand-in found on the USB network and pinged, a package without firmware image is
+        /// refused with a prompt; with the package holding the .swu image the J1 is asked to reboot
+        /// into the update.
         /// </summary>
         [Fact]
-        public async Task Job19_J1FirmwarePackageReachesUpdateWrongKindRefused()
+        public async Task Job19_J1FirmwarePackageRebootsTheJ1IntoUpdateWrongKindRefused()
         {
-            J1Update = new TaskCompletionSource<byte[]>(TaskCreationOptions.RunContinuationsAsynchronously);
+            await using var j1 = new J1AnalyzerServer(new J1AnalyzerState("20261213"));
+            await j1.StartAsync();
+            J1 = j1;
             var vm = await Open<J1SoftwareUpdateViewModel>();
             await Until(() => vm.FwFileEnabled);
 
@@ -183,7 +184,8 @@ namespace AASW17.Tests
 
                 vm.LoadFwFile(package, true);
                 await vm.StartFwUpdateCommand.ExecuteAsync(null);
-                Assert.Equal(new byte[] { 0x5A, 51, 4 }, await J1Update.Task.WaitAsync(TimeSpan.FromSeconds(30)));
+                await Until(() => j1.State.Reboot != null, "reboot asked");
+                Assert.True(j1.State.Reboot.Update);
             }
             finally
             {

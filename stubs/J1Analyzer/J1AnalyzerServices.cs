@@ -1,8 +1,9 @@
 // Stand-in for the J1 analyzer's gRPC services (a device): the Analyzer, Printer and DB calls that
 // the J1 session's pairing (JAnalyzerService.Bootstrap and what the session runs after it), the
 // backups (JGrpcAnalyzerService BackupArchiveFull / BackupArchiveRestore), the measure lists and
-// ticket header screen (J1 MeasuresListViewModel) make, answered from J1AnalyzerState. Every other
-// call answers Unimplemented (the generated bases' default).
+// ticket header screen (J1 MeasuresListViewModel) and the firmware update (VComGrpc GrpcPingTest,
+// RunSoftwareUpdate) make, answered from J1AnalyzerState. Every other call answers Unimplemented
+// (the generated bases' default).
 using System.Linq;
 using System.Threading.Tasks;
 using Google.Protobuf.WellKnownTypes;
@@ -44,6 +45,15 @@ namespace J1Analyzer
         {
             state.Measures = request.Clone();
             return Task.FromResult(state.Measures.Clone());
+        }
+
+        /// <summary>The header state, once.</summary>
+        public override Task HeaderStateGet(Empty request, IServerStreamWriter<HeaderState> responseStream, ServerCallContext context) => responseStream.WriteAsync(state.Header.Clone());
+
+        public override Task<Empty> RebootSet(RebootRequest request, ServerCallContext context)
+        {
+            state.Reboot = request.Clone();
+            return Task.FromResult(new Empty());
         }
 
         /// <summary>The sensors' list, once.</summary>

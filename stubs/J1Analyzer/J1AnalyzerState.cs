@@ -1,7 +1,7 @@
 // Stand-in for the J1 analyzer's memory (a device): what it tells of itself (model, serial number,
-// firmware), its configuration, measure and report lists, fuels, operators, sensors and service
-// address, the pump, and its archive of customers, sites, tests and analyses, each a table that
-// gives a new record the next id.
+// firmware, header state), its configuration, measure and report lists, fuels, operators, sensors
+// and service address, the pump, the last reboot asked of it, and its archive of customers, sites,
+// tests and analyses, each a table that gives a new record the next id.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +21,12 @@ namespace J1Analyzer
         public string SerialNumber { get; set; }
         public string FwVersion { get; set; } = "v3.2";
         public bool PumpOn { get; set; }
+
+        /// <summary>Battery, charging, autozero running (diluter) and the other states of its header.</summary>
+        public HeaderState Header { get; set; } = new HeaderState();
+
+        /// <summary>The last reboot asked of it (update: into the firmware update); none yet while null.</summary>
+        public RebootRequest Reboot { get; set; }
 
         public ExternalConfig Config { get; set; } = new ExternalConfig { Fuel = 1, Datalogger = new DataloggerConfig { Mode = 1, Samples = 3, Interval = 60 } };
 
