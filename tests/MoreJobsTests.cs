@@ -12,8 +12,11 @@ using AASW15.ViewModels.WPF;
 using AASW17.Interfaces;
 using CommunityToolkit.Mvvm.Messaging;
 using EllaLio.Core.Data.Analyzer;
+using EllaLio.Core.K2.Data.Analyzer;
+using J1Analyzer;
 using MITEVEX.ACL;
 using MITEVEX.Lang.Core;
+using MITEVEX.Utility.Core;
 using Xunit;
 
 using static AASW17.Tests.JobsHarness;
@@ -37,10 +40,11 @@ namespace AASW17.Tests
         /// <summary>
         /// Paired K2 analyzer, the analysis screen opened with the PC data logger on: started, the
         /// samples go into the real-time CSV (the PC data logger's save), paused, the file holds the
-        /// rows and grows no more; the print reaches the analyzer.
+        /// rows and grows no more; the print reaches the analyzer. With the PC data logger off, each
+        /// save keeps the analyzer's live reading in its memory, which the import reads back.
         /// </summary>
         [Fact]
-        public async Task Job04_LiveAnalysisCsvRowsPausePrint()
+        public async Task Job04_LiveAnalysisCsvRowsPausePrintSave()
         {
             Assert.True((await Home()).IsBootstrapped);
             _Prefs.Set<Prefs.APP_DATALOGGER_PC>(true);
@@ -68,6 +72,17 @@ namespace AASW17.Tests
             vm.PrintCommand.Execute(null);
             await Until(() => { lock (printing) return printing.LastOrDefault() == 100; });
             Assert.Contains(41, printing);
+
+            _Prefs.Set<Prefs.APP_DATALOGGER_PC>(false);
+            var live = Utility.FromRawByte<K2DataStructs.DATA_OUTPUT>(Analyzer.State.DataOutput);
+            live.analysis.Tflue = new DataStructs.M64RAW(1234, 0);
+            Analyzer.State.DataOutput = Utility.ToRawByte(live);
+            await vm.StartPauseAnalysisCommand.ExecuteAsync(settings);
+            await vm.StartPauseAnalysisCommand.ExecuteAsync(settings);
+            await vm.ImportAnalysisCommand.ExecuteAsync(null);
+            var saved = await _Memories.GetMemoryAndSamples(Assert.Single(await _Memories.GetAllMemories()).Id.Value);
+            Assert.Equal(new uint[] { 1, 2 }, saved.Samples.Select(x => x.Number));
+            Assert.All(saved.Samples, x => Assert.Equal(1234, x.SampleLib.Analysis.Tflue.value));
         }
 
         // 9. J1 customer, site and intervention -----------------------------------------------------
@@ -141,21 +156,21 @@ namespace AASW17.Tests
             string zip = Path.Combine(Directory.CreateTempSubdirectory().FullName, "j1fw.zip");
             using (var archive = System.IO.Compression.ZipFile.Open(zip, System.IO.Compression.ZipArchiveMode.Create))
             using (var s = archive.CreateEntry(entry, System.IO.Compression.CompressionLevel.NoCompression).Open())
-            {
-                s.WriteByte(0x5A);
-                s.Write(new byte[51000000 - 1]);
-            }
+                s.Write(new byte[51000000]);
             return zip;
         }
 
         /// <summary>
-        /// The analyzer found, a package without firmware image is refused with a prompt; the
-        /// package holding the .swu image reaches the update call.
+        /// The J1 stand-in found on the USB network and pinged, a package without firmware image is
+        /// refused with a prompt; with the package holding the .swu image the J1 is asked to reboot
+        /// into the update.
         /// </summary>
         [Fact]
-        public async Task Job19_J1FirmwarePackageReachesUpdateWrongKindRefused()
+        public async Task Job19_J1FirmwarePackageRebootsTheJ1IntoUpdateWrongKindRefused()
         {
-            J1Update = new TaskCompletionSource<byte[]>(TaskCreationOptions.RunContinuationsAsynchronously);
+            await using var j1 = new J1AnalyzerServer(new J1AnalyzerState("20261213"));
+            await j1.StartAsync();
+            J1 = j1;
             var vm = await Open<J1SoftwareUpdateViewModel>();
             await Until(() => vm.FwFileEnabled);
 
@@ -169,7 +184,8 @@ namespace AASW17.Tests
 
                 vm.LoadFwFile(package, true);
                 await vm.StartFwUpdateCommand.ExecuteAsync(null);
-                Assert.Equal(new byte[] { 0x5A, 51, 4 }, await J1Update.Task.WaitAsync(TimeSpan.FromSeconds(30)));
+                await Until(() => j1.State.Reboot != null, "reboot asked");
+                Assert.True(j1.State.Reboot.Update);
             }
             finally
             {
