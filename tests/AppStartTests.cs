@@ -1,6 +1,10 @@
+using System.Collections;
+using System.Linq;
+using System.Resources;
 using System.Threading.Tasks;
 using AASW15.Services;
 using AASW15.ViewModels;
+using AASW17.Interfaces;
 using AASW17.Mvvm;
 using MvvmCross;
 using MvvmCross.ViewModels;
@@ -34,11 +38,16 @@ namespace AASW17.Tests
         /// <summary>
         /// The program's start (JobsHarness runs Setup's registrations and CoreApp): CoreApp registers
         /// the services and the custom AppStart, which shows RootViewModel, which routes a user who is
-        /// not signed in to UserLogin.
+        /// not signed in to UserLogin. Before it, App's StartupUri "MainWindow.xaml" (the application's
+        /// root) must find its compiled page, and -v / About read an assembly version that isn't 0.0.
         /// </summary>
         [Fact]
         public async Task StartRoutesAUserNotSignedInToLogin()
         {
+            using (var pages = new ResourceReader(typeof(AppStart).Assembly.GetManifestResourceStream("AASW17.g.resources")))
+                Assert.Contains("mainwindow.baml", pages.Cast<DictionaryEntry>().Select(e => (string)e.Key));
+            Assert.False(new UtilInfo().GetBuildNumber().StartsWith("0.0."));
+
             JobsHarness.NewRun();
             try
             {
