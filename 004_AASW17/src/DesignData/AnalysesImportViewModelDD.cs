@@ -1,7 +1,6 @@
-using EllaLio.Core.Data.Analyzer.DataStructs;
+using static EllaLio.Core.Data.Analyzer.DataStructs;
 using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.K2.Data.Analyzer;
-using AASW17.tab;
 using MITEVEX.Lang.Core;
 using System;
 using System.Collections.ObjectModel;

@@ -1,6 +1,7 @@
 namespace AASW17.DesignData;
 
 using EllaLio.Core.Data.Models;
+using EllaLio.Core.Report;
 using AASW15.Models.Charts;
 using MITEVEX.Lang.Core;
 using System.Collections.ObjectModel;

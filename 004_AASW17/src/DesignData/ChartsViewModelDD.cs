@@ -1,4 +1,5 @@
 using EllaLio.Core.Data.Models;
+using EllaLio.Core.Report;
 using AASW15.Models.Charts;
 using MITEVEX.Lang.Core;
 using MITEVEX.Lang;

@@ -1,6 +1,5 @@
 using EllaLio.Core.Data.Analyzer;
 using MITEVEX.Lang.Core;
-using SW.Log.Core;
 using MITEVEX.Utility.Core;
 using System.Collections.ObjectModel;
 
