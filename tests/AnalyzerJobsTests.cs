@@ -180,6 +180,7 @@ namespace AASW17.Tests
             // The key the analyzer shares with the program for dealer writes.
             _Device.CrcAddon = (string)typeof(SessionService).GetMethod("GetAddonD", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_Session, null);
             var sensors = await Open<SensorsViewModel>();
+            Assert.True(sensors.K2_OR_H2);   // the on/off column shows on a K2
             Assert.Equal(new[] { 1, 2, 4 }, sensors.Sensors.Select(s => (int)s.PositionVolatile1Based));
             sensors.Sensors[1].Enabled = false;
             await sensors.SaveCommand.ExecuteAsync(true);

@@ -54,6 +54,7 @@ namespace AASW17.Tests
 
                 Assert.Equal((true, true), await session.Bootstrap(AASW15.Models.Device.CreateFromScanInfo(J1AnalyzerServer.ADDRESS), false, false));
                 Assert.Equal(2, Directory.GetFiles(folder, "*.zip").Length);
+                Assert.Single(Directory.GetFiles(folder, "J1_20261213_*.zip"));
 
                 var page = await JobsHarness.Open<BackupListViewModel>();
                 await JobsHarness.Until(() => page.Backups.Count > 0, "backups listed");

@@ -11,7 +11,7 @@ namespace EllaLio.Core.Utils {
         /// Builds a new list on every read, so translations follow the current language.
         /// </summary>
         public static List<EnumTrans<UNIT_TIME_ENUM>> TimeUnits {
-            get { return new List<EnumTrans<UNIT_TIME_ENUM>>() { new EnumTrans<UNIT_TIME_ENUM>() { Enum = UNIT_TIME_ENUM.TIME_US, Trans = LanguageManager.Instance[ 465, false ] }, new EnumTrans<UNIT_TIME_ENUM>() { Enum = UNIT_TIME_ENUM.TIME_MS, Trans = LanguageManager.Instance[ 466, false ] }, new EnumTrans<UNIT_TIME_ENUM>() { Enum = UNIT_TIME_ENUM.TIME_SEC, Trans = LanguageManager.Instance[ 467, false ] } }; }
+            get { return new List<EnumTrans<UNIT_TIME_ENUM>>() { new EnumTrans<UNIT_TIME_ENUM>() { Enum = UNIT_TIME_ENUM.TIME_US, Trans = LanguageManager.Instance[ 465, false ] }, new EnumTrans<UNIT_TIME_ENUM>() { Enum = UNIT_TIME_ENUM.TIME_MS, Trans = LanguageManager.Instance[ 466, false ] }, new EnumTrans<UNIT_TIME_ENUM>() { Enum = UNIT_TIME_ENUM.UNIT_TIME_s, Trans = LanguageManager.Instance[ 467, false ] } }; }
         }
 
         /// <summary>

@@ -582,10 +582,10 @@ namespace AASW15.Functions
                 e_AnalyzerType family = PrefProvider.Instance.FamilyLastRemember;
                 switch (family)
                 {
-                    case e_AnalyzerType.Kig:
-                    case e_AnalyzerType.Nitro:
-                    case e_AnalyzerType.Kige:
-                    case e_AnalyzerType.Nitroe:
+                    case e_AnalyzerType.K0:
+                    case e_AnalyzerType.K2:
+                    case e_AnalyzerType.K6:
+                    case e_AnalyzerType.K1:
                         // For the older families this depends on the dealer; for J1 it depends on
                         // the country reported by the analyzer.
                         return PrefProvider.Instance.DealerLast == DEALER_ENUM.III;
@@ -621,10 +621,10 @@ namespace AASW15.Functions
                 e_AnalyzerType family = PrefProvider.Instance.FamilyLastRemember;
                 switch (family)
                 {
-                    case e_AnalyzerType.Kig:
-                    case e_AnalyzerType.Nitro:
-                    case e_AnalyzerType.Kige:
-                    case e_AnalyzerType.Nitroe:
+                    case e_AnalyzerType.K0:
+                    case e_AnalyzerType.K2:
+                    case e_AnalyzerType.K6:
+                    case e_AnalyzerType.K1:
                         return (PrefProvider.Instance.DealerLast == DEALER_ENUM.CYNOTRO_PX
                         || PrefProvider.Instance.DealerLast == DEALER_ENUM.SE_IT
                         || PrefProvider.Instance.DealerLast == DEALER_ENUM.EK
@@ -709,7 +709,7 @@ namespace AASW15.Functions
 
         /// <summary>
         /// Returns the Operable flag of the first matching entry. Manual snapshot can appear twice
-        /// for Nitro on PC, and only the first entry counts.
+        /// for K2 on PC, and only the first entry counts.
         /// </summary>
         public static bool DataLoggerModeOperable(e_DataLoggerModesU? analysisMode, bool pcApp, e_AnalyzerType family)
         {
@@ -736,38 +736,38 @@ namespace AASW15.Functions
         public static List<EnumTransDL> DataLoggerModesForApps(bool pcApp, e_AnalyzerType family)
         {
             List<EnumTransDL> ret = new List<EnumTransDL>();
-            ret.Add(new EnumTransDL(e_DataLoggerModesU.MANUAL_SNAPSHOT, TranslManualSnapshot, false, true));
+            ret.Add(new EnumTransDL(e_DataLoggerModesU.DATA_LOGGER_MANUAL, TranslManualSnapshot, false, true));
 
             // Stabilized course and UNI 10389-1 swap on mobile: with 10389-1 enabled the mobile
             // list offers only 10389-1, while the PC list offers both.
             if ((pcApp) || (!UNI10389_1_Enabled))
             {
-                ret.Add(new EnumTransDL(e_DataLoggerModesU.STABILIZED_COURSE, LanguageManager.Instance.GetTranslation("3254"), false, true));
+                ret.Add(new EnumTransDL(e_DataLoggerModesU.DATA_LOGGER_DATALOGGER, LanguageManager.Instance.GetTranslation("3254"), false, true));
             }
 
             if (UNI10389_1_Enabled)
             {
-                ret.Add(new EnumTransDL(e_DataLoggerModesU.UNI_10389_1, LanguageManager.Instance.GetTranslation("3140") + (pcApp ? " (UNI 10389-1)" : ""), false, true));
+                ret.Add(new EnumTransDL(e_DataLoggerModesU.DATA_LOGGER_UNI10389, LanguageManager.Instance.GetTranslation("3140") + (pcApp ? " (UNI 10389-1)" : ""), false, true));
             }
 
             if (pcApp)
             {
                 if (UNI10389_2_Enabled)
                 {
-                    ret.Add(new EnumTransDL(e_DataLoggerModesU.UNI_10389_2, "UNI 10389-2", false, false));
+                    ret.Add(new EnumTransDL(e_DataLoggerModesU.DATA_LOGGER_UNI10389_2, "UNI 10389-2", false, false));
                 }
 
-                if (family == e_AnalyzerType.Nitro)
+                if (family == e_AnalyzerType.K2)
                 {
-                    ret.Add(new EnumTransDL(e_DataLoggerModesU.TEST_KIGAZ_30s, LanguageManager.Instance.GetTranslation("3255"), false, true));
+                    ret.Add(new EnumTransDL(e_DataLoggerModesU.DATA_LOGGER_PERIODIC, LanguageManager.Instance.GetTranslation("3255"), false, true));
                     // A second manual snapshot entry with different text and flags is added on
                     // purpose; lookups by mode stop at the first one.
-                    ret.Add(new EnumTransDL(e_DataLoggerModesU.MANUAL_SNAPSHOT, LanguageManager.Instance[3256], true, true));
+                    ret.Add(new EnumTransDL(e_DataLoggerModesU.DATA_LOGGER_MANUAL, LanguageManager.Instance[3256], true, true));
                 }
 
                 if (AdeEnabled)
                 {
-                    ret.Add(new EnumTransDL(e_DataLoggerModesU.ADE_DECREE, "AdE", false, false));
+                    ret.Add(new EnumTransDL(e_DataLoggerModesU.DATA_LOGGER_ATESTATION, "AdE", false, false));
                 }
             }
 
@@ -777,8 +777,8 @@ namespace AASW15.Functions
         public static List<EnumTransDL> DataLoggerModesForH2()
         {
             List<EnumTransDL> ret = new List<EnumTransDL>();
-            ret.Add(new EnumTransDL(e_DataLoggerModesU.MANUAL_SNAPSHOT, LanguageManager.Instance[3256], true, true));
-            ret.Add(new EnumTransDL(e_DataLoggerModesU.TEST_KIGAZ_30s, LanguageManager.Instance.GetTranslation("3255"), false, true));
+            ret.Add(new EnumTransDL(e_DataLoggerModesU.DATA_LOGGER_MANUAL, LanguageManager.Instance[3256], true, true));
+            ret.Add(new EnumTransDL(e_DataLoggerModesU.DATA_LOGGER_PERIODIC, LanguageManager.Instance.GetTranslation("3255"), false, true));
             return ret;
         }
 
@@ -794,7 +794,7 @@ namespace AASW15.Functions
         {
             // Whitelisted dealers never need reconfiguration, whatever the mode, time unit or
             // memory slot; this check must stay first so none of the later rules applies to them.
-            if (LibConstants.K1WhiteList(dealer, family == e_AnalyzerType.Nitroe))
+            if (LibConstants.K1WhiteList(dealer, family == e_AnalyzerType.K1))
             {
                 return false;
             }
@@ -807,9 +807,9 @@ namespace AASW15.Functions
             }
             // On mobile, every mode except manual snapshot must use seconds; a null time unit also
             // forces reconfiguration.
-            if ((utilInfoRuntimePlatform != e_RuntimePlatform.Windows) && (dataLoggerMode != e_DataLoggerModesU.MANUAL_SNAPSHOT))
+            if ((utilInfoRuntimePlatform != e_RuntimePlatform.Windows) && (dataLoggerMode != e_DataLoggerModesU.DATA_LOGGER_MANUAL))
             {
-                if (timeUnit != UNIT_TIME_ENUM.Second)
+                if (timeUnit != UNIT_TIME_ENUM.UNIT_TIME_s)
                 {
                     Logger.W(dataLoggerMode.ToString() + " only seconds [" + timeUnit.ToString() + "]", "ReconfigurationRequired");
                     return true;
@@ -841,22 +841,22 @@ namespace AASW15.Functions
         {
             switch (family)
             {
-                case e_AnalyzerType.Kig:
+                case e_AnalyzerType.K0:
                     if (beGreen)
                         return K3(PrefProvider.Instance.DealerLast);
                     else
                         return K0(PrefProvider.Instance.DealerLast);
-                case e_AnalyzerType.Nitro:
+                case e_AnalyzerType.K2:
                     if (h2)
                         return H2(PrefProvider.Instance.DealerLast);
                     else
                         return K2(PrefProvider.Instance.DealerLast);
-                case e_AnalyzerType.Kige:
+                case e_AnalyzerType.K6:
                     if (beGreen)
                         return K4(PrefProvider.Instance.DealerLast);
                     else
                         return K6(PrefProvider.Instance.DealerLast);
-                case e_AnalyzerType.Nitroe:
+                case e_AnalyzerType.K1:
                     return K1(PrefProvider.Instance.DealerLast);
                 case e_AnalyzerType.J1:
                     return J1(PrefProvider.Instance.DealerLast);

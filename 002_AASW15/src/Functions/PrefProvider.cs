@@ -69,7 +69,7 @@ namespace AASW15.Functions {
             if (dealer != null) {
                 val = (int)dealer;
                 Prefs?.Set<APP_LAST_DEALER_REMEMBER>(val);
-                if (family != e_AnalyzerType.NONE)
+                if (family != e_AnalyzerType.UNKNOWN)
                     Prefs?.Set<APP_LAST_FAMILY_REMEMBER>((int)family);
             }
             Prefs?.Set<APP_LAST_DEALER>(val);
@@ -164,7 +164,7 @@ namespace AASW15.Functions {
                     var modes = Constants.DataLoggerModesForH2();
                     for (int i = 0; i < modes.Count; i++) {
                         if (i == Prefs.Get<APP_H2_DATALOGGER_MODE>(0))
-                            if (modes[i].Enum == e_DataLoggerModesU.PERIODIC)
+                            if (modes[i].Enum == e_DataLoggerModesU.DATA_LOGGER_PERIODIC)
                                 return true;
                     }
                 }

@@ -251,7 +251,7 @@ namespace AASW15.Models
                 int mit = s;//tolleranza di una durata: durata ciclo = durata pulizie + un campionamento di durata massima
                 if (Samples > 1)
                     mit = s / (Samples - 1);
-                return new Duration { DurationAdimensional = mit, MU = UNIT_TIME_ENUM.UNIT_TIME_SECONDS };
+                return new Duration { DurationAdimensional = mit, MU = UNIT_TIME_ENUM.UNIT_TIME_s };
             }
         }
 
@@ -287,7 +287,7 @@ namespace AASW15.Models
                 if (dc < 1) dc = 1;
                 int dpc = rest / dc;
                 int mctn = cd + dpc;
-                return new Duration { DurationAdimensional = mctn, MU = UNIT_TIME_ENUM.UNIT_TIME_SECONDS };
+                return new Duration { DurationAdimensional = mctn, MU = UNIT_TIME_ENUM.UNIT_TIME_s };
             }
         }
 
@@ -301,7 +301,7 @@ namespace AASW15.Models
                 int cd = TCycleDuty(Autozero_m, Clean_m, Samples, SampleInterval).DurationSeconds;
                 // One second more than the duty, so that the next cycle starts only after the
                 // current one has finished.
-                return new Duration { DurationAdimensional = cd + 1, MU = UNIT_TIME_ENUM.UNIT_TIME_SECONDS };//tolleranza
+                return new Duration { DurationAdimensional = cd + 1, MU = UNIT_TIME_ENUM.UNIT_TIME_s };//tolleranza
             }
         }
 
@@ -398,12 +398,12 @@ namespace AASW15.Models
                 // A clamped value is stored in seconds, so the unit may change even when the user
                 // only picked a unit.
                 _TCycleNext.DurationAdimensional = maxCyInt.DurationSeconds;
-                _TCycleNext.MU = UNIT_TIME_ENUM.UNIT_TIME_SECONDS;
+                _TCycleNext.MU = UNIT_TIME_ENUM.UNIT_TIME_s;
             }
             else if (cyInt.DurationSeconds < minCyInt.DurationSeconds)
             {
                 _TCycleNext.DurationAdimensional = minCyInt.DurationSeconds;
-                _TCycleNext.MU = UNIT_TIME_ENUM.UNIT_TIME_SECONDS;
+                _TCycleNext.MU = UNIT_TIME_ENUM.UNIT_TIME_s;
             }
             else
             {
@@ -426,12 +426,12 @@ namespace AASW15.Models
             if (cyInt.DurationSeconds > maxCyInt.DurationSeconds)
             {
                 _TCycleNext.DurationAdimensional = maxCyInt.DurationSeconds;
-                _TCycleNext.MU = UNIT_TIME_ENUM.UNIT_TIME_SECONDS;
+                _TCycleNext.MU = UNIT_TIME_ENUM.UNIT_TIME_s;
             }
             else if (cyInt.DurationSeconds < minCyInt.DurationSeconds)
             {
                 _TCycleNext.DurationAdimensional = minCyInt.DurationSeconds;
-                _TCycleNext.MU = UNIT_TIME_ENUM.UNIT_TIME_SECONDS;
+                _TCycleNext.MU = UNIT_TIME_ENUM.UNIT_TIME_s;
             }
             else
             {
@@ -448,7 +448,7 @@ namespace AASW15.Models
             // Time one cycle is busy: autozero plus clean plus the gaps between samples. With one
             // sample the gap part is zero; with zero samples it becomes negative.
             int cd = autozero_m * 60 + clean_m * 60 + (samples - 1) * sampleInterval.DurationSeconds;
-            return new Duration { MU = UNIT_TIME_ENUM.UNIT_TIME_SECONDS, DurationAdimensional = cd };
+            return new Duration { MU = UNIT_TIME_ENUM.UNIT_TIME_s, DurationAdimensional = cd };
         }
 
         DateTime PeriodicScheduledTimeLoad(DATE dataLoggerStart, out bool loaded)

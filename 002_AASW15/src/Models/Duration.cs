@@ -15,9 +15,9 @@ namespace AASW15.Models
         public Int32 DurationAdimensional { get; set; }
         public UNIT_TIME_ENUM MU { get; set; }
 
-        public int DurationSeconds => DurationConv(UNIT_TIME_ENUM.UNIT_TIME_SECONDS);
-        public int DurationMinutes => DurationConv(UNIT_TIME_ENUM.UNIT_TIME_MINUTES);
-        public int DurationHours => DurationConv(UNIT_TIME_ENUM.UNIT_TIME_HOURS);
+        public int DurationSeconds => DurationConv(UNIT_TIME_ENUM.UNIT_TIME_s);
+        public int DurationMinutes => DurationConv(UNIT_TIME_ENUM.UNIT_TIME_min);
+        public int DurationHours => DurationConv(UNIT_TIME_ENUM.UNIT_TIME_h);
 
         /// <summary>
         /// Result is always between 1 and 65535; zero or negative values become 1, so callers may
@@ -42,10 +42,10 @@ namespace AASW15.Models
         {
             int amount = DurationAdimensional;
             mu = MU;
-            while (amount > 0 && amount % 60 == 0 && (mu == UNIT_TIME_ENUM.UNIT_TIME_SECONDS || mu == UNIT_TIME_ENUM.UNIT_TIME_MINUTES))
+            while (amount > 0 && amount % 60 == 0 && (mu == UNIT_TIME_ENUM.UNIT_TIME_s || mu == UNIT_TIME_ENUM.UNIT_TIME_min))
             {
                 amount /= 60;
-                mu = mu == UNIT_TIME_ENUM.UNIT_TIME_SECONDS ? UNIT_TIME_ENUM.UNIT_TIME_MINUTES : UNIT_TIME_ENUM.UNIT_TIME_HOURS;
+                mu = mu == UNIT_TIME_ENUM.UNIT_TIME_s ? UNIT_TIME_ENUM.UNIT_TIME_min : UNIT_TIME_ENUM.UNIT_TIME_h;
             }
             value = (ushort)Math.Min(amount, UInt16.MaxValue);
         }

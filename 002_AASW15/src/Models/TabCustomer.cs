@@ -252,7 +252,7 @@ namespace AASW15.Models
             // own. A J1 slot, or a Chemist slot sent to a J1, yields null.
             switch (Family)
             {
-                case e_AnalyzerType.Chemist: family = anaFamily;    break;
+                case e_AnalyzerType.UNKNOWN: family = anaFamily;    break;
                 case e_AnalyzerType.J1:      return null; // A single sample in a J1 must not be transformed in a MEMORY record
                 default:                     family = Family;       break;
             }
@@ -349,7 +349,7 @@ namespace AASW15.Models
                     case e_AnalyzerType.K1:
                         throw new NotImplementedException("K1 not operated");
 
-                    case e_AnalyzerType.Chemist:
+                    case e_AnalyzerType.UNKNOWN:
                     case e_AnalyzerType.J1:
                     default:
                         Record = null;
@@ -740,9 +740,9 @@ namespace AASW15.Models
         /// <param name="operatorEmail"></param>
         public TabCustomer(string site, string name, string surname, string address, string phone, string email, string burner, string burnerAddress, string burnerPhone, string notes, string operatorName, string operatorAddress, string operatorPhone, string operatorEmail) : this(DateTime.Now)
         {
-            // The family is set to Chemist, so ChemistFamily is true, Record stays null and Fuels
-            // and Sensors stay empty.
-            Family = e_AnalyzerType.Chemist;
+            // The family is set to UNKNOWN (a Chemist slot), so ChemistFamily is true, Record stays
+            // null and Fuels and Sensors stay empty.
+            Family = e_AnalyzerType.UNKNOWN;
             SiteName = site;
             Name = name;
             Surname = surname;

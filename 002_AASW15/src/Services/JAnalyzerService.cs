@@ -96,7 +96,7 @@ namespace AASW15.Services
         }
 
         // VERSIONING INFO -------------------------------------------------------
-        public override e_AnalyzerType Family => e_AnalyzerType.J1_0014;
+        public override e_AnalyzerType Family => e_AnalyzerType.J1;
         public override bool H20020 => false;
         public override bool H20010 => false;
         public override bool H20021 => false;
@@ -127,7 +127,7 @@ namespace AASW15.Services
         public override bool AnalysisIsDataLogger => _configExt is not null && (_configExt.Datalogger.Mode == 0 || _configExt.Datalogger.Mode == 3);
 
 #pragma warning restore CS8509
-        public override UNIT_TIME_ENUM DataLoggerIntervalUnit => UNIT_TIME_ENUM.tempoSec;
+        public override UNIT_TIME_ENUM DataLoggerIntervalUnit => UNIT_TIME_ENUM.UNIT_TIME_s;
         public override ushort DataLoggerSamples => (ushort)(_configExt?.Datalogger?.Samples ?? 0);
         public override ushort DataLoggerSamplesMax => 999;
         public override ushort DataLoggerInterval => (ushort)(_configExt?.Datalogger?.Interval ?? 0);
@@ -310,7 +310,7 @@ namespace AASW15.Services
 
                 // The dealer and the country are remembered only after every device step above has
                 // succeeded.
-                PrefProvider.Instance.DealerLastSet(e_AnalyzerType.J1_0014, AASW15.Functions.Constants.J1Americas ? DEALER_ENUM.GrinbaldAmericas : DEALER_ENUM.Grinbald);
+                PrefProvider.Instance.DealerLastSet(e_AnalyzerType.J1, AASW15.Functions.Constants.J1Americas ? DEALER_ENUM.GrinbaldAmericas : DEALER_ENUM.Grinbald);
                 PrefProvider.Instance.J1CountryLastRemember = J1Country;
 
 
@@ -435,39 +435,39 @@ namespace AASW15.Services
 
                 AnalysisPlayStatus playStatus = new() { Complete = true, Timer = 0 };
                 // The play status is queried only when a data-logger mode is active. Otherwise it
-                // stays complete with timer 0, which maps to NOT_RUNNING below.
-                if (this.DataLoggerMode != e_DataLoggerModesU.OFF)
+                // stays complete with timer 0, which maps to Idle below.
+                if (this.DataLoggerMode != e_DataLoggerModesU.DATA_LOGGER_MANUAL)
                     playStatus = await AnaJ1SnapStatus(cancelToken);
              
                 J1DataOutput dataOutput = new()
                 {
-                    PrintReportData = new ReportData(LanguageManager.Instance.Culture.Name, j1rec.Datetime, j1rec.Number, e_AnalyzerType.J1_0014, j1rec.IsAdE),
+                    PrintReportData = new ReportData(LanguageManager.Instance.Culture.Name, j1rec.Datetime, j1rec.Number, e_AnalyzerType.J1, j1rec.IsAdE),
                 };
 
                 dataOutput.PrintReportData = _ReportManager.GetReportData(j1rec, [], _model, _serialNumber.ToString(), Sensors, null, FuelCurrent, AltitudeMU, ANALYSIS_AVAIL_ENUM.OK, false, null, recordNotes: null, notes1based: null, j1MeasListSelected: J1MeasuresListSelected, usingPrintList: false);
 
-                DataOutput.e_DataLoggerSimplifiedState dlState = DataOutput.e_DataLoggerSimplifiedState.NOT_RUNNING;
+                DataOutput.e_DataLoggerSimplifiedState dlState = DataOutput.e_DataLoggerSimplifiedState.Idle;
 
                 // A status that is complete, or has MaxElapsed 0, means the logger is not running
                 // and resets the stall counter. Otherwise the logger is running. If the countdown
                 // Timer reads the same value on consecutive snaps, _lastCountdownRepeats grows by
-                // one each time, and above 3 the state becomes TIMEOUT. For example, five snaps
-                // all reading Timer=42 give repeats 0,1,2,3,4, so the fifth snap reports TIMEOUT.
+                // one each time, and above 3 the state becomes Paused. For example, five snaps
+                // all reading Timer=42 give repeats 0,1,2,3,4, so the fifth snap reports Paused.
                 if (playStatus.Complete || playStatus.MaxElapsed == 0)
                 {
-                    dlState = DataOutput.e_DataLoggerSimplifiedState.NOT_RUNNING;
+                    dlState = DataOutput.e_DataLoggerSimplifiedState.Idle;
                     _lastCountdownRepeats = 0;
                 }
                 else
                 {
-                    dlState = DataOutput.e_DataLoggerSimplifiedState.RUNNING;
+                    dlState = DataOutput.e_DataLoggerSimplifiedState.Running;
                     if (_lastCountdown == playStatus.Timer)
                         _lastCountdownRepeats++;
                     else
                         _lastCountdownRepeats = 0;
 
                     if (_lastCountdownRepeats > 3)
-                        dlState = DataOutput.e_DataLoggerSimplifiedState.TIMEOUT;
+                        dlState = DataOutput.e_DataLoggerSimplifiedState.Paused;
                 }
                 // The countdown is stored after the comparison so the next snap compares against
                 // this one. It is stored even when the logger is not running, so a later run that

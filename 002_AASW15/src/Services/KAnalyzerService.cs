@@ -40,7 +40,7 @@ namespace AASW15.Services
       {
       }
       #region AnalyzerService
-      public override e_AnalyzerType Family => _ad?.Family ?? e_AnalyzerType.UNDEFINED;
+      public override e_AnalyzerType Family => _ad?.Family ?? e_AnalyzerType.UNKNOWN;
       public override bool H20020 => _ad?.H20020 ?? false;
       public override bool H20010 => _ad?.H20010 ?? false;
       public override bool H20021 => _ad?.H20021 ?? false;
@@ -60,9 +60,9 @@ namespace AASW15.Services
          }
       }
 
-      public override bool AnalysisIsDataLogger => DataLoggerMode == e_DataLoggerModesU.Full || DataLoggerMode == e_DataLoggerModesU.DataLogger || DataLoggerMode == e_DataLoggerModesU.Smart_Full;
-      public override UNIT_TIME_ENUM DataLoggerIntervalUnit => _ad?.DataLoggerIntervalUnit ?? UNIT_TIME_ENUM.UNDEFINED;
-      public override ushort DataLoggerIntervalMax(UNIT_TIME_ENUM timeEnum) { if (_ad == null) return ushort.MaxValue; return timeEnum == UNIT_TIME_ENUM.SECONDS ? _ad.DataLoggerPeriodMax_s : timeEnum == UNIT_TIME_ENUM.MINUTES ? _ad.DataLoggerPeriodMax_m : timeEnum == UNIT_TIME_ENUM.HOURS ? _ad.DataLoggerPeriodMax_h : ushort.MaxValue; }
+      public override bool AnalysisIsDataLogger => DataLoggerMode == e_DataLoggerModesU.DATA_LOGGER_UNI10389 || DataLoggerMode == e_DataLoggerModesU.DATA_LOGGER_DATALOGGER || DataLoggerMode == e_DataLoggerModesU.DATA_LOGGER_UNI10389_2;
+      public override UNIT_TIME_ENUM DataLoggerIntervalUnit => _ad?.DataLoggerIntervalUnit ?? UNIT_TIME_ENUM.UNIT_TIME_MAX;
+      public override ushort DataLoggerIntervalMax(UNIT_TIME_ENUM timeEnum) { if (_ad == null) return ushort.MaxValue; return timeEnum == UNIT_TIME_ENUM.UNIT_TIME_s ? _ad.DataLoggerPeriodMax_s : timeEnum == UNIT_TIME_ENUM.UNIT_TIME_min ? _ad.DataLoggerPeriodMax_m : timeEnum == UNIT_TIME_ENUM.UNIT_TIME_h ? _ad.DataLoggerPeriodMax_h : ushort.MaxValue; }
       public override ushort DataLoggerSamples => _ad?.DataLoggerSamples ?? 0;
       public override ushort DataLoggerSamplesMax => _ad?.DataLoggerSamplesMax ?? ushort.MaxValue;
       public override ushort DataLoggerInterval => _ad?.DataLoggerInterval ?? 0;
@@ -683,7 +683,7 @@ namespace AASW15.Services
       {
          try
          {
-            CommunicationEnums.e_CommandPrivilege priv = Family == e_AnalyzerType.H20010 ? CommunicationEnums.e_CommandPrivilege.SUPERVISOR : CommunicationEnums.e_CommandPrivilege.USER;
+            CommunicationEnums.e_CommandPrivilege priv = Family == e_AnalyzerType.K2 ? CommunicationEnums.e_CommandPrivilege.SUPERVISOR : CommunicationEnums.e_CommandPrivilege.USER;
             Request req = Request.NewAsync(CommandConstants.DATA_STATS, addoncrc, CommunicationEnums.e_DeviceFamily.H2).SetPrivilege(priv, CommunicationEnums.e_DeviceFamily.H2, MITEVEX.VCom.e_VComLayer.BleBlast);
             bool rres = await LibComm.AddRequestAsync(req, cancelToken);
             if (!rres)
@@ -990,7 +990,7 @@ namespace AASW15.Services
                {
                   if (type == e_ProgressType.CONNECTING)
                   {
-                     if (this.Family != e_AnalyzerType.H20020)
+                     if (this.Family != e_AnalyzerType.K2)
                         progress = progress / 2;
                   }
                   else if (type == e_ProgressType.RETRIEVING_DATA)

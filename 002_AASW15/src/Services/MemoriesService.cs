@@ -108,10 +108,10 @@ namespace AASW15.Services
 
         public async Task DeleteCustomer(TabCustomer customer)
         {
-            // Kcarb customers own a site, intervento and sample tree that is deleted bottom-up,
+            // J1 customers own a site, intervento and sample tree that is deleted bottom-up,
             // children before parents, so no row is left pointing at a deleted parent. Other
             // families keep samples directly under the customer.
-            if (customer.Family == e_AnalyzerType.Kcarb)
+            if (customer.Family == e_AnalyzerType.J1)
             {
                 customer.Sites = await _Repo.GetSitesFor(customer);
                 foreach (var sito in customer.Sites)
@@ -196,13 +196,13 @@ namespace AASW15.Services
         }
 
         /// <summary>
-        /// Kcarb memories load the whole site, intervento and sample tree; other families load
+        /// J1 memories load the whole site, intervento and sample tree; other families load
         /// samples by the memory Id. A null result from GetMemory would throw here.
         /// </summary>
         public async Task<TabCustomer> GetMemoryAndSamples(uint memoryId)
         {
             var mem = await _Repo.GetMemory(memoryId);
-            if (mem.Family == e_AnalyzerType.Kcarb)
+            if (mem.Family == e_AnalyzerType.J1)
             {
                 mem.Sites = await _Repo.GetSitesFor(mem);
                 foreach (var site in mem.Sites)

@@ -71,7 +71,7 @@ namespace AASW15.Services
                 }
 
                 // Ka case
-                if (m.Family == EllaLio.Core.Data.Analyzer.e_AnalyzerType.Kcarb)
+                if (m.Family == EllaLio.Core.Data.Analyzer.e_AnalyzerType.J1)
                 {
                     // Only the first site, its first intervento and that intervento's samples are
                     // reported; First throws if any of them is empty.

@@ -313,7 +313,7 @@ namespace AASW15.Services
         }
         public void Unpair() {
             try {
-                var devFamil = _Analyzer?.Family ?? e_AnalyzerType.Undefined;
+                var devFamil = _Analyzer?.Family ?? e_AnalyzerType.UNKNOWN;
                 SESS_I($"Unpairing from {_Analyzer} of family {devFamil}");
                 if (_Analyzer != null)
                     AppCenterUtils.TrackEvent("Unpairing", new Dictionary<string, string>() { { "Model", _Analyzer?.Model }, { "Family", devFamil.ToString() } });
@@ -422,7 +422,7 @@ namespace AASW15.Services
                     }
                     else {
                         _RealtimeReportManager?.Dispose();
-                        if (AnaSrv.Family == e_AnalyzerType.Sigma) {
+                        if (AnaSrv.Family == e_AnalyzerType.J1) {
                             _RealtimeReportManager = new J1RealTimeReportManager(PrefProvider.Instance.J1CountryLastRemember, _ReportSettingsLast, 100);
                         } else {
                             _RealtimeReportManager = RealTimeReportManager.Factory(
@@ -1006,9 +1006,9 @@ namespace AASW15.Services
                 _Recaping = false;
 
                 // The progress bar runs from 40 to 99 while the printer works: 60 steps of 250 ms,
-                // 15 s in all, for Sigma, and 60 steps of 1 s, 60 s in all, for others.
+                // 15 s in all, for J1, and 60 steps of 1 s, 60 s in all, for others.
                 for (int i = 40; i < 100; i++) {
-                    if (AnaSrv?.Family == e_AnalyzerType.Sigma)
+                    if (AnaSrv?.Family == e_AnalyzerType.J1)
                         await Task.Delay(250);    // it is too fast, the progress appears not existent
                     else
                         await Task.Delay(1000);
@@ -1149,7 +1149,7 @@ namespace AASW15.Services
                     SESS_I($"Got memory={customerId} with {ana_db_CustoMemory?.Samples?.Count} samples. Family={ana_db_CustoMemory?.Family}");
                     // Records with an undefined family cannot be printed. The message adds the QR
                     // code reason when the record holds a QR sample.
-                    if (ana_db_CustoMemory.Family == e_AnalyzerType.Undefined) {
+                    if (ana_db_CustoMemory.Family == e_AnalyzerType.UNKNOWN) {
                         SESS_E($"Can't print family={ana_db_CustoMemory?.Family}");
                         var srtMsg = LanguageManager.Instance[ID.IMPOSSIBILE_STAMPARE] ;
                         if (ana_db_CustoMemory.HasQrSample)
@@ -1157,9 +1157,9 @@ namespace AASW15.Services
                         _Messenger.Send(new MessageTranslation(this, srtMsg));
                         return false;
                     }
-                    // Sigma records count J1 samples. The other families need at least one
+                    // J1 records count J1 samples. The other families need at least one
                     // ordinary sample.
-                    if (ana_db_CustoMemory.Family != e_AnalyzerType.Sigma) {
+                    if (ana_db_CustoMemory.Family != e_AnalyzerType.J1) {
                         if (!(ana_db_CustoMemory?.Samples?.Count > 0)) {
                             SESS_E($"Can't print. Samples: {ana_db_CustoMemory?.Samples?.Count}");
                             _Messenger.Send(new MessageTranslation(this, LanguageManager.Instance[ID.IMPOSSIBILE_STAMPARE]));
@@ -1644,7 +1644,7 @@ namespace AASW15.Services
                 // When the product code matches but the firmware is incompatible, null is returned
                 // and AnalyzerData keeps its previous value.
                 if (vvs.ProductCodeS.StartsWith(K0VComVersionDataT.PRODUCT_CODE)) {
-                    if (FirmwareVersionCompatible(e_AnalyzerType.gN500, FirmwareVersion)) {
+                    if (FirmwareVersionCompatible(e_AnalyzerType.K0, FirmwareVersion)) {
                         AnalyzerDataProvider.AnalyzerData = new K0AnalyzerData();
                         AnalyzerDataProvider.AnalyzerData.VComVersionSystemT = vvs;
                         kxSessionManager = new K0LibSessionManager(AnaSrv.LibComm);
@@ -1659,7 +1659,7 @@ namespace AASW15.Services
                     }
                 }
                 else if (vvs.ProductCodeS.StartsWith(K6VComVersionDataT.PRODUCT_CODE)) { // K-J2400
-                    if (FirmwareVersionCompatible(e_AnalyzerType.Infinity, FirmwareVersion)) {
+                    if (FirmwareVersionCompatible(e_AnalyzerType.K6, FirmwareVersion)) {
                         AnalyzerDataProvider.AnalyzerData = new K6AnalyzerData();
                         AnalyzerDataProvider.AnalyzerData.VComVersionSystemT = vvs;
                         kxSessionManager = new K6LibSessionManager(AnaSrv.LibComm);
@@ -1703,9 +1703,9 @@ namespace AASW15.Services
         }
         private bool FirmwareVersionCompatible(e_AnalyzerType family, float fwv) {
             // All thresholds are strict: firmware exactly at the listed version, for example 1.28
-            // for gN500, is rejected.
+            // for K0, is rejected.
             switch (family) {
-                case e_AnalyzerType.gN500: //R1251
+                case e_AnalyzerType.K0: //R1251
                     var sn501 = fwv > 1.28f;
                     SESS_I($"Firmware V{fwv:F2} compatible={sn501} for {family}");
                     return sn501;
@@ -1713,7 +1713,7 @@ namespace AASW15.Services
                     var k2 = fwv > (float)1.09;
                     SESS_I($"Firmware V{fwv:F2} compatible={k2} for {family}");
                     return k2;
-                case e_AnalyzerType.Infinity://Infinity R1844
+                case e_AnalyzerType.K6://Infinity R1844
                     var kj2400 = fwv > (float)2.14;
                     SESS_I($"Firmware V{fwv:F2} compatible={kj2400} for {family}");
                     return kj2400;
@@ -1727,10 +1727,10 @@ namespace AASW15.Services
             }
         }
         /// <summary>
-        /// Sigma requests carry no CRC addon.
+        /// J1 requests carry no CRC addon.
         /// </summary>
-        private string GetAddon() => AnaSrv?.Family == e_AnalyzerType.Sigma ? "" : Utility.Log(_Timeout, _SleepTime);
-        private string GetAddonD() => AnaSrv?.Family == e_AnalyzerType.Sigma ? "" : Utility.Log(_TimeoutD, _SleepTimeD);
+        private string GetAddon() => AnaSrv?.Family == e_AnalyzerType.J1 ? "" : Utility.Log(_Timeout, _SleepTime);
+        private string GetAddonD() => AnaSrv?.Family == e_AnalyzerType.J1 ? "" : Utility.Log(_TimeoutD, _SleepTimeD);
 
         internal async Task<bool> DataStats() {
             try {
@@ -2015,9 +2015,9 @@ namespace AASW15.Services
         }
 
         private bool AnalyzerIsNotUpdating() {
-            // Only Sigma analyzers run software updates, so every other family always counts as
+            // Only J1 analyzers run software updates, so every other family always counts as
             // not updating.
-            if (AnaSrv?.Family != e_AnalyzerType.Sigma)
+            if (AnaSrv?.Family != e_AnalyzerType.J1)
                 return true;
             return _SoftwareUpdate?.Status == e_SwUpdateStatus.Idle
                 || _SoftwareUpdate?.Status == e_SwUpdateStatus.Completed

@@ -80,7 +80,7 @@ namespace AASW15.ViewModels
 				// !!! No UpdateItemsOrder() in this setter
 			}
 		}
-		public bool QrAndDataloggerMode => Constants.QrAndDataloggerMode || Family == e_AnalyzerType.e_NULASensor;
+		public bool QrAndDataloggerMode => Constants.QrAndDataloggerMode || Family == e_AnalyzerType.J1;
 
 		private string _SearchTerm;
 		public string SearchTerm
@@ -281,7 +281,7 @@ namespace AASW15.ViewModels
 					// J1 records are split into one report entry per intervento. Each entry
 					// reloads the memory, so pruning its Sites and Interventi down to a single
 					// pair never touches the copies kept for the other entries.
-					if (a.Family == e_AnalyzerType.e_J1)
+					if (a.Family == e_AnalyzerType.J1)
 					{
 						foreach (var sito in memLive.Sites)
 						{
@@ -373,7 +373,7 @@ namespace AASW15.ViewModels
 		{
 			try
 			{
-				if (PrefProvider.Instance.FamilyLastRemember == e_AnalyzerType.e_J1)
+				if (PrefProvider.Instance.FamilyLastRemember == e_AnalyzerType.J1)
 				{
 					return NavigateTo<CustomerEditViewModel, CustomerEditInfo>(new(LabelAddCustomer));
 				}
@@ -527,7 +527,7 @@ namespace AASW15.ViewModels
 		{
 			if (memSlot != null)
 			{
-				if (memSlot?.Family == e_AnalyzerType.e_J1)
+				if (memSlot?.Family == e_AnalyzerType.J1)
 				{
 					await NavigateTo<CustomerEditViewModel, CustomerEditInfo>(new(memSlot!.Id, null, null, true, false, false, false));
 				}

@@ -113,7 +113,7 @@ namespace AASW15.ViewModels
                 // The backing field is written directly so loading the sample does not mark the
                 // page as changed.
                 _Notes = parameter?.Sample?.Notes ?? "";
-                _J1Sample = (_Parameter?.Sample?.Family == e_AnalyzerType._J1X);
+                _J1Sample = (_Parameter?.Sample?.Family == e_AnalyzerType.J1);
                 
                 _SlotCustomerNav = Logger.Trim(string.IsNullOrWhiteSpace(_Parameter?.Customer?.Name)
                     ? LanguageManager.Instance[262, false]

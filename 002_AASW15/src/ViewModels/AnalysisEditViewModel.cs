@@ -613,10 +613,10 @@ public partial class AnalysisEditViewModel : BaseContentViewModel<AnalysisEditIn
         EDT_I("edited=");
       } else {
         ReportManager reportManager;
-        if (_CustomerTab?.Family == e_AnalyzerType.U810LH) {
+        if (_CustomerTab?.Family == e_AnalyzerType.J1) {
           reportManager = new J1ReportManager(PrefProvider.Instance.J1CountryLastRemember);
         } else {
-          reportManager = ReportManager.Factory(_CustomerTab?.Family ?? e_AnalyzerType.Generic,
+          reportManager = ReportManager.Factory(_CustomerTab?.Family ?? e_AnalyzerType.UNKNOWN,
                                                 PrefProvider.Instance.DealerLastRemember);
         }
 

@@ -115,7 +115,7 @@ namespace AASW15.ViewModels
                 base.OnAppeared();
 
 
-                AnalysisModes = AASW15.Functions.Constants.DataLoggerModesForApps(_UtilInfo?.RuntimePlatform == e_RuntimePlatform.Windows, _SessionService?.AnaSrv.Family ?? EllaLio.Core.Data.Analyzer.e_AnalyzerType.NORMAL);
+                AnalysisModes = AASW15.Functions.Constants.DataLoggerModesForApps(_UtilInfo?.RuntimePlatform == e_RuntimePlatform.Windows, _SessionService?.AnaSrv.Family ?? EllaLio.Core.Data.Analyzer.e_AnalyzerType.UNKNOWN);
                 SETS_I("Modes " + string.Join(", ", this.AnalysisModes), nameof(OnAppeared));
 
                 // This clears the flag before the loads below, whose property setters call
@@ -172,10 +172,10 @@ namespace AASW15.ViewModels
                     _Periodic = new AnalysisSettingsPeriodicCalculator(
                                 EllaLio.Core.Data.Analyzer.AnalyzerDataProvider.AnalyzerData?.DataLoggerSamples ?? 0,
                                 EllaLio.Core.Data.Analyzer.AnalyzerDataProvider.AnalyzerData?.DataLoggerInterval ?? 0,
-                                EllaLio.Core.Data.Analyzer.AnalyzerDataProvider.AnalyzerData?.DataLoggerIntervalUnit ?? EllaLio.Core.Data.Analyzer.UNIT_TIME_ENUM.SECONDS,
+                                EllaLio.Core.Data.Analyzer.AnalyzerDataProvider.AnalyzerData?.DataLoggerIntervalUnit ?? EllaLio.Core.Data.Analyzer.UNIT_TIME_ENUM.UNIT_TIME_s,
                                 EllaLio.Core.Data.Analyzer.AnalyzerDataProvider.AnalyzerData?.Configuration4K2?.DataloggerNumberCycles ?? 0,
                                 EllaLio.Core.Data.Analyzer.AnalyzerDataProvider.AnalyzerData?.Configuration4K2?.DataloggerPeriodCycles ?? 0,
-                                EllaLio.Core.Data.Analyzer.AnalyzerDataProvider.AnalyzerData?.Configuration4K2?.DataloggerUnitCycles ?? EllaLio.Core.Data.Analyzer.UNIT_TIME_ENUM.SECONDS,
+                                EllaLio.Core.Data.Analyzer.AnalyzerDataProvider.AnalyzerData?.Configuration4K2?.DataloggerUnitCycles ?? EllaLio.Core.Data.Analyzer.UNIT_TIME_ENUM.UNIT_TIME_s,
                                 EllaLio.Core.Data.Analyzer.AnalyzerDataProvider.AnalyzerData?.Configuration4K2?.DataloggerNumberRepeat ?? 0,
                                 EllaLio.Core.Data.Analyzer.AnalyzerDataProvider.AnalyzerData?.Configuration4K2?.DataloggerAutozeroTime ?? 0,
                                 EllaLio.Core.Data.Analyzer.AnalyzerDataProvider.AnalyzerData?.Configuration4K2?.DataloggerAutocleanTime ?? 0,
@@ -200,7 +200,7 @@ namespace AASW15.ViewModels
                 // forced change and the next save writes seconds.
                 if (_UtilInfo.RuntimePlatform != e_RuntimePlatform.Windows)//Neither Linux
                 {
-                    this.DataLoggerTimeUnit = UNIT_TIME_ENUM.SECONDS;
+                    this.DataLoggerTimeUnit = UNIT_TIME_ENUM.UNIT_TIME_s;
                 }
 
               
@@ -301,7 +301,7 @@ namespace AASW15.ViewModels
         /// </summary>
         public EllaLio.Core.Data.Models.EnumTransDL? H2AnalysisMode { get { return this._H2AnalysisMode; } set { if (value != null)if (SetProperty(ref _H2AnalysisMode, value)) { if (this.H2AnalysisModes.IndexOf(value) != _Prefs.Get<Prefs.APP_H2_DATALOGGER_MODE>(0)) { this.SETS_I("Saving h2 dl mode = " + this.H2AnalysisModes.IndexOf(value).ToString() + " " + value.Enum.ToString() + " " + value.Trans, "H2AnalysisMode"); _Prefs.Set<Prefs.APP_H2_DATALOGGER_MODE>(this.H2AnalysisModes.IndexOf(value)); } OnPropertyChanged("H2PeriodicSelected"); _Messenger.Send<MessagePrefsChanged>(new MessagePrefsChanged(this, MessagePrefsChanged.e_PrefStatus.JustRefresh, "H2AnalysisModechanged")); } } }
 
-        public bool H2PeriodicSelected { get { return this.H2AnalysisMode?.Enum == EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.PERIODIC; } }
+        public bool H2PeriodicSelected { get { return this.H2AnalysisMode?.Enum == EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_PERIODIC; } }
 
 
         public List<EllaLio.Core.Data.Models.EnumTransDL>? AnalysisModes { get { return _AnalysisModes; } private set { SetProperty(ref _AnalysisModes, value); } }
@@ -322,17 +322,17 @@ namespace AASW15.ViewModels
                     {
                         switch (_AnalysisMode.Enum)
                         {
-                            case EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.RECORDING_SNAPSHOT:
-                            case EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.RECORDING_SAMPLES:
+                            case EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_DATALOGGER:
+                            case EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_UNI10389:
                                 {
                                     DataLoggerInterval = 120;
-                                    DataLoggerTimeUnit = EllaLio.Core.Data.Analyzer.UNIT_TIME_ENUM.SECONDS;
+                                    DataLoggerTimeUnit = EllaLio.Core.Data.Analyzer.UNIT_TIME_ENUM.UNIT_TIME_s;
                                     DataLoggerSamples = 3;
                                 }
                                 break;
-                            case EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.PERIODIC:
+                            case EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_PERIODIC:
                                 {
-                                    _Periodic = new AnalysisSettingsPeriodicCalculator(3, 120, EllaLio.Core.Data.Analyzer.UNIT_TIME_ENUM.SECONDS, 10, 600, EllaLio.Core.Data.Analyzer.UNIT_TIME_ENUM.SECONDS, 1, 3, 3, default(EllaLio.Core.Data.Analyzer.DataStructs.DATE));
+                                    _Periodic = new AnalysisSettingsPeriodicCalculator(3, 120, EllaLio.Core.Data.Analyzer.UNIT_TIME_ENUM.UNIT_TIME_s, 10, 600, EllaLio.Core.Data.Analyzer.UNIT_TIME_ENUM.UNIT_TIME_s, 1, 3, 3, default(EllaLio.Core.Data.Analyzer.DataStructs.DATE));
                                     RaisePeriodicDataLoggerAll();
                                 }
                                 break;
@@ -360,7 +360,7 @@ namespace AASW15.ViewModels
         /// APP Manual  Index[0]
         /// </summary>
         public bool AnalysisModeMobileManual { get { return ((AnalysisModes?.Count > 1) && (_AnalysisMode?.Enum == AnalysisModes?[0].Enum)); } set { if (AnalysisModes?.Count > 1 && value) if (_AnalysisMode?.Enum != AnalysisModes?[0].Enum) AnalysisMode = AnalysisModes?[0]; } }
-        public bool AnalysisModePeriodic { get { return _AnalysisMode?.Enum == EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.PERIODIC; } }//Radiobuttons on Windows
+        public bool AnalysisModePeriodic { get { return _AnalysisMode?.Enum == EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_PERIODIC; } }//Radiobuttons on Windows
 
         public bool AnalysisModePeriodicShow { get { return H2AnyKind == false && AnalysisModePeriodic; } }
         public bool AnalysisModeAutoShow { get { return H2AnyKind == false && AnalysisModePeriodic == false; } }
@@ -370,7 +370,7 @@ namespace AASW15.ViewModels
         /// Time fields are editable only for operable modes that are not snapshot, calibrate or PC
         /// modes.
         /// </summary>
-        public bool PanelTimesEnable { get { return _AnalysisMode?.Operable == true && _AnalysisMode?.Enum != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.SNAPSHOT && _AnalysisMode?.Enum != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.CALIBRATE && _AnalysisMode?.PcMode == false; } }
+        public bool PanelTimesEnable { get { return _AnalysisMode?.Operable == true && _AnalysisMode?.Enum != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_SNAPSHOT && _AnalysisMode?.Enum != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_MANUAL && _AnalysisMode?.PcMode == false; } }
         public bool AnalysisValueData
         {
             // Value and graph display are exclusive, so setting one flips the other.
@@ -471,7 +471,7 @@ namespace AASW15.ViewModels
             set { _Periodic?.SampleIntervalSetInterval(value); RaisePeriodicDataLoggerAll(); }
         }
         public UNIT_TIME_ENUM PeriodicTimeUnit
-        { get { if (_Periodic != null) return _Periodic.SampleInterval.MU; return UNIT_TIME_ENUM.SECONDS; }
+        { get { if (_Periodic != null) return _Periodic.SampleInterval.MU; return UNIT_TIME_ENUM.UNIT_TIME_s; }
             set { _Periodic?.SampleIntervalSetMU(value); RaisePeriodicDataLoggerAll(); }
         }
         public ushort MaximumPeriodicSampleInterval { get { if (_Periodic != null) return _Periodic.MaxSampleInterval.DurationConv(PeriodicTimeUnit); return ushort.MaxValue; } }
@@ -491,7 +491,7 @@ namespace AASW15.ViewModels
             set { _Periodic?.TCycleNextSetInterval(value); RaisePeriodicDataLoggerAll(); }
         }
         public UNIT_TIME_ENUM PeriodicCycleTimeUnit
-        { get { if (_Periodic != null) return _Periodic.TCycleNext.MU; return UNIT_TIME_ENUM.SECONDS; }
+        { get { if (_Periodic != null) return _Periodic.TCycleNext.MU; return UNIT_TIME_ENUM.UNIT_TIME_s; }
             set { _Periodic?.TCycleNextSetMU(value); RaisePeriodicDataLoggerAll(); }
         }
         public ushort MaximumCycleInterval { get { if (_Periodic != null) return _Periodic.MaxTCycleNext.DurationConv(PeriodicCycleTimeUnit); return ushort.MaxValue; } }
@@ -586,7 +586,7 @@ namespace AASW15.ViewModels
             PreferencesChangedByUser("Periodic");
         }
 
-        public string SettingsSectionTitle { get { return (_AnalysisMode?.Enum == EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.RECORDING_SNAPSHOT || _AnalysisMode?.Enum == EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.RECORDING_SAMPLES) ? MITEVEX.Lang.Core.LanguageManager.Instance[(int)TypeTransEnum.STR_ANALYZER_DATALOGGER_SEGUIMIENTO] : MITEVEX.Lang.Core.LanguageManager.Instance[(int)TypeTransEnum.STR_OPERATOR]; } }
+        public string SettingsSectionTitle { get { return (_AnalysisMode?.Enum == EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_DATALOGGER || _AnalysisMode?.Enum == EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_UNI10389) ? MITEVEX.Lang.Core.LanguageManager.Instance[(int)TypeTransEnum.STR_ANALYZER_DATALOGGER_SEGUIMIENTO] : MITEVEX.Lang.Core.LanguageManager.Instance[(int)TypeTransEnum.STR_OPERATOR]; } }
 
 
         public List<string> Operators { get { return _Operators?.ToList()?.Select(o => o.Name)?.ToList() ?? []; } }
@@ -652,22 +652,19 @@ namespace AASW15.ViewModels
                     {
                         AppCenterUtils.TrackEvent("ShowMeasuresCommand");
                         // Each analyzer family opens the measures list under its own route prefix.
-                        // K3H20 does nothing, and unknown families throw and are logged.
+                        // K1 does nothing, and other families throw and are logged.
                         switch (_SessionService?.AnaSrv?.Family)
                         {
-                            case e_AnalyzerType.K3H20:
+                            case e_AnalyzerType.K1:
                                 break;
-                            case e_AnalyzerType.GX:
+                            case e_AnalyzerType.K0:
                                 await _shellNavigationService.NavigateToAsync($"K0/{typeof(MeasuresListViewModel).Name}");
                                 break;
-                            case e_AnalyzerType.MH2000:
+                            case e_AnalyzerType.K2:
                                 await _shellNavigationService.NavigateToAsync($"K2/{typeof(MeasuresListViewModel).Name}");
                                 break;
-                            case e_AnalyzerType.HAWKEYE_PROPANE:
+                            case e_AnalyzerType.K6:
                                 await _shellNavigationService.NavigateToAsync($"K6/{typeof(MeasuresListViewModel).Name}");
-                                break;
-                            case e_AnalyzerType.H2:
-                                await _shellNavigationService.NavigateToAsync($"K2/{typeof(MeasuresListViewModel).Name}");
                                 break;
                             default:
                                 throw new Exception("Model not supported: " + _SessionService?.AnaSrv?.Family);
@@ -792,10 +789,10 @@ namespace AASW15.ViewModels
                     {
                         MemorySlotNumber = Constants.MEMORY_SLOT_BUFFER,
                         Fuel = _Fuel,
-                        DataLoggerUNIInterval = (AnalysisMode?.Enum == EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.PERIODIC) ? this.PeriodicSampleInterval : this.DataLoggerInterval,
-                        DataLoggerMode = _AnalysisMode?.Enum ?? EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.SAMPLED,
-                        DataLoggerSamples = (AnalysisMode?.Enum == EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.PERIODIC) ? this.PeriodicSamples : DataLoggerSamples,
-                        DataLoggerTimeUnit = (AnalysisMode?.Enum == EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.PERIODIC) ? this.PeriodicTimeUnit : this.DataLoggerTimeUnit,
+                        DataLoggerUNIInterval = (AnalysisMode?.Enum == EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_PERIODIC) ? this.PeriodicSampleInterval : this.DataLoggerInterval,
+                        DataLoggerMode = _AnalysisMode?.Enum ?? EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_MANUAL,
+                        DataLoggerSamples = (AnalysisMode?.Enum == EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_PERIODIC) ? this.PeriodicSamples : DataLoggerSamples,
+                        DataLoggerTimeUnit = (AnalysisMode?.Enum == EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_PERIODIC) ? this.PeriodicTimeUnit : this.DataLoggerTimeUnit,
 
                         PeriodicCycleTimeUnit = PeriodicCycleTimeUnit,
                         PeriodicCycleInterval = PeriodicCycleInterval,
@@ -928,20 +925,20 @@ namespace AASW15.ViewModels
                 // own IsChanged flag stands in for them.
                 if (H2AnyKind == false)
                     if (_AnalysisMode?.Operable ?? false)
-                        if (_AnalysisMode?.Enum != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.PERIODIC)
-                            if (_AnalysisMode?.Enum != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.SNAPSHOT)
+                        if (_AnalysisMode?.Enum != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_PERIODIC)
+                            if (_AnalysisMode?.Enum != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_SNAPSHOT)
                                 if (_DataLoggerInterval != _SessionService?.AnaSrv.DataLoggerInterval) { prefChanged = true; }
                 if (_Prefs.Get<Prefs.APP_ANALYSIS_TEXTUAL>(true) != AnalysisValueData) { prefChanged = true; }
                 if (H2AnyKind == false)
                     if (_AnalysisMode?.Operable ?? false)
-                        if (_AnalysisMode?.Enum != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.PERIODIC)
-                            if (_AnalysisMode?.Enum != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.SNAPSHOT)
+                        if (_AnalysisMode?.Enum != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_PERIODIC)
+                            if (_AnalysisMode?.Enum != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_SNAPSHOT)
                                 if (_UtilInfo?.RuntimePlatform == AASW15.Interfaces.e_RuntimePlatform.Windows)
                                     if (_DataLoggerTimeUnit != _SessionService?.AnaSrv.DataLoggerIntervalUnit) { prefChanged = true; }
                 if (H2AnyKind == false)
                     if (_AnalysisMode?.Operable ?? false)
-                        if (_AnalysisMode?.Enum != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.PERIODIC)
-                            if (_AnalysisMode?.Enum != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.SNAPSHOT)
+                        if (_AnalysisMode?.Enum != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_PERIODIC)
+                            if (_AnalysisMode?.Enum != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_SNAPSHOT)
                                 if (_DataLoggerSamples != _SessionService?.AnaSrv.DataLoggerSamples) { prefChanged = true; }
 
                 if (H2AnyKind == false)
@@ -950,7 +947,7 @@ namespace AASW15.ViewModels
                 // Periodic is not a PC mode, so the stored preference would otherwise always look
                 // different.
                 if (H2AnyKind == false)
-                    if (_SessionService?.AnaSrv.DataLoggerMode != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.PERIODIC)
+                    if (_SessionService?.AnaSrv.DataLoggerMode != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_PERIODIC)
                         if (_AnalysisMode?.PcMode != _Prefs.Get<Prefs.APP_DATALOGGER_PC>(false)) prefChanged = true;
                 if (_OperatorSelected != _SessionService?.AnaSrv.OperatorCurrentIndex) prefChanged = true;
 
@@ -976,8 +973,8 @@ namespace AASW15.ViewModels
         {
             if (this.H2AnyKind == false)
                 if (_AnalysisMode?.Operable ?? false)
-                    if (_AnalysisMode?.Enum != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.PERIODIC)
-                        if (_AnalysisMode?.Enum != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.SNAPSHOT)
+                    if (_AnalysisMode?.Enum != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_PERIODIC)
+                        if (_AnalysisMode?.Enum != EllaLio.Core.Data.Analyzer.e_DataLoggerModesU.DATA_LOGGER_SNAPSHOT)
                             if (_UtilInfo?.RuntimePlatform != AASW15.Interfaces.e_RuntimePlatform.Windows)//Not Windows
                                 if (DataLoggerTimeUnit != _SessionService?.AnaSrv.DataLoggerIntervalUnit) { return true; }
             if (this.H2AnyKind == false)

@@ -130,7 +130,7 @@ namespace AASW15.ViewModels
 				{
 					switch (this._LastStatus)
 					{
-						case DataOutput.e_DataLoggerSimplifiedState.running:
+						case DataOutput.e_DataLoggerSimplifiedState.Running:
 							if (IsPeriodic)
 								return "analisi_stop";
 							else
@@ -158,7 +158,7 @@ namespace AASW15.ViewModels
 				{
 					switch (this._LastStatus)
 					{
-						case DataOutput.e_DataLoggerSimplifiedState.running:
+						case DataOutput.e_DataLoggerSimplifiedState.Running:
 							if (IsPeriodic)
 								return LanguageManager.Instance[204];
 							else
@@ -517,7 +517,7 @@ namespace AASW15.ViewModels
 					// ends it.
 					await _SessionService?.PumpStop(true);
 
-					if (Family == e_AnalyzerType.K2_J1_EVO &&   // y21 can't resume
+					if (Family == e_AnalyzerType.J1 &&   // y21 can't resume
 						!_SessionService.AnaSrv.AnalysisIsDataLogger &&
 						J1FeatureSupportCheck(_AnaFwVersion, e_J1Feature.MeasureFreeze))
 					{
@@ -531,7 +531,7 @@ namespace AASW15.ViewModels
 				{
 					await _SessionService?.PumpStart(true);
 
-					if (Family == e_AnalyzerType.K2_J1_EVO &&
+					if (Family == e_AnalyzerType.J1 &&
 						!_SessionService.AnaSrv.AnalysisIsDataLogger &&     // DL need two-steps for resume
 						J1FeatureSupportCheck(_AnaFwVersion, e_J1Feature.MeasureFreeze))
 					{
@@ -631,7 +631,7 @@ namespace AASW15.ViewModels
 					// From a stopped datalogger the start command begins a new analysis; if one
 					// had already started, the user must first agree to discard it. Refusing
 					// leaves everything as it was.
-					if (_LastStatus == DataOutput.e_DataLoggerSimplifiedState.stopped)
+					if (_LastStatus == DataOutput.e_DataLoggerSimplifiedState.Idle)
 					{
 						if (_Parameter?.AutomaticAnalysisStarted ?? false)
 						{
@@ -675,16 +675,16 @@ namespace AASW15.ViewModels
 						}
 						else ANA_W($"Undone {SMStatus}");
 					}
-					else if (_LastStatus == DataOutput.e_DataLoggerSimplifiedState.running ||
-							_LastStatus == DataOutput.e_DataLoggerSimplifiedState.starting ||
-							_LastStatus == DataOutput.e_DataLoggerSimplifiedState.idle)
+					else if (_LastStatus == DataOutput.e_DataLoggerSimplifiedState.Running ||
+							_LastStatus == DataOutput.e_DataLoggerSimplifiedState.WaitingToPause ||
+							_LastStatus == DataOutput.e_DataLoggerSimplifiedState.Paused)
 					{
 
 
 						// Running becomes stop in periodic mode and pause otherwise. Idle or
 						// starting becomes stop in periodic mode and resume otherwise, where J1
 						// uses its own resume command.
-						if (_LastStatus == DataOutput.e_DataLoggerSimplifiedState.running)
+						if (_LastStatus == DataOutput.e_DataLoggerSimplifiedState.Running)
 						{
 							ANA_D($"Running {SMStatus}");
 							if (IsPeriodic)
@@ -907,7 +907,7 @@ namespace AASW15.ViewModels
 			{
 				// Devices matched by this check skip the deletion and report success, so callers
 				// go on as if the record had been deleted.
-				if (EllaLio.Core.LibConstants.K1WhiteList(Dealer, Family == e_AnalyzerType.K2_J1))
+				if (EllaLio.Core.LibConstants.K1WhiteList(Dealer, Family == e_AnalyzerType.K1))
 				{
 					ANA_E("Ignoring deletion 1 " + Dealer);    // could happen if user presses ANALIZZA from the eventual alarms view (only in the past two months, too..)
 					return true;
@@ -1077,9 +1077,9 @@ namespace AASW15.ViewModels
 					else
 						v.Add(-1);
 				}
-				// Only the K2_J1_EVO family is gated by firmware; every other family always gets
+				// Only the J1 family is gated by firmware; every other family always gets
 				// the newer print flow.
-				this._printNewSupported = _SessionService.PairedDevice.Family != e_AnalyzerType.K2_J1_EVO ||
+				this._printNewSupported = _SessionService.PairedDevice.Family != e_AnalyzerType.J1 ||
 										  J1FeatureSupportCheck(v, e_J1Feature.PrintAfterPopup);
 
 				this.UpdateUI();
@@ -1167,7 +1167,7 @@ namespace AASW15.ViewModels
 				}
 				// Any datalogger run not known to be stopped is stopped before the session
 				// analysis ends; a null status also counts as not stopped.
-				if (this._LastStatus != DataOutput.e_DataLoggerSimplifiedState.stopped)
+				if (this._LastStatus != DataOutput.e_DataLoggerSimplifiedState.Idle)
 				{
 					ANA_D("Stopping auto-analysis " + SMStatus);
 					var stopLive = await _SessionService?.AnalysisSaveAutomaticStartPauseStop(
@@ -1395,7 +1395,7 @@ namespace AASW15.ViewModels
 				// Must run after _dOut is assigned above, because it reads the new snapshot to
 				// update _LastStatus and the countdown.
 				this.AnalysisRunning();
-				if (m.Snap.DataLoggerRealWorldStatus == DataOutput.e_DataLoggerSimplifiedState.running)
+				if (m.Snap.DataLoggerRealWorldStatus == DataOutput.e_DataLoggerSimplifiedState.Running)
 				{
 					if (this._Parameter is not null)
 					{
@@ -1492,8 +1492,8 @@ namespace AASW15.ViewModels
 					this.OnPropertyChanged(nameof(CsvOn));
 				}
 
-				if (this.H2AnyKind == false || (_SessionService?.AnaSrv?.Family == e_AnalyzerType.K2_S
-					&& _SessionService?.AnaSrv?.DataLoggerMode == e_DataLoggerModesU.L1_L2_Standard_Instant_Standard)) // before az done: z not done state: still color
+				if (this.H2AnyKind == false || (_SessionService?.AnaSrv?.Family == e_AnalyzerType.K2
+					&& _SessionService?.AnaSrv?.DataLoggerMode == e_DataLoggerModesU.DATA_LOGGER_PERIODIC)) // before az done: z not done state: still color
 				{
 					if (m.Snap.DataLoggerAutoZeroDone == false) // now z done state: white again
 					{ // not pressed azero: the measures do not report errors!
@@ -1640,7 +1640,7 @@ namespace AASW15.ViewModels
 
 					return;
 				}
-				if (_SessionService.AnaSrv.AnalysisIsDataLogger && stats.DataLoggerRealWorldStatus != DataOutput.e_DataLoggerSimplifiedState.stopped)
+				if (_SessionService.AnaSrv.AnalysisIsDataLogger && stats.DataLoggerRealWorldStatus != DataOutput.e_DataLoggerSimplifiedState.Idle)
 				{
 					if (!this._StatusBlinking)
 						this.DataLoggerStatistics = $"{stats.DataLoggerSamplesAcquiredCount}/{stats.DataLoggerCountdownSeconds}";
@@ -1688,18 +1688,18 @@ namespace AASW15.ViewModels
 					OnPropertyChanged(nameof(ImportButtonEnabled));
 					OnPropertyChanged(nameof(PrintSupportedByAna)); // reload all analysis tabbed layout
 					OnPropertyChanged(nameof(SampleNotesCurrent));
-					LogoVisible = stats.DataLoggerRealWorldStatus == DataOutput.e_DataLoggerSimplifiedState.stopped;
+					LogoVisible = stats.DataLoggerRealWorldStatus == DataOutput.e_DataLoggerSimplifiedState.Idle;
 					// The header icon shows only while idle or starting; a stopped datalogger
 					// shows the logo instead.
 					MultiPurposeHeaderIconVisible = !LogoVisible &&
-							(stats.DataLoggerRealWorldStatus == DataOutput.e_DataLoggerSimplifiedState.idle
-								|| stats.DataLoggerRealWorldStatus == DataOutput.e_DataLoggerSimplifiedState.starting);
+							(stats.DataLoggerRealWorldStatus == DataOutput.e_DataLoggerSimplifiedState.Paused
+								|| stats.DataLoggerRealWorldStatus == DataOutput.e_DataLoggerSimplifiedState.WaitingToPause);
 					// Leaves the loading state once the datalogger reports a settled state, since
 					// the start or pause reply can arrive at any time.
 					if (this._AnalysisLoading &&    // since starting any can arrive anytime... ensure quitting wait mode:
-						(stats.DataLoggerRealWorldStatus == DataOutput.e_DataLoggerSimplifiedState.stopped ||
-						 stats.DataLoggerRealWorldStatus == DataOutput.e_DataLoggerSimplifiedState.running ||
-						 stats.DataLoggerRealWorldStatus == DataOutput.e_DataLoggerSimplifiedState.starting))
+						(stats.DataLoggerRealWorldStatus == DataOutput.e_DataLoggerSimplifiedState.Idle ||
+						 stats.DataLoggerRealWorldStatus == DataOutput.e_DataLoggerSimplifiedState.Running ||
+						 stats.DataLoggerRealWorldStatus == DataOutput.e_DataLoggerSimplifiedState.WaitingToPause))
 					{
 						this._AnalysisLoading = false;
 						this.UpdateUI();
@@ -1825,7 +1825,7 @@ namespace AASW15.ViewModels
 		/// <summary>
 		///  In case of a device flagged as h2, further checks as DataLogger and Periodic flags are needed to decide if c1/c2 is a h2 or not
 		/// </summary>
-		private bool IsPeriodic => _SessionService?.AnaSrv?.DataLoggerMode == e_DataLoggerModesU.L1_L2_Standard_Instant_Standard;
+		private bool IsPeriodic => _SessionService?.AnaSrv?.DataLoggerMode == e_DataLoggerModesU.DATA_LOGGER_PERIODIC;
 
 		/// <summary>
 		/// Logs the method name from where the DEBUG information is logged

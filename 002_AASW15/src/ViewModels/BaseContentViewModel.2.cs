@@ -410,7 +410,7 @@ namespace AASW15.ViewModels
 
         public bool H2AnyKind => _SessionService.AnaSrv?.H2AnyKind ?? false;
 
-        public bool K2_OR_H2 => _SessionService.AnaSrv?.Family == e_AnalyzerType.H2;
+        public bool K2_OR_H2 => _SessionService.AnaSrv?.Family == e_AnalyzerType.K2;
 
         public bool J1 => _SessionService.AnaSrv?.J1 ?? false;
 
@@ -422,7 +422,7 @@ namespace AASW15.ViewModels
             {
                 // Lists outside the whitelist use 75% of the height, whitelisted ones the full
                 // height.
-                if (!LibConstants.K1WhiteList(Dealer, Family == e_AnalyzerType.H3R_Oxybaby))
+                if (!LibConstants.K1WhiteList(Dealer, Family == e_AnalyzerType.K1))
                 {
                     return 0.75;
                 }

@@ -73,7 +73,7 @@ namespace AASW15.ViewModels
         public string ImportPathWin { get; set; }
 
         /// <summary>
-        /// This picks which child collection is saved along with the customer. RD150 customers
+        /// This picks which child collection is saved along with the customer. J1 customers
         /// carry Sites, while other families carry Samples directly.
         /// </summary>
         private Task SavingTask(TabCustomer cliente)
@@ -81,7 +81,7 @@ namespace AASW15.ViewModels
             Task t;
            
 
-                if (cliente.Family == e_AnalyzerType.RD150)
+                if (cliente.Family == e_AnalyzerType.J1)
                 {
                     t = _MemoriesService.SaveCustomer(cliente, cliente.Sites);
                     }
@@ -231,11 +231,11 @@ namespace AASW15.ViewModels
 
                                     // Child ids are cleared so that saving inserts new rows. If a
                                     // backup id were kept, it could match an unrelated row in the
-                                    // live database and overwrite it. RD150 customers keep a Site,
+                                    // live database and overwrite it. J1 customers keep a Site,
                                     // Intervention and Sample hierarchy, so every level is
                                     // cleared; the other families only hold a flat list of
                                     // samples.
-                                    if (cliente.Family == e_AnalyzerType.RD150)
+                                    if (cliente.Family == e_AnalyzerType.J1)
                                     {
                                         foreach (var s in cliente.Sites)
                                         {
@@ -353,7 +353,7 @@ namespace AASW15.ViewModels
                                                 continue;
                                             }
 
-                                            if (cliente.Family == e_AnalyzerType.RD150)
+                                            if (cliente.Family == e_AnalyzerType.J1)
                                             {
                                                 cliente.Sites.ForEach(async s =>
                                                 {

@@ -49,8 +49,8 @@ public partial class MainDetailViewModel : BaseContentViewModel<Models.Device>
 					{
 						switch (Modes[i].Enum)
 						{
-							case e_DataLoggerModesU.SAE_J2913: return LanguageManager.Instance[3256].ToUpperInvariant();
-							case e_DataLoggerModesU.TimeCountdown: return LanguageManager.Instance[3255].ToUpperInvariant();
+							case e_DataLoggerModesU.DATA_LOGGER_MANUAL: return LanguageManager.Instance[3256].ToUpperInvariant();
+							case e_DataLoggerModesU.DATA_LOGGER_PERIODIC: return LanguageManager.Instance[3255].ToUpperInvariant();
 						}
 					}
 				}
@@ -66,12 +66,12 @@ public partial class MainDetailViewModel : BaseContentViewModel<Models.Device>
 					switch (Mode)
 					{
 						// Unmatched modes fall out of the switch and return an empty string.
-						case e_DataLoggerModesU.LeakageSlow: return "AdE";
-						case e_DataLoggerModesU.Logging: return LanguageManager.Instance[3139];
-						case e_DataLoggerModesU.HJC: return "UNI 10389-2";
-						case e_DataLoggerModesU.Stop: return LanguageManager.Instance[1603];
-						case e_DataLoggerModesU.TimeCountdown: return LanguageManager.Instance[1604];
-						case e_DataLoggerModesU.SAE_J2913:
+						case e_DataLoggerModesU.DATA_LOGGER_ATESTATION: return "AdE";
+						case e_DataLoggerModesU.DATA_LOGGER_UNI10389: return LanguageManager.Instance[3139];
+						case e_DataLoggerModesU.DATA_LOGGER_UNI10389_2: return "UNI 10389-2";
+						case e_DataLoggerModesU.DATA_LOGGER_UNDEFINED: return LanguageManager.Instance[1603];
+						case e_DataLoggerModesU.DATA_LOGGER_PERIODIC: return LanguageManager.Instance[1604];
+						case e_DataLoggerModesU.DATA_LOGGER_MANUAL:
 							{
 								// With the PC datalogger preference on, SAE J2913 shows the
 								// standard name; otherwise the short manual-snapshot label is
@@ -79,7 +79,7 @@ public partial class MainDetailViewModel : BaseContentViewModel<Models.Device>
 								if (_Prefs.Get<Prefs.APP_DATALOGGER_PC>(false)) return LanguageManager.Instance[3256].ToUpperInvariant();
 								return LangConsts.ManualSnapshotShort(Constants.J1Americas);
 							}
-						case e_DataLoggerModesU.Hybrid:
+						case e_DataLoggerModesU.DATA_LOGGER_SNAPSHOT:
 							{
 								return LanguageManager.Instance[3712];
 							}

@@ -639,7 +639,7 @@ namespace AASW15.ViewModels
                                 // from PairedReset up to, but not including, Data, and only when
                                 // the dealer and family fail the white list check; position 2
                                 // places it after the home and login entries.
-                                if (!LibConstants.K1WhiteList(Dealer, Family==e_AnalyzerType.Kx2) && (m.Stage >=e_SessionStage.PairedReset) && (m.Stage < e_SessionStage.Data))
+                                if (!LibConstants.K1WhiteList(Dealer, Family==e_AnalyzerType.K1) && (m.Stage >=e_SessionStage.PairedReset) && (m.Stage < e_SessionStage.Data))
                                 {
                                     MenuItems.Insert(2, _ArchiveAnalyzer);
                                 }
@@ -740,7 +740,7 @@ namespace AASW15.ViewModels
 
         /// <summary>
         /// True only when the user is logged in, a device is paired, the link uses vCom, and the
-        /// family is Kx3.
+        /// family is J1.
         /// </summary>
         private bool J1IsPaired()
         {
@@ -750,7 +750,7 @@ namespace AASW15.ViewModels
                 {
                     if (_VComService?.VCom?.Layer == e_VComLayer.vCom)
                     {
-                        return (Family == e_AnalyzerType.Kx3);
+                        return (Family == e_AnalyzerType.J1);
                     }
                 }
             }

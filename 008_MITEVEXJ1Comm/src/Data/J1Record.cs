@@ -104,7 +104,7 @@ namespace MITEVEX.J1Comm.Data
         {
             // Only J-series records of the same struct version match; plantVersion is not
             // considered.
-            return family == e_AnalyzerType.J_SERIES && recordVersion == _version;
+            return family == e_AnalyzerType.J1 && recordVersion == _version;
         }
 
         public override MemorySlotLib Copy()

@@ -18,7 +18,7 @@ namespace MITEVEX.J1Comm.Report
 {
     public class J1ReportManager : ReportManager
     {
-        public J1ReportManager(J1Country country) : base(default(DEALER_ENUM), e_AnalyzerType.IRMA_J1_PRO)
+        public J1ReportManager(J1Country country) : base(default(DEALER_ENUM), e_AnalyzerType.J1)
         {
             reportStringsManager = new J1ReportStringsManager(country);
         }

@@ -22,16 +22,6 @@ namespace EllaLio.Core.Data.Analyzer
             Running,
             WaitingToPause,
             Paused,
-
-            // Names other versions of the callers use: stopped/idle when the logger is off or
-            // between samples, starting while it waits.
-            stopped = Idle,
-            NOT_RUNNING = Idle,
-            running = Running,
-            RUNNING = Running,
-            starting = WaitingToPause,
-            idle = Paused,
-            TIMEOUT = Paused,
         }
         public abstract Byte Type { get; set; }
 

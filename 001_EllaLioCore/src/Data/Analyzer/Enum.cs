@@ -141,32 +141,6 @@ namespace EllaLio.Core.Data.Analyzer
         DATA_LOGGER_SNAPSHOT,
         DATA_LOGGER_UNI10389_2,
         DATA_LOGGER_MODE_TODO,
-
-        // Names other versions of the callers use for the same modes.
-        Stop = DATA_LOGGER_UNDEFINED,
-        MANUAL_SNAPSHOT = DATA_LOGGER_MANUAL,
-        SAE_J2913 = DATA_LOGGER_MANUAL,
-        SAMPLED = DATA_LOGGER_MANUAL,
-        OFF = DATA_LOGGER_MANUAL,
-        CALIBRATE = DATA_LOGGER_MANUAL,
-        UNI_10389_1 = DATA_LOGGER_UNI10389,
-        Logging = DATA_LOGGER_UNI10389,
-        RECORDING_SAMPLES = DATA_LOGGER_UNI10389,
-        Full = DATA_LOGGER_UNI10389,
-        STABILIZED_COURSE = DATA_LOGGER_DATALOGGER,
-        DataLogger = DATA_LOGGER_DATALOGGER,
-        RECORDING_SNAPSHOT = DATA_LOGGER_DATALOGGER,
-        PERIODIC = DATA_LOGGER_PERIODIC,
-        TEST_KIGAZ_30s = DATA_LOGGER_PERIODIC,
-        TimeCountdown = DATA_LOGGER_PERIODIC,
-        L1_L2_Standard_Instant_Standard = DATA_LOGGER_PERIODIC,
-        ADE_DECREE = DATA_LOGGER_ATESTATION,
-        LeakageSlow = DATA_LOGGER_ATESTATION,
-        SNAPSHOT = DATA_LOGGER_SNAPSHOT,
-        Hybrid = DATA_LOGGER_SNAPSHOT,
-        UNI_10389_2 = DATA_LOGGER_UNI10389_2,
-        HJC = DATA_LOGGER_UNI10389_2,
-        Smart_Full = DATA_LOGGER_UNI10389_2,
     }
 
     /// <summary>
@@ -217,52 +191,6 @@ namespace EllaLio.Core.Data.Analyzer
         K1,
         J1,
         POFD,
-        POVG,
-
-        // Names other versions of the callers use for the same families.
-        NONE = UNKNOWN,
-        UNDEFINED = UNKNOWN,
-        Undefined = UNKNOWN,
-        Generic = UNKNOWN,
-        NORMAL = UNKNOWN,
-        /// <summary>
-        /// A slot made in the program, not read from an analyzer: it takes the family of the
-        /// analyzer it is sent to.
-        /// </summary>
-        Chemist = UNKNOWN,
-        Kig = K0,
-        gN500 = K0,
-        GX = K0,
-        Nitro = K2,
-        MH2000 = K2,
-        H20010 = K2,
-        H20020 = K2,
-        K2_S = K2,
-        ANALYZER_AUX = K2,
-        Kige = K6,
-        Infinity = K6,
-        HAWKEYE_PROPANE = K6,
-        KIMARK = K6,
-        Nitroe = K1,
-        K1Analyzer = K1,
-        H3R_Oxybaby = K1,
-        Kx2 = K1,
-        K2_J1 = K1,
-        K3H20 = K1,
-        J1Analyzer = J1,
-        e_J1 = J1,
-        _J1X = J1,
-        J1_0014 = J1,
-        J_SERIES = J1,
-        IRMA_J1_PRO = J1,
-        Lamdascan_ET3_N2 = J1,
-        U810LH = J1,
-        RD150 = J1,
-        e_NULASensor = J1,
-        Kcarb = J1,
-        Sigma = J1,
-        K2_J1_EVO = J1,
-        Kx3 = J1,
-        H2 = J1
+        POVG
     }
 }

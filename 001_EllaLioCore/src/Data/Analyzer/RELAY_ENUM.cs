@@ -14,10 +14,6 @@ namespace EllaLio.Core.Data.Analyzer
 		RELAY_3,		//!< \brief Relay 3
 		RELAY_4,		//!< \brief Relay 4
 		RELAY_NONE,		//!< \brief Nessun Relay
-		RELAY_MAX,		//!< \brief Numero massimo
-		NONE = RELAY_NONE,
-		R1 = RELAY_1,
-		K2_24 = RELAY_2,
-		K2_34 = RELAY_3
+		RELAY_MAX		//!< \brief Numero massimo
 	};
 }

@@ -26,9 +26,6 @@ namespace EllaLio.Core.Data.Analyzer
 		/// <summary> Monossido di carbonio con interferenza H2. </summary>
 		SENS_GAS_CO_H2,
 		/// <summary> Max nome. </summary>
-		SENS_GAS_TYPE_MAX,
-		CO = SENS_GAS_CO,
-		CO2 = SENS_GAS_CO2IR,
-		HC = SENS_GAS_CxHy
+		SENS_GAS_TYPE_MAX
 	}
 }

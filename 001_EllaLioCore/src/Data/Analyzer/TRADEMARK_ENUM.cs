@@ -14,8 +14,6 @@ namespace EllaLio.Core.Data.Analyzer
 		//!< \brief Nortadex
 		TRADEMARK_NORTADEX = 4,
 		//!< \brief true for outdated Galrelia
-		TRADEMARK_GALRELIA_OLD = 0xFF,
-		EINS = TRADEMARK_E_INSTRUMENTS,
-		SSI = TRADEMARK_PRIVELIX
+		TRADEMARK_GALRELIA_OLD = 0xFF
 	};
 }

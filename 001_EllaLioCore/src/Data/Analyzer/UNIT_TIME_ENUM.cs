@@ -11,18 +11,6 @@ namespace EllaLio.Core.Data.Analyzer
 		UNIT_TIME_h,				// ore
 		UNIT_TIME_MAX,
 		TIME_US = UNIT_TIME_MAX + 1,	// microsecondi
-		TIME_MS,				// millisecondi
-		TIME_SEC = UNIT_TIME_s,
-		SECONDS = UNIT_TIME_s,
-		Second = UNIT_TIME_s,
-		UNIT_TIME_SECONDS = UNIT_TIME_s,
-		tempoSec = UNIT_TIME_s,
-		MINUTES = UNIT_TIME_min,
-		Minute = UNIT_TIME_min,
-		UNIT_TIME_MINUTES = UNIT_TIME_min,
-		HOURS = UNIT_TIME_h,
-		Hour = UNIT_TIME_h,
-		UNIT_TIME_HOURS = UNIT_TIME_h,
-		UNDEFINED = UNIT_TIME_MAX
+		TIME_MS				// millisecondi
 	};
 }

@@ -305,7 +305,7 @@ public class K2SdkConsoleXmlSaver
 			}
 			// Plant measures are appended after the samples element, so they always come last
 			// inside each record.
-			var rd = new ReportData(LanguageManager.Instance.Culture.Name, record.Datetime, record.Number, e_AnalyzerType.ANALYZER_AUX, record.IsAdE);
+			var rd = new ReportData(LanguageManager.Instance.Culture.Name, record.Datetime, record.Number, e_AnalyzerType.K2, record.IsAdE);
 			_ReportStringsManager.BindAuxiliaryMeasures(record, rd, aData.Configuration5, aData.Configuration2.Analysis, aData.AltitudeUnit);
             XMLReport.Instance.AddPlantMeasures(rd, doc, recordNode);
 		}

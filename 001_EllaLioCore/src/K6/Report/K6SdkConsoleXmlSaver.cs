@@ -281,7 +281,7 @@ namespace EllaLio.Core.K6.Report
                 }
                 // Plant measures are added after the samples, so they come last in each record
                 // element.
-                ReportData rData = new ReportData(LanguageManager.Instance.Culture.Name, record.Datetime, record.Number, e_AnalyzerType.KIMARK, record.IsAdE);
+                ReportData rData = new ReportData(LanguageManager.Instance.Culture.Name, record.Datetime, record.Number, e_AnalyzerType.K6, record.IsAdE);
                 _ReportStringsManager.BindAuxiliaryMeasures(record, rData, aData.Configuration5, aData.Configuration2.Analysis, aData.AltitudeUnit);
                 XMLReport.Instance.AddPlantMeasures(rData, doc, recordNode);
             }

@@ -24,7 +24,7 @@ namespace AASW15.Models.J1
         {
             var result = new TabCustomer(date)
             {
-                Family = EllaLio.Core.Data.Analyzer.e_AnalyzerType.Lamdascan_ET3_N2,
+                Family = EllaLio.Core.Data.Analyzer.e_AnalyzerType.J1,
                 Date = date,
                 J1IdCliente = customer.ClienteId,
                 Name = Encoding.UTF8.GetString(customer.Ragionesociale.ToByteArray()),
@@ -186,7 +186,7 @@ namespace AASW15.Models.J1
             {
                 J1IdAnalysis = ana.AnalysisId,
                 J1IdIntervento = ana.InterventoId,
-                Family = EllaLio.Core.Data.Analyzer.e_AnalyzerType.Lamdascan_ET3_N2,
+                Family = EllaLio.Core.Data.Analyzer.e_AnalyzerType.J1,
                 Number = ana.Numero,
                 Date = Utility.DateTimeFromJ1(ana.Dataora),
                 RawData = ana.Strct.ToByteArray(),

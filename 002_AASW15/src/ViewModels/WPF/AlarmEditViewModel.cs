@@ -150,7 +150,7 @@ namespace AASW15.ViewModels.WPF {
                 // Relays 24 and 34 are hidden unless the gas line switch mode is ESBU2. When no
                 // configuration is loaded, the compare with ESBU2 is false, and they are hidden
                 // too.
-                if ((Relay == RELAY_ENUM.K2_24) || (Relay == RELAY_ENUM.K2_34)) {
+                if ((Relay == RELAY_ENUM.RELAY_2) || (Relay == RELAY_ENUM.RELAY_3)) {
                     if (AnalyzerDataProvider.AnalyzerData?.Configuration4K2?.GasLineSwitchMode != GAS_LINE_ENUM.ESBU2)
                         return true;
                 }

@@ -54,8 +54,8 @@ namespace AASW15.ViewModels.WPF
 
             _Trademarks = new List<EnumTrans<TRADEMARK_ENUM>>()
             {
-                new(){ Enum = TRADEMARK_ENUM.EINS, Trans = "Contoso" },
-                new(){ Enum = TRADEMARK_ENUM.SSI, Trans = "Fabrikam"},
+                new(){ Enum = TRADEMARK_ENUM.TRADEMARK_E_INSTRUMENTS, Trans = "Contoso" },
+                new(){ Enum = TRADEMARK_ENUM.TRADEMARK_PRIVELIX, Trans = "Fabrikam"},
             };
 
             _Dealers = new List<EnumTrans<DEALER_ENUM>>()
@@ -343,11 +343,11 @@ namespace AASW15.ViewModels.WPF
             set
             {
                 // The dealer list is rebuilt only on a real change, and the selection resets to
-                // the first dealer of the new brand. Every brand other than EINS gets the two
-                // Fabrikam dealers.
+                // the first dealer of the new brand. Every brand other than TRADEMARK_E_INSTRUMENTS
+                // gets the two Fabrikam dealers.
                 if (SetProperty(ref _Trademark, value))
                 {
-                    if (_Trademark == TRADEMARK_ENUM.EINS)
+                    if (_Trademark == TRADEMARK_ENUM.TRADEMARK_E_INSTRUMENTS)
                     {
                         Dealers = new List<EnumTrans<DEALER_ENUM>>()
                         {

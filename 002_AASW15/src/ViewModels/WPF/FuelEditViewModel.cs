@@ -37,11 +37,11 @@ namespace AASW15.ViewModels.WPF
         public override void Init(string extra)
         {
             FuelLib fuel;
-            if (_SessionService.PairedDevice.Family == e_AnalyzerType.K1Analyzer)
+            if (_SessionService.PairedDevice.Family == e_AnalyzerType.K1)
             {
                 fuel = JsonConvert.DeserializeObject<EllaLio.Core.K1.Data.Analyzer.K1Combustible>(extra);
             }
-            else if (_SessionService.PairedDevice.Family == e_AnalyzerType.J1Analyzer)
+            else if (_SessionService.PairedDevice.Family == e_AnalyzerType.J1)
             {
                 fuel = JsonConvert.DeserializeObject<MITEVEX.J1Comm.Data.J1Fuel>(extra);
             }

@@ -107,7 +107,7 @@ namespace AASW15.ViewModels.WPF.H2
                 if (_Sensor.IR == true)
                 {
                     Logger.I($"IR sensor {_Sensor.Gas}");
-                    if (_Sensor.Gas == SENS_GAS_TYPE_ENUM.CO2)
+                    if (_Sensor.Gas == SENS_GAS_TYPE_ENUM.SENS_GAS_CO2IR)
                     {
                         // Fails fast with a readable message when the cached configuration is
                         // missing or has another type; the catch below shows it to the user.
@@ -140,7 +140,7 @@ namespace AASW15.ViewModels.WPF.H2
                         // at index 16.
                         _LinearCoords = cfg0.IRLinearCO2Coordinates0015.Concat(cfg0.IRLinearCO2Coordinates1631).ToArray();
                     }
-                    else if (_Sensor.Gas == SENS_GAS_TYPE_ENUM.HC)
+                    else if (_Sensor.Gas == SENS_GAS_TYPE_ENUM.SENS_GAS_CxHy)
                     {
                         var cfg2 = AnalyzerDataProvider.AnalyzerData.Configuration2 as K2Configuration2
                             ?? throw new Exception("Configuration2 not loaded");
@@ -163,7 +163,7 @@ namespace AASW15.ViewModels.WPF.H2
 
                         _LinearCoords = cfg2.IRLinearHCCoordinates;
                     }
-                    else if (_Sensor.Gas == SENS_GAS_TYPE_ENUM.CO)
+                    else if (_Sensor.Gas == SENS_GAS_TYPE_ENUM.SENS_GAS_CO)
                     {
                         var cfg2 = AnalyzerDataProvider.AnalyzerData.Configuration2 as K2Configuration2
                             ?? throw new Exception("Configuration2 not loaded");
@@ -268,7 +268,7 @@ namespace AASW15.ViewModels.WPF.H2
 
                 if (_Sensor.IR == true)
                 {
-                    if (_Sensor.Gas == SENS_GAS_TYPE_ENUM.CO2)
+                    if (_Sensor.Gas == SENS_GAS_TYPE_ENUM.SENS_GAS_CO2IR)
                     {
                         var config = AnalyzerDataProvider.AnalyzerData.Configuration0.Copy() as K2Configuration0;
                         config.IRLinearCO2Enabled = LinearEnabled;
@@ -288,7 +288,7 @@ namespace AASW15.ViewModels.WPF.H2
                         }
                         updateSuccess = await _SessionService.UpdateManuf(config);
                     }
-                    else if (_Sensor.Gas == SENS_GAS_TYPE_ENUM.HC)
+                    else if (_Sensor.Gas == SENS_GAS_TYPE_ENUM.SENS_GAS_CxHy)
                     {
                         var config = AnalyzerDataProvider.AnalyzerData.Configuration2.Copy();
                         var config2 = config as K2Configuration2;
@@ -301,7 +301,7 @@ namespace AASW15.ViewModels.WPF.H2
                         // CO via UpdateRetailer.
                         updateSuccess = await _SessionService.UpdateRetailer(config, null);
                     }
-                    else if (_Sensor.Gas == SENS_GAS_TYPE_ENUM.CO)
+                    else if (_Sensor.Gas == SENS_GAS_TYPE_ENUM.SENS_GAS_CO)
                     {
                         var config = AnalyzerDataProvider.AnalyzerData.Configuration2.Copy();
                         var config2 = config as K2Configuration2;
