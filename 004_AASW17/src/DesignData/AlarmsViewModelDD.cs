@@ -34,14 +34,14 @@ namespace AASW17.DesignData
                         type = (byte)e_AlarmType.CO_CO_REF,
                         mode = ALARM_MODE_ENUM.VALUE_MAJOR_THAN,
                         thres = 120,
-                    }, RELAY_ENUM.NONE));
+                    }, RELAY_ENUM.RELAY_NONE));
                 _Alarms.Add(new K2Alarm(2,
                     new SINGLE_ALARM
                     {
                         type = (byte)e_AlarmType.CO2,
                         mode = ALARM_MODE_ENUM.VALUE_MINOR_THAN,
                         thres = 20000,
-                    }, RELAY_ENUM.R1));
+                    }, RELAY_ENUM.RELAY_1));
             }
             catch (Exception ex)
             {

@@ -86,11 +86,11 @@ public class AnalysisSettingsViewModelDD : BaseViewModelDD
 
     public List<EnumTrans<UNIT_TIME_ENUM>> TimeUnits => Globalization.TimeUnits;
 
-    public UNIT_TIME_ENUM DataLoggerTimeUnit { get => UNIT_TIME_ENUM.Minute; set {  } }
+    public UNIT_TIME_ENUM DataLoggerTimeUnit { get => UNIT_TIME_ENUM.UNIT_TIME_min; set {  } }
 
-    public UNIT_TIME_ENUM PeriodicTimeUnit { get => UNIT_TIME_ENUM.Hour; set {  } }
+    public UNIT_TIME_ENUM PeriodicTimeUnit { get => UNIT_TIME_ENUM.UNIT_TIME_h; set {  } }
 
-    public UNIT_TIME_ENUM PeriodicCycleTimeUnit { get => UNIT_TIME_ENUM.Second; set {  } }
+    public UNIT_TIME_ENUM PeriodicCycleTimeUnit { get => UNIT_TIME_ENUM.UNIT_TIME_s; set {  } }
     
 	public ushort DataLoggerSamples { get => 3; set { 
         } 
