@@ -212,8 +212,9 @@ namespace AASW17.Tests
             var h2 = await Open<AASW15.ViewModels.WPF.H2.H2ConfigViewModel>();
             h2.ModbusAddress = 17;
             h2.SaveCommand.Execute(null);
-            await Until(() => new K2Configuration4(_Device.State.ConfigPages[4]).ModbusAddress == 17);
-            Assert.Equal(17, ((K2Configuration4)AnalyzerDataProvider.AnalyzerData.Configuration4).ModbusAddress);
+            // The program's copy takes the address once the analyzer's reply is back.
+            await Until(() => new K2Configuration4(_Device.State.ConfigPages[4]).ModbusAddress == 17
+                && ((K2Configuration4)AnalyzerDataProvider.AnalyzerData.Configuration4).ModbusAddress == 17);
             Assert.Empty(_Dialog.Prompts);
         }
 
