@@ -1249,9 +1249,9 @@ namespace EllaLio.Core.Data.Analyzer
                     retUnit = cfg5.UnitCO;
                     break;
                 case MEAS_TYPE_ENUM.TYPE_CO_EXT:
-                    // CO_EXT is fixed to ppm regardless of configuration. Only the first unit is
-                    // relevant because no conversion exists for it yet.
-                    retUnit = UNIT_GAS_ENUM.UNIT_ppm; // FISSO, per ora non ci sono conversioni perciò mi interessa solo il primo
+                    // CO_EXT follows the configured CO unit, the same unit its reading is
+                    // converted to.
+                    retUnit = cfg5.UnitCO;
                     break;
                 case MEAS_TYPE_ENUM.TYPE_NO:
                 case MEAS_TYPE_ENUM.TYPE_NO_LOW:
