@@ -654,11 +654,12 @@ namespace EllaLio.Core.Data.Analyzer
                                     DumpToDatabaseFormat(fuel);
                             }
                             // This is not the last frame, so the tail shorter than 256 bytes is
-                            // kept in a fresh buffer. lastCopiedBytes tells the next frame where
+                            // appended to any bytes already carried in buffer. lastCopiedBytes tells the next frame where
                             // to resume filling it.
-                            buffer = new byte[256];
-                            lastCopiedBytes = dataLength;
-                            Array.Copy(rawData, rawData.Length - dataLength, buffer, 0, dataLength);
+                            if (lastCopiedBytes == 0)
+                                buffer = new byte[256];
+                            lastCopiedBytes += dataLength;
+                            Array.Copy(rawData, rawData.Length - dataLength, buffer, lastCopiedBytes - dataLength, dataLength);
                             break;
                         }
                     default:
@@ -797,9 +798,10 @@ namespace EllaLio.Core.Data.Analyzer
                                 if (!string.IsNullOrWhiteSpace(fuel.Name))
                                     DumpToDatabaseFormat(fuel);
                             }
-                            buffer = new byte[256];
-                            lastCopiedBytes = dataLength;
-                            Array.Copy(rawData, rawData.Length - dataLength, buffer, 0, dataLength);
+                            if (lastCopiedBytes == 0)
+                                buffer = new byte[256];
+                            lastCopiedBytes += dataLength;
+                            Array.Copy(rawData, rawData.Length - dataLength, buffer, lastCopiedBytes - dataLength, dataLength);
                             break;
                         }
                     default:
