@@ -343,7 +343,8 @@ namespace EllaLio.Core.Data.Analyzer
             get { return HexUtils.GetString4Class(sensorID.Firm); }
             set
             {
-                sensorID.Firm = Encoding.ASCII.GetBytes(value);
+                HexUtils.SetString4Class(value, instance.id.firm);
+                sensorID.Firm = instance.id.firm;
             }
         }
 
@@ -399,7 +400,7 @@ namespace EllaLio.Core.Data.Analyzer
         public SENS_TABLE_TYPE_ENUM TableType
         {
             get { return sensorID.TableType; }
-            set { sensorID.TableType = value; }
+            set { sensorID.TableType = value; instance.id.table_type = value; }
         }
 
         public override string GasDescription
