@@ -90,6 +90,7 @@ namespace EllaLio.Core.Data.Analyzer
             {
                 // Pads the fixed row with 0xFF bytes.
                 HexUtils.SetString4Class(value, instance.row_0, 0xff);
+                _operators[0].Name = value;
             }
         }
 
@@ -102,6 +103,7 @@ namespace EllaLio.Core.Data.Analyzer
             set
             {
                 HexUtils.SetString4Class(value, instance.row_1, 0xff);
+                _operators[1].Name = value;
             }
         }
 
@@ -114,6 +116,7 @@ namespace EllaLio.Core.Data.Analyzer
             set
             {
                 HexUtils.SetString4Class(value, instance.row_2, 0xff);
+                _operators[2].Name = value;
             }
         }
 
@@ -126,6 +129,7 @@ namespace EllaLio.Core.Data.Analyzer
             set
             {
                 HexUtils.SetString4Class(value, instance.row_3, 0xff);
+                _operators[3].Name = value;
             }
         }
 
@@ -138,6 +142,7 @@ namespace EllaLio.Core.Data.Analyzer
             set
             {
                 HexUtils.SetString4Class(value, instance.row_4, 0xff);
+                _operators[4].Name = value;
             }
         }
 
@@ -150,6 +155,7 @@ namespace EllaLio.Core.Data.Analyzer
             set
             {
                 HexUtils.SetString4Class(value, instance.row_5, 0xff);
+                _operators[5].Name = value;
             }
         }
 
@@ -162,6 +168,7 @@ namespace EllaLio.Core.Data.Analyzer
             set
             {
                 HexUtils.SetString4Class(value, instance.row_6, 0xff);
+                _operators[6].Name = value;
             }
         }
 
@@ -174,6 +181,7 @@ namespace EllaLio.Core.Data.Analyzer
             set
             {
                 HexUtils.SetString4Class(value, instance.row_7, 0xff);
+                _operators[7].Name = value;
             }
         }
 
