@@ -188,7 +188,7 @@ namespace EllaLio.Sensors
         {
             // Everything from GasInterf1Position to the end of the code is parsed with a dot
             // decimal separator; any trailing non-numeric text throws.
-            if ( ValidFormat(qr).GasInterf1)
+            if ( ValidFormat(qr).GasInterf1 && ValidFormat(qr).GasInterf1Position < qr.Length)
             {
                 gasInterf1 = float.Parse(qr.Substring(ValidFormat(qr).GasInterf1Position), System.Globalization.CultureInfo.InvariantCulture);
                 return true;
