@@ -261,10 +261,9 @@ namespace EllaLio.Core.K0.Data.Analyzer
         public override decimal GetRefO2(int gasIndex)
         {
             decimal ret = 0;
-            // The index must be greater than zero, so slot 0 always yields 0 here even though
-            // GetTypeGas accepts it. Callers relying on this index must not assume the zero-based
-            // convention of GetTypeGas.
-            if ((gasIndex > 0) && (gasIndex < K0AnalyzerData.SENSORS_COUNT))
+            // The index is zero-based, matching GetTypeGas; indexes outside the sensor range
+            // yield 0.
+            if ((gasIndex >= 0) && (gasIndex < K0AnalyzerData.SENSORS_COUNT))
             {
                 Core.Data.Analyzer.MEAS_TYPE_ENUM tmpType = GetTypeGas(gasIndex);
                 ret = getRefO2ForGas(Core.Data.Analyzer.DataStructsFunctions.GetMeasTypeNormalizedType(tmpType));
@@ -275,10 +274,10 @@ namespace EllaLio.Core.K0.Data.Analyzer
 
         public override void SetRefO2(int gasIndex, decimal value)
         {
-            // Uses the same lower bound as GetRefO2, so a write to slot 0 is silently ignored. The
+            // Uses the same bounds as GetRefO2, so an out-of-range write is silently ignored. The
             // value goes to the byte of the slot's normalized gas type, not to the slot, so two
             // slots holding the same gas share one reference.
-            if ((gasIndex > 0) && (gasIndex < K0AnalyzerData.SENSORS_COUNT))
+            if ((gasIndex >= 0) && (gasIndex < K0AnalyzerData.SENSORS_COUNT))
             {
                 Core.Data.Analyzer.MEAS_TYPE_ENUM tmpType = GetTypeGas(gasIndex);
                 setRefO2ForGas(Core.Data.Analyzer.DataStructsFunctions.GetMeasTypeNormalizedType(tmpType), value);
@@ -289,9 +288,9 @@ namespace EllaLio.Core.K0.Data.Analyzer
         public override Core.Data.Analyzer.UNIT_GAS_ENUM GetMUGas(int gasIndexZeroBased)
         {
             Core.Data.Analyzer.UNIT_GAS_ENUM ret = Core.Data.Analyzer.UNIT_GAS_ENUM.UNIT_ppm;
-            // Slot 0 and indexes outside the sensor range fall back to ppm, as do types with no
-            // unit field, even though the parameter name says zero-based.
-            if ((gasIndexZeroBased > 0) && (gasIndexZeroBased < K0AnalyzerData.SENSORS_COUNT))
+            // Indexes outside the sensor range fall back to ppm, as do types with no
+            // unit field.
+            if ((gasIndexZeroBased >= 0) && (gasIndexZeroBased < K0AnalyzerData.SENSORS_COUNT))
             {
                 Core.Data.Analyzer.MEAS_TYPE_ENUM tmpType = GetTypeGas(gasIndexZeroBased);
                 switch (Core.Data.Analyzer.DataStructsFunctions.GetMeasTypeNormalizedType(tmpType))
@@ -314,10 +313,10 @@ namespace EllaLio.Core.K0.Data.Analyzer
 
         public override void SetMUGas(int gasIndexZeroBased, Core.Data.Analyzer.UNIT_GAS_ENUM index)
         {
-            // Writes are dropped for slot 0, for out-of-range indexes and for types without a unit
+            // Writes are dropped for out-of-range indexes and for types without a unit
             // field. The unit belongs to the normalized gas type, so changing it affects every
             // slot measuring that gas.
-            if ((gasIndexZeroBased > 0) && (gasIndexZeroBased < K0AnalyzerData.SENSORS_COUNT))
+            if ((gasIndexZeroBased >= 0) && (gasIndexZeroBased < K0AnalyzerData.SENSORS_COUNT))
             {
                 Core.Data.Analyzer.MEAS_TYPE_ENUM tmpType = GetTypeGas(gasIndexZeroBased);
                 switch (Core.Data.Analyzer.DataStructsFunctions.GetMeasTypeNormalizedType(tmpType))
