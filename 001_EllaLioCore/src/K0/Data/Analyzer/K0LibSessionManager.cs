@@ -751,6 +751,10 @@ namespace EllaLio.Core.K0.Data.Analyzer
                 AnalyzerDataProvider.AnalyzerData.Diagnostic.PlowExt = new m64(buffer);
                 PlowIntRequest(callerRequest.SessionPath);
             }
+            else
+            {
+                protocolActionFailed("Null response", callerRequest, null, null);
+            }
         }
 
         /// <summary>
@@ -781,6 +785,10 @@ namespace EllaLio.Core.K0.Data.Analyzer
                 AnalyzerDataProvider.AnalyzerData.Diagnostic.PlowInt = new m64(buffer);
                 _CurrSensorRequest1Based = 1;
                 sensorRequest(callerRequest.SessionPath);
+            }
+            else
+            {
+                protocolActionFailed("Null response", callerRequest, null, null);
             }
         }
 
