@@ -55,7 +55,10 @@ public class K0SdkConsoleXmlSaver
 				// getRecordNode already appends the record under the root, so this second append
 				// moves the same node to the end and does not add a duplicate.
 				XmlNode? recordNode = getRecordNode(doc, xmlNode3, memorySlot, aData);
-				_ = xmlNode3.AppendChild(recordNode);
+				if (recordNode != null)
+				{
+					_ = xmlNode3.AppendChild(recordNode);
+				}
 			}
 		}
 
