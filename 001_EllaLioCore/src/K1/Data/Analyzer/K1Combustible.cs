@@ -74,12 +74,14 @@ namespace EllaLio.Core.K1.Data.Analyzer
 
 		/// <summary>
 		/// Builds a fuel from a zeroed 128-byte raw record. This relies on COMBUSTIBLE fitting in
-		/// 128 bytes, and the object initializer sets Number, whose setter throws.
+		/// 128 bytes, and the number is written directly into the raw record.
 		/// </summary>
-		public static K1Combustible FromEmpty(byte number) => new(new byte[128])
+		public static K1Combustible FromEmpty(byte number)
 		{
-			Number = number
-		};
+			var fuel = new K1Combustible(new byte[128]);
+			fuel._Instance.number = (CombustibleEnum)number;
+			return fuel;
+		}
 
 		/// <summary>
 		/// To Raw
