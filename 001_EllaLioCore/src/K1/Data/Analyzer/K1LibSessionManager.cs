@@ -494,7 +494,7 @@ namespace EllaLio.Core.K1.Data.Analyzer
           // The progress value is computed only when the total is positive, so the division cannot
           // be by zero.
           if (_DownloadRecordsFramesTotal > 0 && ProgressUpdater != null)
-            ProgressUpdater(e_ProgressType.MemoriesDownloadAll, 100 * (_DownloadRecordsFramesTotal - remainingFrames) / _DownloadRecordsFramesTotal, LanguageManager.Instance[252], LanguageManager.Instance[252]);
+            ProgressUpdater(e_ProgressType.MemoriesDownloadAll, 100 * (_DownloadRecordsFramesTotal - remainingFrames / 6) / _DownloadRecordsFramesTotal, LanguageManager.Instance[252], LanguageManager.Instance[252]);
 
           if (remainingFrames == 0)
           {
