@@ -163,33 +163,33 @@ namespace EllaLio.Core.K2.Data.Analyzer
         }
 
         /// <summary>
-        /// Copies each configuration block and record through its own Copy, so every one of them
-        /// must be non-null here. Fuels are added by reference, while sensors and languages go into
+        /// Copies each configuration block and record through its own Copy, and leaves a block null
+        /// where this object holds null. Fuels are added by reference, while sensors and languages go into
         /// new lists that hold the same items.
         /// </summary>
         public K2AnalyzerData Copy()
         {
             K2AnalyzerData copy = new K2AnalyzerData()
             {
-                configuration0 = configuration0.Copy(),
-                configuration1 = configuration1.Copy(),
-                configuration2 = configuration2.Copy(),
-                configuration3 = configuration3.Copy(),
-                configuration4 = configuration4.Copy(),
-                configuration5 = configuration5.Copy(),
-                configuration6 = configuration6.Copy(),
-                configuration7 = configuration7.Copy(),
-                _Alarms = _Alarms.Copy(),
-                headers = headers.Copy(),
-                operators = operators.Copy(),
-                infoService = infoService.Copy(),
-                maintenance = maintenance.Copy()
+                configuration0 = configuration0?.Copy(),
+                configuration1 = configuration1?.Copy(),
+                configuration2 = configuration2?.Copy(),
+                configuration3 = configuration3?.Copy(),
+                configuration4 = configuration4?.Copy(),
+                configuration5 = configuration5?.Copy(),
+                configuration6 = configuration6?.Copy(),
+                configuration7 = configuration7?.Copy(),
+                _Alarms = _Alarms?.Copy(),
+                headers = headers?.Copy(),
+                operators = operators?.Copy(),
+                infoService = infoService?.Copy(),
+                maintenance = maintenance?.Copy()
             };
             copy._Fuels.AddRange(_Fuels);
             copy.sensors = new List<SensorLib>();
-            copy.sensors.AddRange(sensors.ToArray());
+            copy.sensors.AddRange(Sensors.ToArray());
             copy.languages = new List<AnalyzerLanguage>();
-            copy.languages.AddRange(languages.ToArray());
+            copy.languages.AddRange(Languages.ToArray());
             return copy;
         }
 
