@@ -753,14 +753,14 @@ namespace EllaLio.Core.K2.Data.Analyzer
             switch (this.instance.datalogger_mode)
             {
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_UNI10389:
-                    result = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerPeriodUNI10389;
+                    result = this.instance.datalogger_period_UNI10389;
                     break;
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_BImSchV:
-                    result = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerPeriodBImSchV;
+                    result = this.instance.datalogger_period_BImSchV;
                     break;
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_DATALOGGER:
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_PERIODIC:
-                    result = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerPeriodDataLogger;
+                    result = this.instance.datalogger_period_DataLogger;
                     break;
             }
 
@@ -779,14 +779,14 @@ namespace EllaLio.Core.K2.Data.Analyzer
             switch (this.instance.datalogger_mode)
             {
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_UNI10389:
-                    result = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerUnitUNI10389;
+                    result = this.instance.datalogger_unit_UNI10389;
                     break;
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_BImSchV:
-                    result = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerUnitBImSchV;
+                    result = this.instance.datalogger_unit_BImSchV;
                     break;
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_DATALOGGER:
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_PERIODIC:
-                    result = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerUnitDataLogger;
+                    result = this.instance.datalogger_unit_DataLogger;
                     break;
             }
 
@@ -805,14 +805,14 @@ namespace EllaLio.Core.K2.Data.Analyzer
             switch (this.instance.datalogger_mode)
             {
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_UNI10389:
-                    result = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerSampleUNI10389;
+                    result = this.instance.datalogger_sample_UNI10389;
                     break;
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_BImSchV:
-                    result = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerSampleBImSchV;
+                    result = this.instance.datalogger_sample_BImSchV;
                     break;
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_DATALOGGER:
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_PERIODIC:
-                    result = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerSampleDataLogger;
+                    result = this.instance.datalogger_sample_DataLogger;
                     break;
             }
 
