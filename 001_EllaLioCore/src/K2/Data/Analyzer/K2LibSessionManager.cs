@@ -923,18 +923,19 @@ namespace EllaLio.Core.K2.Data.Analyzer
                 int index = CommandConstants.HEADER_LENGTH;
                 if (remainingFrames == 0)
                 {
-                    // The final frame is accepted when rawData is at least as long as the space
-                    // left, or up to 386 bytes shorter. Example: with 2000 bytes copied, 1042
-                    // remain, and rawData of 656 bytes or more passes. Because the first test
-                    // implies the second, the last 386 bytes are zeroed on every accepted frame.
-                    if (rawData.Length >= buffer.Length - lastCopiedBytes || rawData.Length >= buffer.Length - 386 - lastCopiedBytes)
+                    // The final frame is accepted when its payload after the header is at least as
+                    // long as the space left, or up to 386 bytes shorter. Example: with 2000 bytes
+                    // copied, 1042 remain, and a payload of 656 bytes or more passes. Because the
+                    // first test implies the second, the last 386 bytes are zeroed on every
+                    // accepted frame.
+                    if (rawData.Length - index >= buffer.Length - lastCopiedBytes || rawData.Length - index >= buffer.Length - 386 - lastCopiedBytes)
                     {
-                        if (rawData.Length >= buffer.Length - 386 - lastCopiedBytes)
+                        if (rawData.Length - index >= buffer.Length - 386 - lastCopiedBytes)
                         {
                             Array.Fill(buffer, (byte)0, buffer.Length - 386, 386);
                         }
 
-                        Array.Copy(rawData, index, buffer, lastCopiedBytes, buffer.Length - lastCopiedBytes);
+                        Array.Copy(rawData, index, buffer, lastCopiedBytes, Math.Min(rawData.Length - index, buffer.Length - lastCopiedBytes));
                         K2DataOutput dataOut = new K2DataOutput(buffer);
 
                         switch (callerRequest.SessionPath)
