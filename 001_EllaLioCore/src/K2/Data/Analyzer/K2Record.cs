@@ -193,10 +193,10 @@ namespace EllaLio.Core.K2.Data.Analyzer
       if (obj == null && this != null)
         return false;
 
-      if (obj is Record)
+      if (obj is K2Record)
       {
-        // The check is on Record but the cast is to K2Record, so a Record of another family throws
-        // InvalidCastException here instead of returning false.
+        // The check and the cast are both on K2Record, so a Record of another family returns
+        // false.
         var compare = (K2Record)obj;
         // Identity comparison: number, date and time are included, so two recordings of the same
         // plant differ.
