@@ -87,6 +87,7 @@ namespace EllaLio.Core.K2.Data.Analyzer
 
     public override byte[] ToRawByte()
     {
+      instance.massflow = massflow;
       return ToRawByte(instance);
     }
   }
