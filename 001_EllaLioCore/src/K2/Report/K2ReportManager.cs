@@ -95,6 +95,11 @@ namespace EllaLio.Core.K2.Report
                 // 10, then 22/2 = 11, then 36/3 = 12.
                 foreach (Sample sample in selection)
                 {
+                    if (sample == null || !(sample.Analysis is K2Analysis))
+                    {
+                        continue;
+                    }
+
                     calculateAverage(resultAnalysis, sample, num);
 
                     ++num;
@@ -150,7 +155,7 @@ namespace EllaLio.Core.K2.Report
         /// </summary>
         private static void calculateAverage(K2Analysis analysis, EllaLio.Core.Data.Analyzer.Sample sample, int num)
         {
-            // Null samples and samples that are not K2 are skipped. The caller still counts them
+            // Null samples and samples that are not K2 are skipped. The caller does not count them
             // in num.
             if (sample != null && sample.Analysis != null && sample.Analysis is K2Analysis)
             {
