@@ -16,6 +16,7 @@ namespace EllaLio.Core.K6.Data.Analyzer;
 
 public class K6LibSessionManager : KxSessionManager {
     private int currAVGRequestIndex;
+    private int avgFirstPartLength;
     private Sample AVGSample;
     public K6LibSessionManager(LibCommunicationManager comm) {
         _Comm = comm;
@@ -476,12 +477,12 @@ public class K6LibSessionManager : KxSessionManager {
             if (dataLength >= CommandConstants.HEADER_LENGTH) {
                 if (remainingFrames == 0) {
                     if (tmpNode != null) {
-                        if (dataLength > tmpNode.Length - dataLength || dataLength > rawData.Length - CommandConstants.HEADER_LENGTH) {
+                        if (dataLength > tmpNode.Length - avgFirstPartLength || dataLength > rawData.Length - CommandConstants.HEADER_LENGTH) {
                             tmpNode = null;
                             protocolActionFailed($"Insufficente length", callerRequest);
                             return;
                         }
-                        Array.Copy(rawData, CommandConstants.HEADER_LENGTH, tmpNode, dataLength, dataLength);
+                        Array.Copy(rawData, CommandConstants.HEADER_LENGTH, tmpNode, avgFirstPartLength, dataLength);
                         var calculation = new K6Calculation(tmpNode);
                         AVGSample.Calculation = calculation;
                     }
@@ -500,6 +501,7 @@ public class K6LibSessionManager : KxSessionManager {
                         return;
                     }
                     Array.Copy(rawData, CommandConstants.HEADER_LENGTH, tmpNode, 0, dataLength);
+                    avgFirstPartLength = dataLength;
                 }
             } else {
                 protocolActionFailed($"Insufficente length", callerRequest);
@@ -548,11 +550,11 @@ public class K6LibSessionManager : KxSessionManager {
             if (remainingFrames == 0) {
                 // A shorter final frame is accepted when at most the last 218 bytes are missing;
                 // those bytes are zeroed so the parse sees zeros and not leftover data.
-                if (rawData.Length >= (buffer.Length - lastCopiedBytes) || rawData.Length >= (buffer.Length - 218 - lastCopiedBytes)) {
-                    if (rawData.Length >= (buffer.Length - 218 - lastCopiedBytes)) {
+                if (rawData.Length - contextIndex >= (buffer.Length - lastCopiedBytes) || rawData.Length - contextIndex >= (buffer.Length - 218 - lastCopiedBytes)) {
+                    if (rawData.Length - contextIndex >= (buffer.Length - 218 - lastCopiedBytes)) {
                         Array.Fill<byte>(buffer, 0, buffer.Length - 218, 218);
                     }
-                    Array.Copy(rawData, contextIndex, buffer, lastCopiedBytes, buffer.Length - lastCopiedBytes);
+                    Array.Copy(rawData, contextIndex, buffer, lastCopiedBytes, Math.Min(buffer.Length - lastCopiedBytes, rawData.Length - contextIndex));
 
                     K6DataOutput tmpDataOutput = new K6DataOutput(buffer);
 
