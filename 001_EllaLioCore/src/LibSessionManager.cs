@@ -55,6 +55,10 @@ namespace EllaLio.Core {
         /// checkConnection reports a timeout if it is still set after the wait.
         /// </summary>
         private bool _Reset;
+        /// <summary>
+        /// Counts stop requests so a connection check only reports on the export that started it.
+        /// </summary>
+        private int _StopGeneration;
         private byte[] buffer;
 
         /// <summary>
@@ -305,6 +309,7 @@ namespace EllaLio.Core {
             try {
                 LSM( "stop request", nameof( stopPreviousCommandRequest ) );
                 _Reset = true;
+                Interlocked.Increment( ref _StopGeneration );
                 new Thread( () => {
                     checkConnection();
                 } ).Start();
@@ -320,6 +325,7 @@ namespace EllaLio.Core {
         /// only clears _Reset, so the timeout check depends on that flag and not on the wait.
         /// </summary>
         private void checkConnection() {
+            int generation = Volatile.Read( ref _StopGeneration );
             try {
                 // If the family and layer do not use this protocol, nothing is sent and _Status
                 // stays Undefined, so ExportFile waits forever.
@@ -334,7 +340,7 @@ namespace EllaLio.Core {
                 _Comm.AddRequest( req, false );
 
                 Thread.Sleep( CONNECTION_TIMEOUT );
-                if( _Reset ) {
+                if( _Reset && generation == Volatile.Read( ref _StopGeneration ) ) {
                     // Overwrites any status already set during the wait, including a result from
                     // the model session, if _Reset is still true.
                     _Status = ExitCode.COMPortTimeout;
