@@ -163,7 +163,10 @@ namespace EllaLio.Core.PM
                 config.alarm[(byte)sensorId].alarmLowPpm = alarmLow;
             }
             //unit
-            config.units[(byte)sensorId] = config.defaults.def_units[(byte)sensorId];
+            if (config.defaults.IsValid(fm))
+            {
+                config.units[(byte)sensorId] = config.defaults.def_units[(byte)sensorId];
+            }
         }
 
         /// <summary>
