@@ -109,30 +109,43 @@ namespace EllaLio.Core.PM
                 }
 
                 int attempts = 10;
+                bool downloaded = false;
                 do
                 {
                     try
                     {
                         using var process = Process.Start(processStartInfo);
                         // WaitForExit returns after 10 seconds even if PowerShell is still
-                        // running, and the process is not killed, so a slow download may finish
-                        // writing the file after the next attempt has already started.
-                        process.WaitForExit(10000); // 10 sec timeout
-                        Logger.D($"PowerShell output: {process.ExitCode}");
+                        // running; the process is then killed so it cannot keep writing the file.
+                        if (process.WaitForExit(10000)) // 10 sec timeout
+                        {
+                            Logger.D($"PowerShell output: {process.ExitCode}");
+                            downloaded = process.ExitCode == 0 && File.Exists(tempFile);
+                        }
+                        else
+                        {
+                            process.Kill(true);
+                            process.WaitForExit();
+                        }
                     }
                     catch (Exception ex)
                     {
                         Logger.E(ex, "csv downloader");
                     }
 
+                    if (!downloaded)
+                    {
+                        File.Delete(tempFile);
+                    }
+
                     // The counter is tested before it is decremented, so with 10 the process runs
-                    // up to 11 times before giving up. A missing file after each run is the only
-                    // failure signal; the exit code is only logged.
+                    // up to 11 times before giving up. A run counts only if PowerShell exits with
+                    // code 0 and the file exists; otherwise any partial file is deleted.
                     if (attempts-- <= 0)
                     {
                         throw new Exception("Failed to download spreadsheet after multiple attempts.");
                     }
-                } while (!File.Exists(tempFile));
+                } while (!downloaded);
 
                 Logger.D($"Spreadsheet downloaded successfully into {tempFile}");
                 return tempFile;
