@@ -101,6 +101,7 @@ namespace EllaLio.Core.Report
                             // Appends without deleting, so repeated PC exports to one path
                             // accumulate in the same file.
                             AppendToFile(fullFilePath, sbPc);
+                            exportedFiles.Add(fullFilePath);
                             break;
                     }
                 }
