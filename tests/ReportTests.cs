@@ -263,5 +263,30 @@ namespace AASW17.Tests
                 rt.Dispose();
             }
         }
+
+        [Fact]
+        public void RealTimeCsvWithOneSampleAFileOpensAFileForEachSample()
+        {
+            string path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "run.csv");
+            RealTimeReportManager rt = RealTimeReportManager.Factory(e_AnalyzerType.K2, null, Settings(AnalyzerReportFileCreationType.ONE_FILE, 1, 1), 10, true);
+            try
+            {
+                Assert.True(rt.StartCSVWriting(path, "start notes"));
+                foreach (var (tflue, file) in new[] { (120.5m, "run_1.csv"), (121.5m, "run_2.csv") })
+                {
+                    string csv = Path.Combine(Path.GetDirectoryName(path), file);
+                    rt.EnqueueRealtimeResponse(new K2DataOutput { PrintReportData = K2Report(K2Rec(0, 0, K2S(1, tflue, M(20m), 1))) }, "n");
+                    for (int i = 0; i < 50 && (!File.Exists(csv) || !File.ReadAllText(csv).Contains("start notes")); i++)
+                        Thread.Sleep(100);
+                    // Each file holds its one sample with the recording notes
+                    Assert.Contains("start notes", File.ReadAllText(csv));
+                    Assert.Contains(tflue.ToString(CultureInfo.InvariantCulture), File.ReadAllText(csv).Replace(',', '.'));
+                }
+            }
+            finally
+            {
+                rt.Dispose();
+            }
+        }
     }
 }

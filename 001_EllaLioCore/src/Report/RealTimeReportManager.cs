@@ -179,9 +179,9 @@ namespace EllaLio.Core.Report
         protected string GetCSVFilePath(out bool newFileCreated)
         {
             // The counter is already incremented for the current sample, so samples 1, 1+N,
-            // 1+2N... open a new file (N = SamplesPerFile). With N = 1 the remainder is always 0,
-            // so this branch never runs and fileCounter stays 0.
-            if (_CsvSampleCounter % _ReportSettings.SamplesPerFile == 1)
+            // 1+2N... open a new file (N = SamplesPerFile). With N = 1 every sample opens a new
+            // file.
+            if ((_CsvSampleCounter - 1) % _ReportSettings.SamplesPerFile == 0)
             {
                 fileCounter++;
                 string newFilePath = GetNumberedCSVFilePath();
