@@ -272,9 +272,9 @@ namespace AASW15.Interfaces {
                         // start a new page.
                         if (firstSample > SAMPLES_PER_PAGE) {
                             section.AddPageBreak();
-                            // pagesCount must equal the pages MigraDoc lays out, because only that
-                            // many are rendered below. Content that MigraDoc flows onto further
-                            // pages is not drawn.
+                            // pagesCount counts the manual breaks only. It is replaced below by the
+                            // number of pages MigraDoc lays out, so pages that content flows onto
+                            // are drawn as well.
                             pagesCount++;
                         }
 
@@ -308,6 +308,7 @@ namespace AASW15.Interfaces {
             // PrepareDocument must run before RenderPage, because it does the layout that page
             // indices refer to.
             renderer.PrepareDocument();
+            pagesCount = renderer.FormattedDocument.PageCount;
 
             // MigraDoc page indices are 1-based. Each layout page is rendered onto the current PDF
             // page. A new PDF page, with the header redrawn, is opened only when another layout
