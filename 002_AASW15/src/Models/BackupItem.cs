@@ -23,12 +23,12 @@ namespace AASW15.Models
 
             if (String.IsNullOrWhiteSpace(fileName))
                 return;
-            // At least four underscores are needed, because elements 0 to 3 are indexed below; the
-            // count is taken on the full path.
-            if (fileName.Count(c => c == '_') < 4)
-                return;
             fileName = Path.GetFileNameWithoutExtension(fileName);
             if (String.IsNullOrWhiteSpace(fileName))
+                return;
+            // At least three underscores are needed, because elements 0 to 3 are indexed below; the
+            // count is taken on the file name alone.
+            if (fileName.Count(c => c == '_') < 3)
                 return;
 
             string[] elements = fileName.Split('_');
