@@ -31,8 +31,8 @@ namespace AASW15.Models
 				_Format = "dd/MM/yyyy - HH:mm:ss";
 			_TrimStartIndex = 0;
 			_TrimLength = 0;
-			// The max length is taken once, from the column given here. Setting DatabaseColumn
-			// later does not change it.
+			// The max length is taken from the column given here. Setting DatabaseColumn
+			// later updates it.
 			_MaxLengthDatabase = _DatabaseColumn.GetMaxLength();
 		}
 		public e_DatabaseMappableFields DatabaseColumn
@@ -43,6 +43,7 @@ namespace AASW15.Models
 				if (_DatabaseColumn != value)
 				{
 					_DatabaseColumn = value;
+					_MaxLengthDatabase = _DatabaseColumn.GetMaxLength();
 					EventTrigger();
 				}
 			}
