@@ -111,7 +111,7 @@ namespace AASW15.Models
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Model?.GetHashCode() ?? 0;
         }
 
         public override string ToString()
