@@ -15,6 +15,8 @@ using EllaLio.Core.K6.Data.Analyzer;
 using EllaLio.Core.Report;
 using MITEVEX.Lang.Core;
 using Xunit;
+using DocumentFormat.OpenXml.Packaging;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 using Record = EllaLio.Core.Data.Analyzer.Record;
 using Language = MITEVEX.Lang.Core.Language;
 using K0Entry = EllaLio.Core.K0.Data.Analyzer.REPORT_LIST_ENUM;
@@ -208,6 +210,31 @@ namespace AASW17.Tests
             var samples = record.Element("samples").Elements("sample").ToList();
             Assert.Equal(2, samples.Count);
             Assert.Equal(130m, Num(samples[1].Element(ReportStringsManager.TAG_T_FLUE).Value));
+        }
+
+        [Fact]
+        public void AdEMergeFillsTheTemplateFromTheFirstRecordWithAFuelPhase()
+        {
+            string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "ade.docx");
+            ReportData Ade(string client, string phase)
+            {
+                var rd = new ReportData("en-US", new DateTime(2024, 5, 17), 1, e_AnalyzerType.K2, false);
+                rd.HeaderMatrix = new string[,] { { ReportStringsManager.TAG_CLIENT, "", "", client }, { ReportStringsManager.TAG_FUEL_PHASE, "", "", phase } };
+                rd.DataMatrix = new string[1, 4];
+                return rd;
+            }
+            var ade = new AASW15.Report.AdEReportCreator((phase, path) =>
+            {
+                using var doc = WordprocessingDocument.Create(path, DocumentFormat.OpenXml.WordprocessingDocumentType.Document);
+                doc.AddMainDocumentPart().Document = new W.Document(new W.Body(new W.Paragraph(new W.Run(new W.Text("[[k01]]")))));
+            });
+
+            // The first record has no fuel phase, so it is skipped.
+            var reports = new List<ReportData> { Ade("Verdi", "x"), Ade("Rossi & figli", ((byte)COMB_PHASE_ENUM.GAS).ToString()) };
+            List<string> paths = ade.ExportData(reports, file, Settings(AnalyzerReportFileCreationType.ONE_FILE), CSV_REPORT_TYPE_FORMAT.ANALYZER);
+
+            using var docx = WordprocessingDocument.Open(Assert.Single(paths), false);
+            Assert.Equal("Rossi & figli", docx.MainDocumentPart.Document.Body.InnerText);
         }
 
         [Fact]

@@ -118,8 +118,8 @@ namespace AASW15.Report
                 }
                 foreach (ReportData rd in toExport)
                 {
-                    // The counter stays 0 for a single record and counts from 1 for several, so
-                    // "counter <= 1" selects the first record in both cases.
+                    // The counter stays 0 for a single record and counts from 1 for several; it
+                    // keeps the chunk ids distinct.
                     if (toExport.Count > 1)
                     {
                         counter++;
@@ -129,19 +129,20 @@ namespace AASW15.Report
                     // counted as failures, but the counter has already advanced.
                     if (fuel_profile >= 0 && fuel_profile < COMB_PHASE_ENUM.MAX_PHASE)
                     {
+                        bool isFirstValid = false;
                         if (!File.Exists(ade)) //Create file if does not exists with correct header/footer
                         {
                             // The template is generated from the first valid record's phase; later
                             // records with another phase still go into the same file.
                             _TemplateGenerator(fuel_profile, ade);
+                            isFirstValid = true;
                         }
                         using (WordprocessingDocument wordDocument = WordprocessingDocument.Open(ade, true))
                         {
                             var mainPart = wordDocument.MainDocumentPart;
-                            // The counter advances even for skipped records, so if the first
-                            // record is skipped, the first valid one is appended as a chunk onto a
-                            // template that was never filled.
-                            if (counter <= 1) //First iteration, simple compile the template
+                            // The first valid record fills the freshly generated template, even
+                            // when earlier records were skipped.
+                            if (isFirstValid) //First iteration, simple compile the template
                             {
                                 compileTemplate(mainPart, rd, settings);
                             }
@@ -314,7 +315,7 @@ namespace AASW15.Report
                 // failing.
                 client = string.IsNullOrEmpty(client) ? "" : client;
 
-                docText = docText.Replace("[[k01]]", client);
+                docText = docText.Replace("[[k01]]", System.Security.SecurityElement.Escape(client));
 
                 //_23_ Address
                 string address = rd.GetValueOfHeaderMatrix(ReportStringsManager.TAG_CLIENT_ADDRESS_1) + " " +
@@ -330,7 +331,7 @@ namespace AASW15.Report
                     address = j1_override;
                 }
 
-                docText = docText.Replace("[[k02]]", address);
+                docText = docText.Replace("[[k02]]", System.Security.SecurityElement.Escape(address));
 
                 //_24_ Address 
                 string location = rd.GetValueOfHeaderMatrix(ReportStringsManager.TAG_BURNER_ADDRESS_1) + " " +
@@ -343,13 +344,13 @@ namespace AASW15.Report
                     RC_ADE_D($"J1 burner address override '{location}'-->'{j1_override}'");
                     location = j1_override;
                 }
-                docText = docText.Replace("[[k03]]", location);
+                docText = docText.Replace("[[k03]]", System.Security.SecurityElement.Escape(location));
 
                 //_27_ Company
                 string company = settings.Company;
                 company = string.IsNullOrEmpty(company) ? "" : company;
 
-                docText = docText.Replace("[[k04]]", company);
+                docText = docText.Replace("[[k04]]", System.Security.SecurityElement.Escape(company));
 
                 //_28_ Company
                 string companyPhone = settings.CompanyPhone;
@@ -362,7 +363,7 @@ namespace AASW15.Report
                     settings.CompanyAddress2 + " " + settings.CompanyAddress3;
                 addressCompany = string.IsNullOrEmpty(addressCompany) ? "" : addressCompany;
 
-                docText = docText.Replace("[[k06]]", addressCompany);
+                docText = docText.Replace("[[k06]]", System.Security.SecurityElement.Escape(addressCompany));
 
                 //_Value_96_ T Flue Gases
                 string tempFlueGases = rd.GetValueOfDataMatrix(ReportStringsManager.TAG_T_FLUE, lastRow);
