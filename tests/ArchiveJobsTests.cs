@@ -150,5 +150,21 @@ namespace AASW17.Tests
             Assert.Equal("Alpha", restored.Name);
             Assert.Single(restored.Samples);
         }
+
+        /// <summary>The database file of another archive, picked itself, imported into an empty archive.</summary>
+        [Fact]
+        public async Task Job11_DatabaseFileImportedIntoAnEmptyArchive()
+        {
+            await Store("Alpha");
+            string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "other.db3");
+            File.Copy(Path.Combine(Resolve<ISave>().DatabasePath, AASW15.Functions.Constants.DB_FILE), file);
+
+            IMemoriesService empty = NewArchive();
+            var import = await Open<ImportExportViewModel>();
+            import.ImportPathWin = file;
+            import.ImportDatabaseCommand.Execute(import.RestoreStrategy);
+            await Until(() => !import.Busy && empty.GetAllMemories().Result.Count == 1);
+            Assert.Equal("Alpha", empty.GetAllMemories().Result.Single().Name);
+        }
     }
 }

@@ -37,11 +37,11 @@ public class MemoriesRepository : IMemoriesRepository
 
             string path = fileMng.DatabasePath;
 
-            // A path ending in .db3 is combined with the database file name. A zip path is
+            // A path ending in .db3 is used as the database file itself. A zip path is
             // unpacked next to the archive. Any other path is treated as a folder: it is created
             // if needed, and older files in it are migrated first.
             if (path.EndsWith(".db3"))
-                dataFile = Path.Combine(path, Constants.DB_FILE);
+                dataFile = path;
             else if (path.EndsWith(".zip"))
             {
                 using (ZipArchive archive = ZipFile.OpenRead(path))
