@@ -400,6 +400,7 @@ namespace AASW15.Services
             AS_I("#>> Updateing analysis configuration4", "AnaConfigSet");
             this._SnapResponseCode = ExitCode.LibraryFailure;
             this._SnapResponseData = null;
+            _EndSemaphore = new SemaphoreSlim(0, 1);
             KxSessionManager.StartUpdateConfiguration4(_configModel, VComResponse);
             await _EndSemaphore.WaitAsync(cancelToken);
             if (this._SnapResponseCode != ExitCode.Success)
@@ -449,6 +450,7 @@ namespace AASW15.Services
             AS_I("#>> Updateing analysis configuration6", "AnaConfigMeasListSet");
             this._SnapResponseCode = ExitCode.LibraryFailure;
             this._SnapResponseData = null;
+            _EndSemaphore = new SemaphoreSlim(0, 1);
             KxSessionManager.StartUpdateConfiguration6(_configModel, VComResponse);
             await _EndSemaphore.WaitAsync(cancelToken);
             if (this._SnapResponseCode != ExitCode.Success)
@@ -666,6 +668,7 @@ namespace AASW15.Services
             AS_I("#>> Reading infoservice...", "AnaInfoservice");
             this._SnapResponseCode = ExitCode.LibraryFailure;
             this._SnapResponseData = null;
+            _EndSemaphore = new SemaphoreSlim(0, 1);
             KxSessionManager?.StartDownloadInfoService(VComResponse);
             await _EndSemaphore.WaitAsync(cancelToken);
             if (this._SnapResponseCode != ExitCode.Success)
@@ -1064,7 +1067,7 @@ namespace AASW15.Services
                foreach (var mem in memories)
                   stepsTotal += mem.Samples.Count(s => s.Type.GetValueOrDefault() != sw.j1grpc.AnalysisType.Average) * 2;
 
-               AS_I("Uploading " + memories?.Count() + " memories. Adding to ADP list of " + _ad.MemorySlots.Count, "MemoriesUpload");
+               AS_I("Uploading " + memories?.Count() + " memories. Adding to ADP list of " + _ad.MemorySlots?.Count, "MemoriesUpload");
 
                foreach (TabCustomer memory in memories)
                {
@@ -1179,7 +1182,7 @@ namespace AASW15.Services
                         else AS_D("upload registry only", "MemoriesUpload");
 
                      //Update ADP
-                     if (res2)
+                     if (res2 && _ad.MemorySlots != null)
                         {
                            AS_I("Uploaded record#" + rec.Number + " | Mem=" + memRecordLib, "MemoriesUpload");
                            int i = _ad.MemorySlots.Count;
