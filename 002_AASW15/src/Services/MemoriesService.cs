@@ -141,7 +141,7 @@ namespace AASW15.Services
         /// <summary>
         /// Copies customer metadata into the record using the surname-first preference, which
         /// defaults to true, then saves the row and every sample already attached. Any exception is
-        /// logged and swallowed, so callers never see a failed save.
+        /// logged and rethrown, so callers see a failed save.
         /// </summary>
         public async Task SaveCustomer(TabCustomer customer)
         {
@@ -159,6 +159,7 @@ namespace AASW15.Services
             catch (Exception exc)
             {
                 Logger.E(exc, "Unable to save TabCustomer for K analyzer");
+                throw;
             }
         }
 
@@ -231,8 +232,7 @@ namespace AASW15.Services
             await SaveCustomer(customer);
             foreach (var sito in siti)
             {
-                // Id.Value throws if the customer save failed and the Id stayed null, since
-                // SaveCustomer swallows the error.
+                // SaveCustomer rethrows a failed save, so the Id is set when this line runs.
                 sito.Customer = customer.Id.Value;
                 await SaveSito(sito, sito.Interventi);
             }
