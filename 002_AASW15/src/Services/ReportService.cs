@@ -124,8 +124,8 @@ namespace AASW15.Services
                         if (File.Exists(res))
                             File.Delete(res);
                     }
-                    // The mime is set to application/xml for the zip, whatever format was chosen.
-                    mime = "application/xml";
+                    // The mime is set to application/zip for the zip, whatever format was chosen.
+                    mime = "application/zip";
                     return zipFile;
                 }
                 else if (pathResults?.Count == 0)
@@ -161,7 +161,7 @@ namespace AASW15.Services
                         if (File.Exists(res))
                             File.Delete(res);
                     }
-                    mime = "application/xml";
+                    mime = "application/zip";
                     return zipFile;
                 }
                 else if (pathResults?.Count == 0)
