@@ -51,6 +51,14 @@ namespace AASW17.Tests
             Assert.Equal(pair.Analyzer.ConnectionId, scanName);
         }
 
+        /// <summary>A K2 whose firmware ("1.05") is older than the program supports (above 1.09) is refused.</summary>
+        [Fact]
+        public async Task Job02_K2WithOlderFirmwareIsRefused()
+        {
+            _Device.State.Firmware = "1.05";
+            Assert.Equal((true, false), await _Session.Bootstrap(AASW15.Models.Device.CreateFromScanInfo("COM7"), false, false));
+        }
+
         // 6. Download all analyses ------------------------------------------------------------
 
         [Fact]

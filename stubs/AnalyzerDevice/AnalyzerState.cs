@@ -34,8 +34,8 @@ namespace AnalyzerDevice
         public const int USER_FUELS = 16;
 
         public string ProductCode { get; set; } = K2VComVersionDataT.PRODUCT_CODE;
-        /// <summary>Firmware version text ("x.x.x") that the program checks for compatibility.</summary>
-        public string Firmware { get; set; } = "3.0.0";
+        /// <summary>Firmware version text ("x.xx") that the program checks for compatibility.</summary>
+        public string Firmware { get; set; } = "3.00";
         public byte[][] ConfigPages { get; } = new byte[8][];
         public List<byte[]> FixedFuels { get; } = new List<byte[]>();
         public List<byte[]> UserFuels { get; } = new List<byte[]>();

@@ -1693,10 +1693,10 @@ namespace AASW15.Services
         }
 
         private static float ParseFirmwareVersion(string firmwareS) {
-            // The dot is replaced by a comma and the text is parsed with the current culture, so
-            // the result depends on that culture's separators. An unparsable version gives 0, and
+            // A comma is replaced by a dot and the text is parsed with the invariant culture, so
+            // the result does not depend on the device culture. An unparsable version gives 0, and
             // every compatibility check rejects 0.
-            if (float.TryParse(firmwareS.Replace('.', ','), out float res))
+            if (float.TryParse(firmwareS.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out float res))
                 return res;
             Logger.E($"PFV.Parsing error on firmware version '{firmwareS}'");
             return 0f;
