@@ -80,6 +80,27 @@ namespace AASW17.Tests
             Assert.Equal("Beta", Assert.Single(await _Memories.GetAllMemories()).Name);
         }
 
+        /// <summary>
+        /// A stored analysis and a QR one uploaded to a K2 whose memory is not known yet: the upload
+        /// waits for the full download, then writes only the analysis (QR records are skipped).
+        /// </summary>
+        [Fact]
+        public async Task Job05_UploadAfterTheFullMemoryDownloadLeavesOutAQrRecord()
+        {
+            await Store("Alpha");
+            await _Memories.AddNewMemoryQR("{\"FW\":\"1.08\"}", name: "Qr");
+            await Home();
+            var vm = await Open<AnalysisArchiveViewModel>();
+            await Until(() => vm.Analyses.Count == 2 && !vm.Busy);
+            foreach (var a in vm.Analyses.ToList())
+                vm.MemoriesSelected.Add(a);
+            vm.UploadSelectedMemoriesCommand.Execute(null);
+
+            await Until(() => JobsHarness.Dialog.Toasts.Contains("Upload completed") || JobsHarness.Dialog.Prompts.Length > 0);
+            Assert.Empty(JobsHarness.Dialog.Prompts);
+            Assert.Single(Assert.Single(JobsHarness.Analyzer.State.Memories).Samples);
+        }
+
         // 8. Edit a stored analysis and a sample -------------------------------------------------
 
         [Fact]

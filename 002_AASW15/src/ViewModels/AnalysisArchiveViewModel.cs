@@ -761,16 +761,15 @@ namespace AASW15.ViewModels
 				// download continues the upload.
 				if (m.Success && !m.Record1)
 				{
-					if (MemoriesSelected?.Count > 0)
+					if (_Selection?.Count > 0)
 					{
 						var memories = new List<TabCustomer>();
-						foreach (var mem in MemoriesSelected)
+						foreach (var mem in _Selection)
 						{
 							var memId = mem?.Id;
 							if (memId != null)
 							{
-								var crM = await _MemoriesService.GetMemoryAndSamples(memId.Value);
-								memories.Add(crM);
+								memories.Add(mem);
 							}
 
 						}
