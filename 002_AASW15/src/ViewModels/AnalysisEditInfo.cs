@@ -38,6 +38,8 @@ namespace AASW15.ViewModels
         [JsonConstructor]
         public AnalysisEditInfo(string creatingNewEmptyCustomer, string pageHeaderText, string memoryId, string showBack, string gotoArchive, string showNext)
         {
+            PageHeaderText = pageHeaderText;
+
             // "42" gives MemoryId 42; "-1", "" or null leave MemoryId null.
             if (uint.TryParse(memoryId, out uint memoriesIdInt))
             {
