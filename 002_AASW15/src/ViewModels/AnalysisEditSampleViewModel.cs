@@ -347,9 +347,10 @@ namespace AASW15.ViewModels
                 }
                 else
                 {
-                    // Discarding leaves IsChanged true; the sample keeps its old notes because
+                    // Discarding clears IsChanged; the sample keeps its old notes because
                     // UpdateFields was never called.
                     SAM_W("User discaring changed to sample");
+                    IsChanged = false;
                 }
             }
         }
