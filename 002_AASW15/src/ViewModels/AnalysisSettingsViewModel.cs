@@ -824,6 +824,7 @@ namespace AASW15.ViewModels
                     else
                     {
                         SETS_E($"[{caller}]Saved settings={save}", null, "SaveSettings");
+                        _Messenger.Send(new MessagePrefsChanged(this, MessagePrefsChanged.e_PrefStatus.Saved, "Settings.Save.Failed"));
                     }
                 }
                 else
