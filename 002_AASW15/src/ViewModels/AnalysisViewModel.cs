@@ -376,7 +376,11 @@ namespace AASW15.ViewModels
 																	this._Parameter?.Sito,
 																	this._Parameter.SampleNotes1Based);
 				if (par.Item1 == null)
+				{
 					PromptToast(LanguageManager.Instance[61]);
+					this._Parameter.Saving = false;
+					return;
+				}
 
 				if (this.J1)
 				{
@@ -673,7 +677,12 @@ namespace AASW15.ViewModels
 						{
 							AnalysisRunning();  // on going
 						}
-						else ANA_W($"Undone {SMStatus}");
+						else
+						{
+							ANA_W($"Undone {SMStatus}");
+							_AnalysisLoading = false;
+							UpdateUI();
+						}
 					}
 					else if (_LastStatus == DataOutput.e_DataLoggerSimplifiedState.Running ||
 							_LastStatus == DataOutput.e_DataLoggerSimplifiedState.WaitingToPause ||
@@ -724,6 +733,11 @@ namespace AASW15.ViewModels
 									AnalysisRunning();//resume
 							}
 						}
+						if (!ok)
+						{
+							_AnalysisLoading = false;
+							UpdateUI();
+						}
 					}
 				}
 				ANA_D($"Bye bye {SMStatus}");
@@ -731,6 +745,8 @@ namespace AASW15.ViewModels
 			catch (Exception ex)
 			{
 				ANA_E($"Generic {SMStatus}", ex);
+				_AnalysisLoading = false;
+				UpdateUI();
 			}
 		}
 
@@ -1236,7 +1252,11 @@ namespace AASW15.ViewModels
 						if (_Parameter != null)
 							_Parameter.Saved = true;
 						if (!await DeleteRecord1("AnalysisStart[" + caller + "["))
+						{
+							Busy = false;
+							UpdateUI();
 							return;
+						}
 					}
 				}
 
@@ -1257,6 +1277,8 @@ namespace AASW15.ViewModels
 				{
 					ANA_E($"by {caller}, recovering={_Parameter?.Recovering}, start error={(e_SSReturnCodes)startRes} {SMStatus}");
 					PromptToast(LanguageManager.Instance[61]);
+					Busy = false;
+					UpdateUI();
 					return;
 				}
 				UpdateUI();
@@ -1539,7 +1561,8 @@ namespace AASW15.ViewModels
 					this.H2Cycles = (m.H2PeriodicStats.CurrentCycle).ToString() + "/" + (m.H2PeriodicStats.TotalCycles).ToString();
 					// Reaching Done shows the CSV path once and remembers the step. A later wait
 					// for the next start time after Done refreshes the start and pause button.
-					if (m.H2PeriodicStats.CurrentStep == K2LibSessionManager.H2Steps.Done)
+					if (m.H2PeriodicStats.CurrentStep == K2LibSessionManager.H2Steps.Done &&
+						this._LastH2Step != K2LibSessionManager.H2Steps.Done)
 					{
 						ANA_I("H2 periodic done.");
 						this._LastH2Step = m.H2PeriodicStats.CurrentStep;
