@@ -144,6 +144,10 @@ namespace AASW15.ViewModels
           Busy = true;
 
           string fullBackupAll = PrefProvider.Instance.BackupFullPath;
+          if (_CancelToken.IsCancellationRequested)
+          {
+            _CancelToken = new();
+          }
           BCK_D("Loading list from " + fullBackupAll);
 
           // The list call shares the page's current token, so Cancel or leaving the page
