@@ -187,5 +187,16 @@ namespace AASW17.Tests
             await Until(() => !import.Busy && empty.GetAllMemories().Result.Count == 1);
             Assert.Equal("Alpha", empty.GetAllMemories().Result.Single().Name);
         }
+
+        [Fact]
+        public async Task Job11_UnreadableBackupFileIsReportedAsAFailedRestore()
+        {
+            string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "analyzer_broken.zip");
+            File.WriteAllText(file, "not a zip");
+            var import = await Open<ImportExportViewModel>();
+            import.ImportPathWin = file;
+            import.ImportDatabaseCommand.Execute(import.RestoreStrategy);
+            await Until(() => JobsHarness.Dialog.Toasts.Contains("Restore failed!") && !import.Busy);
+        }
     }
 }

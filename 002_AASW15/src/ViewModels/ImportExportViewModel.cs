@@ -178,11 +178,7 @@ namespace AASW15.ViewModels
 
                         // A separate repository and service are opened over the chosen backup
                         // file, so reads from the backup never touch the live _MemoriesService.
-                        ISave savesel = new SaveSelected(resPath);
-                        IMemoriesRepository repoLocal = new MemoriesRepository(savesel);
-                        IMemoriesService memoriesLocal = new MemoriesService(repoLocal, _Prefs);
-
-                        var backupRecon = await memoriesLocal.GetAllMemories();
+                        IMemoriesRepository repoLocal = null;
 
 
 
@@ -194,6 +190,12 @@ namespace AASW15.ViewModels
                             {
                                 Busy = true;
                                 OnPropertyChanged("Busy");
+
+                        ISave savesel = new SaveSelected(resPath);
+                        repoLocal = new MemoriesRepository(savesel);
+                        IMemoriesService memoriesLocal = new MemoriesService(repoLocal, _Prefs);
+
+                        var backupRecon = await memoriesLocal.GetAllMemories();
                           
 
                             var clienti = await _MemoriesService.GetAllMemories();
@@ -452,7 +454,8 @@ namespace AASW15.ViewModels
                             // The backup repository may have unzipped the file to a temporary
                             // location. That copy is removed last, after all reads from repoLocal
                             // are done.
-                            await repoLocal.CleanTempUnzippedFile();
+                            if (repoLocal != null)
+                                await repoLocal.CleanTempUnzippedFile();
 
                             }
 
