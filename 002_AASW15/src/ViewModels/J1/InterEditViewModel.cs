@@ -529,6 +529,9 @@ namespace AASW15.ViewModels.J1
 
             OnPropertyChanged(nameof(Samples));
             OnPropertyChanged(nameof(SamplesAreVisibles));
+            OnPropertyChanged(nameof(VisibleSamples));
+            OnPropertyChanged(nameof(NeedsPagination));
+            OnPropertyChanged(nameof(PageText));
         }
 
         private async Task CheckIsChangedOnClosing()
