@@ -173,8 +173,9 @@ public sealed class SiteListViewModel : BaseContentViewModel<SiteListViewModelPa
     /// </summary>
     public ICommand SelectSiteCommand => new Microsoft.Maui.Controls.Command<TabSito>((TabSito site) =>
     {
+        bool sentBySetter = site?.Id != null && !System.Collections.Generic.EqualityComparer<TabSito>.Default.Equals(SiteSelected, site);
         SiteSelected = site;
-        if (SiteSelected != null)
+        if (SiteSelected != null && !sentBySetter)
             _Messenger.Send(site, Constants.MessengerChannel(GetType().Name));
     });
     public override ICommand GoBackContentPageCommand => new Microsoft.Maui.Controls.Command<int?>((int? depth) =>
