@@ -700,9 +700,12 @@ namespace AASW15.ViewModels
                 UISafe(() =>
                 {
                     
-                    // Index 1 is assumed to be the login entry, which is only added when auto
-                    // login is off; with auto login on, this retitles whatever entry sits at index
-                    // 1 instead.
+                    // Index 1 is the login entry, which is only added when auto login is off;
+                    // with auto login on there is no entry to retitle.
+                    if (Constants.AUTOLOGIN(_UtilInfo.Windows7TLSBug))
+                    {
+                        return;
+                    }
                     MainMasterPageMenuItem itemOld = MenuItems[1];
                     MenuItems.RemoveAt(1);
                     if (LoggedIn)
