@@ -60,8 +60,9 @@ public partial class QrResultViewModel : BaseContentViewModel<QrReportInfo>
         _QrReportInfo = qrReport;
 
         // For animation
-        foreach (var i in _QrReportInfo?.Report?.Items)
-            _QrReportItems.Add(i);
+        if (_QrReportInfo?.Report?.Items is { } items)
+            foreach (var i in items)
+                _QrReportItems.Add(i);
 
         Busy = false;
         this.OnPropertyChanged(nameof(Busy));
