@@ -411,12 +411,14 @@ public partial class UserRegisterViewModel : BaseContentViewModel<RegisterParame
                     REG_E("API.UPDATE USER", ex_api);
                     Busy = false;
                     await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], ApiExceptionMessage(ex_api), LanguageManager.Instance[180]));
+                    return;
                 }
                 catch (Exception ex)
                 {
                     REG_E("API.UPDATE USER", ex);
                     Busy = false;
                     await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], ex.Message, LanguageManager.Instance[180]));
+                    return;
                 }
                 try
                 {
@@ -475,12 +477,14 @@ public partial class UserRegisterViewModel : BaseContentViewModel<RegisterParame
                 REG_E("API.CREATE USER", ex_api);
                 Busy = false;
                 await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], ApiExceptionMessage(ex_api), LanguageManager.Instance[180]));
+                return;
             }
             catch (Exception ex)
             {
                 REG_E("API.CREATE USER", ex);
                 Busy = false;
                 await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], ex.Message, LanguageManager.Instance[180]));
+                return;
             }
 
             //Login automatico
