@@ -1199,7 +1199,7 @@ namespace ApiService.Extensions
                                 break;
                             default:
                                 Logger.E("APIGWRTStatus: unexpected measures API ID " + key.ToString());
-                                throw new NotSupportedException("GFW MEASURES NOT IMPLEMENTED");
+                                break;
                         }
                     }
                     retVal.Add(thNo, oneGfw);
