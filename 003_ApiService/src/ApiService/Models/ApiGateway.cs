@@ -154,7 +154,7 @@ namespace ApiService.Models
             foreach (uint controlId in measures[(byte)devId][devNum].Keys)
             {
                 Dictionary<uint, ushort> temp = new Dictionary<uint, ushort>();
-                var orderedMeasures = ToOrderedAny(devId, devNum, controlId);
+                var orderedMeasures = ToOrderedAny(devId, devNum, controlId).Reverse();
                 KeyValuePair<uint, ushort> prev = new KeyValuePair<uint, ushort>(0, 0);
                 foreach (var i in orderedMeasures)
                 {
