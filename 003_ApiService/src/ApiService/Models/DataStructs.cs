@@ -356,10 +356,11 @@ public sealed class DataStructs
                 if (DeviceID != 3) return null;     // so only for gfd03
 
                 //year offset from 2000
-                return new DateTime((DiagnosticCommand & 127) + 2000,     //year
-                    (DiagnosticCommand & 1920) >> 7,                      //month
-                    (DiagnosticCommand & 63488) >> 11                     //day
-                    );
+                var year = (DiagnosticCommand & 127) + 2000;              //year
+                var month = (DiagnosticCommand & 1920) >> 7;              //month
+                var day = (DiagnosticCommand & 63488) >> 11;              //day
+                if (month < 1 || month > 12 || day < 1 || day > DateTime.DaysInMonth(year, month)) return null;
+                return new DateTime(year, month, day);
             }
         }
         #endregion
