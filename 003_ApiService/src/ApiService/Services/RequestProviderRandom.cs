@@ -94,6 +94,10 @@ namespace ApiService.Services
                         // Add throws on a key already present. Keys are the gateway objects
                         // themselves, so one object in the list twice would fail here.
                         gw_list_status.Add(gw, StatusBuilder(gw.DevId, gw.DevNum));     // key unique
+
+                        var history = HistoryBuilder(gw.DevId, gw.DevNum);
+                        if (history != null)
+                            gw_list_history.Add(gw, history);
                     }
                 }
                 catch (Exception ex)
