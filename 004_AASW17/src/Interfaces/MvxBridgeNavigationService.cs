@@ -14,14 +14,15 @@ using MvvmCross.ViewModels;
 namespace AASW17.Interfaces
 {
     /// <summary>
-    /// Maps Shell-style routes onto MvvmCross URI navigation and remembers the last shown view
-    /// model for closing.
+    /// Maps Shell-style routes onto MvvmCross URI navigation and remembers the shown view
+    /// models for closing.
     /// </summary>
     internal class MvxBridgeNavigationService : IShellNavigationService, IMixedNavigationService
     {
         private IMvxNavigationService _mvxNavi;
         private IMvxApplication _app;
         private IMvxViewModel? _currentVm;
+        private readonly Stack<IMvxViewModel> _previousVms = new Stack<IMvxViewModel>();
 
         public MvxBridgeNavigationService(IMvxNavigationService navi, IMvxApplication app)
         {
@@ -29,9 +30,11 @@ namespace AASW17.Interfaces
             _app = app;
             _currentVm = null;
 
-            // Only the most recently navigated view model is kept.
+            // The most recently navigated view model is current; earlier ones are stacked below it.
             _mvxNavi.DidNavigate += (sender, args) =>
             {
+                if (_currentVm != null)
+                    _previousVms.Push(_currentVm);
                 _currentVm = args.ViewModel;
             };
         }
@@ -83,17 +86,19 @@ namespace AASW17.Interfaces
         public Task PopAsync()
         {
             if (_currentVm != null)
-                return _mvxNavi.Close(_currentVm);
+            {
+                var vm = _currentVm;
+                _currentVm = _previousVms.Count > 0 ? _previousVms.Pop() : null;
+                return _mvxNavi.Close(vm);
+            }
 
             return Task.CompletedTask;
         }
 
-        public Task PopToRootAsync()
+        public async Task PopToRootAsync()
         {
-            if (_currentVm != null)
-                return _mvxNavi.Close(_currentVm);
-
-            return Task.CompletedTask;
+            while (_currentVm != null && _previousVms.Count > 0)
+                await PopAsync();
         }
 
         public async Task GoBackFullScreen()
