@@ -330,7 +330,7 @@ namespace AASW17.Interfaces
         /// <summary>
         /// Scan rndis for ip sscan and discovery
         /// </summary>
-        private async void Scan()
+        private async Task Scan()
         {
             try
             {
