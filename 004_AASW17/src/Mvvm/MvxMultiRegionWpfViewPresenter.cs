@@ -51,6 +51,7 @@ namespace AASW17.Mvvm
                         {
                             MITEVEX.Utility.Core.Logger.W("Not logged...");
                             var mvxNavi = Microsoft.Maui.Controls.DependencyService.Resolve<MvvmCross.Navigation.IMvxNavigationService>();
+                            return false;
                         }
                     }
                 }
