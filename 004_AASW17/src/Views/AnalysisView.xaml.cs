@@ -176,7 +176,7 @@ namespace AASW17.Views
 
 										foreach (var pt in AnalysisVM.ChartBuffer)
 										{
-											var meas = pt.Measures?[line.Tag];
+											var meas = pt.Measures != null && pt.Measures.ContainsKey(line.Tag) ? pt.Measures[line.Tag] : null;
 
 											// The oldest date counts every buffered sample,
 											// including samples with no usable value for this tag.
