@@ -99,6 +99,10 @@ namespace AASW17.Views
                     coords[pointCount].x = DataStructsFunctions.ToThousandthsOfPercentage(xraw);
                     coords[pointCount].y = DataStructsFunctions.ToThousandthsOfPercentage(yraw);
                 }
+                else
+                {
+                    break;
+                }
             }
 
             // After a parse failure count is the index of the failing row: rows 0 to 2 valid and
