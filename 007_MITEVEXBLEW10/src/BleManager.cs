@@ -263,10 +263,15 @@ namespace MITEVEX.BLE.W10
                 if (devwatcher != null)
                 {
                     devwatcher.Added -= DeviceWatcher_Added;
-                    // Stop is called only while the watcher is Started.
-                    if(devwatcher.Status == DeviceWatcherStatus.Started)
+                    devwatcher.Updated -= Devwatcher_Updated;
+                    // Stop is called only while the watcher is Started or has completed enumeration.
+                    if(devwatcher.Status == DeviceWatcherStatus.Started ||
+                       devwatcher.Status == DeviceWatcherStatus.EnumerationCompleted)
                         devwatcher?.Stop();
                 }
+
+                if (e != null && Status == e_BLEStatus.Scanning)
+                    Status = e_BLEStatus.Idle;
             }
             catch (Exception ex)
             {
@@ -280,13 +285,13 @@ namespace MITEVEX.BLE.W10
         {
             try
             {
-                _Device = null;
-                _DeviceName = deviceName;
                 if (Status == e_BLEStatus.Connecting)
                 {
                     BW10_W("Already connecting... timeout=" + connectTimeoutMs);
                     return 770;
                 }
+                _Device = null;
+                _DeviceName = deviceName;
 
                 BW10_I("Connecting to " + deviceName + "... scanTimeOut=" + scanTimeoutMs + " connectTimeOut=" + connectTimeoutMs);
                 Status = e_BLEStatus.Connecting;
@@ -578,6 +583,7 @@ namespace MITEVEX.BLE.W10
                     _TimerConnectTimeout.Dispose();
                     _TimerConnectTimeout = null;
                 }
+                ScanStopInternal(sender);
             }
             catch (Exception ex)
             {
