@@ -221,8 +221,9 @@ namespace MITEVEX.BLE.W10
                 DetectMtuSize(device);
             }
 
-            // The scan and connect timers are stopped only once setup succeeds, so a failed or
-            // stalled setup can still be cancelled by the connect timeout.
+            // The scan and connect timers are stopped only once setup succeeds or, on S50, is left
+            // to the indication handlers, so a failed setup can still be cancelled by the connect
+            // timeout.
             if (_TimerScanTimeout != null)
             {
                 _TimerScanTimeout.Elapsed -= ScanStopInternal;
@@ -236,8 +237,12 @@ namespace MITEVEX.BLE.W10
                 _TimerConnectTimeout = null;
             }
 
-            BW10_I($"Setup sequence completed. {Status.ToString()} going connected");
-            Status = e_BLEStatus.Connected;
+            // On S50 the final CRX step sets Connected, either here or later from a handler.
+            if (_BleModule != e_BLEModule.Telit_S50)
+            {
+                BW10_I($"Setup sequence completed. {Status.ToString()} going connected");
+                Status = e_BLEStatus.Connected;
+            }
             return true;
         }
         /// <summary>
