@@ -104,14 +104,18 @@ namespace MITEVEX.J1Comm.Data
         }
 
         /// <summary>
-        /// Unlike GetMeasureValue, the incremental counter is not used here, so value and unit can
-        /// refer to different measures.
+        /// Like GetMeasureValue, a positive incremental counter picks the measure by its 1-based
+        /// index, so value and unit refer to the same measure.
         /// </summary>
         public MeasureUnitType GetMeasureMU(J1MeasLabel j1Meas, bool AdE)
         {
             if (Strct is AnalysisStrct strct)
             {
                 MeasureStrct mesData = strct.Measures?.FirstOrDefault(m => m.Type == j1Meas.Measure && m.Position == j1Meas.Position);
+                if (j1Meas.IncrementalCounter > 0 && j1Meas.IncrementalCounter <= strct.Measures?.Count)
+                {
+                    mesData = strct.Measures[(int)j1Meas.IncrementalCounter - 1];
+                }
                 return mesData == null ? MeasureUnitType.Default : mesData.GetMU(AdE);
             }
             else
