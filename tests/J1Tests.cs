@@ -127,6 +127,24 @@ namespace AASW17.Tests
         }
 
         [Fact]
+        public void SmokeTableNumbersReadingsFromOneAndEndsWithTheAverage()
+        {
+            if (LanguageManager.Instance.Current == null)
+                LanguageManager.Instance.Init("en-US", new List<Language> { new Language(e_Languages.English) }, "");
+            var record = new J1Record(1, new Cliente(), new Sito(), new Intervento());
+            var smoke = new AnalysisStrct { Measures = { Measure(MeasureType.Csv, 1), Measure(MeasureType.Csv, 2), Measure(MeasureType.Csv, 3), Measure(MeasureType.Csv, 2) } };
+            record.Samples.Add(new J1Sample(1, 1, DateTime.Now, 1, AnalysisType.Smoke, smoke.ToByteArray(), ""));
+
+            var rd = new J1ReportManager(J1Country.Italy).GetReportData(record, [], "J1", "1234", new List<SensorLib>(), null,
+                new J1Fuel(new sw.j1grpc.Fuel()), 0, ANALYSIS_AVAIL_ENUM.OK, false, null, null, null, [], false);
+
+            var table = Assert.Single(rd.PlantMeasures);
+            string reading = LanguageManager.Instance[1205];
+            Assert.Equal(new[] { reading + " 1", reading + " 2", reading + " 3", LanguageManager.Instance[1302] },
+                Enumerable.Range(3, 4).Select(r => table[r, ReportData.LABEL_COLUMN_INDEX]));
+        }
+
+        [Fact]
         public void AdERecordIsValidOnlyWithDraftAmbientCoAndCombustion()
         {
             J1Sample Sample(uint n, AnalysisType type, params MeasureStrct[] measures) =>

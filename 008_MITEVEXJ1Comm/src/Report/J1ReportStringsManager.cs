@@ -157,12 +157,12 @@ namespace MITEVEX.J1Comm.Report
 				else if (auxType == AnalysisType.Smoke)
 	            {
 					// Row indexes 0 to 2 hold title, date and time, so the first measure sits at
-					// index 3. Only that first measure gets the numbered label with 3 appended;
-					// every later measure gets the label from entry 1302.
-					if (rowIndex > 3)
+					// index 3. Each reading gets a numbered label counting from 1; the last
+					// measure gets the label from entry 1302.
+					if (rowIndex - 3 == auxiliaryMeasures.Measures.Count - 1)
 						mv[rowIndex, ReportData.LABEL_COLUMN_INDEX] = LanguageManager.Instance[1302];
 					else
-						mv[rowIndex, ReportData.LABEL_COLUMN_INDEX] = LanguageManager.Instance[1205] + " " + rowIndex;
+						mv[rowIndex, ReportData.LABEL_COLUMN_INDEX] = LanguageManager.Instance[1205] + " " + (rowIndex - 2);
 	            }
 
 				rowIndex++;
