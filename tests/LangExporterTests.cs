@@ -44,6 +44,17 @@ namespace AASW17.Tests
         }
 
         [Fact]
+        public void TextWithSemicolonStaysInItsCell()
+        {
+            var dir = Directory.CreateTempSubdirectory().FullName;
+            File.WriteAllLines(Path.Combine(dir, "lang_ENG.txt"), new[] { "1 Yes; no" });
+
+            Assert.Equal(0, RunExporter(dir, dir));
+
+            Assert.Equal("\"0001 Yes; no\";", File.ReadAllText(Path.Combine(dir, "lang.csv")).Split("\r\n")[1]);
+        }
+
+        [Fact]
         public void NoArgumentsIsUsageError()
         {
             Assert.Equal(2, RunExporter(Path.GetTempPath()));

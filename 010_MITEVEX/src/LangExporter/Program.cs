@@ -85,10 +85,17 @@ namespace LangExporter
       {
        // Each cell is the code padded to four digits, a space and the text, e.g. code 7 gives
        // "0007 ".
+       int cellStart = sb.Length;
        sb.Append($"{wordCounter.ToString().PadLeft(4, '0')} ");
        if (lang.Value.ContainsKey(wordCounter))
        {
         sb.Append(lang.Value[wordCounter]);
+       }
+       var cell = sb.ToString(cellStart, sb.Length - cellStart);
+       if (cell.IndexOfAny(new[] { ';', '"' }) >= 0)
+       {
+        sb.Length = cellStart;
+        sb.Append('"').Append(cell.Replace("\"", "\"\"")).Append('"');
        }
        sb.Append(';');
       }
