@@ -114,6 +114,7 @@ public sealed class LogZipper : IDisposable
 			text = Path.GetTempFileName();
 			File.WriteAllBytes(text, contentToZip);
 			Zip(text, fullZipPath);
+			File.Delete(text);
 		}
 		catch (Exception exception)
 		{
