@@ -85,7 +85,7 @@ public class ObjectDumper
 						continue;
 					}
 
-					string text2 = Dump(item, getFields: true, getProps: true, depthTotal, depthCur);
+					string text2 = (item == null) ? "null" : Dump(item, getFields: true, getProps: true, depthTotal, depthCur);
 					text += $"{text2} [{num++}]";
 					if (memberName == "sectorsStartDates")
 					{
