@@ -478,7 +478,7 @@ namespace MITEVEX.Utility.Core
             }
             else
             {
-                return (val / dec).ToString();
+                return (val < 0 && val / dec == 0 ? "-" : "") + (val / dec).ToString();
             }
         }
         public static string ValueDecimalfy(short val, string sep, int dec = 10)
