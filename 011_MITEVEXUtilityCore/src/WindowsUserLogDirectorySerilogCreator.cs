@@ -113,7 +113,7 @@ namespace MITEVEX.Utility.Core
             private readonly long _fileSizeLimit;
             private readonly int _fileCountLimit;
             private readonly bool _singleFileFlat;
-            private readonly object _sync = new();
+            private static readonly object _sync = new();
 
             public RollingFileSink(string appPath, long fileSizeLimit, int fileCountLimit, string comPath, bool singleFileFlat)
             {
@@ -138,7 +138,7 @@ namespace MITEVEX.Utility.Core
                 if (logEvent.Exception != null)
                     message += Environment.NewLine + logEvent.Exception;
 
-                // The lock keeps rotation and append together for this sink instance only; other
+                // The lock keeps rotation and append together for every sink in this process; other
                 // processes writing the same file are not covered.
                 lock (_sync)
                 {
