@@ -16,6 +16,7 @@ namespace AASW17.Tests
         class BleLink : IBleManager
         {
             public List<byte[]> Writes = new List<byte[]>();
+            public int FailWrite;
             public void DisposeDelegate() { }
             public string Version => "test";
             public e_BLEStatus Status => e_BLEStatus.Connected;
@@ -28,7 +29,7 @@ namespace AASW17.Tests
             public int ConnectStart(string deviceName, int scanTimeoutMs, int connectTimeoutMs) => 0;
             public void ConnectStop() { }
             public int MTU => 20;
-            public Task<int> WriteData(byte[] data, int timeout = 500) { Writes.Add(data); return Task.FromResult(data.Length); }
+            public Task<int> WriteData(byte[] data, int timeout = 500) { Writes.Add(data); return Task.FromResult(Writes.Count == FailWrite ? 0 : data.Length); }
             public Action<byte[]> ReceivedData { get; set; }
             public Task<byte> ModbusAddressRead(int timeout = 500) => Task.FromResult((byte)0);
             public e_BleFeatureSupport Features => e_BleFeatureSupport.None;
@@ -54,6 +55,31 @@ namespace AASW17.Tests
             link.ReceivedData(new byte[] { 0 });
             link.ReceivedData(new byte[] { 0 });
             Assert.Equal(new[] { new byte[] { 1, 2, 3, 4, 0, 0 }, new byte[] { 7, 8, 0, 0 } }, frames);
+        }
+
+        [Fact]
+        public async Task VComOverBleRetriesAHalvedPacketFromItsOwnStart()
+        {
+            var link = new BleLink { FailWrite = 2 };
+            var vcom = new VComOverBLE(link);
+            byte[] command = Enumerable.Range(1, 50).Select(i => (byte)i).ToArray();
+
+            Assert.Equal(50, await vcom.WriteData(command));
+            link.Writes.RemoveAt(1);
+            Assert.Equal(command, link.Writes.SelectMany(w => w));
+        }
+
+        [Fact]
+        public void VComOverBleEndsAFrameWhoseTwoZerosArriveInTwoNotifications()
+        {
+            var link = new BleLink();
+            var vcom = new VComOverBLE(link);
+            var frames = new List<byte[]>();
+            vcom.ReceivedData = f => frames.Add(f.ToArray());
+
+            link.ReceivedData(new byte[] { 1, 2, 0 });
+            link.ReceivedData(new byte[] { 0, 3, 4, 0, 0 });
+            Assert.Equal(new[] { new byte[] { 1, 2, 0, 0 }, new byte[] { 3, 4, 0, 0 } }, frames);
         }
 
         [Fact]

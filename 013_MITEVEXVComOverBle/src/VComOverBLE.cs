@@ -235,6 +235,8 @@ namespace MITEVEX.VComOverBle
                         if (_WriteDelayFactor < 3)
                             _WriteDelayFactor++;
                         VCOM_W($"error writing packet[{i}]: retry={_WriteAttempts} delay={_WriteDelayFactor}");
+                        if (start == i * mtu)
+                            negativeOffsetForStartInLastPacket = 0;
                         i--;
                     }
                     else
@@ -325,12 +327,23 @@ namespace MITEVEX.VComOverBle
                     {
                         //  1 notify può contenere più dati, fino a 2 frame compreso l'ultimo incompleto
                         int lastFrameEndStart = -1;
+                        // A buffered trailing zero followed by a leading zero here completes a frame.
+                        if (_RxFrame.Length > 0 && _RxFrame[_RxFrame.Length - 1] == 0 && data[0] == 0)
+                        {
+                            int rxCurrentLen = _RxFrame.Length;
+                            Array.Resize(ref _RxFrame, rxCurrentLen + 1);
+                            _RxFrame[rxCurrentLen] = 0;
+                            lastFrameEndStart = 0;
+                            ReceivedData?.Invoke(_RxFrame);
+                            Array.Resize(ref _RxFrame, 0);
+                            _KeepAliveTimer.Restart();
+                        }
                         // lastFrameEndStart is the index of the last byte already used. E.g.
                         // [5,0,0,7,8]: at i=1 the frame [5,0,0] is emitted and lastFrameEndStart
                         // becomes 2; at i=3 the tail [7,8] is buffered for the next notification.
                         for (int i = 0; i < dataLen - 1; i++)
                         {
-                            if (data[i] == 0 && data[i + 1] == 0)
+                            if (!(i == 0 && lastFrameEndStart == 0) && data[i] == 0 && data[i + 1] == 0)
                             {
                                 int rxCurrentLen = _RxFrame.Length;
                                 // Covers the bytes from just after the previous terminator through
