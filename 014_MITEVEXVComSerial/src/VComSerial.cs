@@ -178,6 +178,9 @@ namespace MITEVEX.VComSerial
     //Decode
     byte[] _RxFrame = null!;
     bool _Decode;
+    readonly object _DecodeLocker = new();
+    Task? _DecodeTask;
+    readonly object _RxLocker = new();
     private bool _DTR;
     private bool _RTS;
 
@@ -231,10 +234,14 @@ namespace MITEVEX.VComSerial
 
         I(true, $"Connecting port {PortName}@{BAUD}", null);
 
-        _Decode = true;
-        // The decoder task is started before Open, so it is already waiting when the first
-        // DataReceived event queues data.
-        Task.Run(ProcessDataQueue);
+        lock (_DecodeLocker)
+        {
+          _Decode = true;
+          // The decoder task is started before Open, so it is already waiting when the first
+          // DataReceived event queues data.
+          if (_DecodeTask == null)
+            _DecodeTask = Task.Run(ProcessDataQueue);
+        }
 
         // Finalization of the port and its stream stays suppressed while the port is connected;
         // ConnectStop re-registers both before closing.
@@ -313,7 +320,10 @@ namespace MITEVEX.VComSerial
         }
 
         //Buffer has cleared, reset stack
-        Array.Resize(ref _RxFrame, 0);
+        lock (_RxLocker)
+        {
+          Array.Resize(ref _RxFrame, 0);
+        }
       }))
       {
         E(true, "Buffer cleaning lock failed");
@@ -429,7 +439,7 @@ namespace MITEVEX.VComSerial
 
     private void ProcessDataQueue()
     {
-      while (_Decode)
+      while (DecodeRunning())
       {
         // Because this is an AutoResetEvent, one signal may cover several queued chunks, which is
         // why the inner loop drains the queue completely.
@@ -440,29 +450,35 @@ namespace MITEVEX.VComSerial
           {
             try
             {
-              int length = _RxFrame.Length; //Bugfix quad received buffers client is blocking waiting for zeroes
-              Array.Resize(ref _RxFrame, length + data.Length);
-              Array.Copy(data, 0, _RxFrame, length, data.Length);
+              byte[]? frame = null;
+              lock (_RxLocker)
+              {
+                int length = _RxFrame.Length; //Bugfix quad received buffers client is blocking waiting for zeroes
+                Array.Resize(ref _RxFrame, length + data.Length);
+                Array.Copy(data, 0, _RxFrame, length, data.Length);
 
-              //Bugfix quad received buffers client is blocking waiting for zeroes
-              length = _RxFrame.Length;
-              // A frame ends when the accumulated buffer ends in two zero bytes. For example,
-              // chunks [5,0] and then [0] give [5,0,0], which is delivered. A chunk [1,0,0,2] is
-              // not split and stays pending.
-              if (length >= 2 && _RxFrame[length - 1] == 0 && _RxFrame[length - 2] == 0)
-              {
-                ReceivedData?.Invoke(_RxFrame);
-                // Array.Resize allocates a new array, so the array handed to ReceivedData is not
-                // cleared afterwards.
-                Array.Resize(ref _RxFrame, 0);
+                //Bugfix quad received buffers client is blocking waiting for zeroes
+                length = _RxFrame.Length;
+                // A frame ends when the accumulated buffer ends in two zero bytes. For example,
+                // chunks [5,0] and then [0] give [5,0,0], which is delivered. A chunk [1,0,0,2] is
+                // not split and stays pending.
+                if (length >= 2 && _RxFrame[length - 1] == 0 && _RxFrame[length - 2] == 0)
+                {
+                  frame = _RxFrame;
+                  // Array.Resize allocates a new array, so the array handed to ReceivedData is not
+                  // cleared afterwards.
+                  Array.Resize(ref _RxFrame, 0);
+                }
+                else
+                {
+                  //Serial usually requires multiple Datareceived to complete a packet
+                  //as that sometimes delivers several packets at once, on iteration to finish a packet, can loop until the loop indexer reaches full length
+                  //digest some packets, then try to finish another packet and clear the receiving buffer(residual)
+                  D(true, "COBS EOF not found");
+                }
               }
-              else
-              {
-                //Serial usually requires multiple Datareceived to complete a packet
-                //as that sometimes delivers several packets at once, on iteration to finish a packet, can loop until the loop indexer reaches full length
-                //digest some packets, then try to finish another packet and clear the receiving buffer(residual)
-                D(true, "COBS EOF not found");
-              }
+              if (frame != null)
+                ReceivedData?.Invoke(frame);
             }
             catch (System.Exception ex1)
             {
@@ -470,6 +486,15 @@ namespace MITEVEX.VComSerial
             }
           }
         }
+      }
+    }
+
+    private bool DecodeRunning()
+    {
+      lock (_DecodeLocker)
+      {
+        if (!_Decode) _DecodeTask = null;
+        return _Decode;
       }
     }
 
