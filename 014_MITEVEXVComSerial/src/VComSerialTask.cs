@@ -163,14 +163,16 @@ public class VComSerialTask : IVCom
         Status = e_VComStatus.Connecting;
 
         CurrentDevice = portName; //We keep this here because it's used for logs etc.
+        SerialPort? previousPort = _SerialPort;
         _SerialPort = null;
+        previousPort?.Dispose();
 
-        // A previous loop may still be running; waiting two poll intervals gives it a chance to
-        // see the null port and exit before a new port is assigned.
+        // A previous loop may still be running; waiting for it lets it see the null port and
+        // exit before a new port is assigned.
         if (_TaskSendRcv != null)
         {
             E(true, "ConnectStart. Already running, wait to close...");
-            Thread.Sleep(SERIAL_PORT_SEND_RECEIVE_POLL_MS * 2);
+            _TaskSendRcv?.Wait();
         }
 
         _SerialPort = new SerialPort(portName, BAUD, PARITY, DATA_BIT, STOP_BITS);
@@ -185,7 +187,18 @@ public class VComSerialTask : IVCom
 
         _SerialPort.ErrorReceived += _SerialPort_ErrorReceived;
         _SerialPort.PinChanged += _SerialPort_PinChanged;
-        _SerialPort.Open();
+        try
+        {
+            _SerialPort.Open();
+        }
+        catch
+        {
+            SerialPort failedPort = _SerialPort;
+            _SerialPort = null;
+            failedPort.Dispose();
+            Status = e_VComStatus.Error;
+            throw;
+        }
 
         // Status is set to Connected even if Open did not leave the port open; the return value
         // distinguishes the cases, 0 for open and 1 otherwise.
