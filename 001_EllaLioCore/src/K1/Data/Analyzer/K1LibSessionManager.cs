@@ -438,12 +438,13 @@ namespace EllaLio.Core.K1.Data.Analyzer
               currFuelRequest++;
             }
 
-            // A fresh 128-byte buffer holds the partial record left at the end of this frame.
-            // lastCopiedBytes then says how much of the next record is already filled, and the
-            // copy at 357 resumes from that offset.
-            buffer = new byte[128];
-            lastCopiedBytes = length;
-            Array.Copy(rawData, rawData.Length - length, buffer, 0, length);
+            // The partial record left at the end of this frame is appended to any bytes already
+            // carried in buffer. lastCopiedBytes then says how much of the next record is already
+            // filled, and the copy at 357 resumes from that offset.
+            if (lastCopiedBytes == 0)
+              buffer = new byte[128];
+            lastCopiedBytes += length;
+            Array.Copy(rawData, rawData.Length - length, buffer, lastCopiedBytes - length, length);
           }
         }
         else
