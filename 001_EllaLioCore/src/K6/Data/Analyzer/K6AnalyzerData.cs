@@ -129,7 +129,8 @@ namespace EllaLio.Core.K6.Data.Analyzer
         }
 
         /// <summary>
-        /// Each configuration block is copied through its own Copy; any null block throws here.
+        /// Each configuration block is copied through its own Copy; a null block stays null in the
+        /// copy.
         /// </summary>
         public K6AnalyzerData Copy()
         {
@@ -137,28 +138,28 @@ namespace EllaLio.Core.K6.Data.Analyzer
 
             res = new K6AnalyzerData()
             {
-                configuration0 = configuration0.Copy(),
-                configuration1 = configuration1.Copy(),
-                configuration2 = configuration2.Copy(),
-                configuration3 = configuration3.Copy(), 
-                configuration4 = configuration4.Copy(), 
-                configuration5 = configuration5.Copy(), 
-                configuration6 = configuration6.Copy(), 
-                configuration7 = configuration7.Copy(),
-                _Alarms = _Alarms.Copy(),
-                headers = headers.Copy(),
-                operators = operators.Copy(),
-                infoService = infoService.Copy(),
-                maintenance = maintenance.Copy()
+                configuration0 = configuration0?.Copy(),
+                configuration1 = configuration1?.Copy(),
+                configuration2 = configuration2?.Copy(),
+                configuration3 = configuration3?.Copy(), 
+                configuration4 = configuration4?.Copy(), 
+                configuration5 = configuration5?.Copy(), 
+                configuration6 = configuration6?.Copy(), 
+                configuration7 = configuration7?.Copy(),
+                _Alarms = _Alarms?.Copy(),
+                headers = headers?.Copy(),
+                operators = operators?.Copy(),
+                infoService = infoService?.Copy(),
+                maintenance = maintenance?.Copy()
             };
 
             // Fuels, sensors and languages get new lists, but the elements inside are shared with
             // this instance.
             res._Fuels.AddRange(this._Fuels);
             res.sensors = new List<SensorLib>();
-            res.sensors.AddRange(sensors.ToArray());
+            res.sensors.AddRange(Sensors.ToArray());
             res.languages = new List<AnalyzerLanguage>();
-            res.languages.AddRange(languages.ToArray());
+            res.languages.AddRange(Languages.ToArray());
             return res;
         }      
 
