@@ -619,10 +619,9 @@ namespace EllaLio.Core.K6.Data.Analyzer
         }
 
         /// <summary>
-        /// The logging mode is taken from this object's record, and the period is read from
-        /// AnalyzerDataProvider.AnalyzerData.Configuration4. DATALOGGER and PERIODIC share the
-        /// DataLogger period. Every other mode, including the unset DATA_LOGGER_MODE_MAX, returns
-        /// 0.
+        /// The logging mode and the period are both taken from this object's record. DATALOGGER
+        /// and PERIODIC share the DataLogger period. Every other mode, including the unset
+        /// DATA_LOGGER_MODE_MAX, returns 0.
         /// </summary>
         public override UInt16 GetDataLoggerInterval()
         {
@@ -631,16 +630,16 @@ namespace EllaLio.Core.K6.Data.Analyzer
             switch (this.instance.datalogger_mode)
             {
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_UNI10389:
-                    time = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerPeriodUNI10389;
+                    time = this.instance.datalogger_period_UNI10389;
                     break;
 
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_BImSchV:
-                    time = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerPeriodBImSchV;
+                    time = this.instance.datalogger_period_BImSchV;
                     break;
 
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_DATALOGGER:
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_PERIODIC:
-                    time = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerPeriodDataLogger;
+                    time = this.instance.datalogger_period_DataLogger;
                     break;
 
                 default:
@@ -661,16 +660,16 @@ namespace EllaLio.Core.K6.Data.Analyzer
             switch (this.instance.datalogger_mode)
             {
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_UNI10389:
-                    unit = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerUnitUNI10389;
+                    unit = this.instance.datalogger_unit_UNI10389;
                     break;
 
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_BImSchV:
-                    unit = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerUnitBImSchV;
+                    unit = this.instance.datalogger_unit_BImSchV;
                     break;
 
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_DATALOGGER:
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_PERIODIC:
-                    unit = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerUnitDataLogger;
+                    unit = this.instance.datalogger_unit_DataLogger;
                     break;
 
                 default:
@@ -691,16 +690,16 @@ namespace EllaLio.Core.K6.Data.Analyzer
             switch (this.instance.datalogger_mode)
             {
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_UNI10389:
-                    value = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerSampleUNI10389;
+                    value = this.instance.datalogger_sample_UNI10389;
                     break;
 
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_BImSchV:
-                    value = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerSampleBImSchV;
+                    value = this.instance.datalogger_sample_BImSchV;
                     break;
 
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_DATALOGGER:
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_PERIODIC:
-                    value = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerSampleDataLogger;
+                    value = this.instance.datalogger_sample_DataLogger;
                     break;
 
                 default:
