@@ -48,8 +48,8 @@ namespace EllaLio.Core.K6.Data.Analyzer
         public K6Sample(byte[] rawData)
         {
             instance = FromRawByte<K6DataStructs.SAMPLE>(rawData);
-            // Held apart from instance: later MassFlow or updatePlantMeasures changes do not reach
-            // instance, so ToRawByte still writes the mass flow read at construction.
+            // Held apart from instance; ToRawByte writes it back, so later MassFlow or
+            // updatePlantMeasures changes are kept.
             massflow = instance.massflow;
             analysis = new K6Analysis(ref instance.analysis);
         }
@@ -93,6 +93,7 @@ namespace EllaLio.Core.K6.Data.Analyzer
 
         public override byte[] ToRawByte()
         {
+            instance.massflow = massflow;
             return ToRawByte<K6DataStructs.SAMPLE>(instance);
         }
     }
