@@ -93,8 +93,8 @@ namespace EllaLio.Core.K0.Data.Analyzer
         #region Serializable
 
         /// <summary>
-        /// Clears the family blocks on top of the base reset; until they are assigned again, Copy
-        /// and ReportListGet will throw.
+        /// Clears the family blocks on top of the base reset; until they are assigned again,
+        /// ReportListGet will throw.
         /// </summary>
         public override void Reset()
         {
@@ -154,35 +154,35 @@ namespace EllaLio.Core.K0.Data.Analyzer
         #region DeepDopy
 
         /// <summary>
-        /// Every configuration block, alarms, headers, operators, infoService, maintenance, sensors
-        /// and languages must be non-null, or this throws NullReferenceException. Fuels, sensors
-        /// and languages get new lists but hold the same element references.
+        /// A null configuration block, alarms, headers, operators, infoService or maintenance stays
+        /// null in the copy. Fuels, sensors and languages get new lists but hold the same element
+        /// references.
         /// </summary>
         public K0AnalyzerData Copy()
         {
             K0AnalyzerData newData = new K0AnalyzerData();
 
-            newData.configuration0 = configuration0.Copy();
-            newData.configuration1 = configuration1.Copy();
-            newData.configuration2 = configuration2.Copy();
-            newData.configuration3 = configuration3.Copy();
-            newData.configuration4 = configuration4.Copy();
-            newData.configuration5 = configuration5.Copy();
-            newData.configuration6 = configuration6.Copy();
-            newData.configuration7 = configuration7.Copy();
-            newData._Alarms = _Alarms.Copy();
-            newData.headers = headers.Copy();
-            newData.operators = operators.Copy();
-            newData.infoService = infoService.Copy();
-            newData.maintenance = maintenance.Copy();
+            newData.configuration0 = configuration0?.Copy();
+            newData.configuration1 = configuration1?.Copy();
+            newData.configuration2 = configuration2?.Copy();
+            newData.configuration3 = configuration3?.Copy();
+            newData.configuration4 = configuration4?.Copy();
+            newData.configuration5 = configuration5?.Copy();
+            newData.configuration6 = configuration6?.Copy();
+            newData.configuration7 = configuration7?.Copy();
+            newData._Alarms = _Alarms?.Copy();
+            newData.headers = headers?.Copy();
+            newData.operators = operators?.Copy();
+            newData.infoService = infoService?.Copy();
+            newData.maintenance = maintenance?.Copy();
 
             newData._Fuels.AddRange(_Fuels);
 
             newData.sensors = new List<SensorLib>();
-            newData.sensors.AddRange(sensors.ToArray());
+            newData.sensors.AddRange(Sensors.ToArray());
 
             newData.languages = new List<AnalyzerLanguage>();
-            newData.languages.AddRange(languages.ToArray());
+            newData.languages.AddRange(Languages.ToArray());
 
             return newData;
         }
