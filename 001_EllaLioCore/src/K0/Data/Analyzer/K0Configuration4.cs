@@ -198,9 +198,7 @@ namespace EllaLio.Core.K0.Data.Analyzer
 
         /// <summary>
         /// Picks the period for the current mode: UNI10389, BImSchV or DataLogger. Manual and any
-        /// other mode return 0. The mode comes from this instance, but the period is read from
-        /// AnalyzerData.Configuration4, so the two agree only when this object is that shared
-        /// configuration.
+        /// other mode return 0. The mode and the period both come from this instance.
         /// </summary>
         public override ushort GetDataLoggerInterval()
         {
@@ -209,21 +207,20 @@ namespace EllaLio.Core.K0.Data.Analyzer
             switch (instance.datalogger_mode)
             {
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_UNI10389:
-                    interval = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerPeriodUNI10389;
+                    interval = instance.datalogger_period_UNI10389;
                     break;
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_BImSchV:
-                    interval = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerPeriodBImSchV;
+                    interval = instance.datalogger_period_BImSchV;
                     break;
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_DATALOGGER:
-                    interval = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerPeriodDataLogger;
+                    interval = instance.datalogger_period_DataLogger;
                     break;
             }
             return interval;
         }
 
         /// <summary>
-        /// Unit counterpart of GetDataLoggerInterval. It switches on this instance's mode but reads
-        /// the unit from AnalyzerData.Configuration4.
+        /// Unit counterpart of GetDataLoggerInterval, read from this instance too.
         /// </summary>
         public override UNIT_TIME_ENUM GetDataLoggerUnit()
         {
@@ -233,13 +230,13 @@ namespace EllaLio.Core.K0.Data.Analyzer
             switch (instance.datalogger_mode)
             {
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_UNI10389:
-                    unit = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerUnitUNI10389;
+                    unit = instance.datalogger_unit_UNI10389;
                     break;
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_BImSchV:
-                    unit = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerUnitBImSchV;
+                    unit = instance.datalogger_unit_BImSchV;
                     break;
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_DATALOGGER:
-                    unit = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerUnitDataLogger;
+                    unit = instance.datalogger_unit_DataLogger;
                     break;
             }
             return unit;
@@ -247,7 +244,7 @@ namespace EllaLio.Core.K0.Data.Analyzer
 
         /// <summary>
         /// Sample-count counterpart. It returns 0 for modes not listed and reads the counts from
-        /// AnalyzerData.Configuration4, not from this instance.
+        /// this instance.
         /// </summary>
         public override ushort GetDataLoggerSamples()
         {
@@ -255,13 +252,13 @@ namespace EllaLio.Core.K0.Data.Analyzer
             switch (instance.datalogger_mode)
             {
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_UNI10389:
-                    samples = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerSampleUNI10389;
+                    samples = instance.datalogger_sample_UNI10389;
                     break;
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_BImSchV:
-                    samples = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerSampleBImSchV;
+                    samples = instance.datalogger_sample_BImSchV;
                     break;
                 case DATA_LOGGER_MODE_ENUM.DATA_LOGGER_DATALOGGER:
-                    samples = AnalyzerDataProvider.AnalyzerData.Configuration4.DataloggerSampleDataLogger;
+                    samples = instance.datalogger_sample_DataLogger;
                     break;
             }
             return samples;
