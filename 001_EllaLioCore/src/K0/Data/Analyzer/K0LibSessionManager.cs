@@ -14,6 +14,7 @@ namespace EllaLio.Core.K0.Data.Analyzer
     {
         #region Analyzer
         private int currAVGRequestIndex;
+        private int avgFirstPartLength;
         private Sample AVGSample;
 
         // Constructor accepting an abstract communication manager.
@@ -562,13 +563,13 @@ namespace EllaLio.Core.K0.Data.Analyzer
                     {
                         if (tmpNode != null)
                         {
-                            if (tmpNode.Length - ThisDataLength < ThisDataLength)
+                            if (tmpNode.Length - avgFirstPartLength < ThisDataLength)
                             {
                                 tmpNode = null;
                                 protocolActionFailed("Insufficent length", callerRequest, null, null);
                                 return;
                             }
-                            Array.Copy(rawData, CommandConstants.HEADER_LENGTH, tmpNode, ThisDataLength, ThisDataLength);
+                            Array.Copy(rawData, CommandConstants.HEADER_LENGTH, tmpNode, avgFirstPartLength, ThisDataLength);
                             Calculation? calc = new K0Calculation(tmpNode);
                             AVGSample.Calculation = calc;
                         }
@@ -581,6 +582,7 @@ namespace EllaLio.Core.K0.Data.Analyzer
                     {
                         tmpNode = new byte[1024];
                         Array.Copy(rawData, CommandConstants.HEADER_LENGTH, tmpNode, 0, ThisDataLength);
+                        avgFirstPartLength = ThisDataLength;
                     }
                 }
                 else
