@@ -434,9 +434,9 @@ namespace EllaLio.Core.K2.Data.Analyzer
         public override decimal GetRefO2(int gasIndex)
         {
             decimal result = 0;
-            // Index 0 is rejected here, although GetTypeGas accepts it, so the first slot never
-            // gets a reference O2 and always reads 0.
-            if (gasIndex > 0 && gasIndex < K2AnalyzerData.SENSORS_COUNT)
+            // The index is zero-based, matching GetTypeGas; indexes outside the sensor range
+            // read 0.
+            if (gasIndex >= 0 && gasIndex < K2AnalyzerData.SENSORS_COUNT)
             {
                 result = getRefO2ForGas(GetTypeGas(gasIndex).GetMeasTypeNormalizedType());
             }
@@ -445,9 +445,9 @@ namespace EllaLio.Core.K2.Data.Analyzer
 
         public override void SetRefO2(int gasIndex, decimal value)
         {
-            // Same bounds as GetRefO2: index 0 and indexes at or beyond SENSORS_COUNT are ignored
-            // silently.
-            if (gasIndex > 0 && gasIndex < K2AnalyzerData.SENSORS_COUNT)
+            // Same bounds as GetRefO2: negative indexes and indexes at or beyond SENSORS_COUNT are
+            // ignored silently.
+            if (gasIndex >= 0 && gasIndex < K2AnalyzerData.SENSORS_COUNT)
             {
                 setRefO2ForGas(GetTypeGas(gasIndex).GetMeasTypeNormalizedType(), value);
             }
@@ -457,8 +457,8 @@ namespace EllaLio.Core.K2.Data.Analyzer
         public override UNIT_GAS_ENUM GetMUGas(int gasIndex)
         {
             UNIT_GAS_ENUM result = UNIT_GAS_ENUM.UNIT_ppm;
-            // Index 0 is excluded here too, so the first slot always reports ppm.
-            if (gasIndex > 0 && gasIndex < K2AnalyzerData.SENSORS_COUNT)
+            // Indexes outside the sensor range report ppm.
+            if (gasIndex >= 0 && gasIndex < K2AnalyzerData.SENSORS_COUNT)
             {
                 // Several measurement types share one stored field. The CH4 IR sensor uses the
                 // CxHy setting, and all three CO2 IR variants use the CO2IR setting. Each case
@@ -509,9 +509,8 @@ namespace EllaLio.Core.K2.Data.Analyzer
 
         public override void SetMUGas(int gasIndexZeroBased, UNIT_GAS_ENUM uge)
         {
-            // The parameter is named zero-based, but index 0 is rejected, as in SetMUGas's
-            // siblings. An unknown gas type also changes nothing.
-            if (gasIndexZeroBased > 0 && gasIndexZeroBased < K2AnalyzerData.SENSORS_COUNT)
+            // Indexes outside the sensor range, and an unknown gas type, change nothing.
+            if (gasIndexZeroBased >= 0 && gasIndexZeroBased < K2AnalyzerData.SENSORS_COUNT)
             {
                 MEAS_TYPE_ENUM type = GetTypeGas(gasIndexZeroBased).GetMeasTypeNormalizedType();
                 switch (type)
