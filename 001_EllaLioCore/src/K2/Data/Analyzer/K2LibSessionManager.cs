@@ -1970,7 +1970,7 @@ namespace EllaLio.Core.K2.Data.Analyzer
 
         private void plowExtResponse(byte[] rawData, Request callerRequest)
         {
-            // A null reply or missing AnalyzerData queues nothing, so the chain stops here.
+            // A null reply or missing AnalyzerData fails the session.
             if (rawData != null && AnalyzerDataProvider.AnalyzerData != null)
             {
                 buffer = new byte[8];
@@ -1983,6 +1983,10 @@ namespace EllaLio.Core.K2.Data.Analyzer
                 // Sensor requests restart from the first sensor; the counter is 1-based.
                 _CurrSensorRequest1Based = 1;
                 sensorRequest(callerRequest.SessionPath);
+            }
+            else
+            {
+                protocolActionFailed("Null response", callerRequest, null, null);
             }
         }
     }
