@@ -45,7 +45,10 @@ public class K2SdkConsoleXmlSaver
 			foreach (Record record in memorySlotsToExport)
 			{
 				var recordNode = getRecordNode(doc, zibalOperationNode, record, aData);
-				_ = zibalOperationNode.AppendChild(recordNode);
+				if (recordNode != null)
+				{
+					_ = zibalOperationNode.AppendChild(recordNode);
+				}
 			}
 		}
 
