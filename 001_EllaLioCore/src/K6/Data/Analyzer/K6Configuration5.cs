@@ -275,17 +275,17 @@ namespace EllaLio.Core.K6.Data.Analyzer
 		public override decimal GetRefO2(int gasIndex)
 		{
 			decimal refO2 = 0;
-			// Only indices from 1 up to SENSORS_COUNT - 1 are looked up. Index 0, negative indices
-			// and larger ones give 0 without reading the sensor type.
-			if ((gasIndex > 0) && (gasIndex < K6AnalyzerData.SENSORS_COUNT))
+			// Only indices from 0 up to SENSORS_COUNT - 1 are looked up. Negative indices and
+			// larger ones give 0 without reading the sensor type.
+			if ((gasIndex >= 0) && (gasIndex < K6AnalyzerData.SENSORS_COUNT))
 				refO2 = getRefO2ForGas(GetTypeGas(gasIndex).GetMeasTypeNormalizedType());
 			return refO2;
 		}
 
 		public override void SetRefO2(int gasIndex, decimal value)
 		{
-			// Index 0 and indices outside the same range are ignored without error.
-			if ((gasIndex > 0) && (gasIndex < K6AnalyzerData.SENSORS_COUNT))
+			// Indices outside the same range are ignored without error.
+			if ((gasIndex >= 0) && (gasIndex < K6AnalyzerData.SENSORS_COUNT))
 				setRefO2ForGas(GetTypeGas(gasIndex).GetMeasTypeNormalizedType(), value);
 		}
 
@@ -296,9 +296,9 @@ namespace EllaLio.Core.K6.Data.Analyzer
 		public override UNIT_GAS_ENUM GetMUGas(int gasIndex)
 		{
 			UNIT_GAS_ENUM unitGas = UNIT_GAS_ENUM.UNIT_ppm;
-			// For indices outside 1 to SENSORS_COUNT - 1, and for sensor types with no unit field,
+			// For indices outside 0 to SENSORS_COUNT - 1, and for sensor types with no unit field,
 			// the result is ppm.
-			if ((gasIndex > 0) && (gasIndex < K6AnalyzerData.SENSORS_COUNT))
+			if ((gasIndex >= 0) && (gasIndex < K6AnalyzerData.SENSORS_COUNT))
 			{
 				switch (GetTypeGas(gasIndex).GetMeasTypeNormalizedType())
 				{
@@ -345,7 +345,7 @@ namespace EllaLio.Core.K6.Data.Analyzer
 		public override void SetMUGas(int gasIndexZeroBased, UNIT_GAS_ENUM uge)
 		{
 			// Indices outside this range and unmatched sensor types leave every unit unchanged.
-			if ((gasIndexZeroBased > 0) && (gasIndexZeroBased < K6AnalyzerData.SENSORS_COUNT))
+			if ((gasIndexZeroBased >= 0) && (gasIndexZeroBased < K6AnalyzerData.SENSORS_COUNT))
 			{
 				MEAS_TYPE_ENUM typeGas = GetTypeGas(gasIndexZeroBased).GetMeasTypeNormalizedType();
 				switch (typeGas)
