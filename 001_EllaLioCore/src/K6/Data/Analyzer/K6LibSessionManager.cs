@@ -637,6 +637,8 @@ public class K6LibSessionManager : KxSessionManager {
             // Sensor reads start at index 1, since the index is 1-based.
             _CurrSensorRequest1Based = 1;
             sensorRequest(callerRequest.SessionPath);
+        } else {
+            protocolActionFailed("Null response", callerRequest);
         }
     }
     #endregion
