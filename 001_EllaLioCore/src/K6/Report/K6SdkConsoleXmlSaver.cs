@@ -51,7 +51,8 @@ namespace EllaLio.Core.K6.Report
                     // getRecordNode already appends the record node to the root, so this second
                     // append re-appends the same node, which XmlNode treats as a move to the end.
                     XmlNode recordNode = getRecordNode(doc, recordsNode, record, aData);
-                    recordsNode.AppendChild(recordNode);
+                    if (recordNode != null)
+                        recordsNode.AppendChild(recordNode);
                 }
             }
             // The document is built before this function is returned; calling it with a null or
