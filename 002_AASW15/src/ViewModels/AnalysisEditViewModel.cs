@@ -662,6 +662,7 @@ public partial class AnalysisEditViewModel : BaseContentViewModel<AnalysisEditIn
                                try {
                                  EDT_I($"Analysis back editing #{_CustomerTab?.Id}, depth:{depth}");
                                  await CheckIsChangedOnClosing();
+                                 IsChanged = false;
                                  base.GoBackContentPageCommand.Execute(depth);
                                } catch (Exception ex) {
                                  EDT_E("Back error", ex);
