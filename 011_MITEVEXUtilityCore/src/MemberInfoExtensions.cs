@@ -34,9 +34,9 @@ internal static class MemberInfoExtensions
 
 	internal static string FromIndexFormat(this ushort index)
 	{
-		ushort num = (ushort)((index >> 9) + 2000);
-		byte num2 = (byte)((index & 0x1E0) >> 5);
-		byte b = (byte)(index & 0x1F);
-		return num.ToString("D4") + "-" + num2.ToString("D2") + "-" + b.ToString("D2");
+		ushort year = (ushort)((index >> 9) + 2000);
+		byte month = (byte)((index & 0x1E0) >> 5);
+		byte day = (byte)(index & 0x1F);
+		return year.ToString("D4") + "-" + month.ToString("D2") + "-" + day.ToString("D2");
 	}
 }
