@@ -102,66 +102,66 @@ public class K0Alarm : Alarm
 	/// </summary>
 	internal static List<EnumTrans<byte>> LoadAlarmMeasures(AnalyzerData? aData)
 	{
-		List<EnumTrans<byte>> list = new();
-		List<ALARM_TYPE_ENUM> list2 = new();
-		ALARM_TYPE_ENUM item = ALARM_TYPE_ENUM.ALARM_EMPTY;
-		list2.Add(item);
+		List<EnumTrans<byte>> result = new();
+		List<ALARM_TYPE_ENUM> alarmTypes = new();
+		ALARM_TYPE_ENUM alarmType = ALARM_TYPE_ENUM.ALARM_EMPTY;
+		alarmTypes.Add(alarmType);
 		if (aData != null)
 		{
-			item = K0DataStructsFunctions.AlarmGasType(aData.Configuration5.GetTypeGas(Configuration5.GAS1_INDEX));
+			alarmType = K0DataStructsFunctions.AlarmGasType(aData.Configuration5.GetTypeGas(Configuration5.GAS1_INDEX));
 			// A gas is offered only if its sensor is not a dummy, its GasPosition bit is set (bit
 			// 0 for gas 1 up to bit 3 for gas 4), and it maps to an alarm type.
-			if (aData.Configuration5.GetTypeGas(Configuration5.GAS1_INDEX) != MEAS_TYPE_ENUM.TYPE_DUMMY && ((aData.Configuration2.GasPosition & 1u) != 0) && item != 0)
+			if (aData.Configuration5.GetTypeGas(Configuration5.GAS1_INDEX) != MEAS_TYPE_ENUM.TYPE_DUMMY && ((aData.Configuration2.GasPosition & 1u) != 0) && alarmType != 0)
 			{
-				list2.Add(item);
+				alarmTypes.Add(alarmType);
 			}
 
-			item = K0DataStructsFunctions.AlarmGasType(aData.Configuration5.GetTypeGas(Configuration5.GAS2_INDEX));
-			if (aData.Configuration5.GetTypeGas(Configuration5.GAS2_INDEX) != MEAS_TYPE_ENUM.TYPE_DUMMY && ((aData.Configuration2.GasPosition & 2u) != 0) && item != 0)
+			alarmType = K0DataStructsFunctions.AlarmGasType(aData.Configuration5.GetTypeGas(Configuration5.GAS2_INDEX));
+			if (aData.Configuration5.GetTypeGas(Configuration5.GAS2_INDEX) != MEAS_TYPE_ENUM.TYPE_DUMMY && ((aData.Configuration2.GasPosition & 2u) != 0) && alarmType != 0)
 			{
-				list2.Add(item);
+				alarmTypes.Add(alarmType);
 			}
 
-			item = K0DataStructsFunctions.AlarmGasType(aData.Configuration5.GetTypeGas(Configuration5.GAS3_INDEX));
-			if (aData.Configuration5.GetTypeGas(Configuration5.GAS3_INDEX) != MEAS_TYPE_ENUM.TYPE_DUMMY && ((aData.Configuration2.GasPosition & 4u) != 0) && item != 0)
+			alarmType = K0DataStructsFunctions.AlarmGasType(aData.Configuration5.GetTypeGas(Configuration5.GAS3_INDEX));
+			if (aData.Configuration5.GetTypeGas(Configuration5.GAS3_INDEX) != MEAS_TYPE_ENUM.TYPE_DUMMY && ((aData.Configuration2.GasPosition & 4u) != 0) && alarmType != 0)
 			{
-				list2.Add(item);
+				alarmTypes.Add(alarmType);
 			}
 
-			item = K0DataStructsFunctions.AlarmGasType(aData.Configuration5.GetTypeGas(Configuration5.GAS4_INDEX));
-			if (aData.Configuration5.GetTypeGas(Configuration5.GAS4_INDEX) != MEAS_TYPE_ENUM.TYPE_DUMMY && ((aData.Configuration2.GasPosition & 8u) != 0) && item != 0)
+			alarmType = K0DataStructsFunctions.AlarmGasType(aData.Configuration5.GetTypeGas(Configuration5.GAS4_INDEX));
+			if (aData.Configuration5.GetTypeGas(Configuration5.GAS4_INDEX) != MEAS_TYPE_ENUM.TYPE_DUMMY && ((aData.Configuration2.GasPosition & 8u) != 0) && alarmType != 0)
 			{
-				list2.Add(item);
+				alarmTypes.Add(alarmType);
 			}
 
-			list2.Add(ALARM_TYPE_ENUM.ALARM_PdiffInt);
+			alarmTypes.Add(ALARM_TYPE_ENUM.ALARM_PdiffInt);
 
 			// Internal low pressure also needs the diagnostic to report the measure as present;
 			// external low pressure depends only on the configuration flag.
 			if (((K0Configuration2)aData.Configuration2).PlowInt == 1 && aData.Diagnostic.PlowInt.Status != MEAS_STATUS_ENUM.MEAS_ABSENT)
 			{
-				list2.Add(ALARM_TYPE_ENUM.ALARM_PlowInt);
+				alarmTypes.Add(ALARM_TYPE_ENUM.ALARM_PlowInt);
 			}
 
 			if (((K0Configuration2)aData.Configuration2).PlowInt == 1)
 			{
-				list2.Add(ALARM_TYPE_ENUM.ALARM_PlowExt);
+				alarmTypes.Add(ALARM_TYPE_ENUM.ALARM_PlowExt);
 			}
 		}
 
 		// Without analyzer data, the list holds only the empty entry, T1 and T2.
-		list2.Add(ALARM_TYPE_ENUM.ALARM_T1);
-		list2.Add(ALARM_TYPE_ENUM.ALARM_T2);
+		alarmTypes.Add(ALARM_TYPE_ENUM.ALARM_T1);
+		alarmTypes.Add(ALARM_TYPE_ENUM.ALARM_T2);
 
-		foreach (ALARM_TYPE_ENUM item2 in list2)
+		foreach (ALARM_TYPE_ENUM type in alarmTypes)
 		{
-			list.Add(new EnumTrans<byte>
+			result.Add(new EnumTrans<byte>
 			         {
-				         Enum = (byte)item2,
-				         Trans = LanguageManager.Instance[600 + (byte)item2]
+				         Enum = (byte)type,
+				         Trans = LanguageManager.Instance[600 + (byte)type]
 			         });
 		}
 
-		return list;
+		return result;
 	}
 }
