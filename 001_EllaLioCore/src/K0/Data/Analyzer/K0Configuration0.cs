@@ -20,7 +20,7 @@ namespace EllaLio.Core.K0.Data.Analyzer
         /// </summary>
         public K0Configuration0()
         {
-            instance.pattern = 0xAA;
+            instance.pattern = K0Constants.PATTERN;
 
             instance.password_calib_standard = new byte[] { 255, 255, 255, 255, 0 };
             instance.password_calib_gas = new byte[] { 255, 255, 255, 255, 0 };

@@ -26,7 +26,7 @@ namespace EllaLio.Core.K6.Data.Analyzer
         {
             // A new record starts with pattern 0xAA and family ROOT_K0, and every text buffer
             // filled with 0xFF.
-            this.instance.pattern = (byte)0xAA;
+            this.instance.pattern = K6Constants.PATTERN;
             this.instance.type.product_family = PRODUCT_FAMILY_ENUM.PRODUCT_FAMILY_ROOT_K0;
             this.instance.type.dealer = this.instance.type.trademark = (byte)0xFF;
             // The 0xFF filler matches what the setters pass to SetString4Class, and the final 0x00
@@ -35,10 +35,10 @@ namespace EllaLio.Core.K6.Data.Analyzer
             this.instance.password_calib_gas = [0xFF, 0xFF, 0xFF, 0xFF, 0x00];
             this.instance.sernum = [0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0x00];
             this.instance.model = [0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0x00];
-            this.instance.gas_position = (ushort)0x0000;
-            this.instance.standard = this.instance.dilutor = this.instance.evalv_flue = this.instance.evalv_press = this.instance.bluetooth = (byte)0x00;
-            this.instance.PlowInt = this.instance.PlowExt = this.instance.Iion = this.instance.std_type = this.instance.pitot = this.instance.peltier = (byte)0x00;
-            this.instance.ndir = (byte)0x00;
+            this.instance.gas_position = 0x0000;
+            this.instance.standard = this.instance.dilutor = this.instance.evalv_flue = this.instance.evalv_press = this.instance.bluetooth = 0x00;
+            this.instance.PlowInt = this.instance.PlowExt = this.instance.Iion = this.instance.std_type = this.instance.pitot = this.instance.peltier = 0x00;
+            this.instance.ndir = 0x00;
             // The spare block is given 169 bytes so the struct converts to its full raw length
             // rather than holding a null array.
             this.instance.free_2 = new byte[169];
