@@ -572,12 +572,12 @@ namespace AASW15.ViewModels
             {
                 case e_VComLayer.SppUsb:
                 case e_VComLayer.NovoSpp:
-                    return (int)0;
+                    return 0;
                 case e_VComLayer.UsbCDC:
-                    return (int)1;
+                    return 1;
                 case e_VComLayer.GrpcDl2:
                 default:
-                    return (int)2;
+                    return 2;
             }
         }
         private e_VComLayer TabToLayer(int tab)

@@ -87,8 +87,8 @@ namespace AASW15.ViewModels
             // from the start.
             _Dialog.TopPageHasNoHistorySet(true);
             base.OnAppearing();
-            NavBarText = (string)null;
-            NavBarIcon = (string)null;
+            NavBarText = null;
+            NavBarIcon = null;
 
             // Clears the busy state and flags automatic sign-in so the view can react before
             // OnAppeared starts the network call.
@@ -134,11 +134,11 @@ namespace AASW15.ViewModels
                     catch (ApiService.Utility.SessionException e)
                     {
                         // Unlike the other branches, this one leaves the session tokens untouched.
-                        LOGIN_E("session error, it should not happen", (Exception)e);
+                        LOGIN_E("session error, it should not happen", e);
                     }
                     catch (ApiService.Utility.ApiException apiEx)
                     {
-                        LOGIN_E("API login error", (Exception)apiEx);
+                        LOGIN_E("API login error", apiEx);
                         // Automatic sign-in never stops on failure: placeholder tokens are stored
                         // and the flow still reaches NextPage below.
                         _SessionService.IdToken = "EmptyToken";
@@ -175,11 +175,11 @@ namespace AASW15.ViewModels
         /// <summary>
         /// Each get builds a new Command; the binding keeps whichever instance it read.
         /// </summary>
-        public ICommand LoginUserCommand => (ICommand)new Command(async () => await Login());
+        public ICommand LoginUserCommand => new Command(async () => await Login());
 
-        public ICommand RegisterUserCommand => (ICommand)new Command(async () => await Register());
+        public ICommand RegisterUserCommand => new Command(async () => await Register());
 
-        public ICommand PasswordRecoveryCommand => (ICommand)new Command(async () =>
+        public ICommand PasswordRecoveryCommand => new Command(async () =>
         {
             try
             {
@@ -223,11 +223,11 @@ namespace AASW15.ViewModels
             }
             catch (ApiService.Utility.SessionException e)
             {
-                LOGIN_E("session error, it should not happen", (Exception)e, "PasswordRecoveryCommand");
+                LOGIN_E("session error, it should not happen", e, "PasswordRecoveryCommand");
             }
             catch (ApiService.Utility.ApiException apiEx)
             {
-                LOGIN_E("API login error", (Exception)apiEx, "PasswordRecoveryCommand");
+                LOGIN_E("API login error", apiEx, "PasswordRecoveryCommand");
                 Busy = false;
                 // An "email not found" description gets a message with the address filled in; any
                 // other API error, or no description at all, shows the generic API message.
@@ -333,11 +333,11 @@ namespace AASW15.ViewModels
             }
             catch (ApiService.Utility.SessionException e)
             {
-                LOGIN_E("session error, it should not happen", (Exception)e);
+                LOGIN_E("session error, it should not happen", e);
             }
             catch (ApiService.Utility.ApiException apiEx)
             {
-                LOGIN_E("API.LOGIN", (Exception)apiEx);
+                LOGIN_E("API.LOGIN", apiEx);
                 Busy = false;
                 // An API rejection clears any existing session; the generic catch below leaves the
                 // session as it was.

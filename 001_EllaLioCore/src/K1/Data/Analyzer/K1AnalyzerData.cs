@@ -22,13 +22,13 @@ namespace EllaLio.Core.K1.Data.Analyzer
 		#endregion //Private properties
 
 		#region Constructors
-		public K1AnalyzerData() : base((byte)1) {}
+		public K1AnalyzerData() : base(1) {}
 
 		/// <summary>
 		/// Deserialization constructor; the keys read here must match the ones written in
 		/// GetObjectData, or restoring a saved object fails.
 		/// </summary>
-		public K1AnalyzerData(SerializationInfo info, StreamingContext ctxt) : base((byte)1)
+		public K1AnalyzerData(SerializationInfo info, StreamingContext ctxt) : base(1)
 		{
 			this.vComDataVersionT = (K1VComVersionDataT)info.GetValue("K1VComDataVersionT", typeof(K1VComVersionDataT));
 			this.vComVersionSystemT = (VComVersionSystemT)info.GetValue("VComVersionSystemT", typeof(VComVersionSystemT));

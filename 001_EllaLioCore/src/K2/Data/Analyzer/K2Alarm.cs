@@ -160,7 +160,7 @@ namespace EllaLio.Core.K2.Data.Analyzer
                 alarmType = EllaLio.Core.K2.Data.Analyzer.K2DataStructsFunctions.AlarmGasType(AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.GAS1_INDEX));
 
                 if ((AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.GAS1_INDEX) != MEAS_TYPE_ENUM.TYPE_DUMMY) &&
-                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 1) != 0 && (int)alarmType != 0)
+                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 1) != 0 && alarmType != 0)
                 {
                     list.Add(alarmType);
                 }
@@ -168,7 +168,7 @@ namespace EllaLio.Core.K2.Data.Analyzer
                 alarmType = EllaLio.Core.K2.Data.Analyzer.K2DataStructsFunctions.AlarmGasType(AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.GAS2_INDEX));
 
                 if ((AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.GAS2_INDEX) != MEAS_TYPE_ENUM.TYPE_DUMMY) &&
-                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 2) != 0 && (int)alarmType != 0)
+                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 2) != 0 && alarmType != 0)
                 {
                     list.Add(alarmType);
                 }
@@ -176,7 +176,7 @@ namespace EllaLio.Core.K2.Data.Analyzer
                 alarmType = EllaLio.Core.K2.Data.Analyzer.K2DataStructsFunctions.AlarmGasType(AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.GAS3_INDEX));
 
                 if ((AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.GAS3_INDEX) != MEAS_TYPE_ENUM.TYPE_DUMMY) &&
-                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 4) != 0 && (int)alarmType != 0)
+                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 4) != 0 && alarmType != 0)
                 {
                     list.Add(alarmType);
                 }
@@ -184,7 +184,7 @@ namespace EllaLio.Core.K2.Data.Analyzer
                 alarmType = EllaLio.Core.K2.Data.Analyzer.K2DataStructsFunctions.AlarmGasType(AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.GAS4_INDEX));
 
                 if ((AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.GAS4_INDEX) != MEAS_TYPE_ENUM.TYPE_DUMMY) &&
-                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 8) != 0 && (int)alarmType != 0)
+                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 8) != 0 && alarmType != 0)
                 {
                     list.Add(alarmType);
                 }
@@ -192,7 +192,7 @@ namespace EllaLio.Core.K2.Data.Analyzer
                 alarmType = EllaLio.Core.K2.Data.Analyzer.K2DataStructsFunctions.AlarmGasType(AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.GAS5_INDEX));
 
                 if ((AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.GAS5_INDEX) != MEAS_TYPE_ENUM.TYPE_DUMMY) &&
-                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 16) != 0 && (int)alarmType != 0)
+                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 16) != 0 && alarmType != 0)
                 {
                     list.Add(alarmType);
                 }
@@ -200,7 +200,7 @@ namespace EllaLio.Core.K2.Data.Analyzer
                 alarmType = EllaLio.Core.K2.Data.Analyzer.K2DataStructsFunctions.AlarmGasType(AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.GAS6_INDEX));
 
                 if ((AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.GAS6_INDEX) != MEAS_TYPE_ENUM.TYPE_DUMMY) &&
-                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 32) != 0 && (int)alarmType != 0)
+                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 32) != 0 && alarmType != 0)
                 {
                     list.Add(alarmType);
                 }
@@ -208,7 +208,7 @@ namespace EllaLio.Core.K2.Data.Analyzer
                 alarmType = EllaLio.Core.K2.Data.Analyzer.K2DataStructsFunctions.AlarmGasType(AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.GAS7_INDEX));
 
                 if ((AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.GAS7_INDEX) != MEAS_TYPE_ENUM.TYPE_DUMMY) &&
-                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 64) != 0 && (int)alarmType != 0)
+                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 64) != 0 && alarmType != 0)
                 {
                     list.Add(alarmType);
                 }
@@ -216,7 +216,7 @@ namespace EllaLio.Core.K2.Data.Analyzer
                 alarmType = EllaLio.Core.K2.Data.Analyzer.K2DataStructsFunctions.AlarmGasType(AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.GAS8_INDEX));
 
                 if ((AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.GAS8_INDEX) != MEAS_TYPE_ENUM.TYPE_DUMMY) &&
-                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 128) != 0 && (int)alarmType != 0)
+                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 128) != 0 && alarmType != 0)
                 {
                     list.Add(alarmType);
                 }
@@ -224,7 +224,7 @@ namespace EllaLio.Core.K2.Data.Analyzer
                 alarmType = EllaLio.Core.K2.Data.Analyzer.K2DataStructsFunctions.AlarmGasType(AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.GAS9_INDEX));
 
                 if ((AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.GAS9_INDEX) != MEAS_TYPE_ENUM.TYPE_DUMMY) &&
-                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 256) != 0 && (int)alarmType != 0)
+                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 256) != 0 && alarmType != 0)
                 {
                     list.Add(alarmType);
                 }
@@ -232,7 +232,7 @@ namespace EllaLio.Core.K2.Data.Analyzer
                 alarmType = EllaLio.Core.K2.Data.Analyzer.K2DataStructsFunctions.AlarmGasType(AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.NDIR_CO2IR_INDEX));
 
                 if ((AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.NDIR_CO2IR_INDEX) != MEAS_TYPE_ENUM.TYPE_DUMMY) &&
-                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 512) != 0 && (int)alarmType != 0)
+                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 512) != 0 && alarmType != 0)
                 {
                     list.Add(alarmType);
                 }
@@ -240,7 +240,7 @@ namespace EllaLio.Core.K2.Data.Analyzer
                 alarmType = EllaLio.Core.K2.Data.Analyzer.K2DataStructsFunctions.AlarmGasType(AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.NDIR_COIR_INDEX));
 
                 if ((AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.NDIR_COIR_INDEX) != MEAS_TYPE_ENUM.TYPE_DUMMY) &&
-                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 1024) != 0 && (int)alarmType != 0)
+                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 1024) != 0 && alarmType != 0)
                 {
                     list.Add(alarmType);
                 }
@@ -248,7 +248,7 @@ namespace EllaLio.Core.K2.Data.Analyzer
                 alarmType = EllaLio.Core.K2.Data.Analyzer.K2DataStructsFunctions.AlarmGasType(AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.NDIR_HCIR_INDEX));
 
                 if ((AnalyzerDataProvider.AnalyzerData.Configuration5.GetTypeGas(Configuration5.NDIR_HCIR_INDEX) != MEAS_TYPE_ENUM.TYPE_DUMMY) &&
-                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 2048) != 0 && (int)alarmType != 0)
+                    (AnalyzerDataProvider.AnalyzerData.Configuration2.GasPosition & 2048) != 0 && alarmType != 0)
                 {
                     list.Add(alarmType);
                 }
