@@ -286,8 +286,7 @@ namespace AASW15.Functions
         {
             get
             {
-                bool customEJ = false;
-                return customEJ;
+                return false;
             }
         }
 
@@ -309,8 +308,7 @@ namespace AASW15.Functions
         {
             get
             {
-                bool ret = true;
-                return ret;
+                return true;
             }
         }
 
@@ -484,8 +482,7 @@ namespace AASW15.Functions
 
         public static bool SKIP_PRESENTATION()
         {
-            bool ret = false;
-            return ret;
+            return false;
         }
 
         internal static string CSV_SEPARATOR_DEFAULT(DEALER_ENUM? dealerNull)
@@ -507,8 +504,7 @@ namespace AASW15.Functions
 
         public static bool CSV_ADD_NOTES()
         {
-            bool csvWithNotes = false;
-            return csvWithNotes;
+            return false;
         }
 
         internal static bool PUMP_ALWAYS_ON()

@@ -131,8 +131,7 @@ namespace AASW17.Services
 				{
 					try
 					{
-						var f2 = await _VComGrpc.DbClient.FuelCreateAsync(f);
-						return f2;
+						return await _VComGrpc.DbClient.FuelCreateAsync(f);
 					}
 					catch (Exception E)
 					{
@@ -149,8 +148,7 @@ namespace AASW17.Services
 				{
 					try
 					{
-						var f2 = await _VComGrpc.DbClient.FuelUpdateAsync(f);
-						return f2;
+						return await _VComGrpc.DbClient.FuelUpdateAsync(f);
 					}
 					catch (Exception E)
 					{
@@ -172,8 +170,7 @@ namespace AASW17.Services
 					{
 						var fuel = new Fuel { FuelId = id };
 
-						var f2 = await _VComGrpc.DbClient.FuelDeleteAsync(fuel);
-						return f2;
+						return await _VComGrpc.DbClient.FuelDeleteAsync(fuel);
 					}
 					catch (Exception E)
 					{
@@ -525,8 +522,7 @@ namespace AASW17.Services
 				// THE WORK
 				async () =>
 				{
-					var clients = await _VComGrpc.DbClient.ListClienteAsync(new ClienteQuery { Query = "" });
-					return clients;
+					return await _VComGrpc.DbClient.ListClienteAsync(new ClienteQuery { Query = "" });
 				}, this);
 		}
 
@@ -536,8 +532,7 @@ namespace AASW17.Services
 				// THE WORK
 				async () =>
 				{
-					var sites = await _VComGrpc.DbClient.ListSitoAsync(new SitoQuery { ClienteId = clienteId });
-					return sites;
+					return await _VComGrpc.DbClient.ListSitoAsync(new SitoQuery { ClienteId = clienteId });
 				}, this);
 		}
 
@@ -548,8 +543,7 @@ namespace AASW17.Services
 				async () =>
 				{
 					// test
-					var tests = await _VComGrpc.DbClient.ListInterventoAsync(new InterventoQuery { SitoId = sitoId });
-					return tests;
+					return await _VComGrpc.DbClient.ListInterventoAsync(new InterventoQuery { SitoId = sitoId });
 				}, this);
 		}
 
@@ -770,8 +764,7 @@ namespace AASW17.Services
 				// THE WORK
 				async () =>
 				{										
-					var clientFound = await _VComGrpc.DbClient.GetClienteAsync(new Cliente { ClienteId= id });
-					return clientFound;
+					return await _VComGrpc.DbClient.GetClienteAsync(new Cliente { ClienteId= id });
 				}, this);
 		}
 		public override Task<Cliente> AnaJ1ClienteCreate(Cliente c, CancellationToken cancelToken)
@@ -780,8 +773,7 @@ namespace AASW17.Services
 				// THE WORK
 				async () =>
 				{
-					var clientCreated = await _VComGrpc.DbClient.CreateClienteAsync(c);
-					return clientCreated;
+					return await _VComGrpc.DbClient.CreateClienteAsync(c);
 				}, this);
 		}
 
@@ -791,8 +783,7 @@ namespace AASW17.Services
 				// THE WORK
 				async () =>
 				{					
-					var clientUpdated = await _VComGrpc.DbClient.UpdateClienteAsync(c);
-					return clientUpdated;
+					return await _VComGrpc.DbClient.UpdateClienteAsync(c);
 				}, this);
 		}
 
@@ -802,8 +793,7 @@ namespace AASW17.Services
 				// THE WORK
 				async () =>
 				{
-					var siteFound = await _VComGrpc.DbClient.GetSitoAsync(new Sito { SitoId = id });
-					return siteFound;
+					return await _VComGrpc.DbClient.GetSitoAsync(new Sito { SitoId = id });
 				}, this);
 		}
 		public override Task<Sito> AnaJ1SitoCreate(Sito c, CancellationToken cancelToken)
@@ -812,8 +802,7 @@ namespace AASW17.Services
 				// THE WORK
 				async () =>
 				{
-					var siteCreated = await _VComGrpc.DbClient.CreateSitoAsync(c);
-					return siteCreated;
+					return await _VComGrpc.DbClient.CreateSitoAsync(c);
 				}, this);
 		}
 
@@ -823,8 +812,7 @@ namespace AASW17.Services
 				// THE WORK
 				async () =>
 				{
-					var siteUpdated = await _VComGrpc.DbClient.UpdateSitoAsync(c);
-					return siteUpdated;
+					return await _VComGrpc.DbClient.UpdateSitoAsync(c);
 				}, this);
 		}
 
@@ -834,8 +822,7 @@ namespace AASW17.Services
 				// THE WORK
 				async () =>
 				{
-					var interventoFound = await _VComGrpc.DbClient.GetInterventoAsync(new Intervento { InterventoId = id });
-					return interventoFound;
+					return await _VComGrpc.DbClient.GetInterventoAsync(new Intervento { InterventoId = id });
 				}, this);
 		}
 		public override Task<Intervento> AnaJ1InterventoCreate(Intervento c, CancellationToken cancelToken)
@@ -844,8 +831,7 @@ namespace AASW17.Services
 				// THE WORK
 				async () =>
 				{
-					var interventoCreated = await _VComGrpc.DbClient.CreateInterventoAsync(c);
-					return interventoCreated;
+					return await _VComGrpc.DbClient.CreateInterventoAsync(c);
 				}, this);
 		}
 
@@ -855,8 +841,7 @@ namespace AASW17.Services
 				// THE WORK
 				async () =>
 				{
-					var interventoUpdated = await _VComGrpc.DbClient.UpdateInterventoAsync(c);
-					return interventoUpdated;
+					return await _VComGrpc.DbClient.UpdateInterventoAsync(c);
 				}, this);
 		}
 
@@ -866,8 +851,7 @@ namespace AASW17.Services
 				// THE WORK
 				async () =>
 				{
-					var analysisCreated = await _VComGrpc.DbClient.CreateAnalysisAsync(c);
-					return analysisCreated;
+					return await _VComGrpc.DbClient.CreateAnalysisAsync(c);
 				}, this);
 		}
 
@@ -877,8 +861,7 @@ namespace AASW17.Services
 				// THE WORK
 				async () =>
 				{
-					var analysisUpdated = await _VComGrpc.DbClient.UpdateAnalysisAsync(c);
-					return analysisUpdated;
+					return await _VComGrpc.DbClient.UpdateAnalysisAsync(c);
 				}, this);
 		}
 
