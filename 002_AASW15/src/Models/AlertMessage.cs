@@ -1,4 +1,5 @@
 using MITEVEX.Lang.Core;
+using AASW15.Localization;
 
 namespace AASW15.Models;
 
@@ -31,21 +32,21 @@ public class AlertMessage
         AlertMessage(
             title: LanguageManager.Instance[702],
             message: message,
-            cancel: LanguageManager.Instance[180],
+            cancel: LanguageManager.Instance[LangID.OK],
             error: false);
 
     public static AlertMessage WarningNotice(string message) => new
         AlertMessage(
             title: LanguageManager.Instance[2900],
             message: message,
-            cancel: LanguageManager.Instance[180],
+            cancel: LanguageManager.Instance[LangID.OK],
             error: false);
 
     public static AlertMessage InfoNotice(string message) => new
         AlertMessage(
             title: LanguageManager.Instance[120],
             message: message,
-            cancel: LanguageManager.Instance[180],
+            cancel: LanguageManager.Instance[LangID.OK],
             error: false);
 
     /// <summary>
@@ -56,7 +57,7 @@ public class AlertMessage
             title: LanguageManager.Instance[120],
             message: question,
             accept: MITEVEX.Lang.Core.LanguageManager.Instance[3226],
-            cancel: MITEVEX.Lang.Core.LanguageManager.Instance[3143],
+            cancel: MITEVEX.Lang.Core.LanguageManager.Instance[LangID.CANCEL],
             error: false);
 
     public string Title { get; private set; }

@@ -20,6 +20,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Maui.Storage;
 using MITEVEX.J1Comm.Data;
 using MITEVEX.Lang.Core;
+using AASW15.Localization;
 using Logger = MITEVEX.Utility.Core.Logger;
 
 namespace AASW15.ViewModels;
@@ -264,7 +265,7 @@ public class AnalysesImportViewModel : BaseContentViewModel<AnalysesImportInfo>
                                 // merge and no save.
                                 if (_UtilInfo.RuntimePlatform != e_RuntimePlatform.Windows)
                                 {
-                                    if (!await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[3144] + $" '{customer.FriendlyName()}'?", LanguageManager.Instance[180], LanguageManager.Instance[3143])))
+                                    if (!await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[3144] + $" '{customer.FriendlyName()}'?", LanguageManager.Instance[LangID.OK], LanguageManager.Instance[LangID.CANCEL])))
                                         continue;
                                 }
 
@@ -574,7 +575,7 @@ public class AnalysesImportViewModel : BaseContentViewModel<AnalysesImportInfo>
         catch (Exception ex)
         {
             IMP_E("Generic", ex);
-            PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], LanguageManager.Instance[61], LanguageManager.Instance[180], false));
+            PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], LanguageManager.Instance[61], LanguageManager.Instance[LangID.OK], false));
         }
         finally
         {

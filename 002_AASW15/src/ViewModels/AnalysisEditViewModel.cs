@@ -20,6 +20,7 @@ using Microsoft.Maui.Devices;
 using MITEVEX.J1Comm.Report;
 using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Core;
+using AASW15.Localization;
 
 namespace AASW15.ViewModels;
 public partial class AnalysisEditViewModel : BaseContentViewModel<AnalysisEditInfo> {
@@ -719,7 +720,7 @@ public partial class AnalysisEditViewModel : BaseContentViewModel<AnalysisEditIn
                                                            string.Format(LanguageManager.Instance[3716],
                                                                          LanguageManager.Instance[30]),
                                                            LanguageManager.Instance[47],
-                                                           LanguageManager.Instance[3143]))) {
+                                                           LanguageManager.Instance[LangID.CANCEL]))) {
         EDT_I($"Saving memory");
         await SaveCommand.ExecuteAsync(true);
         EDT_I($"Saved memory");

@@ -21,6 +21,7 @@ using MITEVEX.Lang.Core;
 using ApiService.Utility;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Extensions.Logging;
+using AASW15.Localization;
 
 namespace AASW15.ViewModels
 {
@@ -671,7 +672,7 @@ namespace AASW15.ViewModels
                 if (!_Locker && _SessionService.IsLogged)
                 {
                     _Locker = true;
-                    bool result = await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], translatedWarning, LanguageManager.Instance[180], LanguageManager.Instance[3143], false));
+                    bool result = await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], translatedWarning, LanguageManager.Instance[LangID.OK], LanguageManager.Instance[LangID.CANCEL], false));
                     if (result)
                     {
                         Logger.D("BASE_E: Logout user...", "LogoutToRefreshSession");

@@ -15,6 +15,7 @@ using MITEVEX.Utility.Core;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
+using AASW15.Localization;
 using static AASW15.Functions.MessageProgressMemory;
 using static AASW15.Services.IPrefService;
 namespace AASW15.ViewModels;
@@ -215,7 +216,7 @@ public partial class MainDetailViewModel : BaseContentViewModel<Models.Device>
 				_Dialog.PromptDisplayNonBlocking(new Models.AlertMessage(
 					 LanguageManager.Instance[2900],
 					 string.Format(LanguageManager.Instance[3515], LanguageManager.Instance[264]) + "!",
-					LanguageManager.Instance[180], false));
+					LanguageManager.Instance[LangID.OK], false));
 				return;
 			}
 			var AnalysisParameter = new AnalysisViewModelParameter();
@@ -429,7 +430,7 @@ public partial class MainDetailViewModel : BaseContentViewModel<Models.Device>
 			if (IsChanged && _SettingsVM != null && _SessionService?.Stage > e_SessionStage.Connected)
 				if (_SessionService?.IsPaired == true)
 					if (await PromptDisplayOnMainThread(new(LanguageManager.Instance[2900], LanguageManager.Instance[3243],
-						LanguageManager.Instance[47], LanguageManager.Instance[3143]))) _SettingsVM.OnDisappearing();
+						LanguageManager.Instance[47], LanguageManager.Instance[LangID.CANCEL]))) _SettingsVM.OnDisappearing();
 			// Cleared so the next OnAppearing calls the settings model's OnAppearing again.
 			if (_SettingsVM != null) _SettingsVM.Appearing = false;
 		}
@@ -467,7 +468,7 @@ public partial class MainDetailViewModel : BaseContentViewModel<Models.Device>
 				switch (prefs.Status)
 				{
 					case MessagePrefsChanged.e_PrefStatus.Error:
-						PromptDisplayOnMainThread(new(LanguageManager.Instance[2900], $"{LanguageManager.Instance[3214]}", LanguageManager.Instance[180]));
+						PromptDisplayOnMainThread(new(LanguageManager.Instance[2900], $"{LanguageManager.Instance[3214]}", LanguageManager.Instance[LangID.OK]));
 						Busy = false;
 						break;
 					case MessagePrefsChanged.e_PrefStatus.Saved: Busy = false; break;

@@ -19,6 +19,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using MITEVEX.Lang;
+using AASW15.Localization;
 using static EllaLio.Core.Communication.CommandConstants;
 
 namespace AASW15.ViewModels
@@ -130,7 +131,7 @@ namespace AASW15.ViewModels
             {
                 if (IsChanged)
                 {
-                    var response = await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[3243], LanguageManager.Instance[47], LanguageManager.Instance[3143], false));
+                    var response = await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[3243], LanguageManager.Instance[47], LanguageManager.Instance[LangID.CANCEL], false));
                     if (response)
                     {
                         SaveCommand.Execute(null);

@@ -18,6 +18,7 @@ using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core.K0.Data.Analyzer;
 using EllaLio.Core.K2.Data.Analyzer;
 using EllaLio.Core.K6.Data.Analyzer;
+using AASW15.Localization;
 
 namespace AASW15.ViewModels.WPF {
     /// <summary>
@@ -208,10 +209,10 @@ namespace AASW15.ViewModels.WPF {
                     return;
                 // The error alert is reached when the device rejects the write or no alarm has the
                 // edited ID. An unchanged alarm returns before it with no message.
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], LanguageManager.Instance[61], LanguageManager.Instance[180]));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], LanguageManager.Instance[61], LanguageManager.Instance[LangID.OK]));
             }
             catch (Exception ex) {
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], ex.Message, LanguageManager.Instance[180]));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], ex.Message, LanguageManager.Instance[LangID.OK]));
             }
             finally {
                 SaveButtonEnabled = true;

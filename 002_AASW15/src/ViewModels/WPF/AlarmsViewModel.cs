@@ -18,6 +18,7 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.Controls;
 using System.Windows.Input;
 using EllaLio.Core.Data.Analyzer;
+using AASW15.Localization;
 
 namespace AASW15.ViewModels.WPF {
     public partial class AlarmsViewModel : BaseContentViewModel {
@@ -120,7 +121,7 @@ namespace AASW15.ViewModels.WPF {
             }
             catch (Exception ex) {
                 ALARM_E("Generic", ex);
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], ex.Message, LanguageManager.Instance[180]));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], ex.Message, LanguageManager.Instance[LangID.OK]));
             }
         }
 
@@ -141,12 +142,12 @@ namespace AASW15.ViewModels.WPF {
                     return;
                 }
                 // A rejected write leaves the local type at 0 until the grid reloads.
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], LanguageManager.Instance[61], LanguageManager.Instance[180]));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], LanguageManager.Instance[61], LanguageManager.Instance[LangID.OK]));
 
             }
             catch (Exception ex) {
                 ALARM_E("Generic", ex);
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], ex.Message, LanguageManager.Instance[180]));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], ex.Message, LanguageManager.Instance[LangID.OK]));
             }
         }
 
@@ -169,7 +170,7 @@ namespace AASW15.ViewModels.WPF {
             }
             catch (Exception ex) {
                 ALARM_E("Generic", ex);
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], ex.Message, LanguageManager.Instance[180]));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], ex.Message, LanguageManager.Instance[LangID.OK]));
             }
         });
 

@@ -21,6 +21,7 @@ using System.Text;
 using System.Threading.Tasks;
 using System.IO;
 using System.Windows.Input;
+using AASW15.Localization;
 
 namespace AASW15.ViewModels.WPF
 {
@@ -583,7 +584,7 @@ namespace AASW15.ViewModels.WPF
             catch (Exception ex)
             {
                 Logger.E(ex, "Generic");
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702, false], ex.Message, LanguageManager.Instance[180, false], false));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702, false], ex.Message, LanguageManager.Instance[LangID.OK, false], false));
 
             }
         }
@@ -660,7 +661,7 @@ namespace AASW15.ViewModels.WPF
                 Logger.I($"IMPORT OK. {imported.ToString()} RECORD ADDED", nameof(ImportData));
                 Progress = 100;
                 RowsCounter = imported;
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2902, false], $"{LanguageManager.Instance[2914, false]}.{Environment.NewLine}{LanguageManager.Instance[3304, false]}: {imported.ToString()}", LanguageManager.Instance[180, false], false));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2902, false], $"{LanguageManager.Instance[2914, false]}.{Environment.NewLine}{LanguageManager.Instance[3304, false]}: {imported.ToString()}", LanguageManager.Instance[LangID.OK, false], false));
 
                 await NavigateTo<AnalysisArchiveViewModel>();
 
@@ -677,7 +678,7 @@ namespace AASW15.ViewModels.WPF
             catch (Exception ex)
             {
                 Logger.E(ex, "Generic");
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702, false], ex.Message, LanguageManager.Instance[180, false], false));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702, false], ex.Message, LanguageManager.Instance[LangID.OK, false], false));
             }
             finally
             {

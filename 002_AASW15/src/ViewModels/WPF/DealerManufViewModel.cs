@@ -13,6 +13,7 @@ using MITEVEX.Utility.Core;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using AASW15.Localization;
 
 namespace AASW15.ViewModels.WPF
 {
@@ -103,7 +104,7 @@ namespace AASW15.ViewModels.WPF
                 catch (Exception ex)
                 {
                     Logger.E("DealerManuf.SerialNumber.Get", ex, nameof(SerialNumber));
-                    PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702, false], LanguageManager.Instance[999, false], LanguageManager.Instance[180, false], false));
+                    PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702, false], LanguageManager.Instance[999, false], LanguageManager.Instance[LangID.OK, false], false));
                     return "0";
                 }
             }
@@ -119,7 +120,7 @@ namespace AASW15.ViewModels.WPF
                 catch (Exception ex)
                 {
                     Logger.E("DealerManuf.SerialNumber.Set", ex, nameof(SerialNumber));
-                    PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702, false], LanguageManager.Instance[999, false], LanguageManager.Instance[180, false], false));
+                    PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702, false], LanguageManager.Instance[999, false], LanguageManager.Instance[LangID.OK, false], false));
                 }
             }
         }
@@ -418,7 +419,7 @@ namespace AASW15.ViewModels.WPF
             catch (Exception ex)
             {
                 Logger.E("DealerManuf.Save", ex, nameof(Save));
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702, false], ex.Message, LanguageManager.Instance[180, false], false));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702, false], ex.Message, LanguageManager.Instance[LangID.OK, false], false));
             }
             finally { IsBusy = false; }
         }

@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Core;
 using Microsoft.Maui.Controls;
+using AASW15.Localization;
 
 namespace AASW15.ViewModels.WPF
 {
@@ -112,7 +113,7 @@ namespace AASW15.ViewModels.WPF
                     }
                     else
                     {
-                        await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], LanguageManager.Instance[61], LanguageManager.Instance[180], false));
+                        await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], LanguageManager.Instance[61], LanguageManager.Instance[LangID.OK], false));
                     }
                     return;
                 }
@@ -121,7 +122,7 @@ namespace AASW15.ViewModels.WPF
             }
             catch (Exception ex)
             {
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], ex.Message, LanguageManager.Instance[180], false));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], ex.Message, LanguageManager.Instance[LangID.OK], false));
             }
             finally
             {

@@ -14,6 +14,7 @@ using Microsoft.Extensions.Logging;
 using MITEVEX.J1Comm.Data;
 using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Core;
+using AASW15.Localization;
 
 namespace AASW15.ViewModels.WPF;
 
@@ -148,7 +149,7 @@ public partial class FuelsViewModel : BaseContentViewModel
             await PromptDisplayOnMainThread(new Models.AlertMessage(
                                             LanguageManager.Instance[702, false],
                                             ex.Message, 
-                                            LanguageManager.Instance[180, false], false));
+                                            LanguageManager.Instance[LangID.OK, false], false));
         }
     }
 
@@ -175,7 +176,7 @@ public partial class FuelsViewModel : BaseContentViewModel
                 await PromptDisplayOnMainThread(new Models.AlertMessage(
                                                 LanguageManager.Instance[702, false],
                                                 LanguageManager.Instance[61, false],
-                                                LanguageManager.Instance[180, false], false));
+                                                LanguageManager.Instance[LangID.OK, false], false));
             }
         }
         catch (Exception ex)
@@ -184,7 +185,7 @@ public partial class FuelsViewModel : BaseContentViewModel
             await PromptDisplayOnMainThread(new Models.AlertMessage(
                                             LanguageManager.Instance[702, false],
                                             ex.Message, 
-                                            LanguageManager.Instance[180, false], false));
+                                            LanguageManager.Instance[LangID.OK, false], false));
         }
     }
 
@@ -225,7 +226,7 @@ public partial class FuelsViewModel : BaseContentViewModel
             await PromptDisplayOnMainThread(new Models.AlertMessage(
                                             LanguageManager.Instance[702, false],
                                             ex.Message,
-                                            LanguageManager.Instance[180, false], false));
+                                            LanguageManager.Instance[LangID.OK, false], false));
         }
     }
 
@@ -275,7 +276,7 @@ public partial class FuelsViewModel : BaseContentViewModel
             await PromptDisplayOnMainThread(new Models.AlertMessage(
                                             LanguageManager.Instance[702, false],
                                             ex.Message,
-                                            LanguageManager.Instance[180, false], false));
+                                            LanguageManager.Instance[LangID.OK, false], false));
         }
         finally
         {
@@ -311,7 +312,7 @@ public partial class FuelsViewModel : BaseContentViewModel
                 await PromptDisplayOnMainThread(new Models.AlertMessage(
                                             LanguageManager.Instance[702, false],
                                             LanguageManager.Instance[61, false],
-                                            LanguageManager.Instance[180, false], false));
+                                            LanguageManager.Instance[LangID.OK, false], false));
             }
         }
         catch (Exception ex)
@@ -319,7 +320,7 @@ public partial class FuelsViewModel : BaseContentViewModel
             await PromptDisplayOnMainThread(new Models.AlertMessage(
                                             LanguageManager.Instance[702, false],
                                             ex.Message,
-                                            LanguageManager.Instance[180, false], false));
+                                            LanguageManager.Instance[LangID.OK, false], false));
         }
         finally
         {

@@ -10,6 +10,7 @@ using MITEVEX.ACL;
 using MITEVEX.J1Comm;
 using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Core;
+using AASW15.Localization;
 
 namespace AASW15.ViewModels.WPF
 {
@@ -172,7 +173,7 @@ namespace AASW15.ViewModels.WPF
              catch (Exception ex)
              {
                  Logger.E("Maint.Save", ex);
-                 await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], ex.Message, LanguageManager.Instance[180], false));
+                 await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], ex.Message, LanguageManager.Instance[LangID.OK], false));
              }
              finally
              {

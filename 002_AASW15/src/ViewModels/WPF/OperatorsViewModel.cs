@@ -13,6 +13,7 @@ using AASW15.Services;
 using Microsoft.Extensions.Logging;
 using Microsoft.Maui.Controls;
 using MITEVEX.Utility.Core;
+using AASW15.Localization;
 
 namespace AASW15.ViewModels.WPF;
 
@@ -86,7 +87,7 @@ public class OperatorsViewModel : BaseContentViewModel
                         await PromptDisplayOnMainThread(new AlertMessage(
                             /*Error*/LanguageManager.Instance[702, false],
                             /*Could not save changes!*/LanguageManager.Instance[3359, false],
-                            /*OK*/LanguageManager.Instance[180, false],
+                            /*OK*/LanguageManager.Instance[LangID.OK, false],
                             false));
                     }
                 }
@@ -97,7 +98,7 @@ public class OperatorsViewModel : BaseContentViewModel
                     await PromptDisplayOnMainThread(new AlertMessage(
                         /*Error*/LanguageManager.Instance[702, false],
                         e.Message,
-                        /*OK*/LanguageManager.Instance[180, false],
+                        /*OK*/LanguageManager.Instance[LangID.OK, false],
                         false));
                 }
             });
@@ -121,7 +122,7 @@ public class OperatorsViewModel : BaseContentViewModel
             await PromptDisplayOnMainThread(new AlertMessage(
                 /*Error*/LanguageManager.Instance[702, false],
                 e.Message,
-                /*OK*/LanguageManager.Instance[180, false],
+                /*OK*/LanguageManager.Instance[LangID.OK, false],
                 false));
         }
     }

@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
+using AASW15.Localization;
 
 namespace AASW15.ViewModels.WPF.H2
 {
@@ -62,7 +63,7 @@ namespace AASW15.ViewModels.WPF.H2
                     if (await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900],
                                                                          LanguageManager.Instance[3243],
                                                                          LanguageManager.Instance[47],
-                                                                         LanguageManager.Instance[3143],
+                                                                         LanguageManager.Instance[LangID.CANCEL],
                                                                          false)))
                     {
                         // The command is started but not awaited here, so the save may still be
@@ -423,7 +424,7 @@ namespace AASW15.ViewModels.WPF.H2
                     }
                     catch (Exception ex)
                     {
-                        await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], ex.Message, LanguageManager.Instance[180], false));
+                        await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], ex.Message, LanguageManager.Instance[LangID.OK], false));
                     }
                 });
             }

@@ -18,6 +18,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using AASW15.Localization;
 
 namespace AASW15.ViewModels.WPF.H2
 {
@@ -122,7 +123,7 @@ namespace AASW15.ViewModels.WPF.H2
                             Logger.E("CO2IR Linearization coordinates not loaded. Resetting...");
                             await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702],
                                                                              LanguageManager.Instance[3874],
-                                                                             LanguageManager.Instance[180],
+                                                                             LanguageManager.Instance[LangID.OK],
                                                                              false));
                             // Missing coordinates are reset, the user is told, and the reset
                             // values are written back to the instrument. Busy is cleared first
@@ -152,7 +153,7 @@ namespace AASW15.ViewModels.WPF.H2
                             Logger.E("HCIR Linearization coordinates not loaded. Resetting...");
                             await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702],
                                                                              LanguageManager.Instance[3874],
-                                                                             LanguageManager.Instance[180],
+                                                                             LanguageManager.Instance[LangID.OK],
                                                                              false));
                             cfg2.IRLinearHCCoordinatesReset();
                             Busy = false;
@@ -175,7 +176,7 @@ namespace AASW15.ViewModels.WPF.H2
                             Logger.E("COIR Linearization coordinates not loaded. Resetting...");
                             await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702],
                                                                              LanguageManager.Instance[3874],
-                                                                             LanguageManager.Instance[180],
+                                                                             LanguageManager.Instance[LangID.OK],
                                                                              false));
                             cfg2.IRLinearCOCoordinatesReset();
                             Busy = false;
@@ -207,7 +208,7 @@ namespace AASW15.ViewModels.WPF.H2
                 SENSOR_E("Generic", ex);
                 await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702],
                                                                  ex.Message,
-                                                                 LanguageManager.Instance[180],
+                                                                 LanguageManager.Instance[LangID.OK],
                                                                  false));
             }
             finally
@@ -328,7 +329,7 @@ namespace AASW15.ViewModels.WPF.H2
             {
                 await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702],
                                                  ex.Message,
-                                                 LanguageManager.Instance[180],
+                                                 LanguageManager.Instance[LangID.OK],
                                                  false));
             }
             finally
