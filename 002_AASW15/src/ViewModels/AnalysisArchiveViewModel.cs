@@ -26,6 +26,7 @@ using Microsoft.Maui.Devices;
 using MITEVEX.Lang.Core;
 using static AASW15.Functions.AppCenterUtils;
 using static AASW15.Functions.Prefs.APP_ARCHIVE_UPLOAD_RULE;
+using AASW15.Localization;
 
 namespace AASW15.ViewModels
 {
@@ -402,7 +403,7 @@ namespace AASW15.ViewModels
 						MemoriesSelected.Clear();
 						if (!Connected)
 						{
-							PromptDisplayNonBlocking(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[3354] + "!", LanguageManager.Instance[180]));
+							PromptDisplayNonBlocking(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[3354] + "!", LanguageManager.Instance[LangID.OK]));
 							return;
 						}
 
@@ -469,7 +470,7 @@ namespace AASW15.ViewModels
 							}
 						}
 
-						if (await _Dialog.PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[2932], LanguageManager.Instance[3226], LanguageManager.Instance[3143])))
+						if (await _Dialog.PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[2932], LanguageManager.Instance[3226], LanguageManager.Instance[LangID.CANCEL])))
 						{
 							ARCH_I($"Bulk deleting {selected.Count} memories");
 							foreach (var m in selected)
@@ -809,7 +810,7 @@ namespace AASW15.ViewModels
 			catch (Exception ex)
 			{
 				ARCH_E("Generic", ex);
-				await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], LanguageManager.Instance[61], LanguageManager.Instance[180]));
+				await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], LanguageManager.Instance[61], LanguageManager.Instance[LangID.OK]));
 			}
 			finally
 			{
@@ -871,7 +872,7 @@ namespace AASW15.ViewModels
 					bool uploadable = !m.Success;
 					if(!uploadable)
 					{
-						var okDel = await _Dialog.PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], string.Format(LanguageManager.Instance[3510], _MemoryNumberToUpload), LanguageManager.Instance[3226], LanguageManager.Instance[3143]));
+						var okDel = await _Dialog.PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], string.Format(LanguageManager.Instance[3510], _MemoryNumberToUpload), LanguageManager.Instance[3226], LanguageManager.Instance[LangID.CANCEL]));
 						if (okDel)
 						{
 							var deleted = await _SessionService.DeleteChemistRecordAsync("ArchiveUpload", _MemoryNumberToUpload);
@@ -894,7 +895,7 @@ namespace AASW15.ViewModels
 			catch (Exception ex)
 			{
 				ARCH_E("Generic", ex);
-				await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], LanguageManager.Instance[61], LanguageManager.Instance[180]));
+				await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], LanguageManager.Instance[61], LanguageManager.Instance[LangID.OK]));
 			}
 			finally
 			{

@@ -20,6 +20,7 @@ using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Core;
 using Command = Microsoft.Maui.Controls.Command;
 using Exception = System.Exception;
+using AASW15.Localization;
 
 namespace AASW15.ViewModels
 {
@@ -337,7 +338,7 @@ namespace AASW15.ViewModels
             {
                 SAM_I($"Prompting sample #{_Parameter?.Sample?.Number} id #{_Parameter?.Sample?.Id}");
                 if (await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900, false], String.Format(LanguageManager.Instance[3716, false], LanguageManager.Instance[30, false]),
-                        LanguageManager.Instance[47, false], LanguageManager.Instance[3143, false])))
+                        LanguageManager.Instance[47, false], LanguageManager.Instance[LangID.CANCEL, false])))
                 {
                     SAM_I($"Saving sample");
                     // Saves with onlySave true so this prompt never starts a second back

@@ -26,6 +26,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using AASW15.Localization;
 
 namespace AASW15.ViewModels
 {
@@ -644,8 +645,8 @@ namespace AASW15.ViewModels
 							if (J1)
 							{
 								deleteRes = await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[230]!, "Discard current analysis?",
-												LanguageManager.Instance[180]!,
-												LanguageManager.Instance[3143]!));	// discard
+												LanguageManager.Instance[LangID.OK]!,
+												LanguageManager.Instance[LangID.CANCEL]!));	// discard
 								ANA_I($"User J1 discarding={deleteRes} {SMStatus}");
 							}
 							else
@@ -936,7 +937,7 @@ namespace AASW15.ViewModels
 				{
 					bool answ = await PromptDisplayOnMainThread(new AlertMessage(
 						LanguageManager.Instance[230]!, LanguageManager.Instance[message]!,
-											 LanguageManager.Instance[accept]!, LanguageManager.Instance[3143]!));
+											 LanguageManager.Instance[accept]!, LanguageManager.Instance[LangID.CANCEL]!));
 					ANA_I("Used confirmation=" + answ);
 					if (!answ)
 						return false;
@@ -956,7 +957,7 @@ namespace AASW15.ViewModels
 				ANA_E("Generic", ex);
 				await PromptDisplayOnMainThread(new AlertMessage(
 												LanguageManager.Instance[230]!,
-												LanguageManager.Instance[3145] + " 1", LanguageManager.Instance[3143]!));
+												LanguageManager.Instance[3145] + " 1", LanguageManager.Instance[LangID.CANCEL]!));
 			}
 			return false;
 		}
@@ -1156,7 +1157,7 @@ namespace AASW15.ViewModels
 					await this.PromptDisplayOnMainThread(new AlertMessage(
 							LanguageManager.Instance[2900]!,
 							LanguageManager.Instance[242] + ":" + Environment.NewLine + _SessionService.CsvPath,
-							LanguageManager.Instance[180]!));
+							LanguageManager.Instance[LangID.OK]!));
 				}
 				else if (!this._Parameter?.Saving ?? false)
 				{
@@ -1238,7 +1239,7 @@ namespace AASW15.ViewModels
 							delete = await PromptDisplayOnMainThread(new AlertMessage(
 									LanguageManager.Instance[2900]!,
 									string.Format(LanguageManager.Instance[3252], Constants.MEMORY_SLOT_BUFFER),
-									LanguageManager.Instance[3142]!, LanguageManager.Instance[3143]!));
+									LanguageManager.Instance[3142]!, LanguageManager.Instance[LangID.CANCEL]!));
 					}
 					else if (delete && !(_Parameter?.Saved ?? false))
 					{
@@ -1571,7 +1572,7 @@ namespace AASW15.ViewModels
 						this.PromptDisplayNonBlocking(new AlertMessage(
 							LanguageManager.Instance[2900]!,
 							LanguageManager.Instance[242] + ":" + Environment.NewLine + _SessionService.CsvPath,
-							LanguageManager.Instance[180]!));
+							LanguageManager.Instance[LangID.OK]!));
 					}
 					if (m.H2PeriodicStats.CurrentStep == K2LibSessionManager.H2Steps.Idle &&
 						this._LastH2Step == K2LibSessionManager.H2Steps.Done)

@@ -19,6 +19,7 @@ using EllaLio.Core.Data.Analyzer;
 using EllaLio.Core;
 using MITEVEX.VCom;
 using MITEVEX.Utility.Core;
+using AASW15.Localization;
 
 namespace AASW15.ViewModels
 {
@@ -166,13 +167,13 @@ namespace AASW15.ViewModels
         public string AnalyzerSerial
         {
             // Serial      
-            get { return LanguageManager.Instance[123] + ": " + _SessionService?.PairedDevice?.Serial; }
+            get { return LanguageManager.Instance[LangID.SN] + ": " + _SessionService?.PairedDevice?.Serial; }
         }
 
         public string AnalyzerFirmware
         {
             // Firmaware     
-            get { return LanguageManager.Instance[2919] + ": " + _SessionService?.PairedDevice?.Firmware; }
+            get { return LanguageManager.Instance[LangID.FW] + ": " + _SessionService?.PairedDevice?.Firmware; }
         }
 
         public string AnalyzerIcon

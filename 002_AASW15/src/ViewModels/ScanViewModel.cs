@@ -3,6 +3,7 @@ namespace AASW15.ViewModels
     using AASW15.Interfaces;
     using AASW15.Models;
     using AASW15.Services;
+    using AASW15.Localization;
 
     using CommunityToolkit.Mvvm.Input;
     using CommunityToolkit.Mvvm.Messaging;
@@ -513,7 +514,7 @@ namespace AASW15.ViewModels
                         else
                         {
                             // The error code is shown to the user after the translated label.
-                            await PromptDisplayOnMainThread(new AlertMessage(MITEVEX.Lang.Core.LanguageManager.Instance[3194], MITEVEX.Lang.Core.LanguageManager.Instance[3137] + ": " + result.ToString(), MITEVEX.Lang.Core.LanguageManager.Instance[180], false));
+                            await PromptDisplayOnMainThread(new AlertMessage(MITEVEX.Lang.Core.LanguageManager.Instance[3194], MITEVEX.Lang.Core.LanguageManager.Instance[3137] + ": " + result.ToString(), MITEVEX.Lang.Core.LanguageManager.Instance[LangID.OK], false));
                         }
                     }
                     else

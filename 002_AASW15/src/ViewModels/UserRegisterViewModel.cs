@@ -19,6 +19,7 @@ using MITEVEX.Lang.Core;
 using MITEVEX.Utility.Core;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
+using AASW15.Localization;
 
 namespace AASW15.ViewModels;
 
@@ -249,13 +250,13 @@ public partial class UserRegisterViewModel : BaseContentViewModel<RegisterParame
 
             if (messages.Count > 0)
             {
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[3160 /* Sono presenti i seguenti errori*/] + ":" + Environment.NewLine + " - " + string.Join(Environment.NewLine + " - ", messages), LanguageManager.Instance[180]));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[3160 /* Sono presenti i seguenti errori*/] + ":" + Environment.NewLine + " - " + string.Join(Environment.NewLine + " - ", messages), LanguageManager.Instance[LangID.OK]));
                 return; //ERRORI in immissione
             }
 
             if (!Regex.Match(UserEmail, ApiService.Utility.ApiConstants.REGEX_PATTERN_EMAIL).Success)//"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,63})+)$"
             {
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[4002]/* Formato email non valido*/, LanguageManager.Instance[180]));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[4002]/* Formato email non valido*/, LanguageManager.Instance[LangID.OK]));
                 return; //ERRORI in immissione
             }
 
@@ -270,13 +271,13 @@ public partial class UserRegisterViewModel : BaseContentViewModel<RegisterParame
             {
                 REG_E("Can't restore user password for " + UserEmail);
                 Busy = false;
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[4004]/*Impossibile ripristinare la password, prova successivamente*/, LanguageManager.Instance[180]));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[4004]/*Impossibile ripristinare la password, prova successivamente*/, LanguageManager.Instance[LangID.OK]));
                 return;
             }
 
             Busy = false;
 
-            await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[4102]/*Se l'utente è valido, verrà presto inviata un'email con un link che ti permetterà di creare una nuova password 'SafeWeight!'*/, LanguageManager.Instance[180]));
+            await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[4102]/*Se l'utente è valido, verrà presto inviata un'email con un link che ti permetterà di creare una nuova password 'SafeWeight!'*/, LanguageManager.Instance[LangID.OK]));
         }
         catch (SessionException ex_ses)
         {
@@ -287,15 +288,15 @@ public partial class UserRegisterViewModel : BaseContentViewModel<RegisterParame
             REG_E("API login error", ex_api);
             Busy = false;
             if (ex_api.HttpErrorDescription?.Contains(ApiConstants.EX_FIRE_EMAIL_NOT_FOUND) ?? false)
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], string.Format(LanguageManager.Instance[4148], UserEmail), LanguageManager.Instance[180]));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], string.Format(LanguageManager.Instance[4148], UserEmail), LanguageManager.Instance[LangID.OK]));
             else
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], ApiExceptionMessage(ex_api), LanguageManager.Instance[180]));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], ApiExceptionMessage(ex_api), LanguageManager.Instance[LangID.OK]));
         }
         catch (Exception ex)
         {
             REG_E("generic login error", ex);
             Busy = false;
-            await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], ex.Message /*"Impossibile effettuare la registrazione, riprova successivamente"*/, LanguageManager.Instance[180]));
+            await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], ex.Message /*"Impossibile effettuare la registrazione, riprova successivamente"*/, LanguageManager.Instance[LangID.OK]));
         }
     }
 
@@ -333,14 +334,14 @@ public partial class UserRegisterViewModel : BaseContentViewModel<RegisterParame
 
             if (messages.Count > 0)
             {
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[3160 /* Sono presenti i seguenti errori*/] + Environment.NewLine + string.Join(Environment.NewLine, messages), LanguageManager.Instance[180]));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[3160 /* Sono presenti i seguenti errori*/] + Environment.NewLine + string.Join(Environment.NewLine, messages), LanguageManager.Instance[LangID.OK]));
                 return; //ERRORI in immissione
             }
 
             //Corretto il formato email
             if (!EditMode && !Regex.Match(UserEmail, ApiService.Utility.ApiConstants.REGEX_PATTERN_EMAIL).Success)
             {
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[4002] /*Formato email non valido*/, LanguageManager.Instance[180]));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[4002] /*Formato email non valido*/, LanguageManager.Instance[LangID.OK]));
                 return; //ERRORI in immissione
             }
 
@@ -349,14 +350,14 @@ public partial class UserRegisterViewModel : BaseContentViewModel<RegisterParame
             {
                 if (UserPassword.Length < 8)
                 {
-                    await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[4003]/*Password non valida, minimo 8 caratteri*/, LanguageManager.Instance[180]));
+                    await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[4003]/*Password non valida, minimo 8 caratteri*/, LanguageManager.Instance[LangID.OK]));
                     return; //ERRORI in immissione
                 }
             }
 
             if (UserPassword != UserPasswordAgain)
             {
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[4006] /*Le 2 password non coincidono*/, LanguageManager.Instance[180]));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], LanguageManager.Instance[4006] /*Le 2 password non coincidono*/, LanguageManager.Instance[LangID.OK]));
                 return;
             }
 
@@ -410,14 +411,14 @@ public partial class UserRegisterViewModel : BaseContentViewModel<RegisterParame
                 {
                     REG_E("API.UPDATE USER", ex_api);
                     Busy = false;
-                    await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], ApiExceptionMessage(ex_api), LanguageManager.Instance[180]));
+                    await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], ApiExceptionMessage(ex_api), LanguageManager.Instance[LangID.OK]));
                     return;
                 }
                 catch (Exception ex)
                 {
                     REG_E("API.UPDATE USER", ex);
                     Busy = false;
-                    await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], ex.Message, LanguageManager.Instance[180]));
+                    await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], ex.Message, LanguageManager.Instance[LangID.OK]));
                     return;
                 }
                 try
@@ -476,14 +477,14 @@ public partial class UserRegisterViewModel : BaseContentViewModel<RegisterParame
             {
                 REG_E("API.CREATE USER", ex_api);
                 Busy = false;
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], ApiExceptionMessage(ex_api), LanguageManager.Instance[180]));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], ApiExceptionMessage(ex_api), LanguageManager.Instance[LangID.OK]));
                 return;
             }
             catch (Exception ex)
             {
                 REG_E("API.CREATE USER", ex);
                 Busy = false;
-                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], ex.Message, LanguageManager.Instance[180]));
+                await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], ex.Message, LanguageManager.Instance[LangID.OK]));
                 return;
             }
 
@@ -501,7 +502,7 @@ public partial class UserRegisterViewModel : BaseContentViewModel<RegisterParame
         catch (Exception ex)
         {
             REG_E("Generic", ex);
-            await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], ex.Message, LanguageManager.Instance[180]));
+            await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[702], ex.Message, LanguageManager.Instance[LangID.OK]));
         }
     }
 
@@ -541,13 +542,13 @@ public partial class UserRegisterViewModel : BaseContentViewModel<RegisterParame
         {
             REG_E("API.UPDATE USER error", ex_api);
             Busy = false;
-            await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], ApiExceptionMessage(ex_api), LanguageManager.Instance[180]));
+            await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], ApiExceptionMessage(ex_api), LanguageManager.Instance[LangID.OK]));
         }
         catch (Exception ex)
         {
             REG_E("load user error", ex);
             Busy = false;
-            await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], ex.Message, LanguageManager.Instance[180]));
+            await PromptDisplayOnMainThread(new AlertMessage(LanguageManager.Instance[2900], ex.Message, LanguageManager.Instance[LangID.OK]));
         }
     }
 

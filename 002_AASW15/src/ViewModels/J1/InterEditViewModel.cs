@@ -18,6 +18,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using AASW15.Localization;
 
 namespace AASW15.ViewModels.J1
 {
@@ -547,7 +548,7 @@ namespace AASW15.ViewModels.J1
                             LanguageManager.Instance[2900]
                             , string.Format(LanguageManager.Instance[3716], LanguageManager.Instance[3710])
                             , LanguageManager.Instance[47] // OK
-                            , LanguageManager.Instance[3143] // ANNULLA
+                            , LanguageManager.Instance[LangID.CANCEL] // ANNULLA
                             , false)))
                 {
                     INT_I($"Saving inter");
