@@ -11,8 +11,8 @@ public sealed class LogZipper : IDisposable
 {
 	public string ZipLastLog(bool reverse, bool comFile, bool allLogs, string logFileNamePrefix = "", string dbPath = null, bool dbOnly = false)
 	{
-		string text = ZipLogInit(logFileNamePrefix);
-		if (string.IsNullOrEmpty(text))
+		string zipPath = ZipLogInit(logFileNamePrefix);
+		if (string.IsNullOrEmpty(zipPath))
 		{
 			return null;
 		}
@@ -24,16 +24,16 @@ public sealed class LogZipper : IDisposable
 				Logger.BugReportStart();
 			}
 
-			bool flag = false;
-			using (ZipArchive zip = ZipFile.Open(text, ZipArchiveMode.Create))
+			bool zipped = false;
+			using (ZipArchive zip = ZipFile.Open(zipPath, ZipArchiveMode.Create))
 			{
-				flag = ZipLogStart(zip, text, reverse, comFile, allLogs, dbPath, dbOnly);
+				zipped = ZipLogStart(zip, zipPath, reverse, comFile, allLogs, dbPath, dbOnly);
 			}
 
-			if (flag && File.Exists(text))
+			if (zipped && File.Exists(zipPath))
 			{
-				Logger.F("LOG_ZIPPER | Returning {zip}", text);
-				return text;
+				Logger.F("LOG_ZIPPER | Returning {zip}", zipPath);
+				return zipPath;
 			}
 		}
 		catch (Exception ex)
@@ -54,13 +54,13 @@ public sealed class LogZipper : IDisposable
 		{
 			ZipLogInit();
 			Logger.BugReportStart();
-			bool flag = false;
+			bool zipped = false;
 			using (ZipArchive zip = ZipFile.Open(zipFile, ZipArchiveMode.Update))
 			{
-				flag = ZipLogStart(zip, zipFile, reverse, comFile, allLogs, dbPath);
+				zipped = ZipLogStart(zip, zipFile, reverse, comFile, allLogs, dbPath);
 			}
 
-			if (flag && File.Exists(zipFile))
+			if (zipped && File.Exists(zipFile))
 			{
 				Logger.F("LOG_ZIPPER | Returning {zip}", zipFile);
 				return true;
@@ -108,19 +108,19 @@ public sealed class LogZipper : IDisposable
 
 	public static void Zip(byte[] contentToZip, string fullZipPath)
 	{
-		string text = null;
+		string tempFile = null;
 		try
 		{
-			text = Path.GetTempFileName();
-			File.WriteAllBytes(text, contentToZip);
-			Zip(text, fullZipPath);
-			File.Delete(text);
+			tempFile = Path.GetTempFileName();
+			File.WriteAllBytes(tempFile, contentToZip);
+			Zip(tempFile, fullZipPath);
+			File.Delete(tempFile);
 		}
 		catch (Exception exception)
 		{
-			if (!string.IsNullOrWhiteSpace(text) && File.Exists(text))
+			if (!string.IsNullOrWhiteSpace(tempFile) && File.Exists(tempFile))
 			{
-				File.Delete(text);
+				File.Delete(tempFile);
 			}
 
 			throw exception;
@@ -177,21 +177,21 @@ public sealed class LogZipper : IDisposable
 				return null;
 			}
 
-			string text = null;
+			string zipPath = null;
 			if (logZipFileNamePrefix != null)
 			{
-				text = Path.Combine(Logger.Folder, logZipFileNamePrefix + "log.zip");
-				if (File.Exists(text))
+				zipPath = Path.Combine(Logger.Folder, logZipFileNamePrefix + "log.zip");
+				if (File.Exists(zipPath))
 				{
-					File.Delete(text);
+					File.Delete(zipPath);
 				}
 			}
 
 			string[] files = Directory.GetFiles(Logger.Folder);
-			foreach (string text2 in files)
+			foreach (string logFile in files)
 			{
-				FileInfo fileInfo = new FileInfo(text2);
-				Logger.W("LOG_ZIPPER | Log files: " + text2 + " " + fileInfo.Length.ToString("N"), "ZipLogInit");
+				FileInfo fileInfo = new FileInfo(logFile);
+				Logger.W("LOG_ZIPPER | Log files: " + logFile + " " + fileInfo.Length.ToString("N"), "ZipLogInit");
 			}
 
 			if (!string.IsNullOrWhiteSpace(Logger.DatabaseFullPath))
@@ -206,10 +206,10 @@ public sealed class LogZipper : IDisposable
 				{
 					Logger.W("LOG_ZIPPER | DB files in " + directoryName + ": ", "ZipLogInit");
 					string[] files2 = Directory.GetFiles(directoryName);
-					foreach (string text3 in files2)
+					foreach (string dbFile in files2)
 					{
-						FileInfo fileInfo2 = new FileInfo(text3);
-						Logger.W("LOG_ZIPPER | DB files: " + text3 + " " + fileInfo2.Length.ToString("N0"), "ZipLogInit");
+						FileInfo fileInfo2 = new FileInfo(dbFile);
+						Logger.W("LOG_ZIPPER | DB files: " + dbFile + " " + fileInfo2.Length.ToString("N0"), "ZipLogInit");
 					}
 				}
 				else
@@ -219,13 +219,13 @@ public sealed class LogZipper : IDisposable
 			}
 
 			string[] files3 = Directory.GetFiles(Logger.Folder, "*.enc");
-			foreach (string text4 in files3)
+			foreach (string oldLog in files3)
 			{
-				Logger.W("LOG_ZIPPER | Logs cleaning: " + text4, "ZipLogInit");
-				File.Delete(text4);
+				Logger.W("LOG_ZIPPER | Logs cleaning: " + oldLog, "ZipLogInit");
+				File.Delete(oldLog);
 			}
 
-			return text;
+			return zipPath;
 		}
 		catch (Exception ex)
 		{
@@ -238,7 +238,7 @@ public sealed class LogZipper : IDisposable
 	{
 		var list = new List<string>();
 		bool result = false;
-		string text = dbPathOverride ?? Logger.DatabaseFullPath;
+		string dbPath = dbPathOverride ?? Logger.DatabaseFullPath;
 		if (allLogs)
 		{
 			var files = Directory.GetFiles(Logger.Folder, "*.log");
@@ -249,10 +249,10 @@ public sealed class LogZipper : IDisposable
 		}
 		else if (!dbOnly)
 		{
-			string text2 = Directory.GetFiles(Logger.Folder, "*.log").OrderBy((string s) => s).LastOrDefault();
-			if (!string.IsNullOrWhiteSpace(text2))
+			string lastLog = Directory.GetFiles(Logger.Folder, "*.log").OrderBy((string s) => s).LastOrDefault();
+			if (!string.IsNullOrWhiteSpace(lastLog))
 			{
-				list.Add(text2);
+				list.Add(lastLog);
 			}
 		}
 
@@ -268,37 +268,37 @@ public sealed class LogZipper : IDisposable
 			}
 			else
 			{
-				string text3 = Directory.GetFiles(Logger.Folder, "*.logcom").OrderBy((string s) => s).LastOrDefault();
-				if (!string.IsNullOrWhiteSpace(text3))
+				string lastComLog = Directory.GetFiles(Logger.Folder, "*.logcom").OrderBy((string s) => s).LastOrDefault();
+				if (!string.IsNullOrWhiteSpace(lastComLog))
 				{
-					list.Add(text3);
+					list.Add(lastComLog);
 				}
 			}
 		}
 
-		if (!string.IsNullOrWhiteSpace(text))
+		if (!string.IsNullOrWhiteSpace(dbPath))
 		{
 			if (allLogs)
 			{
-				string directoryName = Path.GetDirectoryName(text);
+				string directoryName = Path.GetDirectoryName(dbPath);
 				if (Directory.Exists(directoryName))
 				{
 					var files3 = Directory.GetFiles(directoryName, "*.db3");
-					foreach (string text4 in files3)
+					foreach (string dbFile in files3)
 					{
-						list.Add(text4);
-						Logger.I("LOG_ZIPPER | Added to zip database " + text4);
+						list.Add(dbFile);
+						Logger.I("LOG_ZIPPER | Added to zip database " + dbFile);
 					}
 				}
 			}
-			else if (!File.Exists(text))
+			else if (!File.Exists(dbPath))
 			{
-				Logger.E("LOG_ZIPPER | Can't zip database '" + text + "'", null, "ZipLogStart");
+				Logger.E("LOG_ZIPPER | Can't zip database '" + dbPath + "'", null, "ZipLogStart");
 			}
 			else
 			{
-				list.Add(text);
-				Logger.I("LOG_ZIPPER | Added to zip database " + text);
+				list.Add(dbPath);
+				Logger.I("LOG_ZIPPER | Added to zip database " + dbPath);
 			}
 		}
 
@@ -306,26 +306,26 @@ public sealed class LogZipper : IDisposable
 		{
 			if (Path.GetExtension(item3).ToUpperInvariant() == ".DB3")
 			{
-				string text5 = Path.Combine(Logger.Folder, Path.GetFileName(item3) + ".enc");
-				File.Copy(item3, text5);
-				zip.CreateEntryFromFile(text5, Path.GetFileName(text5), CompressionLevel.Optimal);
-				Logger.F("LOG_ZIPPER | Zipped db={Db} into {Zip}", text5, zipFile);
+				string encCopy = Path.Combine(Logger.Folder, Path.GetFileName(item3) + ".enc");
+				File.Copy(item3, encCopy);
+				zip.CreateEntryFromFile(encCopy, Path.GetFileName(encCopy), CompressionLevel.Optimal);
+				Logger.F("LOG_ZIPPER | Zipped db={Db} into {Zip}", encCopy, zipFile);
 				result = true;
 				continue;
 			}
 
-			string text6 = item3 + ".enc";
+			string encFile = item3 + ".enc";
 			using (FileStream stream = File.Open(item3, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 			{
 				StreamReader streamReader = new StreamReader(stream);
-				using FileStream fileStream = new FileStream(text6, FileMode.OpenOrCreate);
-				string text7;
+				using FileStream fileStream = new FileStream(encFile, FileMode.OpenOrCreate);
+				string line;
 				do
 				{
-					text7 = streamReader.ReadLine();
-					if (!string.IsNullOrWhiteSpace(text7))
+					line = streamReader.ReadLine();
+					if (!string.IsNullOrWhiteSpace(line))
 					{
-						byte[] bytes = Encoding.UTF8.GetBytes(text7);
+						byte[] bytes = Encoding.UTF8.GetBytes(line);
 						byte b = 13;
 						byte b2 = 10;
 						if (reverse)
@@ -344,11 +344,11 @@ public sealed class LogZipper : IDisposable
 						fileStream.WriteByte(b2);
 					}
 				}
-				while (text7 != null);
+				while (line != null);
 			}
 
-			zip.CreateEntryFromFile(text6, Path.GetFileName(text6), CompressionLevel.Optimal);
-			Logger.F("LOG_ZIPPER | Zipped log={Log} into {Zip}", text6, zipFile);
+			zip.CreateEntryFromFile(encFile, Path.GetFileName(encFile), CompressionLevel.Optimal);
+			Logger.F("LOG_ZIPPER | Zipped log={Log} into {Zip}", encFile, zipFile);
 			result = true;
 		}
 
