@@ -74,19 +74,19 @@ public class ObjectDumper
 				return new string(array.TakeWhile((char c) => c > '\0').ToArray());
 			}
 
-			if (o is Array array2)
+			if (o is Array items)
 			{
 				string text = "";
 				int num = 0;
-				foreach (object item in array2)
+				foreach (object item in items)
 				{
 					if (depthCur < 0)
 					{
 						continue;
 					}
 
-					string text2 = (item == null) ? "null" : Dump(item, getFields: true, getProps: true, depthTotal, depthCur);
-					text += $"{text2} [{num++}]";
+					string itemDump = (item == null) ? "null" : Dump(item, getFields: true, getProps: true, depthTotal, depthCur);
+					text += $"{itemDump} [{num++}]";
 					if (memberName == "sectorsStartDates")
 					{
 						text += ((ushort)item).FromIndexFormat();
@@ -98,19 +98,19 @@ public class ObjectDumper
 				return text;
 			}
 
-			if (o is ushort num2)
+			if (o is ushort u16)
 			{
-				return $"{num2} [0x{num2:X2}]";
+				return $"{u16} [0x{u16:X2}]";
 			}
 
-			if (o is uint num3)
+			if (o is uint u32)
 			{
-				return $"{num3} [0x{num3:X4}]" + ((memberName == "Timestamp") ? (" " + Utility.DateTimeFromSNTP(num3).ToString()) : "");
+				return $"{u32} [0x{u32:X4}]" + ((memberName == "Timestamp") ? (" " + Utility.DateTimeFromSNTP(u32).ToString()) : "");
 			}
 
-			if (o is float num4)
+			if (o is float f32)
 			{
-				return $"{num4:F2}";
+				return $"{f32:F2}";
 			}
 
 			if (o is byte b)
@@ -118,9 +118,9 @@ public class ObjectDumper
 				return $"{b}";
 			}
 
-			if (o is ulong num5)
+			if (o is ulong u64)
 			{
-				return $"{num5}";
+				return $"{u64}";
 			}
 
 			if (o is bool flag)
