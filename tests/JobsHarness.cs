@@ -249,7 +249,7 @@ namespace AASW17.Tests
         {
             ISave oSaver = new SaveW10();
             PrefService oPrefService = new PrefService();
-            IMemoriesService oMemoriesService = new MemoriesService((IMemoriesRepository)new MemoriesRepository(oSaver), oPrefService);
+            IMemoriesService oMemoriesService = new MemoriesService(new MemoriesRepository(oSaver), oPrefService);
             ISystemInfo oSystemInfo = new SystemInfo();
             IUtilInfo oUtilInfo = new Windows10UtilInfo();
             IShare oShare = JobsHarness.Sharer;

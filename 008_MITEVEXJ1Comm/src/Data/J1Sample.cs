@@ -114,7 +114,7 @@ namespace MITEVEX.J1Comm.Data
                 MeasureStrct mesData = strct.Measures?.FirstOrDefault(m => m.Type == j1Meas.Measure && m.Position == j1Meas.Position);
                 if (j1Meas.IncrementalCounter > 0 && j1Meas.IncrementalCounter <= strct.Measures?.Count)
                 {
-                    mesData = strct.Measures[(int)j1Meas.IncrementalCounter - 1];
+                    mesData = strct.Measures[j1Meas.IncrementalCounter - 1];
                 }
                 return mesData == null ? MeasureUnitType.Default : mesData.GetMU(AdE);
             }
