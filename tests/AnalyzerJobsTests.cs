@@ -22,8 +22,9 @@ using static AASW17.Tests.JobsHarness;
 namespace AASW17.Tests
 {
     /// <summary>
-    /// The analyzer jobs of issue 13 (2, 3, 6, 12-17), each through its screen's view model, on a K2
-    /// analyzer stand-in that the session pairs and bootstraps as the home screen does.
+    /// The analyzer jobs (pairing, home, download, fuels, alarms, operators, lists, sensors, H2), each
+    /// through its screen's view model, on a K2 analyzer stand-in that the session pairs and
+    /// bootstraps as the home screen does.
     /// </summary>
     public class AnalyzerJobsTests : IDisposable
     {
@@ -34,10 +35,10 @@ namespace AASW17.Tests
 
         public void Dispose() => End();
 
-        // 2. Find, scan, pair ------------------------------------------------------------------------
+        // Find, scan, pair ------------------------------------------------------------------------
 
         [Fact]
-        public async Task Job02_FindScanAndPairAK2Analyzer()
+        public async Task FindScanAndPairAK2Analyzer()
         {
             var find = await Open<FindViewModel>();
             var scan = await Shown<ScanViewModel>(async () => find.FindCommand.Execute("USB"));
@@ -53,16 +54,16 @@ namespace AASW17.Tests
 
         /// <summary>A K2 whose firmware ("1.05") is older than the program supports (above 1.09) is refused.</summary>
         [Fact]
-        public async Task Job02_K2WithOlderFirmwareIsRefused()
+        public async Task K2WithOlderFirmwareIsRefused()
         {
             _Device.State.Firmware = "1.05";
             Assert.Equal((true, false), await _Session.Bootstrap(AASW15.Models.Device.CreateFromScanInfo("COM7"), false, false));
         }
 
-        // 6. Download all analyses ------------------------------------------------------------
+        // Download all analyses ------------------------------------------------------------
 
         [Fact]
-        public async Task Job06_DownloadAllAnalysesIntoTheArchive()
+        public async Task DownloadAllAnalysesIntoTheArchive()
         {
             _Device.State.AddMemory(1, "Rossi", 2);
             _Device.State.AddMemory(2, "Bianchi", 1);
@@ -81,12 +82,12 @@ namespace AASW17.Tests
             Assert.Equal(2, (await _Memories.GetMemoryAndSamples(archive.Single(c => c.Name == "Rossi").Id.Value)).Samples.Count);
         }
 
-        // 12. Fuels -------------------------------------------------------------------------------
+        // Fuels -------------------------------------------------------------------------------
 
         Fuel UserFuel(int index) => new Fuel(_Device.State.UserFuels[index]);
 
         [Fact]
-        public async Task Job12_FuelsAddEditDeleteExportImport()
+        public async Task FuelsAddEditDeleteExportImport()
         {
             await Home();
             var fuels = await Open<FuelsViewModel>();
@@ -113,10 +114,10 @@ namespace AASW17.Tests
             Assert.Empty(_Dialog.Prompts);
         }
 
-        // 13. Alarms ------------------------------------------------------------------------------
+        // Alarms ------------------------------------------------------------------------------
 
         [Fact]
-        public async Task Job13_AlarmAddedThenDeletedOnTheAnalyzer()
+        public async Task AlarmAddedThenDeletedOnTheAnalyzer()
         {
             await Home();
             var alarms = await Open<AlarmsViewModel>();
@@ -136,10 +137,10 @@ namespace AASW17.Tests
             Assert.Empty(_Dialog.Prompts);
         }
 
-        // 14. Operators ---------------------------------------------------------------------------
+        // Operators ---------------------------------------------------------------------------
 
         [Fact]
-        public async Task Job14_OperatorsNamedAndDeletedOnTheAnalyzer()
+        public async Task OperatorsNamedAndDeletedOnTheAnalyzer()
         {
             await Home();
             int saved = 0;
@@ -164,13 +165,13 @@ namespace AASW17.Tests
             Assert.Empty(_Dialog.Prompts);
         }
 
-        // 15. Measure lists and ticket header ---------------------------------------------------
+        // Measure lists and ticket header ---------------------------------------------------
 
         [Theory]
         [InlineData("K0")]
         [InlineData("K2")]
         [InlineData("K6")]
-        public async Task Job15_MeasureAndTicketHeaderListsWrittenToTheAnalyzer(string family)
+        public async Task MeasureAndTicketHeaderListsWrittenToTheAnalyzer(string family)
         {
             if (family != "K2")
                 JobsHarness.Analyzer = new AnalyzerDeviceVCom(family == "K0" ? AnalyzerState.K0(87654321) : AnalyzerState.K6(87654321));
@@ -191,10 +192,10 @@ namespace AASW17.Tests
             Assert.Empty(_Dialog.Prompts);
         }
 
-        // 16. Sensors -----------------------------------------------------------------------------
+        // Sensors -----------------------------------------------------------------------------
 
         [Fact]
-        public async Task Job16_SensorSwitchedOffWrittenToTheAnalyzerThenRebooted()
+        public async Task SensorSwitchedOffWrittenToTheAnalyzerThenRebooted()
         {
             var cfg0 = new K2Configuration0(_Device.State.ConfigPages[0]) { GasPosition = 0b1011 };
             _Device.State.ConfigPages[0] = AnalyzerState.Fit(cfg0.ToRawByte(), AnalyzerState.PAGE_SIZE);
@@ -211,10 +212,10 @@ namespace AASW17.Tests
             Assert.False(_Session.IsPairedPrefs(out _));
         }
 
-        // 17. H2 configuration (its periodic settings stay in the program's preferences: ViewModelTests)
+        // H2 configuration (its periodic settings stay in the program's preferences: ViewModelTests)
 
         [Fact]
-        public async Task Job17_H2ConfigurationWrittenToTheAnalyzer()
+        public async Task H2ConfigurationWrittenToTheAnalyzer()
         {
             await Home();
             var h2 = await Open<AASW15.ViewModels.WPF.H2.H2ConfigViewModel>();
@@ -226,10 +227,10 @@ namespace AASW17.Tests
             Assert.Empty(_Dialog.Prompts);
         }
 
-        // 3. Home ----------------------------------------------------------------------------------
+        // Home ----------------------------------------------------------------------------------
 
         [Fact]
-        public async Task Job03_HomeShowsThePairedAnalyzerAndItsSettingsAreWritten()
+        public async Task HomeShowsThePairedAnalyzerAndItsSettingsAreWritten()
         {
             var home = await Home();
             Assert.True(home.IsBootstrapped);

@@ -17,7 +17,7 @@ using Xunit;
 namespace AASW17.Tests
 {
     /// <summary>
-    /// Issue 13 job 7, backups list and restore, and job 15 on a J1: a J1 analyzer (stand-in) paired
+    /// Backups list and restore, and the measure lists on a J1: a J1 analyzer (stand-in) paired
     /// over gRPC through 004's VComFactory, VComGrpc and JGrpcAnalyzerService, in the program
     /// JobsHarness starts.
     /// </summary>
@@ -35,7 +35,7 @@ namespace AASW17.Tests
         /// each record under its new parent.
         /// </summary>
         [Fact]
-        public async Task Job07_PairingBacksUpTheJ1AndTheBackupsPageRestoresIt()
+        public async Task PairingBacksUpTheJ1AndTheBackupsPageRestoresIt()
         {
             JobsHarness.NewRun();
             var state = new J1AnalyzerState("20261213");
@@ -94,7 +94,7 @@ namespace AASW17.Tests
         /// ticket header saved are what the J1 keeps.
         /// </summary>
         [Fact]
-        public async Task Job15_J1MeasureAndReportListsAndTicketHeaderKeptByTheJ1()
+        public async Task J1MeasureAndReportListsAndTicketHeaderKeptByTheJ1()
         {
             JobsHarness.NewRun();
             var state = new J1AnalyzerState("20261213");

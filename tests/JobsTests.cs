@@ -17,7 +17,7 @@ using Xunit;
 namespace AASW17.Tests
 {
     /// <summary>
-    /// The program's jobs (issue 13), one short test each, as the program joins them (JobsHarness).
+    /// The program's jobs, one short test each, as the program joins them (JobsHarness).
     /// </summary>
     public class JobsTests : IDisposable
     {
@@ -25,7 +25,7 @@ namespace AASW17.Tests
 
         public void Dispose() => JobsHarness.End();
 
-        // 1. Start -------------------------------------------------------------------------------
+        // Start -------------------------------------------------------------------------------
 
         /// <summary>
         /// Starts the program as a user signed in with the analyzer stand-in paired (on COM7) and
@@ -53,16 +53,16 @@ namespace AASW17.Tests
         /// to it and shows its status (3. Home).
         /// </summary>
         [Fact]
-        public async Task Job01_StartSignedInAndPairedGoesHomeAndConnects()
+        public async Task StartSignedInAndPairedGoesHomeAndConnects()
         {
             await ConnectedHome();
         }
 
-        // 21. About -------------------------------------------------------------------------------
+        // About -------------------------------------------------------------------------------
 
         /// <summary>An unlock key is refused: the level stays Operator and the stored key stays.</summary>
         [Fact]
-        public async Task Job21_AboutUnlockKeyIsRefused()
+        public async Task AboutUnlockKeyIsRefused()
         {
             var about = await JobsHarness.Open<AboutViewModel>();
             about.LicenseKey = Convert.ToBase64String(new byte[256]);
@@ -75,14 +75,14 @@ namespace AASW17.Tests
             Assert.Equal("", JobsHarness.Resolve<IPrefService>().Get<Prefs.APP_LICENSE_KEY>(""));
         }
 
-        // 22. Account ---------------------------------------------------------------------------
+        // Account ---------------------------------------------------------------------------
 
         /// <summary>
         /// Sign-in from the login page: an empty e-mail is refused before any call; the registered
         /// account signs in and the session holds its tokens.
         /// </summary>
         [Fact]
-        public async Task Job22_LoginRefusesEmptyEmailThenSignsIn()
+        public async Task LoginRefusesEmptyEmailThenSignsIn()
         {
             var account = await Register();
             var login = await JobsHarness.Open<UserLoginViewModel>();
@@ -114,7 +114,7 @@ namespace AASW17.Tests
         /// UserRegisterViewModel make: the recovery reaches the service, a deleted account can't log in.
         /// </summary>
         [Fact]
-        public async Task Job22_AccountRecoverPasswordThenDelete()
+        public async Task AccountRecoverPasswordThenDelete()
         {
             var account = await Register();
 

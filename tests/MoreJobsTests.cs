@@ -24,7 +24,7 @@ using static AASW17.Tests.JobsHarness;
 namespace AASW17.Tests
 {
     /// <summary>
-    /// Issue 13 jobs 4, 9, 18, 19, 20: each screen opened as the menus open it, on the program as
+    /// Live analysis, J1 customers, dealer settings, J1 update and app settings: each screen opened as the menus open it, on the program as
     /// JobsHarness starts it.
     /// </summary>
     public class MoreJobsTests : IDisposable
@@ -35,7 +35,7 @@ namespace AASW17.Tests
 
         public void Dispose() => End();
 
-        // 4. Live analysis ---------------------------------------------------------------------------
+        // Live analysis ---------------------------------------------------------------------------
 
         /// <summary>
         /// Paired K2 analyzer, the analysis screen opened with the PC data logger on: started, the
@@ -44,7 +44,7 @@ namespace AASW17.Tests
         /// save keeps the analyzer's live reading in its memory, which the import reads back.
         /// </summary>
         [Fact]
-        public async Task Job04_LiveAnalysisCsvRowsPausePrintSave()
+        public async Task LiveAnalysisCsvRowsPausePrintSave()
         {
             Assert.True((await Home()).IsBootstrapped);
             _Prefs.Set<Prefs.APP_DATALOGGER_PC>(true);
@@ -85,14 +85,14 @@ namespace AASW17.Tests
             Assert.All(saved.Samples, x => Assert.Equal(1234, x.SampleLib.Analysis.Tflue.value));
         }
 
-        // 9. J1 customer, site and intervention -----------------------------------------------------
+        // J1 customer, site and intervention -----------------------------------------------------
 
         /// <summary>
         /// A new customer saved, a site added and edited, an intervention (as a J1 analysis stores
         /// it) edited, then intervention and site deleted: each step read back from the archive.
         /// </summary>
         [Fact]
-        public async Task Job09_J1CustomerSiteInterventionCreateEditDelete()
+        public async Task J1CustomerSiteInterventionCreateEditDelete()
         {
             var customerVm = await Open<CustomerEditViewModel>(new CustomerEditInfo(null, null, null, false, false, false, false));
             customerVm.SlotCustomer = "Rossi";
@@ -125,7 +125,7 @@ namespace AASW17.Tests
             Assert.Empty((await _Memories.GetMemoryAndSamples(id)).Sites);
         }
 
-        // 18. Dealer settings and maintenance reminder --------------------------------------------
+        // Dealer settings and maintenance reminder --------------------------------------------
 
         /// <summary>
         /// With no licence key that verifies, the level stays below Retailer: the connected
@@ -133,7 +133,7 @@ namespace AASW17.Tests
         /// screens keep their retailer parts shut.
         /// </summary>
         [Fact]
-        public async Task Job18_DealerAndMaintenanceRefusedBelowRetailer()
+        public async Task DealerAndMaintenanceRefusedBelowRetailer()
         {
             Assert.False(LicenseLevelManager.Instance.Init(new SystemInfo(), "AAAA" + Guid.NewGuid().ToString("N"), "J"));
             AnalyzerDataProvider.AnalyzerData = new EllaLio.Core.K2.Data.Analyzer.K2AnalyzerData();
@@ -149,7 +149,7 @@ namespace AASW17.Tests
             Assert.False((await Open<MaintenanceViewModel>()).RemainderEnableVisible);
         }
 
-        // 19. J1 firmware update ------------------------------------------------------------------
+        // J1 firmware update ------------------------------------------------------------------
 
         static string Package(string entry)
         {
@@ -166,7 +166,7 @@ namespace AASW17.Tests
         /// into the update.
         /// </summary>
         [Fact]
-        public async Task Job19_J1FirmwarePackageRebootsTheJ1IntoUpdateWrongKindRefused()
+        public async Task J1FirmwarePackageRebootsTheJ1IntoUpdateWrongKindRefused()
         {
             await using var j1 = new J1AnalyzerServer(new J1AnalyzerState("20261213"));
             await j1.StartAsync();
@@ -194,14 +194,14 @@ namespace AASW17.Tests
             }
         }
 
-        // 20. App settings -------------------------------------------------------------------------
+        // App settings -------------------------------------------------------------------------
 
         /// <summary>
         /// Language, report banner and backup path saved on the settings screen; the next start
         /// (CoreApp's LanguageManager.Init on the stored language) gives its texts in the new language.
         /// </summary>
         [Fact]
-        public async Task Job20_SettingsSavedLanguageBannerBackupPath()
+        public async Task SettingsSavedLanguageBannerBackupPath()
         {
             _Prefs.Set<Prefs.APP_LIVE_PRINT_MODE>(255);  // no live print mode chosen yet
             string language = _Prefs.Get<Prefs.APP_LANGUAGE_OVERRIDE>(""), oldBanner = _Prefs.Get<Prefs.APP_REPORT_BANNER_PATH>(""), oldBackup = PrefProvider.Instance.BackupFullPath;
