@@ -1,199 +1,104 @@
 using System;
-using ApiService.Models;
-using static ApiService.Models.DataStructs;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading.Tasks;
 using MITEVEX.Lang.Core;
 
 namespace ApiService.Utility
 {
     /// <summary>
-    /// val is a fan-limit code, and IsLevelEnabled tells whether it allows levels 0..4. Example:
-    /// val 4 enables all five levels, val 9 enables only level 1, and 0 or anything above 16
-    /// enables none.
+    /// Helpers for the requests and the models: query building, the account key, the public
+    /// address, device MACs and the switch status bits.
     /// </summary>
-    public struct e_GFWFanLimit
+    public static class ApiUtility
     {
-        public static byte FAN_SETPOINT_OFFSET = 100;
-        public ushort val;
-
-        public e_GFWFanLimit(ushort param)
+        /// <summary>
+        /// Appends one "name=value" pair to the builder's query (with '&amp;' after an existing
+        /// one) and returns the same builder.
+        /// </summary>
+        public static UriBuilder BuildQuery(UriBuilder builder, string query)
         {
-            val = param;
-        }
+            string current = builder.Query;
+            if (current.StartsWith("?"))
+                current = current.Substring(1);
 
-        public bool IsLevelEnabled(ushort level)
-        {
-            if (level == 0)
-            {
-                return (this.val >= 4 && this.val <= 8) || (this.val >= 15 && this.val <= 16);
-            }
-            else if (level == 1)
-            {
-                return (this.val >= 1 && this.val <= 7) || (this.val == 9) || (this.val >= 13 && this.val <= 16);
-            }
-            else if (level == 2)
-            {
-                return (this.val >= 1 && this.val <= 2) || (this.val >= 4 && this.val <= 5) ||
-                    (this.val == 10) || (this.val >= 13 && this.val <= 16);
-            }
-            else if (level == 3)
-            {
-                return (this.val == 1) || (this.val == 4) || (this.val == 11) || (this.val == 13) || (this.val == 15);
-            }
-            else if (level == 4)
-            {
-                return (this.val >= 1 && this.val <= 6) || (this.val == 12);
-            }
-
-            // Any level above 4 is never enabled.
-            return false;
-        }
-    }
-
-    /// <summary>
-    /// The type is decoded once in the constructor. Message is rebuilt on each read, so it follows
-    /// the current language.
-    /// </summary>
-    public sealed class ApiException : Exception
-    {
-        public e_ApiExceptionType ApiExceptionType { get; }
-        public System.Net.HttpStatusCode HttpErrorCode { get; }
-        public string? HttpErrorDescription { get; }
-
-        public override string Message
-        {
-            get
-            {
-                // The enum's integer value doubles as a language key and as the number shown to
-                // the user.
-                int apiErrorCode = (int)this.ApiExceptionType;
-
-                if (Manager.AppProjectId == e_AppProjectId.GALRELIA_SMART)
-                {
-                    // Codes 62..74 show a generic text followed by the numeric code.
-                    if (apiErrorCode > 61 && apiErrorCode < 75)
-                        return LanguageManager.Instance[4216] + ": " + apiErrorCode.ToString();
-
-                    return ApiUtility.ApiExceptionMessageToAASW18(this.ApiExceptionType);
-                }
-
-                if (this.ApiExceptionType == e_ApiExceptionType.Unknown ||
-                    this.ApiExceptionType == e_ApiExceptionType.CommunicationError)
-                    return LanguageManager.Instance[61];
-
-                if (apiErrorCode > 61 && apiErrorCode < 75)
-                    return LanguageManager.Instance[61] + ": " + apiErrorCode.ToString();
-
-                // Every other type is used directly as a language key, so each must have a
-                // matching entry.
-                return LanguageManager.Instance[apiErrorCode];
-            }
-        }
-
-        public ApiException(System.Net.HttpStatusCode errorCodeHttp, string? errorDescriptionHttp)
-        {
-            this.HttpErrorCode = errorCodeHttp;
-            this.HttpErrorDescription = errorDescriptionHttp;
-            // Must run after both fields are set, because Decode reads them.
-            this.ApiExceptionType = Decode();
+            builder.Query = string.IsNullOrEmpty(current) ? query : current + "&" + query;
+            return builder;
         }
 
         /// <summary>
-        /// Gives the raw HTTP data, not the localized Message.
+        /// The message of an API error in the smart app's texts: the error's own text, the generic
+        /// error text (4216) where there is none.
         /// </summary>
-        public override string ToString()
+        public static string ApiExceptionMessageToAASW18(e_ApiExceptionType type)
         {
-            return $"API http error code={this.HttpErrorCode}: {this.HttpErrorDescription}";
+            if (type == e_ApiExceptionType.Unknown || type == e_ApiExceptionType.CommunicationError)
+                return LanguageManager.Instance[4216];
+
+            return LanguageManager.Instance[(int)type];
         }
 
         /// <summary>
-        /// Text in the description takes precedence over the status code, and the first matching
-        /// check wins, so the order of checks matters. A null or empty description goes straight to
-        /// the status mapping.
+        /// The key an account is registered with: SHA-256 (upper-case hex) of the account's email,
+        /// password, name and the audience it is made for.
         /// </summary>
-        private e_ApiExceptionType Decode()
+        public static string GenerateAccountKey(string email, string password, string name, string audience)
         {
-            if (!string.IsNullOrEmpty(this.HttpErrorDescription))
-            {
-                if (this.HttpErrorDescription.Contains(ApiConstants.EX_NO_INTERNET_1) ||
-                    this.HttpErrorDescription.Contains(ApiConstants.EX_NO_INTERNET_2) ||
-                    this.HttpErrorDescription.Contains(ApiConstants.EX_NO_INTERNET_3) ||
-                    this.HttpErrorDescription.Contains(ApiConstants.EX_NO_INTERNET_4))
-                    return e_ApiExceptionType.Unknown;
-
-                if (this.HttpErrorDescription.Contains(ApiConstants.EX_USER_EXIST_0) ||
-                    this.HttpErrorDescription.Contains(ApiConstants.EX_USER_EXIST_1))
-                    return e_ApiExceptionType.EmailNotAvailable;
-
-                if (this.HttpErrorDescription.Contains(ApiConstants.EX_USER_UNAUTHORIZED))
-                    return e_ApiExceptionType.WrongUserOrPassword;
-
-                if (this.HttpErrorDescription.Contains(ApiConstants.EX_DEVICE_PAIRED_0) ||
-                    this.HttpErrorDescription.Contains(ApiConstants.EX_DEVICE_PAIRED_1))
-                    return e_ApiExceptionType.DeviceAlreadyLinked;
-
-                if (this.HttpErrorDescription.Contains(ApiConstants.EX_USER_INVALID_0) ||
-                    this.HttpErrorDescription.Contains(ApiConstants.EX_USER_INVALID_1))
-                    return e_ApiExceptionType.NoAccountWitThisEmail;
-
-                if (this.HttpErrorDescription.Contains(ApiConstants.EX_DEVICE_INVALID_0) ||
-                    this.HttpErrorDescription.Contains(ApiConstants.EX_DEVICE_INVALID_1) ||
-                    this.HttpErrorDescription.Contains(ApiConstants.EX_DEVICE_INVALID_2) ||
-                    this.HttpErrorDescription.Contains(ApiConstants.EX_DEVICE_INVALID_3) ||
-                    this.HttpErrorDescription.Contains(ApiConstants.EX_DEVICE_INVALID_4))
-                    return e_ApiExceptionType.ThermostatNotExistsForThisUSer;
-
-                if (this.HttpErrorDescription.Contains(ApiConstants.EX_FIRE_USER_DISABLED))
-                    return e_ApiExceptionType.FireUserDisabled;
-
-                // The expected text is EX_IOT_ERROR followed by the enum's integer value; an
-                // enum's hash code is its underlying value. Contains matches any substring, so a
-                // shorter code can also match a description carrying a longer one that begins with
-                // the same digits.
-                if (this.HttpErrorDescription.Contains(ApiConstants.EX_IOT_ERROR + e_ApiExceptionType.AccountCreationError.GetHashCode()))
-                    return e_ApiExceptionType.AccountCreationError;
-
-                if (this.HttpErrorDescription.Contains(ApiConstants.EX_IOT_ERROR + e_ApiExceptionType.AccountLoginError.GetHashCode()))
-                    return e_ApiExceptionType.AccountLoginError;
-
-                if (this.HttpErrorDescription.Contains(ApiConstants.EX_IOT_ERROR + e_ApiExceptionType.AccountLoadError.GetHashCode()))
-                    return e_ApiExceptionType.AccountLoadError;
-
-                if (this.HttpErrorDescription.Contains(ApiConstants.EX_IOT_ERROR + e_ApiExceptionType.AccountEditError.GetHashCode()))
-                    return e_ApiExceptionType.AccountEditError;
-
-                if (this.HttpErrorDescription.Contains(ApiConstants.EX_IOT_ERROR + e_ApiExceptionType.AccountResetPwError.GetHashCode()))
-                    return e_ApiExceptionType.AccountResetPwError;
-
-                if (this.HttpErrorDescription.Contains(ApiConstants.EX_IOT_ERROR + e_ApiExceptionType.InviteGetListError.GetHashCode()))
-                    return e_ApiExceptionType.InviteGetListError;
-
-                if (this.HttpErrorDescription.Contains(ApiConstants.EX_IOT_ERROR + e_ApiExceptionType.InviteSendError.GetHashCode()))
-                    return e_ApiExceptionType.InviteSendError;
-
-                if (this.HttpErrorDescription.Contains(ApiConstants.EX_IOT_ERROR + e_ApiExceptionType.InviteAcceptError.GetHashCode()))
-                    return e_ApiExceptionType.InviteAcceptError;
-
-                if (this.HttpErrorDescription.Contains(ApiConstants.EX_IOT_ERROR + e_ApiExceptionType.AccountSetFCMTokenError.GetHashCode()))
-                    return e_ApiExceptionType.AccountSetFCMTokenError;
-
-                if (this.HttpErrorDescription.Contains(ApiConstants.EX_IOT_ERROR + e_ApiExceptionType.AccountRefreshTokenError.GetHashCode()))
-                    return e_ApiExceptionType.AccountRefreshTokenError;
-
-                if (this.HttpErrorDescription.Contains(ApiConstants.EX_IOT_ERROR + e_ApiExceptionType.AccountDeleteError.GetHashCode()))
-                    return e_ApiExceptionType.AccountDeleteError;
-            }
-
-            switch (this.HttpErrorCode)
-            {
-                case System.Net.HttpStatusCode.BadRequest: return e_ApiExceptionType.RequestError;
-                case System.Net.HttpStatusCode.Unauthorized: return e_ApiExceptionType.WrongUserOrPassword;
-                case System.Net.HttpStatusCode.Forbidden: return e_ApiExceptionType.CheckLoginData;
-                case System.Net.HttpStatusCode.NotFound: return e_ApiExceptionType.ResourceNotFound;
-                case System.Net.HttpStatusCode.RequestTimeout: return e_ApiExceptionType.RequestTimeout;
-            }
-
-            // Any status code not listed above maps to CommunicationError.
-            return e_ApiExceptionType.CommunicationError;
+            string source = $"{email}|{password}|{name}|{audience ?? ""}";
+            byte[] hash = SHA256.HashData(Encoding.UTF8.GetBytes(source));
+            return Convert.ToHexString(hash);
         }
+
+        /// <summary>
+        /// Asks the service for this machine's public address: (address, null), or (null, the
+        /// error) when it can't be had.
+        /// </summary>
+        public static async Task<(string, string?)> GeneratePublicIp()
+        {
+            try
+            {
+                var ip = await Manager.Instance.GetDevicePublicIP();
+                return (ip?.ip, null);
+            }
+            catch (Exception ex)
+            {
+                return (null, ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// The MAC followed by one byte, as two hex digits: the device id in the high nibble and the
+        /// device number in the low one. E.g. "AABBCCDDEEFF", DTD_THERMO (2), 3 gives "AABBCCDDEEFF23".
+        /// </summary>
+        public static string GetGMAC(string mac, byte devId, byte devNum)
+        {
+            return mac + ((byte)((devId << 4) | (devNum & 0x0F))).ToString("X2");
+        }
+
+        public static string GetGMAC(string mac, e_DevId devId, byte devNum)
+        {
+            return GetGMAC(mac, (byte)devId, devNum);
+        }
+
+        /// <summary>
+        /// The group name given to a device whose group has none.
+        /// </summary>
+        public static string GetHomeIncompleteName()
+        {
+            return "Home";
+        }
+
+        #region Switch status (bit 0 relay, bit 1 schedule, bit 2 impulse; high byte the duration)
+        const ushort SWITCH_RELE = 0x01;
+        const ushort SWITCH_SCHEDULE = 0x02;
+        const ushort SWITCH_IMPULSE = 0x04;
+
+        public static ushort FactorySwitchStatusToOn(ushort status) => (ushort)(status | SWITCH_RELE);
+        public static ushort FactorySwitchStatusToOff(ushort status) => (ushort)(status & ~SWITCH_RELE);
+        public static ushort FactorySwitchScheduleToOn(ushort status) => (ushort)(status | SWITCH_SCHEDULE);
+        public static ushort FactorySwitchScheduleToOff(ushort status) => (ushort)(status & ~SWITCH_SCHEDULE);
+        public static ushort FactorySwitchImpulseToOn(ushort status) => (ushort)(status | SWITCH_IMPULSE);
+        public static ushort FactorySwitchImpulseToOff(ushort status) => (ushort)(status & ~SWITCH_IMPULSE);
+        #endregion
     }
 }
