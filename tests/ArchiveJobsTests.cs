@@ -23,8 +23,8 @@ using static AASW17.Tests.JobsHarness;
 namespace AASW17.Tests
 {
     /// <summary>
-    /// Issue 13 jobs 5, 8, 10, 11: the archive screens opened as the menus open them, each test on
-    /// an empty archive of its own (JobsHarness.NewRun).
+    /// The PC archive, analysis edit, CSV import and database export/import: the archive screens
+    /// opened as the menus open them, each test on an empty archive of its own (JobsHarness.NewRun).
     /// </summary>
     public class ArchiveJobsTests : IDisposable
     {
@@ -50,10 +50,10 @@ namespace AASW17.Tests
             return analysis;
         }
 
-        // 5. PC archive ----------------------------------------------------------------------------
+        // PC archive ----------------------------------------------------------------------------
 
         [Fact]
-        public async Task Job05_ArchiveOrdersDeletesAndSharesOneAnalysisAsPdfCsvAndXml()
+        public async Task ArchiveOrdersDeletesAndSharesOneAnalysisAsPdfCsvAndXml()
         {
             await Store("Alpha");
             await Store("Beta");
@@ -85,7 +85,7 @@ namespace AASW17.Tests
         /// waits for the full download, then writes only the analysis (QR records are skipped).
         /// </summary>
         [Fact]
-        public async Task Job05_UploadAfterTheFullMemoryDownloadLeavesOutAQrRecord()
+        public async Task UploadAfterTheFullMemoryDownloadLeavesOutAQrRecord()
         {
             await Store("Alpha");
             await _Memories.AddNewMemoryQR("{\"FW\":\"1.08\"}", name: "Qr");
@@ -101,10 +101,10 @@ namespace AASW17.Tests
             Assert.Single(Assert.Single(JobsHarness.Analyzer.State.Memories).Samples);
         }
 
-        // 8. Edit a stored analysis and a sample -------------------------------------------------
+        // Edit a stored analysis and a sample -------------------------------------------------
 
         [Fact]
-        public async Task Job08_EditAStoredAnalysisAndOneOfItsSamples()
+        public async Task EditAStoredAnalysisAndOneOfItsSamples()
         {
             var stored = await Store("Alpha");
             var edit = await Open<AnalysisEditViewModel>(new AnalysisEditInfo(stored.Id, true, false, false));
@@ -120,14 +120,14 @@ namespace AASW17.Tests
             Assert.Equal("flue pipe checked", (await _Memories.GetMemoryAndSamples(stored.Id.Value)).Samples.Single().Notes);
         }
 
-        // 10. CSV import ---------------------------------------------------------------------------
+        // CSV import ---------------------------------------------------------------------------
 
         /// <summary>
         /// What CSVMappingView does: Chemist mode, the file loaded for preview, two mappings edited,
         /// the data checked (a full load on a worker thread), then Import.
         /// </summary>
         [Fact]
-        public async Task Job10_CsvImportThroughTheMappingScreenFillsTheArchive()
+        public async Task CsvImportThroughTheMappingScreenFillsTheArchive()
         {
             string csv = Path.Combine(Directory.CreateTempSubdirectory().FullName, "customers.csv");
             File.WriteAllText(csv, "Name;City\n\"Rossi\";Roma\nBianchi;Milano\n");
@@ -148,10 +148,10 @@ namespace AASW17.Tests
             Assert.Equal(new[] { "Bianchi/Milano centre", "Rossi/Roma centre" }, stored);
         }
 
-        // 11. Database export, then import into an empty archive ----------------------------------
+        // Database export, then import into an empty archive ----------------------------------
 
         [Fact]
-        public async Task Job11_DatabaseExportedThenImportedIntoAnEmptyArchive()
+        public async Task DatabaseExportedThenImportedIntoAnEmptyArchive()
         {
             // What App.RegisterSetup does first: the logger, whose folder receives the export.
             string logs = Directory.CreateTempSubdirectory().FullName;
@@ -174,7 +174,7 @@ namespace AASW17.Tests
 
         /// <summary>The database file of another archive, picked itself, imported into an empty archive.</summary>
         [Fact]
-        public async Task Job11_DatabaseFileImportedIntoAnEmptyArchive()
+        public async Task DatabaseFileImportedIntoAnEmptyArchive()
         {
             await Store("Alpha");
             string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "other.db3");
@@ -189,7 +189,7 @@ namespace AASW17.Tests
         }
 
         [Fact]
-        public async Task Job11_UnreadableBackupFileIsReportedAsAFailedRestore()
+        public async Task UnreadableBackupFileIsReportedAsAFailedRestore()
         {
             string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "analyzer_broken.zip");
             File.WriteAllText(file, "not a zip");
