@@ -27,6 +27,7 @@ using MITEVEX.Lang.Core;
 using static AASW15.Functions.AppCenterUtils;
 using static AASW15.Functions.Prefs.APP_ARCHIVE_UPLOAD_RULE;
 using AASW15.Localization;
+using EllaLio.Resources;
 
 namespace AASW15.ViewModels
 {
@@ -339,13 +340,13 @@ namespace AASW15.ViewModels
 					case 0: AppCenterUtils.TrackEvent("SharedReportCommand", new Dictionary<string, string>() { { "Format", fmt.ToString() } }); break;
 					case 1: PromptToast(LanguageManager.Instance[3700]); break;
 					case 2: PromptToast(LanguageManager.Instance[3701]); break;
-					default: PromptToast(LanguageManager.Instance[3177]); break;
+					default: PromptToast(LanguageManager.Instance[ID.GENERIC]); break;
 				}
 			}
 			catch (Exception ex)
 			{
 				ARCH_E("Generic", ex);
-				PromptToast(LanguageManager.Instance[3177]);
+				PromptToast(LanguageManager.Instance[ID.GENERIC]);
 			}
 			finally
 			{

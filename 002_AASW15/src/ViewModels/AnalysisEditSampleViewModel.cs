@@ -21,6 +21,7 @@ using MITEVEX.Utility.Core;
 using Command = Microsoft.Maui.Controls.Command;
 using Exception = System.Exception;
 using AASW15.Localization;
+using EllaLio.Resources;
 
 namespace AASW15.ViewModels
 {
@@ -213,7 +214,7 @@ namespace AASW15.ViewModels
         /// </summary>
         public string Number => LanguageManager.Instance[3127, false] + ": " +
                                 (_Parameter?.Sample?.Number == ushort.MaxValue
-                                   ? LanguageManager.Instance[1132, false]
+                                   ? LanguageManager.Instance[ID.STAMPA_AVGDAMEMORIA, false]
                                    : _Parameter?.Sample?.Number.ToString());
         
         private string _Notes;

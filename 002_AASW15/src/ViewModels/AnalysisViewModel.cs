@@ -27,6 +27,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using AASW15.Localization;
+using EllaLio.Resources;
 
 namespace AASW15.ViewModels
 {
@@ -171,7 +172,7 @@ namespace AASW15.ViewModels
 			}
 		}
 		public string SampleNotesCommandText => LanguageManager.Instance[3368];
-		public string SampleNotesCurrent => _Parameter?.ManualAnalysisSaved ?? false ? "#" + _Parameter?.SampleNotes1Based?.Count : LanguageManager.Instance[1132];
+		public string SampleNotesCurrent => _Parameter?.ManualAnalysisSaved ?? false ? "#" + _Parameter?.SampleNotes1Based?.Count : LanguageManager.Instance[ID.STAMPA_AVGDAMEMORIA];
 		public bool SampleNotesSaving
 		{
 			get { return sampleNotesSaving; }

@@ -19,6 +19,7 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using AASW15.Localization;
+using EllaLio.Resources;
 
 namespace AASW15.ViewModels.J1
 {
@@ -366,7 +367,7 @@ namespace AASW15.ViewModels.J1
                     // its measures come from the report row with that label.
                     sample.SetVolatileMeasures(reportData
                         .GetValidPrintMeasuresForSampleNumber(Record.IsAverage(sample.Type)
-                            ? LanguageManager.Instance[1132] : $"{sample?.Number}", sample.Type));
+                            ? LanguageManager.Instance[ID.STAMPA_AVGDAMEMORIA] : $"{sample?.Number}", sample.Type));
 
                     await NavigateTo<AnalysisEditSampleViewModel, AnalysisEditSampleViewModelParameter>(
                         new (
