@@ -24,8 +24,8 @@ using static AASW17.Tests.JobsHarness;
 namespace AASW17.Tests
 {
     /// <summary>
-    /// Live analysis, J1 customers, dealer settings, J1 update and app settings: each screen opened as the menus open it, on the program as
-    /// JobsHarness starts it.
+    /// Live analysis, J1 customers, dealer settings, J1 update and app settings: each screen opened
+    /// as the menus open it, on the program as JobsHarness starts it.
     /// </summary>
     public class MoreJobsTests : IDisposable
     {

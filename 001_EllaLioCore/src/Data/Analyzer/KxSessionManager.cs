@@ -654,8 +654,8 @@ namespace EllaLio.Core.Data.Analyzer
                                     DumpToDatabaseFormat(fuel);
                             }
                             // This is not the last frame, so the tail shorter than 256 bytes is
-                            // appended to any bytes already carried in buffer. lastCopiedBytes tells the next frame where
-                            // to resume filling it.
+                            // appended to any bytes already carried in buffer. lastCopiedBytes
+                            // tells the next frame where to resume filling it.
                             if (lastCopiedBytes == 0)
                                 buffer = new byte[256];
                             lastCopiedBytes += dataLength;
