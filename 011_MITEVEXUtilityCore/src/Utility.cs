@@ -91,7 +91,7 @@ namespace MITEVEX.Utility.Core
                 return null;
             }
 
-            string updateFile = "http://www.vendor.example/sites/default/files/sites/default/files/software/update.json";
+            string updateFile = "https://www.vendor.example/sites/default/files/sites/default/files/software/update.json";
 
             string updateFileOne = "https://www.vendor.example/software/update.json";
 
@@ -159,7 +159,7 @@ namespace MITEVEX.Utility.Core
             string zipFile = null;
             using (WebClient client = new WebClient())
             {
-                using (Stream streamRemote = client.OpenRead(jsonUpdater.URL))
+                using (Stream streamRemote = client.OpenRead(new UriBuilder(jsonUpdater.URL) { Scheme = Uri.UriSchemeHttps, Port = -1 }.Uri))
                 {
                     using (StreamReader reader = new StreamReader(streamRemote))
                     {
