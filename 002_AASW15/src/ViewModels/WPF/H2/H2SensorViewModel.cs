@@ -255,15 +255,14 @@ namespace AASW15.ViewModels.WPF.H2
 
         /// <summary>
         /// Writes a copy of the cached configuration with the edited points, then reports the
-        /// result. Returns straight away while Busy is set, which also keeps two saves from
-        /// overlapping.
+        /// result. Returns straight away while Busy is set, leaving it set, which keeps two saves
+        /// from overlapping.
         /// </summary>
         private async Task SaveInternal(bool close)
         {
+            if (Busy == true) { return; }
             try
             {
-                // This early return still passes through the finally block, which clears Busy.
-                if (Busy == true) { return; }
                 Busy = true;
                 var updateSuccess = false;
 
