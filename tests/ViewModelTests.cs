@@ -1,9 +1,12 @@
 using System;
+using System.Reflection;
 using System.Threading.Tasks;
 using AASW15.Models;
+using AASW15.Services;
 using AASW15.ViewModels.J1;
 using AASW15.ViewModels.WPF.H2;
 using EllaLio.Core.Data.Analyzer;
+using MITEVEX.Utility.Core;
 using Xunit;
 
 using static AASW17.Tests.JobsHarness;
@@ -39,6 +42,25 @@ namespace AASW17.Tests
 
             var second = await Open<H2PeriodicConfigViewModel>();
             Assert.Equal(pause, second.PauseMinutes);
+        }
+
+        [Fact]
+        public async Task H2SensorSaveTappedAgainWhileTheFirstRunsStaysBusy()
+        {
+            NewRun();
+            await Home();
+            Analyzer.CrcAddon = (string)typeof(SessionService).GetMethod("GetAddonD", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Session, null);
+            var data = Utility.FromRawByte<DataStructs.SENSOR_DATA>(new byte[204]);
+            (data.id.sensor_name, data.id.gas) = (SENS_NAME_ENUM.SENS_AAS10P, SENS_GAS_TYPE_ENUM.SENS_GAS_CxHy);
+            var h2 = await Open<H2SensorViewModel>(new H2SensorEditInfo(new Sensor(Utility.ToRawByte(data))));
+
+            Analyzer.Mute = true;   // the first save waits for the analyzer's reply
+            h2.LinearSaveCommand.Execute(null);
+            h2.LinearSaveCommand.Execute(null);
+            Assert.True(h2.Busy);
+            Analyzer.Mute = false;
+            await Until(() => !h2.Busy);
+            Assert.Empty(JobsHarness.Dialog.Prompts);
         }
     }
 }
