@@ -47,7 +47,7 @@ public class QrScanViewModel : BaseContentViewModel
             if (_PermissionRounds < 3 && _PermissionResult != 0)
             {
                 QRSCAN_I("QRSCAN permission asking");
-                var permResult = await _Dialog.CheckPermissions(ble: false, storage: false, camera: true).ConfigureAwait(false);
+                var permResult = await _Dialog.CheckPermissions(ble: false, storage: false, camera: true);
                 if (permResult.Success)
                 {
                     _PermissionResult = permResult.Attempts;
