@@ -208,7 +208,7 @@ namespace AASW17.Charts
             }
         }
 
-        public static void ResetXYZoomConstraints(Chart chartOne, bool x, bool y, System.Windows.Input.Cursor cursor)
+        public static System.Windows.Input.Cursor ResetXYZoomConstraints(Chart chartOne, bool x, bool y, System.Windows.Input.Cursor cursor)
         {
             chartOne.ChartAreas[0].AxisX.ScaleView.Zoomable = x;
             chartOne.ChartAreas[0].CursorX.IsUserEnabled = x;
@@ -231,6 +231,7 @@ namespace AASW17.Charts
             {
                 cursor = System.Windows.Input.Cursors.ScrollNS;
             }
+            return cursor;
         }
 
         public static void ZoomReset(Chart chartOne)

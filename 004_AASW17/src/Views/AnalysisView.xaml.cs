@@ -665,7 +665,7 @@ namespace AASW17.Views
 		{
 			try
 			{
-				AASW17.Charts.ChartUtils.ResetXYZoomConstraints(chartOne, false, true, Cursor);
+				Cursor = AASW17.Charts.ChartUtils.ResetXYZoomConstraints(chartOne, false, true, Cursor);
 			}
 			catch (Exception ex)
 			{
@@ -677,7 +677,7 @@ namespace AASW17.Views
 		{
 			try
 			{
-				AASW17.Charts.ChartUtils.ResetXYZoomConstraints(chartOne, true, false, Cursor);
+				Cursor = AASW17.Charts.ChartUtils.ResetXYZoomConstraints(chartOne, true, false, Cursor);
 			}
 			catch (Exception ex)
 			{
@@ -690,7 +690,7 @@ namespace AASW17.Views
 			try
 			{
 				// After a drag selection, the zoom constraints on both axes are reset.
-				AASW17.Charts.ChartUtils.ResetXYZoomConstraints(chartOne, true, true, this.Cursor);
+				this.Cursor = AASW17.Charts.ChartUtils.ResetXYZoomConstraints(chartOne, true, true, this.Cursor);
 
 			}
 			catch (Exception ex)
