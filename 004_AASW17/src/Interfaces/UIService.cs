@@ -41,7 +41,7 @@ namespace AASW17.Interfaces
 
         public Task<bool> DisplayAlert(string title, string message, string cancel, string accept)
         {
-            return _Dialog.PromptDisplayOnMainThread(new AlertMessage(title, message, cancel, false));
+            return _Dialog.PromptDisplayOnMainThread(new AlertMessage(title, message, accept, cancel, false));
         }
 
         public Task<object?> DisplayAlert(IBasePopup popup)
