@@ -450,7 +450,7 @@ namespace MITEVEX.VComSerial
           {
             try
             {
-              byte[]? frame = null;
+              List<byte[]> frames = [];
               lock (_RxLocker)
               {
                 int length = _RxFrame.Length; //Bugfix quad received buffers client is blocking waiting for zeroes
@@ -458,18 +458,21 @@ namespace MITEVEX.VComSerial
                 Array.Copy(data, 0, _RxFrame, length, data.Length);
 
                 //Bugfix quad received buffers client is blocking waiting for zeroes
-                length = _RxFrame.Length;
-                // A frame ends when the accumulated buffer ends in two zero bytes. For example,
-                // chunks [5,0] and then [0] give [5,0,0], which is delivered. A chunk [1,0,0,2] is
-                // not split and stays pending.
-                if (length >= 2 && _RxFrame[length - 1] == 0 && _RxFrame[length - 2] == 0)
+                // A frame ends at the first two zero bytes in the accumulated buffer; the scan
+                // starts again on the bytes after them, which stay pending until they end a frame.
+                // For example, chunks [5,0] and then [0] give [5,0,0]; a chunk [1,0,0,2] delivers
+                // [1,0,0] and keeps [2] pending.
+                for (int end = 1; end < _RxFrame.Length; end++)
                 {
-                  frame = _RxFrame;
-                  // Array.Resize allocates a new array, so the array handed to ReceivedData is not
-                  // cleared afterwards.
-                  Array.Resize(ref _RxFrame, 0);
+                  if (_RxFrame[end - 1] == 0 && _RxFrame[end] == 0)
+                  {
+                    // Slicing copies, so an array handed to ReceivedData is not changed afterwards.
+                    frames.Add(_RxFrame[..(end + 1)]);
+                    _RxFrame = _RxFrame[(end + 1)..];
+                    end = 0;
+                  }
                 }
-                else
+                if (frames.Count == 0)
                 {
                   //Serial usually requires multiple Datareceived to complete a packet
                   //as that sometimes delivers several packets at once, on iteration to finish a packet, can loop until the loop indexer reaches full length
@@ -477,7 +480,7 @@ namespace MITEVEX.VComSerial
                   D(true, "COBS EOF not found");
                 }
               }
-              if (frame != null)
+              foreach (byte[] frame in frames)
                 ReceivedData?.Invoke(frame);
             }
             catch (System.Exception ex1)
