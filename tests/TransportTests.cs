@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using MITEVEX.BLE.Core;
 using MITEVEX.VCom;
@@ -100,6 +102,25 @@ namespace AASW17.Tests
             vcom.ConnectStop();
             Assert.Equal(e_VComStatus.Idle, vcom.Status);
             Assert.Equal("", vcom.PortName);
+        }
+
+        [Fact]
+        public void VComSerialDeliversAFrameThatEndsInsideAChunk()
+        {
+            var vcom = new VComSerial();
+            var frames = new List<byte[]>();
+            vcom.ReceivedData = f => frames.Add(f.ToArray());
+            // ConnectStart starts the decoder before Open fails; the chunks go where DataReceived puts them.
+            Assert.ThrowsAny<Exception>(() => vcom.ConnectStart("COM_MISSING_H4", 0, 0, 500));
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var queue = (ConcurrentQueue<byte[]>)typeof(VComSerial).GetField("_dataQueue", flags).GetValue(vcom);
+            queue.Enqueue(new byte[] { 1, 2, 0, 0, 3 });
+            queue.Enqueue(new byte[] { 4, 0, 0 });
+            ((AutoResetEvent)typeof(VComSerial).GetField("_dataAvailableEvent", flags).GetValue(vcom)).Set();
+
+            SpinWait.SpinUntil(() => frames.Count == 2, 5000);
+            vcom.ConnectStop();
+            Assert.Equal(new[] { new byte[] { 1, 2, 0, 0 }, new byte[] { 3, 4, 0, 0 } }, frames);
         }
     }
 }
